@@ -1,0 +1,7 @@
+public enum ScoreType
+{
+    Energy,
+    DecorationValue,
+    StylePoint,
+    HomeValue
+}

@@ -1,0 +1,6 @@
+public enum ScreenShotFilterType
+{
+    Name,
+    MinId,
+    NoThumbnail
+}

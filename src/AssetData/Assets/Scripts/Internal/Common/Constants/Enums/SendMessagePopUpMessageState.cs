@@ -1,0 +1,5 @@
+public enum SendMessagePopUpMessageState
+{
+    MyMessage,
+    FriendMessage
+}

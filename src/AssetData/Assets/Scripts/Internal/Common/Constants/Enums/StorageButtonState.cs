@@ -1,0 +1,8 @@
+/// <summary>
+/// Custom Storage Button States
+/// </summary>
+public enum StorageButtonState
+{
+    Normal = 0,
+    Restricted = 1
+}

@@ -1,0 +1,5 @@
+public enum StorageEventType
+{
+    StorageElementAdded,
+    StorageElementRemoved
+}

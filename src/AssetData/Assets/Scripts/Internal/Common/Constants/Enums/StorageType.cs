@@ -1,0 +1,8 @@
+using System.Xml.Serialization;
+
+public enum StorageType
+{
+    [XmlEnum(Name = "Decoration")] Decoration,
+
+    [XmlEnum(Name = "Collectible")] Collectible,
+}

@@ -1,0 +1,11 @@
+using System.Xml.Serialization;
+
+public enum TiledItemType
+{
+    [XmlEnum(Name = "All")]
+    All,
+    [XmlEnum(Name = "WallPaper")]
+    WallPaper,
+    [XmlEnum(Name = "FloorTile")]
+    FloorTile
+}

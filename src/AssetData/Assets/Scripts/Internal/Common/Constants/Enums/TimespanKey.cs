@@ -1,0 +1,7 @@
+public enum TimespanKey
+{
+    Second,
+    Minute,
+    Hour,
+    Day
+}

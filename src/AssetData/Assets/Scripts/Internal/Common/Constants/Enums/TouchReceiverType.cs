@@ -1,0 +1,5 @@
+public enum TouchReceiverType
+{
+    Decorations,
+    Character
+}

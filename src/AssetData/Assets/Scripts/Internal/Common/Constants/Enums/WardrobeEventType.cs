@@ -1,0 +1,7 @@
+public enum WardrobeEventType
+{
+    CustomizableItemBought,
+    CustomizableItemSelected,
+    CustomizableItemDeselected,
+    MultiColorItemSelected,
+}

@@ -1,0 +1,6 @@
+public class ChangeWithSkinColorDetail
+{
+	public int MaterialId;
+
+	public string SkinBaseAsset;
+}

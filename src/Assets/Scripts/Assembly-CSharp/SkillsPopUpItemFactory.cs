@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class SkillsPopUpItemFactory
+{
+	private static readonly Dictionary<string, GameObject> CachedTemplates = new Dictionary<string, GameObject>();
+
+	public static SkillsPopUpItemDecoration GetDecorationItemTemplate(GameObject parent)
+	{
+		if (!CachedTemplates.TryGetValue("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration", out var value))
+		{
+			value = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration");
+			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration", value);
+		}
+		GameObject gameObject = ObjectPool.SpawnUi(value, parent);
+		return gameObject.GetComponent<SkillsPopUpItemDecoration>();
+	}
+
+	public static SkillsPopUpItemMiniGame GetMinigameItemTemplate(GameObject parent)
+	{
+		if (!CachedTemplates.TryGetValue("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame", out var value))
+		{
+			value = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame");
+			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame", value);
+		}
+		GameObject gameObject = ObjectPool.SpawnUi(value, parent);
+		return gameObject.GetComponent<SkillsPopUpItemMiniGame>();
+	}
+}

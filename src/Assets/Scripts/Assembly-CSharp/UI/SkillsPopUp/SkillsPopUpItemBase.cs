@@ -1,0 +1,114 @@
+using System;
+using UnityEngine;
+
+public abstract class SkillsPopUpItemBase : ConditionalButtonUI, IPoolable, IComparable
+{
+	public enum State
+	{
+		Locked,
+		Unlocked
+	}
+
+	[SerializeField]
+	protected UISprite thumbnail;
+
+	[SerializeField]
+	protected LocalizedLabelUI itemNameLabel;
+
+	[SerializeField]
+	protected LocalizedLabelUI RequirementLabel;
+
+	[SerializeField]
+	protected UISprite RequirementIcon;
+
+	protected com.calnero.requirements.Requirement SkillRequirement;
+
+	public virtual string RequirementTranslationKey => "ui.popup.skills.item.requiredlevel.label";
+
+	public virtual string[] RequirementTranslationReplacementDict => new string[2]
+	{
+		"requiredlevel",
+		SkillRequirement.Value.ToString()
+	};
+
+	public int CompareTo(object obj)
+	{
+		if (obj == null)
+		{
+			return 1;
+		}
+		SkillsPopUpItemBase skillsPopUpItemBase = obj as SkillsPopUpItemBase;
+		if (skillsPopUpItemBase == null)
+		{
+			throw new ArgumentException("Object is not a SkillsPopUpItemBase");
+		}
+		return SkillRequirement.Value.CompareTo(skillsPopUpItemBase.SkillRequirement.Value);
+	}
+
+	public abstract bool IsLocked();
+
+	public virtual void Refresh()
+	{
+		SetState(IsLocked() ? State.Locked : State.Unlocked);
+	}
+
+	public void SetState(State state)
+	{
+		ChangeState((int)state);
+	}
+
+	protected void Start()
+	{
+		Init();
+		RegisterButtonEvents();
+	}
+
+	protected void SetRequirement(com.calnero.requirements.Requirement requirement)
+	{
+		SkillRequirement = requirement;
+	}
+
+	private void RegisterButtonEvents()
+	{
+		UIButton componentInChildren = conditionalGroups[0].GetComponentInChildren<UIButton>(includeInactive: true);
+		UIButton componentInChildren2 = conditionalGroups[1].GetComponentInChildren<UIButton>(includeInactive: true);
+		if (componentInChildren != null)
+		{
+			componentInChildren.onClick.Add(new EventDelegate(OnLockedStateClick));
+		}
+		if (componentInChildren2 != null)
+		{
+			componentInChildren2.onClick.Add(new EventDelegate(OnUnlockedStateClick));
+		}
+	}
+
+	public abstract void OnLockedStateClick();
+
+	public abstract void OnUnlockedStateClick();
+
+	private void SetRequirementLabel()
+	{
+		RequirementLabel.SetLocalizationTextKey(RequirementTranslationKey, RequirementTranslationReplacementDict);
+		if (RequirementIcon != null)
+		{
+			ManagerBase<AtlasManager>.Instance.SetSprite(RequirementIcon, ManagerBase<SkillManager>.Instance.GetSkillDetails(SkillRequirement.SubType).SkillInfo.Thumbnail);
+		}
+	}
+
+	protected abstract void SetThumbnail();
+
+	public virtual void PrepareForPool()
+	{
+		if (ManagerBase<AtlasManager>.IsManagerActive() && !(RequirementIcon == null))
+		{
+			ManagerBase<AtlasManager>.Instance.ReleaseAtlas(RequirementIcon);
+		}
+	}
+
+	public virtual void ResetInformation()
+	{
+		SetRequirementLabel();
+		SetThumbnail();
+		Refresh();
+	}
+}

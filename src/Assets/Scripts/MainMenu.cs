@@ -1,0 +1,9 @@
+public enum MainMenuButtonType {
+    Decoration,
+    DressUp,
+    Crafting,
+    Shop,
+    Friends,
+    TownCenter,
+    Skills
+}

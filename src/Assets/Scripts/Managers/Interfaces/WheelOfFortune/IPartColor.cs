@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace MiniGames.WheelOfFortune
+{
+    public interface IPartColor
+    {
+        string color { get; }
+    }
+}

@@ -1,0 +1,7 @@
+public enum Minigame {
+    None,
+    FruitCutter,
+    BasketBall,
+    PianoTile,
+    WheelOfFortune
+}

@@ -1,0 +1,8 @@
+using System;
+
+public class ApplicationVersionInfo
+{
+	public string AppleVersionCode;
+	public string AndroidVersionCode;
+	public string Version;
+}

@@ -1,0 +1,23 @@
+using com.calnero.xml;
+using FluxCore;
+using UnityEngine;
+using Vexe.Runtime.Extensions;
+
+
+[RequireComponent(typeof(CollectionController))]
+public abstract class CollectionPopUpBase : FocusUIBase
+{
+    private CollectionController collectionController;
+
+    protected CollectionController CollectionController
+    {
+        get
+        {
+            if(collectionController == null)
+            {
+                collectionController = GetComponentInChildren<CollectionController>(true);
+            }
+            return collectionController;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+public enum EvlevoMood {
+  Normal,
+  Happy,
+  Sad
+}

@@ -1,0 +1,9 @@
+public enum EvlevoVendorSubAction {
+  None,
+  Show,
+  LocalSelect,
+  CancelSelect,
+  RemoteSelect,
+  RemoteRestartStart,
+  RemoteRestartComplete
+}

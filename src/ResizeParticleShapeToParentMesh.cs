@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ResizeParticleShapeToParentMesh : MonoBehaviour {
+
+	public Bounds targetBounds;
+
+	
+}

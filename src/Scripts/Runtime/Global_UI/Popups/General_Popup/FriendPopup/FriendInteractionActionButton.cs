@@ -1,0 +1,38 @@
+using FluxCore;
+using FluxCore.Adaptors;
+using UnityEngine;
+
+public class FriendInteractionActionButton : ConditionalButtonUI, IPoolable
+{
+    public UISprite actionIcon;
+
+    public LocalizedLabelUI nameLabel;
+
+    public Interaction interaction;
+
+    public void ButtonClicked()
+    {
+        GetComponentInParent<FriendInteractionUI>().InteractionButtonClicked(interaction);
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+
+        ManagerBase<AtlasManager>.Instance.ReleaseAtlas(actionIcon);
+    }
+
+    public void PrepareForPool()
+    {
+        ManagerBase<AtlasManager>.Instance.ReleaseAtlas(actionIcon);
+    }
+
+    public void ResetInformation()
+    {
+        ChangeState((int)interaction.RelationType - 1);
+
+        ManagerBase<AtlasManager>.Instance.SetSprite(actionIcon, interaction.Thumbnail, null);
+
+        nameLabel.SetLocalizationTextKey(interaction.Name);
+    }
+}

@@ -1,0 +1,8 @@
+using com.calnero.core.objective;
+
+public class TaskSimulateXGameYTimes : TaskBase {
+
+	public override void ShowGuidance() {
+		// for now show guidance is not implemented for this
+	}
+}

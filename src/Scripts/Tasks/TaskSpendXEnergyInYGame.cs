@@ -1,0 +1,18 @@
+using com.calnero.core.objective;
+
+public class TaskSpendXEnergyInYGame : TaskBase {
+
+	public override void ShowGuidance() {
+
+		// close all popups and open town map popup
+		ManagerBase<PopUpManager>.Instance.CloseAllPopUps();
+
+		ManagerBase<PopUpManager>.Instance.CreatePopUp("TownMapPopUp", new PopUpMeta {
+			AutoHideUi = false,
+			Data = new PopUpDataBase {
+				ToFocusComponentType = typeof(TownMapPopUpBuildingFocusControl),
+				ToFocusObject = "funcenter"
+			}
+		});
+	}
+}

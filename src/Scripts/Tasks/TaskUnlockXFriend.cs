@@ -1,0 +1,7 @@
+using com.calnero.core.objective;
+
+public class TaskUnlockXFriend : TaskBase {
+
+	public override void ShowGuidance() {
+	}
+}

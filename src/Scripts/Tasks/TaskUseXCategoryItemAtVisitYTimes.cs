@@ -1,0 +1,39 @@
+using com.calnero.core.objective;
+
+using System.Collections.Generic;
+
+public class TaskUseXCategoryItemAtVisitYTimes : TaskBase {
+	public List<string> CategoryNames;
+
+	public override string[] GetTranslationParameters() {
+		string[] parameters = null;
+
+		if (CategoryNames.Count > 0) {
+			parameters = new string[] {
+				"CategoryName", "decoration.category." + CategoryNames[0].ToLowerInvariant()
+			};
+		}
+
+		return parameters;
+	}
+
+	public override void PrepareParameters() {
+		base.PrepareParameters();
+		CategoryNames = new List<string>(GetParameterValueWithKey("CategoryName").Split('-'));
+	}
+
+	public override void ShowGuidance() {
+		// close all popups and open friend popup
+		ManagerBase<PopUpManager>.Instance.CloseAllPopUps();
+		ManagerBase<PopUpManager>.Instance.CreatePopUp("FriendPopUp");
+	}
+
+	public override void TaskCallBack(Dictionary<string, string> valueDict) {
+		if (valueDict != null && valueDict.ContainsKey("CategoryName")) {
+			if (Util.CheckListHasSameElement(CategoryNames, new List<string>(valueDict["CategoryName"].Split('-')))) {
+				ActiveTaskInfo.IncreaseTaskCounter("Target", 1);
+				RefreshTaskState();
+			}
+		}
+	}
+}

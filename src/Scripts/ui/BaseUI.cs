@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class BaseUI : SubscriberBase
+{
+	public BaseUI()
+	{
+	}
+
+	private void Start()
+	{
+		base.Init();
+	}
+}

@@ -1,0 +1,6 @@
+using FluxCore.DatabaseModel;
+using UnityEngine;
+
+public abstract class TutorialUIBase : MonoBehaviour
+{
+}
