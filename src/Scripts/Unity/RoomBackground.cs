@@ -1,6 +1,5 @@
 using UnityEngine;
 using Newtonsoft.Json;
-using FluxCore;
 
 public class RoomBackground {
     [JsonProperty("fti")]

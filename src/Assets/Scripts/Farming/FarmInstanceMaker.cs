@@ -1,5 +1,4 @@
 using UnityEngine;
-using FluxCore;
 
 [ExecuteInEditMode]
 public class FarmInstanceMaker : MonoBehaviour

@@ -1,4 +1,3 @@
-using FluxCore.DatabaseModel;
 using UnityEngine;
 
 public abstract class TutorialUIBase : MonoBehaviour

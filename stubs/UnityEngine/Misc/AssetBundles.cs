@@ -1,0 +1,92 @@
+// Stand-in for the Unity engine: asset bundles and downloads (no bundle is ever loaded: a bundle is blank and holds no asset).
+using System;
+using System.Web;
+
+namespace UnityEngine
+{
+    public class AssetBundle : Object
+    {
+        public bool Contains(string name)
+        {
+            return false;
+        }
+
+        public string[] GetAllAssetNames()
+        {
+            return new string[0];
+        }
+
+        public Object LoadAsset(string name)
+        {
+            return null;
+        }
+
+        public Object LoadAsset(string name, Type type)
+        {
+            return null;
+        }
+
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            return null;
+        }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+        }
+    }
+
+    // Nothing is downloaded: the request is done at once and its bundle is blank.
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        AssetBundle bundle;
+
+        public WWW(string url)
+        {
+            this.url = url;
+        }
+
+        public string url { get; private set; }
+
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (bundle == null)
+                {
+                    bundle = new AssetBundle { name = url };
+                }
+                return bundle;
+            }
+        }
+
+        public override bool keepWaiting
+        {
+            get { return false; }
+        }
+
+        // Like Unity: spaces become '+', other reserved characters %xx in lower case.
+        public static string EscapeURL(string s)
+        {
+            return HttpUtility.UrlEncode(s);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public static class Caching
+    {
+        public static bool ready
+        {
+            get { return true; }
+        }
+
+        // There is no cache, so clearing it always succeeds.
+        public static bool CleanCache()
+        {
+            return true;
+        }
+    }
+}
