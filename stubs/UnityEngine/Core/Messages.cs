@@ -116,12 +116,12 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    field.SetValue(target, Remap(field.GetValue(source), map));
+                    field.SetValue(target, Remap(field.GetValue(source), map, 0));
                 }
             }
         }
 
-        static object Remap(object value, Dictionary<Object, Object> map)
+        static object Remap(object value, Dictionary<Object, Object> map, int depth)
         {
             if (value is Object obj)
             {
@@ -132,7 +132,7 @@ namespace UnityEngine
                 var copy = (Array)array.Clone();
                 for (int i = 0; i < copy.Length; i++)
                 {
-                    copy.SetValue(Remap(copy.GetValue(i), map), i);
+                    copy.SetValue(Remap(copy.GetValue(i), map, depth), i);
                 }
                 return copy;
             }
@@ -141,7 +141,21 @@ namespace UnityEngine
                 var copy = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object item in list)
                 {
-                    copy.Add(Remap(item, map));
+                    copy.Add(Remap(item, map, depth));
+                }
+                return copy;
+            }
+            Type type = value == null ? null : value.GetType();
+            if (type != null && depth < 10 && type.IsClass && type.IsSerializable && type.Assembly != typeof(object).Assembly && !(value is Delegate))
+            {
+                // Like Unity's serializer (ten levels deep), a plain serializable object is copied, with the references inside it remapped.
+                object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    foreach (FieldInfo field in t.GetFields(Flags))
+                    {
+                        field.SetValue(copy, Remap(field.GetValue(value), map, depth + 1));
+                    }
                 }
                 return copy;
             }

@@ -35,6 +35,16 @@ namespace UnityEngine
             return (float)Math.Atan2(y, x);
         }
 
+        public static float Round(float f)
+        {
+            return (float)Math.Round(f, MidpointRounding.ToEven);
+        }
+
+        public static float Pow(float f, float p)
+        {
+            return (float)Math.Pow(f, p);
+        }
+
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);

@@ -12,6 +12,8 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; } = 60f;
 
+        public int cullingMask { get; set; } = -1;
+
         public float nearClipPlane { get; set; } = 0.3f;
 
         public float farClipPlane { get; set; } = 1000f;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using FluxCore;
-using com.calnero.xml;
 
 #region Class
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FluxCore;
 
 #region Class
 /// <summary>

@@ -1,0 +1,436 @@
+// Replaces NGUI (the Unity UI plug-in): UIGrid and UITable, which lay out their active children and call back.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : UIWidgetContainer
+{
+    public delegate void OnReposition();
+
+    public enum Arrangement
+    {
+        Horizontal,
+        Vertical,
+        CellSnap
+    }
+
+    public enum Sorting
+    {
+        None,
+        Alphabetic,
+        Horizontal,
+        Vertical,
+        Custom
+    }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public Sorting sorting = Sorting.None;
+    public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
+    public int maxPerLine = 0;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public bool animateSmoothly = false;
+    public bool hideInactive = true;
+    public bool keepWithinPanel = false;
+    public OnReposition onReposition;
+    public Comparison<Transform> onCustomSort;
+
+    protected bool mReposition = false;
+    protected bool mInitDone = false;
+    protected UIPanel mPanel;
+
+    public bool repositionNow
+    {
+        set
+        {
+            if (value)
+            {
+                mReposition = true;
+                enabled = true;
+            }
+        }
+    }
+
+    // The children to lay out (the active ones unless hideInactive is off), in the grid's sorting.
+    public List<Transform> GetChildList()
+    {
+        var list = new List<Transform>();
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            Transform t = transform.GetChild(i);
+            if (!hideInactive || (t && t.gameObject.activeSelf))
+            {
+                list.Add(t);
+            }
+        }
+        if (sorting != Sorting.None && arrangement != Arrangement.CellSnap)
+        {
+            if (sorting == Sorting.Alphabetic)
+            {
+                list.Sort(SortByName);
+            }
+            else if (sorting == Sorting.Horizontal)
+            {
+                list.Sort(SortHorizontal);
+            }
+            else if (sorting == Sorting.Vertical)
+            {
+                list.Sort(SortVertical);
+            }
+            else if (onCustomSort != null)
+            {
+                list.Sort(onCustomSort);
+            }
+            else
+            {
+                Sort(list);
+            }
+        }
+        return list;
+    }
+
+    public static int SortByName(Transform a, Transform b)
+    {
+        return string.Compare(a.name, b.name, StringComparison.Ordinal);
+    }
+
+    public static int SortHorizontal(Transform a, Transform b)
+    {
+        return a.localPosition.x.CompareTo(b.localPosition.x);
+    }
+
+    public static int SortVertical(Transform a, Transform b)
+    {
+        return b.localPosition.y.CompareTo(a.localPosition.y);
+    }
+
+    protected virtual void Sort(List<Transform> list)
+    {
+    }
+
+    protected virtual void Init()
+    {
+        mInitDone = true;
+        mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+    }
+
+    protected virtual void Start()
+    {
+        if (!mInitDone)
+        {
+            Init();
+        }
+        bool smooth = animateSmoothly;
+        animateSmoothly = false;
+        Reposition();
+        animateSmoothly = smooth;
+        enabled = false;
+    }
+
+    protected virtual void Update()
+    {
+        Reposition();
+        enabled = false;
+    }
+
+    // Places the children cell by cell, maxPerLine to a line, then shifts them by the pivot; onReposition runs last.
+    public virtual void Reposition()
+    {
+        if (!mInitDone && NGUITools.GetActive(gameObject))
+        {
+            Init();
+        }
+        mReposition = false;
+        List<Transform> list = GetChildList();
+        ResetPosition(list);
+        if (keepWithinPanel)
+        {
+            ConstrainWithinPanel();
+        }
+        if (onReposition != null)
+        {
+            onReposition();
+        }
+    }
+
+    public void ConstrainWithinPanel()
+    {
+        if (mPanel != null)
+        {
+            foreach (Transform t in transform)
+            {
+                NGUIMath.ConstrainWithinPanel(mPanel, t);
+            }
+        }
+    }
+
+    protected virtual void ResetPosition(List<Transform> list)
+    {
+        mReposition = false;
+        int x = 0;
+        int y = 0;
+        int maxX = 0;
+        int maxY = 0;
+        foreach (Transform t in list)
+        {
+            Vector3 pos = t.localPosition;
+            float depth = pos.z;
+            if (arrangement == Arrangement.CellSnap)
+            {
+                if (cellWidth > 0)
+                {
+                    pos.x = Mathf.Round(pos.x / cellWidth) * cellWidth;
+                }
+                if (cellHeight > 0)
+                {
+                    pos.y = Mathf.Round(pos.y / cellHeight) * cellHeight;
+                }
+            }
+            else
+            {
+                pos = arrangement == Arrangement.Horizontal
+                    ? new Vector3(cellWidth * x, -cellHeight * y, depth)
+                    : new Vector3(cellWidth * y, -cellHeight * x, depth);
+            }
+            t.localPosition = pos;
+            maxX = Math.Max(maxX, x);
+            maxY = Math.Max(maxY, y);
+            if (++x >= maxPerLine && maxPerLine > 0)
+            {
+                x = 0;
+                ++y;
+            }
+        }
+        if (pivot != UIWidget.Pivot.TopLeft)
+        {
+            Vector2 po = NGUIMath.GetPivotOffset(pivot);
+            float fx;
+            float fy;
+            if (arrangement == Arrangement.Horizontal)
+            {
+                fx = Mathf.Lerp(0f, maxX * cellWidth, po.x);
+                fy = Mathf.Lerp(-maxY * cellHeight, 0f, po.y);
+            }
+            else
+            {
+                fx = Mathf.Lerp(0f, maxY * cellWidth, po.x);
+                fy = Mathf.Lerp(-maxX * cellHeight, 0f, po.y);
+            }
+            foreach (Transform t in list)
+            {
+                Vector3 pos = t.localPosition;
+                pos.x -= fx;
+                pos.y -= fy;
+                t.localPosition = pos;
+            }
+        }
+    }
+}
+
+public class UITable : UIWidgetContainer
+{
+    public delegate void OnReposition();
+
+    public enum Direction
+    {
+        Down,
+        Up
+    }
+
+    public enum Sorting
+    {
+        None,
+        Alphabetic,
+        Horizontal,
+        Vertical,
+        Custom
+    }
+
+    public int columns = 0;
+    public Direction direction = Direction.Down;
+    public Sorting sorting = Sorting.None;
+    public UIWidget.Pivot pivot = UIWidget.Pivot.TopLeft;
+    public UIWidget.Pivot cellAlignment = UIWidget.Pivot.TopLeft;
+    public bool hideInactive = true;
+    public bool keepWithinPanel = false;
+    public Vector2 padding = Vector2.zero;
+    public OnReposition onReposition;
+    public Comparison<Transform> onCustomSort;
+
+    protected UIPanel mPanel;
+    protected bool mInitDone = false;
+    protected bool mReposition = false;
+
+    public bool repositionNow
+    {
+        set
+        {
+            if (value)
+            {
+                mReposition = true;
+                enabled = true;
+            }
+        }
+    }
+
+    // The children to lay out (the active ones unless hideInactive is off), in the table's sorting.
+    public List<Transform> GetChildList()
+    {
+        var list = new List<Transform>();
+        for (int i = 0; i < transform.childCount; i++)
+        {
+            Transform t = transform.GetChild(i);
+            if (t && (!hideInactive || NGUITools.GetActive(t.gameObject)))
+            {
+                list.Add(t);
+            }
+        }
+        if (sorting != Sorting.None)
+        {
+            if (sorting == Sorting.Alphabetic)
+            {
+                list.Sort(UIGrid.SortByName);
+            }
+            else if (sorting == Sorting.Horizontal)
+            {
+                list.Sort(UIGrid.SortHorizontal);
+            }
+            else if (sorting == Sorting.Vertical)
+            {
+                list.Sort(UIGrid.SortVertical);
+            }
+            else if (onCustomSort != null)
+            {
+                list.Sort(onCustomSort);
+            }
+            else
+            {
+                Sort(list);
+            }
+        }
+        return list;
+    }
+
+    protected virtual void Sort(List<Transform> list)
+    {
+        list.Sort(UIGrid.SortByName);
+    }
+
+    protected virtual void Start()
+    {
+        Init();
+        Reposition();
+        enabled = false;
+    }
+
+    protected virtual void Init()
+    {
+        mInitDone = true;
+        mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
+    }
+
+    protected virtual void LateUpdate()
+    {
+        if (mReposition)
+        {
+            Reposition();
+        }
+        enabled = false;
+    }
+
+    // Stacks the children by the bounds of their widgets, in rows of `columns`, with padding; onReposition runs last.
+    public virtual void Reposition()
+    {
+        if (!mInitDone && NGUITools.GetActive(this))
+        {
+            Init();
+        }
+        mReposition = false;
+        List<Transform> ch = GetChildList();
+        if (ch.Count > 0)
+        {
+            RepositionVariableSize(ch);
+        }
+        if (keepWithinPanel && mPanel != null)
+        {
+            NGUIMath.ConstrainWithinPanel(mPanel, transform);
+        }
+        if (onReposition != null)
+        {
+            onReposition();
+        }
+    }
+
+    protected void RepositionVariableSize(List<Transform> children)
+    {
+        float xOffset = 0f;
+        float yOffset = 0f;
+        int cols = columns > 0 ? children.Count / columns + 1 : 1;
+        int rows = columns > 0 ? columns : children.Count;
+        var bounds = new Bounds[cols, rows];
+        var boundsRows = new Bounds[rows];
+        var boundsCols = new Bounds[cols];
+        int x = 0;
+        int y = 0;
+        foreach (Transform t in children)
+        {
+            Bounds b = NGUIMath.CalculateRelativeWidgetBounds(t, !hideInactive);
+            Vector3 scale = t.localScale;
+            b.min = Vector3.Scale(b.min, scale);
+            b.max = Vector3.Scale(b.max, scale);
+            bounds[y, x] = b;
+            boundsRows[x].Encapsulate(b);
+            boundsCols[y].Encapsulate(b);
+            if (++x >= columns && columns > 0)
+            {
+                x = 0;
+                ++y;
+            }
+        }
+        x = 0;
+        y = 0;
+        Vector2 po = NGUIMath.GetPivotOffset(cellAlignment);
+        foreach (Transform t in children)
+        {
+            Bounds b = bounds[y, x];
+            Bounds br = boundsRows[x];
+            Bounds bc = boundsCols[y];
+            Vector3 pos = t.localPosition;
+            pos.x = xOffset + b.extents.x - b.center.x;
+            pos.x -= Mathf.Lerp(0f, b.max.x - b.min.x - br.max.x + br.min.x, po.x) - padding.x;
+            if (direction == Direction.Down)
+            {
+                pos.y = -yOffset - b.extents.y - b.center.y;
+                pos.y += Mathf.Lerp(b.max.y - b.min.y - bc.max.y + bc.min.y, 0f, po.y) - padding.y;
+            }
+            else
+            {
+                pos.y = yOffset + b.extents.y - b.center.y;
+                pos.y -= Mathf.Lerp(0f, b.max.y - b.min.y - bc.max.y + bc.min.y, po.y) - padding.y;
+            }
+            xOffset += br.size.x + padding.x * 2f;
+            t.localPosition = pos;
+            if (++x >= columns && columns > 0)
+            {
+                x = 0;
+                ++y;
+                xOffset = 0f;
+                yOffset += bc.size.y + padding.y * 2f;
+            }
+        }
+        if (pivot != UIWidget.Pivot.TopLeft)
+        {
+            po = NGUIMath.GetPivotOffset(pivot);
+            Bounds b = NGUIMath.CalculateRelativeWidgetBounds(transform);
+            float fx = Mathf.Lerp(0f, b.size.x, po.x);
+            float fy = Mathf.Lerp(-b.size.y, 0f, po.y);
+            foreach (Transform t in children)
+            {
+                Vector3 pos = t.localPosition;
+                pos.x -= fx;
+                pos.y -= fy;
+                t.localPosition = pos;
+            }
+        }
+    }
+}
