@@ -1,4 +1,3 @@
-using com.calnero.xml;
 using System.Collections.Generic;
 using UnityEngine;
 
