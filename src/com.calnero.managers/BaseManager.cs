@@ -50,7 +50,7 @@ namespace com.calnero.managers
             return waitingAssetCount > 0;
         }
 
-        protected void ReadCollection<TCollection>(string collectionName, Action<TCollection> onRead) where TCollection : IXMLCollection
+        protected void ReadCollection<TCollection>(string collectionName, Action<TCollection> onRead)
         {
             waitingAssetCount++;
             SingletonComponent<AssetBundleManager>.Instance.LoadCollectionAsyncFromXml<TCollection>(collectionName, collection =>

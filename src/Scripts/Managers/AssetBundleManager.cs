@@ -74,27 +74,53 @@ public class AssetBundleManager : SingletonComponent<AssetBundleManager>
     /// <summary>
     /// Reads the collection Resources/Xml/collectionName.xml into T and hands it to the callback in a later frame.
     /// </summary>
-    public Coroutine LoadCollectionAsyncFromXml<T>(string collectionName, Action<T> callback) where T : IXMLCollection
+    public Coroutine LoadCollectionAsyncFromXml<T>(string collectionName, Action<T> callback)
     {
-        return StartCoroutine(LoadCollection(collectionName, callback));
+        return StartCoroutine(LoadCollection(collectionName, callback, XmlSource));
     }
 
-    private IEnumerator LoadCollection<T>(string collectionName, Action<T> callback) where T : IXMLCollection
+    /// <summary>
+    /// As above, from the given source: a Local collection is read from persistentDataPath/XML/collectionName.xml
+    /// when the device has one, else from the shipped data. Loads are not queued here, so isPrioritized changes nothing.
+    /// </summary>
+    public Coroutine LoadCollectionAsyncFromXml<T>(string collectionName, Action<T> callback, bool isPrioritized, XmlSourceType sourceType)
+    {
+        return StartCoroutine(LoadCollection(collectionName, callback, sourceType));
+    }
+
+    private IEnumerator LoadCollection<T>(string collectionName, Action<T> callback, XmlSourceType sourceType)
     {
         yield return new WaitUntil(IsReady);
-        TextAsset xml = Resources.Load<TextAsset>("Xml/" + collectionName);
+        string text = null;
+        string localFile = Path.Combine(Application.persistentDataPath, "XML", collectionName + ".xml");
+        if (sourceType == XmlSourceType.Local && File.Exists(localFile))
+        {
+            text = File.ReadAllText(localFile);
+        }
+        else
+        {
+            TextAsset xml = Resources.Load<TextAsset>("Xml/" + collectionName);
+            if (xml != null)
+            {
+                text = xml.text;
+            }
+        }
         T collection = default(T);
-        if (xml == null)
+        if (text == null)
         {
             SingletonComponent<LogManager>.Instance.logError("Collection not found: " + collectionName, LogPriority.Critical, "AssetBundleManager", "LoadCollectionAsyncFromXml");
         }
         else
         {
-            using (var reader = new StringReader(xml.text))
+            using (var reader = new StringReader(text))
             {
                 collection = (T)new XmlSerializer(typeof(T)).Deserialize(reader);
             }
-            collection.PostRead();
+            IXMLCollection xmlCollection = collection as IXMLCollection;
+            if (xmlCollection != null)
+            {
+                xmlCollection.PostRead();
+            }
         }
         if (callback != null)
         {
