@@ -13,6 +13,7 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         bool activeSelfValue = true;
         internal Scene sceneValue;
+        bool isAsset;
 
         public GameObject() : this("New Game Object")
         {
@@ -67,7 +68,7 @@ namespace UnityEngine
         {
             get
             {
-                if (isDestroyed)
+                if (isDestroyed || isAsset)
                 {
                     return false;
                 }
@@ -110,6 +111,15 @@ namespace UnityEngine
                     child.gameObject.OnHierarchyActiveChanged(isActive);
                 }
             }
+        }
+
+        // A game object that is an asset (a prefab in a bundle), not in any scene: nothing runs on it until it is instantiated.
+        internal static GameObject CreateAsset(string name)
+        {
+            var asset = new GameObject(name);
+            EngineLoop.Unregister(asset);
+            asset.isAsset = true;
+            return asset;
         }
 
         public T AddComponent<T>() where T : Component

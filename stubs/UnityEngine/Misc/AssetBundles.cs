@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: asset bundles and downloads (no bundle is ever loaded: a bundle is blank and holds no asset).
+// Stand-in for the Unity engine: asset bundles and downloads (no bundle is ever loaded: a bundle is blank, and an asset asked of it is a blank placeholder).
 using System;
 using System.Web;
 
@@ -18,17 +18,28 @@ namespace UnityEngine
 
         public Object LoadAsset(string name)
         {
-            return null;
+            return LoadAsset(name, typeof(GameObject));
         }
 
+        // Art is not shipped: the asset asked for is a blank placeholder of its type.
         public Object LoadAsset(string name, Type type)
         {
-            return null;
+            if (type == typeof(Object) || type == typeof(GameObject))
+            {
+                return GameObject.CreateAsset(name);
+            }
+            if (typeof(Component).IsAssignableFrom(type))
+            {
+                return GameObject.CreateAsset(name).AddComponent(type);
+            }
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
         }
 
         public T LoadAsset<T>(string name) where T : Object
         {
-            return null;
+            return (T)LoadAsset(name, typeof(T));
         }
 
         public void Unload(bool unloadAllLoadedObjects)
