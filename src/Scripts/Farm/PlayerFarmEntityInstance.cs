@@ -15,7 +15,7 @@ public class PlayerFarmEntityInstance
 
         public void saveToXml(string path = "XML/PlayerFarmEntityInstanceCollection")
         {
-            FluxCore.Xml.JsonSupport.Save(path, this, true);
+            JsonSupport.Save(path, this, true);
         }
 
         public static Collection loadFromXml(string path = "XML/PlayerFarmEntityInstanceCollection")

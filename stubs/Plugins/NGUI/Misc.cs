@@ -1,4 +1,4 @@
-// Replaces NGUI (the Unity UI plug-in): UICamera (the event state), UIAnchor and UIFollowTarget.
+// Replaces NGUI (the Unity UI plug-in): UICamera (the event state), UIAnchor, UIFollowTarget and UIRoot.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -247,5 +247,27 @@ public class UIFollowTarget : MonoBehaviour
         transform.position = uiCamera.ViewportToWorldPoint(pos);
         Vector3 local = transform.localPosition;
         transform.localPosition = new Vector3(Mathf.FloorToInt(local.x), Mathf.FloorToInt(local.y), 0f);
+    }
+}
+
+// NGUI's UI root: the top of an interface hierarchy. Every enabled root is listed; nothing is scaled here, so a pixel
+// on screen is one unit of the interface.
+public class UIRoot : MonoBehaviour
+{
+    public static List<UIRoot> list = new List<UIRoot>();
+
+    public float pixelSizeAdjustment
+    {
+        get { return 1f; }
+    }
+
+    void OnEnable()
+    {
+        list.Add(this);
+    }
+
+    void OnDisable()
+    {
+        list.Remove(this);
     }
 }

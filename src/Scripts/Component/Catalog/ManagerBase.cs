@@ -4,10 +4,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
+using SyviTec;
 
 
-public abstract class ManagerBase<T> : SubscriberBase, IManager
-  where T:SubscriberBase, IManager
+public abstract class ManagerBase<T> : TimeRegister, IManager
+  where T:TimeRegister, IManager
 {
   #region Static Fields and Methods
   

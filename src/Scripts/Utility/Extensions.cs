@@ -1,0 +1,228 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// Extension methods the game uses everywhere: creating interface objects from prefabs, moving transforms along one
+/// axis, running something after some seconds or frames, picking from lists and reading strings.
+/// </summary>
+public static class Extensions
+{
+    public static GameObject AddChild(GameObject parent, string prefabPath)
+    {
+        GameObject prefab = Resources.Load<GameObject>(prefabPath);
+        GameObject child = prefab != null ? NGUITools.AddChild(parent, prefab) : NGUITools.AddChild(parent);
+        if (prefab == null)
+        {
+            child.name = prefabPath.Substring(prefabPath.LastIndexOf('/') + 1);
+        }
+        return child;
+    }
+
+    public static GameObject AddChild(UIAnchor.Side side, string prefabPath)
+    {
+        return AddChild(Util.FindAnchor(side).gameObject, prefabPath);
+    }
+
+    public static bool IsUiObject(this GameObject target)
+    {
+        return target.GetComponentInParent<UIRoot>() != null || target.GetComponent<UIRect>() != null;
+    }
+
+    public static void ResetLocalTransform(this GameObject target)
+    {
+        target.transform.localPosition = Vector3.zero;
+        target.transform.localRotation = Quaternion.identity;
+        target.transform.localScale = Vector3.one;
+    }
+
+    public static void SetLayerRecursive(this GameObject target, int layer)
+    {
+        target.layer = layer;
+        foreach (Transform child in target.transform)
+        {
+            child.gameObject.SetLayerRecursive(layer);
+        }
+    }
+
+    public static PlayMakerFSM GetPlayMakerFsm(this GameObject target, string fsmName = null)
+    {
+        foreach (PlayMakerFSM fsm in target.GetComponents<PlayMakerFSM>())
+        {
+            if (fsmName == null || fsm.FsmName == fsmName)
+            {
+                return fsm;
+            }
+        }
+        return null;
+    }
+
+    public static void SetPositionX(this Transform target, float x)
+    {
+        Vector3 position = target.position;
+        position.x = x;
+        target.position = position;
+    }
+
+    public static void SetPositionY(this Transform target, float y)
+    {
+        Vector3 position = target.position;
+        position.y = y;
+        target.position = position;
+    }
+
+    public static void SetPositionZ(this Transform target, float z)
+    {
+        Vector3 position = target.position;
+        position.z = z;
+        target.position = position;
+    }
+
+    public static void SetLocalPositionX(this Transform target, float x)
+    {
+        Vector3 position = target.localPosition;
+        position.x = x;
+        target.localPosition = position;
+    }
+
+    public static void SetLocalPositionY(this Transform target, float y)
+    {
+        Vector3 position = target.localPosition;
+        position.y = y;
+        target.localPosition = position;
+    }
+
+    public static void SetLocalScaleX(this Transform target, float x)
+    {
+        Vector3 scale = target.localScale;
+        scale.x = x;
+        target.localScale = scale;
+    }
+
+    public static void DestroyAllChildren(this Transform target, bool immediate = true)
+    {
+        for (int i = target.childCount - 1; i >= 0; i--)
+        {
+            GameObject child = target.GetChild(i).gameObject;
+            if (immediate)
+            {
+                UnityEngine.Object.DestroyImmediate(child);
+            }
+            else
+            {
+                child.transform.SetParent(null);
+                UnityEngine.Object.Destroy(child);
+            }
+        }
+    }
+
+    public static Coroutine CallAfterNSecond(this MonoBehaviour behaviour, float seconds, Action callback)
+    {
+        return behaviour.StartCoroutine(Util.CallAfterNSeconds(seconds, callback));
+    }
+
+    public static Coroutine CallAfterNFrame(this MonoBehaviour behaviour, int frameCount, Action callback)
+    {
+        return behaviour.StartCoroutine(CallAfterFrames(frameCount, callback));
+    }
+
+    private static IEnumerator CallAfterFrames(int frameCount, Action callback)
+    {
+        yield return new WaitForFrame(frameCount);
+        callback();
+    }
+
+    public static T GetRandomElement<T>(this IList<T> list)
+    {
+        if (list == null || list.Count == 0)
+        {
+            return default(T);
+        }
+        return list[UnityEngine.Random.Range(0, list.Count)];
+    }
+
+    public static void AddIfNotExists<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key, TValue value)
+    {
+        if (!dictionary.ContainsKey(key))
+        {
+            dictionary.Add(key, value);
+        }
+    }
+
+    public static T ToEnum<T>(this string value, T defaultValue) where T : struct
+    {
+        T result;
+        if (!string.IsNullOrEmpty(value) && Enum.TryParse(value.Trim(), true, out result) && Enum.IsDefined(typeof(T), result))
+        {
+            return result;
+        }
+        return defaultValue;
+    }
+
+    /// <summary>The string without any white space in it.</summary>
+    public static string TrimEmptySpaces(this string value)
+    {
+        if (value == null)
+        {
+            return null;
+        }
+        StringBuilder builder = new StringBuilder(value.Length);
+        foreach (char c in value)
+        {
+            if (!char.IsWhiteSpace(c))
+            {
+                builder.Append(c);
+            }
+        }
+        return builder.ToString();
+    }
+
+    /// <summary>The number with its sign: "+5", "-5", "0".</summary>
+    public static string ToSignedString(this int value)
+    {
+        return value > 0 ? "+" + value : value.ToString();
+    }
+
+    public static UITweener[] FilterByGroup(this UITweener[] tweeners, int tweenGroup)
+    {
+        return Array.FindAll(tweeners, tweener => tweener.tweenGroup == tweenGroup);
+    }
+
+    public static void PlayForward(this UITweener[] tweeners)
+    {
+        foreach (UITweener tweener in tweeners)
+        {
+            tweener.PlayForward();
+        }
+    }
+
+    public static void Stop(this UITweener[] tweeners)
+    {
+        foreach (UITweener tweener in tweeners)
+        {
+            tweener.enabled = false;
+        }
+    }
+
+    public static void EnableButton(this UIButton button, bool isEnabled)
+    {
+        button.isEnabled = isEnabled;
+    }
+
+    /// <summary>Runs the button's click handlers as a click would, whether or not it can be clicked now.</summary>
+    public static void ForceOnClick(this UIButton button)
+    {
+        UIButton previous = UIButton.current;
+        UIButton.current = button;
+        try
+        {
+            EventDelegate.Execute(button.onClick);
+        }
+        finally
+        {
+            UIButton.current = previous;
+        }
+    }
+}
