@@ -1,8 +1,6 @@
 using FluxCore;
 using FluxCore.Adaptors;
 using FluxCore.DataGenerator;
-using FluxCore.DatabaseModel;
-using FluxCore.TransactionModel;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whose animation an action plays: the player's character or the friend's.
+/// </summary>
+public enum AnimationType
+{
+    MainCharacter,
+    FriendCharacter
+}

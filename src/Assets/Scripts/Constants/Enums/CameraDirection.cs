@@ -1,0 +1,10 @@
+/// <summary>
+/// Direction the camera is scrolling to.
+/// </summary>
+public enum CameraDirection
+{
+    None,
+    Left,
+    Center,
+    Right
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// State of a placed decoration item in the room.
+/// </summary>
+public enum DecorationItemState
+{
+    Normal,
+    DragMode,
+    PlayingAnimation,
+    DiscardInteraction
+}

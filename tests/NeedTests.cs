@@ -1,0 +1,48 @@
+using FluxCore;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class NeedTests
+{
+    public NeedTests()
+    {
+        EngineLoop.Reset();
+    }
+
+    private static NeedCollection LoadNeeds()
+    {
+        AssetBundleManager.Instance.SetSourceTypes(ServerSourceAddress.Rel, XmlSourceType.Bundle, "");
+        NeedCollection needs = null;
+        AssetBundleManager.Instance.LoadCollectionAsyncFromXml<NeedCollection>("Needs", loaded => needs = loaded);
+        EngineLoop.RunUntil(() => needs != null, 5);
+        return needs;
+    }
+
+    [Fact]
+    public void NeedsLoadFromTheShippedXmlWithTheNamesTheNeedManagerKeeps()
+    {
+        NeedCollection needs = LoadNeeds();
+
+        Assert.Equal(new[] { "Hunger", "Fun", "Rest", "Hygiene", "Social" }, needs.NeedList.Select(n => n.Name).ToArray());
+        Assert.True(needs.NeedList.TrueForAll(n => n.Id > 0 && n.StartValue <= n.Capacity && n.ChangeFrequencyInSeconds > 0));
+        Assert.Equal(100, needs.GetCurrentMaxNeedCapacity());
+    }
+
+    [Fact]
+    public void StateLimitsComeSortedWithTheirIndex()
+    {
+        NeedCollection needs = LoadNeeds();
+
+        var limits = needs.GetCurrentNeedCapacity().SortedStateLimitWithIndexList;
+
+        Assert.Equal(new[] { 20, 60 }, limits.Select(l => l.stateLimit).ToArray());
+        Assert.Equal(new[] { 0, 1 }, limits.Select(l => l.index).ToArray());
+    }
+
+    [Fact]
+    public void MaxCapacityOfNoNeedsIsZero()
+    {
+        Assert.Equal(0, new NeedCollection().GetCurrentMaxNeedCapacity());
+    }
+}
