@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using FluxServer;
 using UnityEngine;
 
@@ -77,6 +78,77 @@ namespace FluxCore
         {
             FluxServerResult result = server.SetTmpDocument(appuid, sessionId, key, json, lifetimeSeconds);
             Answer(result, () => onSent(true), error => onSent(false));
+        }
+
+        // The player's friends, by player id.
+        public void GetFriends(Action<List<string>> onLoaded, Action<string> onError)
+        {
+            List<string> friendIds;
+            FluxServerResult result = server.GetFriends(appuid, sessionId, out friendIds);
+            Answer(result, () => onLoaded(friendIds), onError);
+        }
+
+        public void AddFriend(string friendPlayerId, Action<bool> onDone)
+        {
+            FluxServerResult result = server.AddFriend(appuid, sessionId, friendPlayerId);
+            Answer(result, () => onDone(true), error => onDone(false));
+        }
+
+        public void RemoveFriend(string friendPlayerId, Action<bool> onDone)
+        {
+            FluxServerResult result = server.RemoveFriend(appuid, sessionId, friendPlayerId);
+            Answer(result, () => onDone(true), error => onDone(false));
+        }
+
+        public void SendMessage(FluxServerMessage message, Action<bool> onSent)
+        {
+            FluxServerResult result = server.SendMessage(appuid, sessionId, message);
+            Answer(result, () => onSent(true), error => onSent(false));
+        }
+
+        // Every message the player sent or received, oldest first.
+        public void GetMessages(Action<List<FluxServerMessage>> onLoaded, Action<string> onError)
+        {
+            List<FluxServerMessage> messages;
+            FluxServerResult result = server.GetMessages(appuid, sessionId, out messages);
+            Answer(result, () => onLoaded(messages), onError);
+        }
+
+        public void SetMessageState(string messageId, string state, Action<bool> onDone)
+        {
+            FluxServerResult result = server.SetMessageState(appuid, sessionId, messageId, state);
+            Answer(result, () => onDone(true), error => onDone(false));
+        }
+
+        public void JoinCommunity(int communityId, Action<List<string>> onJoined, Action<string> onError)
+        {
+            List<string> memberIds;
+            FluxServerResult result = server.JoinCommunity(appuid, sessionId, communityId, out memberIds);
+            Answer(result, () => onJoined(memberIds), onError);
+        }
+
+        // Other players' documents: for each player known to the server, the documents asked for that it has.
+        public void GetMembersDocuments(List<string> playerIds, List<string> keys, Action<Dictionary<string, Dictionary<string, string>>> onLoaded)
+        {
+            var members = new Dictionary<string, Dictionary<string, string>>();
+            foreach (string playerId in playerIds)
+            {
+                if (!server.HasPlayer(playerId) || members.ContainsKey(playerId))
+                {
+                    continue;
+                }
+                var documents = new Dictionary<string, string>();
+                foreach (string key in keys)
+                {
+                    string json;
+                    if (server.ReadDocument(playerId, key, out json) == FluxServerResult.Ok)
+                    {
+                        documents[key] = json;
+                    }
+                }
+                members[playerId] = documents;
+            }
+            Answer(FluxServerResult.Ok, () => onLoaded(members), null);
         }
 
         private void Answer(FluxServerResult result, Action onSuccess, Action<string> onError)

@@ -76,6 +76,17 @@ namespace UnityEngine
             get { return false; }
         }
 
+        // No network here: every download ends at once, failed, with no texture.
+        public string error
+        {
+            get { return "no network in the engine stand-in: " + url; }
+        }
+
+        public Texture2D texture
+        {
+            get { return null; }
+        }
+
         // Like Unity: spaces become '+', other reserved characters %xx in lower case.
         public static string EscapeURL(string s)
         {

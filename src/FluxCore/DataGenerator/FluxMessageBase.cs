@@ -1,0 +1,10 @@
+namespace FluxCore.DataGenerator
+{
+    /// <summary>
+    /// What a message says.
+    /// </summary>
+    public class FluxMessageBase
+    {
+        public string MessageContext;
+    }
+}
