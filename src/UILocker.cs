@@ -1,5 +1,5 @@
 using System.Collections.Generic; using UnityEngine;
-using AppFluxInterface; using AppDependencyManagement; using FluxCore;
+using FluxCore;
 
 public class UILocker : MonoBehaviour
 {

@@ -5,6 +5,9 @@ namespace UnityEngine
 {
     public static class Debug
     {
+        // A player built as a development build; the player and tests set it.
+        public static bool isDebugBuild { get; set; }
+
         static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
