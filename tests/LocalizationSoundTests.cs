@@ -62,6 +62,24 @@ public class LocalizationTests
     }
 
     [Fact]
+    public void LocalizedLabelShowsItsKeyInTheActiveLanguageWithItsReplacements()
+    {
+        LocalizationManager manager = StartManager();
+        var labelObject = new GameObject("label");
+        UILabel label = labelObject.AddComponent<UILabel>();
+        label.text = "ui.popup.decorationstoragefull.title";
+        LocalizedLabelUI localized = labelObject.AddComponent<LocalizedLabelUI>();
+        EngineLoop.RunFrame();
+        Assert.Equal("[FFFFFF]Storage Full", label.text);
+
+        manager.ChangeLanguage("tr");
+        Assert.True(EngineLoop.RunUntil(() => label.text == "[FFFFFF]Depo Dolu", 20));
+
+        localized.SetLocalizationTextKey("ui.loading.default.progress", "Amount", "40");
+        Assert.Equal("[FFFFFF]Yükleniyor... %40", label.text);
+    }
+
+    [Fact]
     public void MissingKeyComesBackAsItselfAndReplacementValuesAreTranslated()
     {
         LocalizationManager manager = StartManager();
