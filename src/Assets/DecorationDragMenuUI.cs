@@ -1,5 +1,4 @@
 using System.Collections;
-using SyviTec.Managers;
 using UnityEngine;
 /// <summary>
 /// This Class is used to manage drag warning progress animation.

@@ -1,4 +1,3 @@
-using FluxCore.Social;
 using UnityEngine;
 
 public class InboxButtonContainer : SubscriberBase, ISubscriber

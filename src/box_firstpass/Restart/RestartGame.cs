@@ -1,5 +1,4 @@
 using FluxCore;
-using FluxCore.DataGenerator;
 using System;
 using System.Linq;
 using UnityEngine;

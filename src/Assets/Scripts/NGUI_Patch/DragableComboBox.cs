@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SyviTec;
 using UnityEngine;
 
 public class DragableComboBox : MonoBehaviour {

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using SyviTec;
 
 public class IntPair 
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using FluxCore;
-using com.calnero.sounds;
 
 public class RepairPopUp : PopUpBase
 {

@@ -1,5 +1,4 @@
 using FluxCore;
-using FluxCore.Social;
 using UnityEngine;
 
 public class FriendFBConnectUI : BaseUI

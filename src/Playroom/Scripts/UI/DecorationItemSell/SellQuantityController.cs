@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using FluxCore;
-using com.calnero.sounds;
 using com.calnero.xml;
 
 public class SellQuantityController : MonoBehaviour {

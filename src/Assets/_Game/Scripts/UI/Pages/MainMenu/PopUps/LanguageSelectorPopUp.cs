@@ -1,4 +1,3 @@
-using com.calnero.localization;
 using UnityEngine;
 
 public class LanguageSelectorPopUp : PopUpBase

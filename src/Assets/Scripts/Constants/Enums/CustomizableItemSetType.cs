@@ -1,0 +1,7 @@
+/// <summary>
+/// The kind of a set of customizable items worn together.
+/// </summary>
+public enum CustomizableItemSetType
+{
+    Costume
+}
