@@ -1,3 +1,4 @@
+using FluxCore.Social;
 using UnityEngine;
 
 public class InboxButtonContainer : SubscriberBase, ISubscriber

@@ -1,4 +1,5 @@
 using FluxCore;
+using FluxCore.DataGenerator;
 using System;
 using System.Linq;
 using UnityEngine;

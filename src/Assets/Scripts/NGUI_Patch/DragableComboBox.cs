@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SyviTec;
 using UnityEngine;
 
 public class DragableComboBox : MonoBehaviour {

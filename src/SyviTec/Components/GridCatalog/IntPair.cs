@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using SyviTec;
 
 public class IntPair 
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using FluxCore;
+using com.calnero.sounds;
 using com.calnero.xml;
 
 public class SellQuantityController : MonoBehaviour {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FluxCore.DataGenerator;
 
 public class ServerCheat : CheatWithTarget<string>
 {
