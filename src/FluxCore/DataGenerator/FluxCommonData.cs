@@ -14,6 +14,8 @@ public class FluxCommonData
     public int Diamond;
     public int StylePoint;
     public int DecorationValue;
+    // The player's energy (-1: never set, a new player starts full).
+    public int Energy = -1;
     public List<int> BestSkills = new List<int>();
     public Dictionary<string, FluxUnlockedRoomInfoData> UnlockedRooms = new Dictionary<string, FluxUnlockedRoomInfoData>();
     // Seconds since 1970 of the last save (0: never saved).
