@@ -1,5 +1,10 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using com.calnero.managers.rewardManager;
+
 /// <summary>
-/// A level of a relation type: reached once the points of its type come to Target.
+/// A level of a relation type: reached once the points of its type come to Target. Reaching it pays
+/// LevelUpRewards; a friend at this level gives DailyVisitRewards on the day's first visit.
 /// </summary>
 public class RelationLevel
 {
@@ -9,4 +14,10 @@ public class RelationLevel
     public int Target;
     // Localization key of the level's title.
     public string Title;
+
+    [XmlArray("LevelUpRewards"), XmlArrayItem("Reward")]
+    public List<RewardData> LevelUpRewards = new List<RewardData>();
+
+    [XmlArray("DailyVisitRewards"), XmlArrayItem("Reward")]
+    public List<RewardData> DailyVisitRewards = new List<RewardData>();
 }

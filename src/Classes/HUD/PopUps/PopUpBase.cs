@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using FluxCore;
-using MiniGames.UI.Effect;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.calnero.unityExtension;
 
 
 /// <summary>
