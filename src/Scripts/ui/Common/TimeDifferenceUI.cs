@@ -1,4 +1,5 @@
 using System;
+using com.calnero.localization;
 using UnityEngine;
 
 /// <summary>
@@ -10,6 +11,7 @@ using UnityEngine;
 public class TimeDifferenceUI : MonoBehaviour
 {
     private const string TimeToken = "[[Time]]";
+    private const string AmountToken = "[[Amount]]";
 
     private UILabel _label;
     private Action _onComplete;
@@ -58,7 +60,8 @@ public class TimeDifferenceUI : MonoBehaviour
     }
 
     /// <summary>
-    /// A text holding [[Time]] where the time goes; without it the label shows the time alone.
+    /// The localization key of the text around the time: [[Time]] (or [[Amount]]) in it is replaced by the time.
+    /// Without one the label shows the time alone.
     /// </summary>
     public void SetDisplayFormat(string displayFormat)
     {
@@ -127,9 +130,15 @@ public class TimeDifferenceUI : MonoBehaviour
     private void Refresh()
     {
         string time = Format(TimeSpan.FromSeconds(Math.Ceiling(SecondsLeft)));
-        Label.text = string.IsNullOrEmpty(_displayFormat) || !_displayFormat.Contains(TimeToken)
-            ? time
-            : _displayFormat.Replace(TimeToken, time);
+        if (string.IsNullOrEmpty(_displayFormat))
+        {
+            Label.text = time;
+            return;
+        }
+        string format = LocalizationManager.IsManagerActive() ? LocalizationManager.Instance.GetLocalizedString(_displayFormat) : _displayFormat;
+        Label.text = format.Contains(TimeToken) || format.Contains(AmountToken)
+            ? format.Replace(TimeToken, time).Replace(AmountToken, time)
+            : time;
     }
 
     public static string Format(TimeSpan span)
