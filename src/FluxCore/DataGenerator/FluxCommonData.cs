@@ -15,6 +15,8 @@ public class FluxCommonData
     public int StylePoint;
     public int DecorationValue;
     public List<int> BestSkills = new List<int>();
+    // Paid store purchases (FluxPaymentManager).
+    public int TotalPayment;
     public Dictionary<string, FluxUnlockedRoomInfoData> UnlockedRooms = new Dictionary<string, FluxUnlockedRoomInfoData>();
     // Seconds since 1970 of the last save (0: never saved).
     public double LastUpdateTime;
