@@ -17,6 +17,8 @@ public class FluxCommonData
     // The player's energy (-1: never set, a new player starts full).
     public int Energy = -1;
     public List<int> BestSkills = new List<int>();
+    // Paid store purchases (FluxPaymentManager).
+    public int TotalPayment;
     public Dictionary<string, FluxUnlockedRoomInfoData> UnlockedRooms = new Dictionary<string, FluxUnlockedRoomInfoData>();
     // Seconds since 1970 of the last save (0: never saved).
     public double LastUpdateTime;
