@@ -1,4 +1,5 @@
 using UnityEngine;
+using com.calnero.unityExtension;
 
 
 /// <summary>

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GameEvents;
 using UnityEngine;
 
 public class MenuLockerUI : BaseUI, IMenuLockSubscriber
