@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace FluxCore.DataGenerator
 {
     /// <summary>
-    /// A quest of the player: its type, state and tasks.
+    /// A quest of the player (or a serial quest, or an achievement, by QuestType): its state, when its timer started
+    /// (serial quests, Unix seconds) and its tasks.
     /// </summary>
     public class FluxQuestItemData
     {
@@ -12,6 +13,7 @@ namespace FluxCore.DataGenerator
         // The quest type as versions before 0.8.0 kept it.
         public int TypeObsolete;
         public int QuestState;
+        public long StartTime;
         public List<FluxTaskItemData> Tasks = new List<FluxTaskItemData>();
     }
 }

@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using FluxCore;
 using FluxCore.Social;
+using com.calnero.tracer;
 
 public class FriendListener : SubscriberBase , IFriendSubscriber {
 	IEnumerator Start()

@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using FluxCore;
 using FluxCore.Gamification;
 using com.calnero.xml;
+using com.calnero.tracer;
 
 /// <summary>
 /// Represents the actual information of an activity modelled from

@@ -6,6 +6,7 @@ using FluxCore;
 using FluxCore.Game;
 using UnityEngine;
 using com.calnero.managers;
+using com.calnero.tracer;
 
 
 public class IdleRequestManager : BaseManager<IdleRequestManager>, ITracerMember

@@ -15,6 +15,7 @@ using FluxCore.DataGenerator;
 using FluxCore.Social;
 using OneSky;
 using Object = UnityEngine.Object;
+using com.calnero.tracer;
 
 public class InitializeManagers : MonoBehaviour, IManager
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using LorneNix.AndroidExtensions;
 using FluxCore;
+using com.calnero.tracer;
 
 public class SpinPopUp : PopUpBase
 {

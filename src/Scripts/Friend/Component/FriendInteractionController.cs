@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using FluxCore;
 
 using UnityEngine;
+using com.calnero.tracer;
 public class FriendInteractionController : MonoBehaviour, ICharacterInputHandler
 {
 	#region Members

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using com.calnero.tracer;
 
 public class TiledItemUI : BaseUI
 {

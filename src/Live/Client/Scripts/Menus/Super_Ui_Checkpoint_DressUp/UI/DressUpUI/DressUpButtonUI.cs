@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using FluxCore;
 using UnityEngine;
+using com.calnero.tracer;
 
 public class DressUpButtonUI : MenuItemBaseUI, ICustomizableItemSubscriber, ILevelSubscriber, ISubscriber
 {
