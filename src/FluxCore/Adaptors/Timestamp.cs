@@ -17,6 +17,7 @@ namespace FluxCore.Adaptors
         private static DateTime anchorUtc;
         private static float anchorRealtime;
         private static DateTime lastUtc;
+        private static float lastRealtime;
 
         public static DateTime GetServerDateTime()
         {
@@ -26,10 +27,11 @@ namespace FluxCore.Adaptors
         public static DateTime GetServerUtcDateTime()
         {
             float realtime = Time.realtimeSinceStartup;
-            if (!isAnchored || realtime < anchorRealtime)
+            if (!isAnchored || realtime < lastRealtime)
             {
                 Anchor();
             }
+            lastRealtime = realtime;
             DateTime now = anchorUtc.AddSeconds(realtime - anchorRealtime);
             if (now < lastUtc)
             {
