@@ -225,4 +225,33 @@ public static class Extensions
             UIButton.current = previous;
         }
     }
+
+    public static TransformData CloneTransform(this Transform target)
+    {
+        return new TransformData
+        {
+            parent = target.parent,
+            position = target.position,
+            rotation = target.rotation,
+            localScale = target.localScale
+        };
+    }
+
+    public static void SetTransformData(this Transform target, TransformData data)
+    {
+        target.SetParent(data.parent);
+        target.position = data.position;
+        target.rotation = data.rotation;
+        target.localScale = data.localScale;
+    }
+
+    /// <summary>Puts the panel at the given depth, and the panels under it with it, keeping their order.</summary>
+    public static void SetPanelDepth(this UIPanel panel, int depth)
+    {
+        int change = depth - panel.depth;
+        foreach (UIPanel childPanel in panel.GetComponentsInChildren<UIPanel>(true))
+        {
+            childPanel.depth += change;
+        }
+    }
 }

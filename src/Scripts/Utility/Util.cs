@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using FluxCore;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -97,6 +98,33 @@ public static class Util
         foreach (UICamera uiCamera in Object.FindObjectsOfType<UICamera>())
         {
             uiCamera.enabled = isEnabled;
+        }
+    }
+
+    /// <summary>
+    /// Turns the touch colliders of the UI on or off: those under the given objects, or under every UI root when
+    /// none are given. The colliders under the exceptions are left able to be touched.
+    /// </summary>
+    public static void ChangeNguiActiveState(bool isActive = true, GameObject[] targets = null, params GameObject[] exceptions)
+    {
+        IEnumerable<GameObject> roots = targets ?? Object.FindObjectsOfType<UIRoot>().Select(root => root.gameObject);
+        foreach (GameObject root in roots.Where(root => root != null))
+        {
+            foreach (Collider collider in root.GetComponentsInChildren<Collider>(true))
+            {
+                collider.enabled = isActive;
+            }
+        }
+        if (exceptions == null)
+        {
+            return;
+        }
+        foreach (GameObject exception in exceptions.Where(exception => exception != null))
+        {
+            foreach (Collider collider in exception.GetComponentsInChildren<Collider>(true))
+            {
+                collider.enabled = true;
+            }
         }
     }
 
