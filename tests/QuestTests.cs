@@ -31,7 +31,7 @@ public class QuestTests
         }
         TaskTypeService.Instance.enabled = true;
         TraceService.Instance.enabled = true;
-        QuestManager.Instance.requirementController = new com.calnero.requirements.RequirementController();
+        QuestManager.Instance.requirementController = new RequirementController();
         AchievementManager.Instance.requirementController = QuestManager.Instance.requirementController;
         Assert.True(EngineLoop.RunUntil(() => QuestManager.Instance.IsReady() && AchievementManager.Instance.IsReady(), 100));
     }
