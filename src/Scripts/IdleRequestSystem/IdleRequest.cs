@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using FluxCore;
-using FluxCore.Gamification;
 using com.calnero.xml;
+using com.calnero.tracer;
 
 /// <summary>
 /// Represents the actual information of an activity modelled from

@@ -3,9 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;
-using FluxCore.Game;
 using UnityEngine;
 using com.calnero.managers;
+using com.calnero.tracer;
 
 
 public class IdleRequestManager : BaseManager<IdleRequestManager>, ITracerMember

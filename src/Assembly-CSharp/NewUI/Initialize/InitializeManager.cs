@@ -6,6 +6,7 @@ using com.calnero.managers;
 using FluxCore;
 using FluxCore.DataGenerator;
 using Object = UnityEngine.Object;
+using com.calnero.tracer;
 
 public class InitializeManagers : MonoBehaviour, IManager
 {

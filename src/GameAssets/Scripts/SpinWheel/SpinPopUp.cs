@@ -1,5 +1,6 @@
 using UnityEngine;
 using FluxCore;
+using com.calnero.tracer;
 
 public class SpinPopUp : PopUpBase
 {

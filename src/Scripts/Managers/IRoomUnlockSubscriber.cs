@@ -1,0 +1,7 @@
+/// <summary>
+/// Told by the HouseManager when a room of the house is unlocked.
+/// </summary>
+public interface IRoomUnlockSubscriber : IRoomSubscriber
+{
+    void OnRoomUnlocked(RoomInfo roomInfo);
+}
