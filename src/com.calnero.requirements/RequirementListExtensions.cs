@@ -14,6 +14,14 @@ public static class RequirementListExtensions
         return controller.CheckRequirements(requirements);
     }
 
+    /// <summary>
+    /// The requirements of the list the player does not meet yet: an empty list when all are met.
+    /// </summary>
+    public static List<Requirement> CheckRequirementList(this List<Requirement> requirements)
+    {
+        return controller.GetUnmetRequirements(requirements);
+    }
+
     public static bool ConsumeRequirementList(this List<Requirement> requirements)
     {
         return controller.ConsumeRequirementList(requirements);

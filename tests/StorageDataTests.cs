@@ -1,0 +1,54 @@
+using System.Linq;
+using com.calnero.requirements;
+using FluxCore;
+using UnityEngine;
+using Xunit;
+
+public class StorageDataTests
+{
+    public StorageDataTests()
+    {
+        EngineLoop.Reset();
+        SingletonComponent<AssetBundleManager>.Instance.SetSourceTypes(ServerSourceAddress.Local, XmlSourceType.Local, null);
+    }
+
+    private static T Load<T>(string name)
+    {
+        T loaded = default(T);
+        bool done = false;
+        SingletonComponent<AssetBundleManager>.Instance.LoadCollectionAsyncFromXml<T>(name, c => { loaded = c; done = true; }, false, XmlSourceType.Local);
+        EngineLoop.RunUntil(() => done, 20);
+        Assert.True(done);
+        return loaded;
+    }
+
+    [Fact]
+    public void TiledItemsLoadFromTheShippedXmlSortedByRequiredLevelAndFoundById()
+    {
+        TiledItemCollection tiles = Load<TiledItemCollection>("TiledItems");
+
+        Assert.Equal(new[] { 5001, 5003, 5002 }, tiles.TiledItemList.Select(t => t.ItemInfo.Id).ToArray());
+        TiledItem floor = tiles.GetTiledItemById(5003);
+        Assert.Equal(TiledItemType.FloorTile, floor.Type);
+        Assert.Equal(GeneralItemType.TiledItem, floor.ItemInfo.Type);
+        Assert.Equal(2, floor.ItemInfo.GetRequiredLevel());
+        Assert.Equal(60, floor.ItemInfo.Price.Amount);
+        Assert.Equal(TiledItemType.WallPaper, tiles.GetTiledItemById(5001).Type);
+        Assert.Null(tiles.GetTiledItemById(4001));
+    }
+
+    [Fact]
+    public void DecorationStorageGrowsByLevelAndOnlyTheFirstLevelIsFreeOfRequirements()
+    {
+        StorageCapacityCollection capacities = Load<StorageCapacityCollection>("StorageCapacities");
+
+        StorageCapacity decoration = capacities.StorageCapacityList.Single(s => s.Type == StorageType.Decoration && s.SubType == 0);
+        Assert.Equal(new[] { 10, 15, 25 }, new[] { 1, 2, 3 }.Select(decoration.GetStorageCapacity).ToArray());
+        Assert.Equal(0, decoration.GetStorageCapacity(4));
+
+        Assert.Empty(decoration.StorageLevelList[0].Requirements.CheckRequirementList());
+        Requirement missing = decoration.StorageLevelList[2].Requirements.CheckRequirementList().Single();
+        Assert.Equal(RequirementType.Level, missing.Type);
+        Assert.Equal(5, missing.Value);
+    }
+}
