@@ -51,4 +51,22 @@ public class StorageDataTests
         Assert.Equal(RequirementType.Level, missing.Type);
         Assert.Equal(5, missing.Value);
     }
+
+    [Fact]
+    public void LevelsLoadWithRisingExperienceAndAFullLevelRewardForEachLevelAfterTheFirst()
+    {
+        LevelInfoCollection levels = Load<LevelInfoCollection>("Levels");
+
+        int[] experience = levels.LevelInfoList.Select(l => l.Experience).ToArray();
+        Assert.Equal(0, levels.GetLevelDetails(1).Experience);
+        Assert.Equal(experience.OrderBy(e => e).Distinct().ToArray(), experience);
+        Assert.All(levels.LevelInfoList.Where(l => l.Id > 1), l =>
+        {
+            LevelReward full = l.LevelRewardList.Find(r => r.Percentage == 100);
+            Assert.NotNull(full);
+            Assert.Contains(full.Rewards, r => r.Type == (int)RewardType.Coin && r.Value > 0);
+        });
+        Assert.NotNull(levels.GetLevelDetails(1).LevelRewardList.Find(r => r.Percentage == 50));
+        Assert.Null(levels.GetLevelDetails(99));
+    }
 }
