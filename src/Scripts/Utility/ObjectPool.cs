@@ -116,4 +116,31 @@ public static class ObjectPool
         spawned.transform.SetParent(PoolRoot, false);
         list.Add(spawned);
     }
+
+    /// <summary>Pools the game object of a component prefab (an atlas template, a widget).</summary>
+    public static void CreatePool<T>(T prefab, int initialPoolSize) where T : Component
+    {
+        if (prefab != null)
+        {
+            CreatePool(prefab.gameObject, initialPoolSize);
+        }
+    }
+
+    public static T Spawn<T>(T prefab) where T : Component
+    {
+        if (prefab == null)
+        {
+            return null;
+        }
+        GameObject spawned = Spawn(prefab.gameObject, null);
+        return spawned.GetComponent<T>();
+    }
+
+    public static void Recycle<T>(T spawned) where T : Component
+    {
+        if (spawned != null)
+        {
+            Recycle(spawned.gameObject);
+        }
+    }
 }
