@@ -258,7 +258,7 @@ public sealed class TouchManager : ManagerBase<TouchManager> {
 			}
 
 			if ((receiverType == TouchReceiverType.Character && pair.Value.CompareTag("Player")) ||
-				(receiverType == TouchReceiverType.Decoration && pair.Value.CompareTag("Decoration"))) {
+				(receiverType == TouchReceiverType.Decorations && pair.Value.CompareTag("Decoration"))) {
 				EnableReceiver(pair.Value, enable);
 			}
 		}
