@@ -1,6 +1,5 @@
 using System;
 using FluxCore;
-using SimpleJSON;
 using Newtonsoft.Json;
 
 public class MaterialInfo

@@ -3,7 +3,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using FluxCore;
-using SimpleJSON;
 using Newtonsoft.Json;
 
 [XmlRoot("MaterialInfoCollection")]
