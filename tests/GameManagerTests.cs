@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using FluxCore;
@@ -91,5 +92,47 @@ public class GameManagerTests
 
         Assert.Equal(0, manager.GetSkillItemCooldownResetCost(0));
         Assert.Equal(2, manager.GetSkillItemCooldownResetCost(61));
+    }
+
+    [Fact]
+    public void TheStartSceneWaitsForEveryManagerAndIsTheOneChosenWhenTheyAreReady()
+    {
+        // stands where the first commit's InitializeManagers does: a manager that picks the first-time scene once ready
+        var initializer = new GameObject("initializer").AddComponent<StartSceneChooser>();
+        GameManager manager = ManagerBase<GameManager>.Instance;
+        Assert.True(EngineLoop.RunUntil(manager.IsReady, 200));
+        EngineLoop.RunFrames(5);
+        Assert.NotEqual("StyleShop_FirstTime", SceneManager.GetActiveScene().name);
+        Assert.NotEqual("3DRoom", SceneManager.GetActiveScene().name);
+
+        initializer.ready = true;
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("StyleShop_FirstTime"), 5));
+        Assert.Equal("StyleShop_FirstTime", manager.GetCurrentSceneHistory().SceneName);
+        Assert.True(initializer == null);
+    }
+
+    private class StartSceneChooser : MonoBehaviour, IManager
+    {
+        public bool ready;
+
+        private void Awake()
+        {
+            tag = "Manager";
+        }
+
+        private IEnumerator Start()
+        {
+            yield return new WaitUntil(() => ready);
+            ManagerBase<GameManager>.Instance.startSceneName = "StyleShop_FirstTime";
+        }
+
+        public bool IsReady()
+        {
+            return ready;
+        }
+
+        public void Save()
+        {
+        }
     }
 }

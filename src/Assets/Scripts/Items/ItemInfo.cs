@@ -22,6 +22,10 @@ public class ItemInfo
     public GeneralItemType Type;
     public Currency Price = new Currency();
     public SpritePath Thumbnail = new SpritePath();
+    /// <summary>
+    /// The mesh and materials the item is drawn with.
+    /// </summary>
+    public ModelInfo ModelInfo = new ModelInfo();
     public bool ShowInMenu = true;
     /// <summary>
     /// How many of the item the player may own; 0 is no limit.
