@@ -74,4 +74,26 @@ public class CharacterDataTests
         Assert.Null(model.GetMaterialInfo(0));
         Assert.False(model.IsGrayScale());
     }
+
+    [Fact]
+    public void APreparedMaterialCarriesTheShaderParametersOfItsMaterialInfo()
+    {
+        GameManager manager = StartGame();
+        MaterialInfo skin = manager.materialInfoCollection.GetMaterialInfo("mat_evlevo_bodypart_skin");
+        var material = new Material(Shader.Find(MaterialUtil.SHADER_UNLIT_TEXTURE));
+
+        material.PrepareMaterial(skin);
+        Assert.Equal(MaterialUtil.SHADER_UNLIT_COLORED, material.shader.name);
+        Assert.Equal(224 / 255f, material.GetColor("_Color").g, 4);
+        Assert.Equal(1f, material.GetFloat("_Saturation"), 4);
+
+        // a tiled wall (as the first commit's background generator sets it) takes its tiling from x and y
+        var wall = new MaterialInfo { ShaderInfo = new ShaderInfo(ShaderType.UnlitTiled, new string[0]) };
+        wall.ShaderInfo.AddParameter("x", "3");
+        wall.ShaderInfo.AddParameter("y", "2");
+        var wallMaterial = new Material(Shader.Find(MaterialUtil.SHADER_UNLIT_TEXTURE));
+        wallMaterial.PrepareMaterial(wall, true);
+        Assert.Equal(new Vector2(3, 2), wallMaterial.mainTextureScale);
+        Assert.Equal(MaterialUtil.SHADER_UNLIT_TEXTURE, wallMaterial.shader.name);
+    }
 }

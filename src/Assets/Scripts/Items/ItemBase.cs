@@ -15,6 +15,16 @@ public abstract class ItemBase
 
     private static readonly RequirementController requirementController = new RequirementController();
 
+    public bool IsMultiColorItem()
+    {
+        return ItemInfo != null && ItemInfo.MultiColorDetails.Count > 0;
+    }
+
+    public MultiColorDetail GetMultiColorDetail(ColorType colorType)
+    {
+        return ItemInfo != null ? ItemInfo.GetMultiColorDetail(colorType) : null;
+    }
+
     public List<Filter> GetFilterList(FilterType type)
     {
         return Filters.FindAll(f => f.Type == type);

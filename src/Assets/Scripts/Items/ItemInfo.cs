@@ -26,6 +26,11 @@ public class ItemInfo
     /// The mesh and materials the item is drawn with.
     /// </summary>
     public ModelInfo ModelInfo = new ModelInfo();
+    /// <summary>
+    /// The colours a multi-colour item can be worn in; empty for an item of one colour.
+    /// </summary>
+    [XmlArray("MultiColorDetails"), XmlArrayItem("MultiColorDetail")]
+    public List<MultiColorDetail> MultiColorDetails = new List<MultiColorDetail>();
     public bool ShowInMenu = true;
     /// <summary>
     /// How many of the item the player may own; 0 is no limit.
@@ -59,6 +64,14 @@ public class ItemInfo
     public int GetStackLimit()
     {
         return StackLimit;
+    }
+
+    /// <summary>
+    /// The item's colour of that type, or null when the item has no such colour.
+    /// </summary>
+    public MultiColorDetail GetMultiColorDetail(ColorType colorType)
+    {
+        return MultiColorDetails.Find(detail => detail.Type == colorType);
     }
 
     /// <summary>
