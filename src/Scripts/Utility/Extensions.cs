@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -253,5 +254,58 @@ public static class Extensions
         {
             childPanel.depth += change;
         }
+    }
+
+    /// <summary>Turns on or off every component of the given kind (renderers, colliders, behaviours) on the object.</summary>
+    public static void ActivateComponent(this GameObject target, Type componentType, bool activate)
+    {
+        foreach (Component component in target.GetComponents(componentType))
+        {
+            if (component is Behaviour)
+            {
+                ((Behaviour)component).enabled = activate;
+            }
+            else if (component is Renderer)
+            {
+                ((Renderer)component).enabled = activate;
+            }
+            else if (component is Collider)
+            {
+                ((Collider)component).enabled = activate;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Copies onto the component the public settings its own type declares (for a SkinnedMeshRenderer: its mesh,
+    /// bones and off-screen update) from another component of the same type.
+    /// </summary>
+    public static T GetCopyOf<T>(this T target, T source) where T : Component
+    {
+        Type type = target.GetType();
+        if (source == null || type != source.GetType())
+        {
+            return null;
+        }
+
+        const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly;
+        foreach (PropertyInfo property in type.GetProperties(flags))
+        {
+            if (property.CanRead && property.CanWrite && property.GetIndexParameters().Length == 0)
+            {
+                property.SetValue(target, property.GetValue(source, null), null);
+            }
+        }
+        foreach (FieldInfo field in type.GetFields(flags))
+        {
+            field.SetValue(target, field.GetValue(source));
+        }
+        return target;
+    }
+
+    /// <summary>The wardrobe item as its concrete kind (BodyPart, Dress, CustomizableItemSet), or null if it is another kind.</summary>
+    public static T ConvertItem<T>(this CustomizableItem item) where T : CustomizableItem
+    {
+        return item as T;
     }
 }
