@@ -1,0 +1,58 @@
+using Pathfinding;
+using Pathfinding.RVO;
+using UnityEngine;
+using Xunit;
+
+public class CharacterMovementTests
+{
+    public CharacterMovementTests()
+    {
+        EngineLoop.Reset();
+    }
+
+    private static RVOAgent CreateAgent(Vector3 start)
+    {
+        var go = new GameObject("Npc");
+        go.transform.position = start;
+        go.AddComponent<Seeker>();
+        RVOController controller = go.AddComponent<RVOController>();
+        controller.maxSpeed = 2f;
+        RVOAgent agent = go.AddComponent<RVOAgent>();
+        agent.repathRate = 0.3f;
+        agent.moveNextDist = 1f;
+        return agent;
+    }
+
+    [Fact]
+    public void AgentWalksToItsTargetAndReportsArrivalOnce()
+    {
+        RVOAgent agent = CreateAgent(Vector3.zero);
+        int arrivals = 0;
+        var target = new Vector3(3f, 0f, 1f);
+
+        agent.MoveToTarget(target, () => arrivals++);
+
+        Assert.True(EngineLoop.RunUntil(() => arrivals > 0, 600));
+        Assert.True(Vector3.Distance(agent.transform.position, target) < 0.1f);
+        EngineLoop.RunFrames(30);
+        Assert.Equal(1, arrivals);
+    }
+
+    [Fact]
+    public void StoppedAgentStaysAndNeverReportsArrival()
+    {
+        RVOAgent agent = CreateAgent(Vector3.zero);
+        bool arrived = false;
+        agent.MoveToTarget(new Vector3(5f, 0f, 0f), () => arrived = true);
+        EngineLoop.RunFrames(10);
+
+        agent.StopAgent();
+        EngineLoop.RunFrames(2);
+        Vector3 stoppedAt = agent.transform.position;
+        EngineLoop.RunFrames(100);
+
+        Assert.False(arrived);
+        Assert.Equal(stoppedAt, agent.transform.position);
+        Assert.True(stoppedAt.x > 0f && stoppedAt.x < 5f);
+    }
+}
