@@ -84,6 +84,35 @@ public class CharacterConfig
 		return customizableItem;
 	}
 
+	public bool IsEqual(CharacterConfig other)
+	{
+		if (other == null || other.partList.Count != partList.Count || !IsSamePart(skinCharPart, other.skinCharPart))
+		{
+			return false;
+		}
+		foreach (CharacterPart part in partList)
+		{
+			if (!other.partList.Exists((CharacterPart otherPart) => IsSamePart(part, otherPart)))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	private static bool IsSamePart(CharacterPart part, CharacterPart otherPart)
+	{
+		if (part == null || otherPart == null)
+		{
+			return part == otherPart;
+		}
+		ColorType color = (part.selectedColor != null) ? part.selectedColor.Type : ColorType.None;
+		ColorType otherColor = (otherPart.selectedColor != null) ? otherPart.selectedColor.Type : ColorType.None;
+		int itemId = (part.itemBase != null) ? part.itemBase.ItemInfo.Id : -1;
+		int otherItemId = (otherPart.itemBase != null) ? otherPart.itemBase.ItemInfo.Id : -1;
+		return itemId == otherItemId && color == otherColor;
+	}
+
 	public void ResetConfig()
 	{
 		partList.Clear();

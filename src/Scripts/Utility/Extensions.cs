@@ -308,4 +308,10 @@ public static class Extensions
     {
         return item as T;
     }
+
+    /// <summary>The vector with each component made positive (a direction folded into the first quadrant).</summary>
+    public static Vector3 Absolute(this Vector3 value)
+    {
+        return new Vector3(Mathf.Abs(value.x), Mathf.Abs(value.y), Mathf.Abs(value.z));
+    }
 }

@@ -111,7 +111,7 @@ public class Wardrobe
 		}
 	}
 
-	public WardrobeElement AddWardrobeElement(CustomizableItem cItem, bool active, int reasonId, int reasonItemId = 0)
+	public WardrobeElement AddWardrobeElement(CustomizableItem cItem, bool active, int reasonId = -1, int reasonItemId = 0)
 	{
 		WardrobeElement result = null;
 		if (!DoPlayerHaveItem(cItem))

@@ -1,7 +1,7 @@
 /// <summary>
 /// Told by the WardrobeManager when a customizable item is bought, selected or deselected.
 /// </summary>
-public interface ICustomizableItemSubscriber
+public interface ICustomizableItemSubscriber : ISubscriber
 {
     void CustomizableItemBought(CustomizableItem cItem);
 
