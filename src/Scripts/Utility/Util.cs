@@ -256,4 +256,26 @@ public static class Util
             rotated.transform.rotation = Quaternion.LookRotation(direction);
         }
     }
+
+    /// <summary>
+    /// The world point on the edge (or corner) of the camera's view in the given direction, at the given distance in
+    /// front of the camera.
+    /// </summary>
+    public static Vector3 GetCameraEdgePosition3D(DirectionType direction, Camera camera, float distance)
+    {
+        float x = 0.5f;
+        float y = 0.5f;
+        switch (direction)
+        {
+            case DirectionType.Up: y = 1f; break;
+            case DirectionType.Down: y = 0f; break;
+            case DirectionType.Left: x = 0f; break;
+            case DirectionType.Right: x = 1f; break;
+            case DirectionType.UpLeft: x = 0f; y = 1f; break;
+            case DirectionType.UpRight: x = 1f; y = 1f; break;
+            case DirectionType.DownLeft: x = 0f; y = 0f; break;
+            case DirectionType.DownRight: x = 1f; y = 0f; break;
+        }
+        return camera.ViewportToWorldPoint(new Vector3(x, y, distance));
+    }
 }

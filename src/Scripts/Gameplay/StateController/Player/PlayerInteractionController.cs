@@ -200,7 +200,7 @@ public class PlayerInteractionController : MonoBehaviour
             case PlayerInteractionControllerState.LoopAction:
             {
                 _animController.PlayAnimation(GetNextAnimation(),
-                    NextAnimationLoop, false, loop: true);
+                    NextAnimationLoop, false, ignoreLoop: true);
 
                 if (_finishCalled && _useAnimationQueue.Count == 0)
                 {
