@@ -11,7 +11,7 @@ using UnityEngine;
 /// </summary>
 public static class Extensions
 {
-    public static GameObject AddChild(GameObject parent, string prefabPath)
+    public static GameObject AddChild(this GameObject parent, string prefabPath)
     {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);
         GameObject child = prefab != null ? NGUITools.AddChild(parent, prefab) : NGUITools.AddChild(parent);
@@ -20,6 +20,11 @@ public static class Extensions
             child.name = prefabPath.Substring(prefabPath.LastIndexOf('/') + 1);
         }
         return child;
+    }
+
+    public static GameObject AddChild(this Transform parent, string prefabPath)
+    {
+        return AddChild(parent.gameObject, prefabPath);
     }
 
     public static GameObject AddChild(UIAnchor.Side side, string prefabPath)

@@ -71,7 +71,7 @@ public class DynamicAnimationController : MonoBehaviour
         }
     }
 
-    public void PlayAnimations(string[] animNames)
+    public void PlayAnimations(params string[] animNames)
     {
         if (animComp == null)
         {
