@@ -1,13 +1,15 @@
+using FluxCore;
 using Pathfinding;
 using Pathfinding.RVO;
 using UnityEngine;
 using Xunit;
 
-public class CharacterMovementTests
+public class CharacterTests
 {
-    public CharacterMovementTests()
+    public CharacterTests()
     {
         EngineLoop.Reset();
+        SingletonComponent<AssetBundleManager>.Instance.SetSourceTypes(ServerSourceAddress.Local, XmlSourceType.Local, null);
     }
 
     private static RVOAgent CreateAgent(Vector3 start)
@@ -54,5 +56,26 @@ public class CharacterMovementTests
         Assert.False(arrived);
         Assert.Equal(stoppedAt, agent.transform.position);
         Assert.True(stoppedAt.x > 0f && stoppedAt.x < 5f);
+    }
+
+    [Fact]
+    public void AnimationLoopsLoadFromTheShippedXmlByLoopType()
+    {
+        AnimationLoopCollection loops = null;
+        SingletonComponent<AssetBundleManager>.Instance.LoadCollectionAsyncFromXml<AnimationLoopCollection>("AnimationLoopCollection", c => loops = c);
+        Assert.True(EngineLoop.RunUntil(() => loops != null, 20));
+
+        AnimationLoop idle = loops.GetAnimationLoop(AnimationLoopType.Idle);
+        Assert.Equal(new[] { "idle_default", "idle_default", "idle_sad" }, idle.AnimationNames.ToArray());
+        Assert.Equal(new[] { "idle_default" }, loops.GetAnimationLoop(AnimationLoopType.Friend_Idle).AnimationNames.ToArray());
+    }
+
+    [Fact]
+    public void AnimationLoopOfAMissingTypeIsNull()
+    {
+        var loops = new AnimationLoopCollection();
+        loops.AnimationLoopList.Add(new AnimationLoop { Type = AnimationLoopType.Idle });
+
+        Assert.Null(loops.GetAnimationLoop(AnimationLoopType.Friend_Idle));
     }
 }
