@@ -1,4 +1,5 @@
 using UnityEngine;
+using AppDependencyManagement;
 
 public class ConfirmationPopUpCreator : MonoBehaviour
 {

@@ -1,3 +1,4 @@
+using AppDependencyManagement;
 using UnityEngine;
 
 public class CreateCollectibleDropHelper : MonoBehaviour

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using FluxCore;
+using FluxCharacter.Common;
 using static CharacterPartInputReceiver;
 using static Extensions;
 

@@ -4,6 +4,7 @@ namespace DecorationCompression
 {
     using UnityEngine;
     using System.Collections;
+    using UltimateGameTools.MeshSimplifier.Simplifier;
 
     public class DecorationCompressionControl : MonoBehaviour
     {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FluxCore.Activity;
 using FluxCore.Adaptors;
+using FluxCore.Gamification;
 using UnityEngine;
 using System.Xml.Serialization;
 using com.calnero.xml;

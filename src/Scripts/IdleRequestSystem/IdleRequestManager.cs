@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;
+using FluxCore.Game;
 using UnityEngine;
 using com.calnero.managers;
 using com.calnero.tracer;

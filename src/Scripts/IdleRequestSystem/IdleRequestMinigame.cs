@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using FluxCore.Gamification;
 using UnityEngine;
 using com.calnero.xml;
 using FluxCore.Adaptors;

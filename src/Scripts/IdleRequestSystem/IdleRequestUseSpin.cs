@@ -1,4 +1,6 @@
+using FluxCore.Activity;
 using FluxCore.Adaptors;
+using FluxCore.Gamification;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;

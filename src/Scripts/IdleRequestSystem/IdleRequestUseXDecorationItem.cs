@@ -1,5 +1,8 @@
 using System;
+using FluxCore.Activity;
 using FluxCore.Adaptors;
+using FluxCore.Game;
+using FluxCore.Gamification;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

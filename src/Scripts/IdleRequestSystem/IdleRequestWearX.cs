@@ -1,5 +1,7 @@
 using System;
+using FluxCore.Activity;
 using FluxCore.Adaptors;
+using FluxCore.Gamification;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

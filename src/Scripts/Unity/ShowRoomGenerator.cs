@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Flurry;
 using FluxCore;
 
 public class ShowRoomGenerator : MonoBehaviour {	

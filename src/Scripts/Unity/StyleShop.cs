@@ -2,6 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using com.calnero.localization;
+using Flurry;
 using FluxCore;
 
 public class StyleShop : MonoBehaviour {	

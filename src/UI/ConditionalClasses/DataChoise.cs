@@ -1,5 +1,6 @@
 using com.calnero.xml;
 using FluxCore.Adaptors;
+using FluxCore.TransactionModel;
 using System;
 using UnityEngine;
 

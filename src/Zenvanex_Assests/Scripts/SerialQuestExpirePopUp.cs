@@ -1,5 +1,6 @@
 using FluxCore;
 
+using com.calnero.diagnostics;
 using com.calnero.managers;
 using com.calnero.quests;
 

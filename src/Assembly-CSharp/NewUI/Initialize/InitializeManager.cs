@@ -1,10 +1,19 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using com.calnero.achievements;
 using com.calnero.core.assetloader;
+using com.calnero.core.objective;
+using com.calnero.localization;
 using com.calnero.managers;
+using com.calnero.quests;
+using com.calnero.sounds;
+using com.calnero.utils;
+using PathologicalGames;
 using FluxCore;
 using FluxCore.DataGenerator;
+using FluxCore.Social;
+using OneSky;
 using Object = UnityEngine.Object;
 using com.calnero.tracer;
 

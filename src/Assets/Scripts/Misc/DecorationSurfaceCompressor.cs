@@ -1,5 +1,6 @@
 using Pathfinding;
 using UnityEngine;
+using UnityThreading;
 using ICSharpCode.SharpZipLib.Zip;
 using Stopwatch = System.Diagnostics.Stopwatch;
 

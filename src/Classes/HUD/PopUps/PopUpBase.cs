@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FluxCore;
+using MiniGames.UI.Effect;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorneNix.AndroidExtensions;
 using FluxCore;
 using com.calnero.tracer;
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using FluxCore;
+using com.calnero.sounds;
 
 public class RepairPopUp : PopUpBase
 {

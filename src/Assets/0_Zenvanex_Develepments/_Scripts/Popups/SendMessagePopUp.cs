@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using com.calnero.managers;
+using com.calnero.diagnostics;
 
 using FluxCore;
 using FluxCore.Social;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using FluxCore.DataGenerator;
+using FluxCore.Extensions;
+using GameFramework;
 
 using System;
 using com.calnero.tracer;

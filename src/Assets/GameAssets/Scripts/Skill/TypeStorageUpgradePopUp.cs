@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorneNix.AndroidExtensions;
 
 public class TypeStorageUpgradePopUp : PopUpBase
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;
+using myRealmsBase.character;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,4 +1,5 @@
 using FluxCore;
+using FluxCore.Social;
 using UnityEngine;
 
 public class FriendFBConnectUI : BaseUI

@@ -1,6 +1,7 @@
 using com.calnero.xml;
 using FluxCore;
 using UnityEngine;
+using Vexe.Runtime.Extensions;
 
 
 [RequireComponent(typeof(CollectionController))]

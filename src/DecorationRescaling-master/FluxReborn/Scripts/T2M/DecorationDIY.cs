@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using FluxCore;
+using DecorationsInfo;
 
 public class DecorationDIY : MonoBehaviour
 {

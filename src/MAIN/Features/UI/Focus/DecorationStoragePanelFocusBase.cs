@@ -1,4 +1,5 @@
 using FluxCore;
+using Services.Localization;
 using UnityEngine;
 
 /// <summary>

@@ -2,6 +2,7 @@ using System.Collections;
 
 using FluxCore;
 
+using Services.Localization;
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using com.calnero.managers.playParameterManager;
 using com.calnero.xml;
 using System.Collections.Generic;
 using System.Xml.Serialization;

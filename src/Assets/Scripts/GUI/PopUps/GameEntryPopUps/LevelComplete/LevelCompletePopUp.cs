@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DeployAll;
 using FluxCore;
 using UnityEngine;
 using com.calnero.managers.rewardManager;

@@ -1,4 +1,5 @@
 using System;
+using GameEvents;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using GameEvents;
 
 public class NeedsButtonUI : ConditionalButtonUI
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GameEvents;
 using UnityEngine;
 using System.Collections;
 

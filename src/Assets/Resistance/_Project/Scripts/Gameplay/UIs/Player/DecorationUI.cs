@@ -1,3 +1,6 @@
+using DecorationControllerLib;
+using HouseManagerLib;
+using StorageManagerLib;
 using FluxCore;
 using UnityEngine;
 

@@ -1,3 +1,4 @@
+using com.calnero.localization;
 using UnityEngine;
 
 public class LanguageSelectorPopUp : PopUpBase

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using com.calnero.xml;
 using FluxCore;
+using HouseManagerLib;
 using UnityEngine;
 
 public class RoomSelectionButtonUI : BaseUI

@@ -1,4 +1,5 @@
 using FluxCore;
+using StorageManagerLib;
 using UnityEngine;
 
 public class StorageCapacityUI : BaseUI, IStorageSubscriber, ILevelSubscriber
