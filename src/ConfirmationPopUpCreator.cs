@@ -1,5 +1,4 @@
 using UnityEngine;
-using AppDependencyManagement;
 
 public class ConfirmationPopUpCreator : MonoBehaviour
 {

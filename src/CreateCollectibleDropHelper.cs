@@ -1,4 +1,3 @@
-using AppDependencyManagement;
 using UnityEngine;
 
 public class CreateCollectibleDropHelper : MonoBehaviour

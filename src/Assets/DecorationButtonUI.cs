@@ -7,7 +7,6 @@ using com.calnero.managers.rewardManager;
 using com.calnero.requirements;
 using com.calnero.tracer;
 using com.calnero.xml;
-using SyviTec.Managers;
 using com.calnero.sounds;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using System.Collections;
-using SyviTec.Utils;
-using SyviTec.Managers;
 using com.calnero.xml;
 using UnityEngine;
 

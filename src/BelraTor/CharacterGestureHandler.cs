@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using FluxCore;
-using FluxCharacter.Common;
 using static CharacterPartInputReceiver;
 using static Extensions;
 

@@ -1,5 +1,4 @@
 using System.Collections;
-using FluxCharacter.Common;
 using UnityEngine;
 
 public class CharacterIdleTeleportController : MonoBehaviour

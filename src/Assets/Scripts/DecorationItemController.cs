@@ -1,14 +1,10 @@
 using UnityEngine;
 using System.Collections.Generic;
 using com.calnero.sounds;
-using com.calnero.plugins.localization;
 using com.calnero.localization;
 using com.calnero.tracer;
-using com.calnero.analyzer;
-using com.calnero.result;
 using System.Linq;
 using com.calnero.managers.rewardManager;
-using com.calnero.common;
 using FluxCore;
 
 public class DecorationItemController : TouchReceiver {

@@ -4,7 +4,6 @@ namespace DecorationCompression
 {
     using UnityEngine;
     using System.Collections;
-    using UltimateGameTools.MeshSimplifier.Simplifier;
 
     public class DecorationCompressionControl : MonoBehaviour
     {

@@ -1,5 +1,4 @@
 using FluxCore;
-using FluxCore.Xml;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Xml;

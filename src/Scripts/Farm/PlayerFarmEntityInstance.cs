@@ -1,5 +1,4 @@
 using FluxCore;
-using FluxCore.Xml;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using FluxCore;
-using FluxCore.Gamification;
 using com.calnero.xml;
 using com.calnero.tracer;
 

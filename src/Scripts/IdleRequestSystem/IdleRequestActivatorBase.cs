@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FluxCore.Activity;
 using FluxCore.Adaptors;
-using FluxCore.Gamification;
 using UnityEngine;
 using System.Xml.Serialization;
 using com.calnero.xml;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;
-using FluxCore.Game;
 using UnityEngine;
 using com.calnero.managers;
 using com.calnero.tracer;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FluxCore.Gamification;
 using UnityEngine;
 using com.calnero.xml;
 using FluxCore.Adaptors;

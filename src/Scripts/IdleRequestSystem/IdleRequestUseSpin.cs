@@ -1,6 +1,4 @@
-using FluxCore.Activity;
 using FluxCore.Adaptors;
-using FluxCore.Gamification;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -1,11 +1,8 @@
 using FluxCore;
 using System.Collections.Generic;
-using FluxCore.Activity;
 using FluxCore.Adaptors;
-using FluxCore.Gamification;
 using UnityEngine;
 using System.Xml.Serialization;
-using FluxCore.Game;
 
 public class IdleRequestVisitXRoom : IdleRequestActivatorBase
 {

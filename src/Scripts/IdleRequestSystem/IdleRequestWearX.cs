@@ -1,7 +1,5 @@
 using System;
-using FluxCore.Activity;
 using FluxCore.Adaptors;
-using FluxCore.Gamification;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;

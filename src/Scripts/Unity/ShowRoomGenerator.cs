@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Flurry;
 using FluxCore;
 
 public class ShowRoomGenerator : MonoBehaviour {	

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using com.calnero.localization;
-using Flurry;
 using FluxCore;
 
 public class StyleShop : MonoBehaviour {	

@@ -1,6 +1,5 @@
 using com.calnero.xml;
 using FluxCore.Adaptors;
-using FluxCore.TransactionModel;
 using System;
 using UnityEngine;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using com.calnero.xml;
-using com.calnero.diagnostics;
 using com.calnero.managers;
 using com.calnero.managers.rewardManager;
 

@@ -1,6 +1,5 @@
 using FluxCore;
 
-using com.calnero.diagnostics;
 using com.calnero.managers;
 using com.calnero.quests;
 

@@ -9,11 +9,9 @@ using com.calnero.managers;
 using com.calnero.quests;
 using com.calnero.sounds;
 using com.calnero.utils;
-using PathologicalGames;
 using FluxCore;
 using FluxCore.DataGenerator;
 using FluxCore.Social;
-using OneSky;
 using Object = UnityEngine.Object;
 using com.calnero.tracer;
 

@@ -1,12 +1,9 @@
-using Assets.Scripts;
 using com.calnero.managers.rewardManager;
 using com.calnero.sounds;
 using com.calnero.xml;
-using Flux;
 using FluxCore;
 using System;
 using System.Collections.Generic;
-using com.calnero.tweenSystem;
 using UnityEngine;
 
 public static class UIDropFactory

@@ -6,21 +6,12 @@ using System;
 using System.Xml.Serialization;
 using ICSharpCode.SharpZipLib.Zip;
 using FluxCore;
-using OrbCreationExtensions;
 using Evlevo.MiniGames;
 using MiniGames;
 using MiniGames.WheelOfFortune;
-using MiniGames.WheelOfFortune.Gateway;
 using com.calnero.managers.rewardManager;
-using com.calnero.managers.inventory;
 using com.calnero.xml;
 using com.calnero.requirements;
-using com.calnero.managers.scoreManager;
-using com.calnero.logging.logData;
-using SingularLog;
-using StoryCreator.Execute;
-using MiniGames.Common;
-using MiniGames.PianoTile.XML;
 using com.calnero.tracer;
 
 public class MiniGameManager : ManagerBase<MiniGameManager> {

@@ -1,6 +1,5 @@
 using Pathfinding;
 using UnityEngine;
-using UnityThreading;
 using ICSharpCode.SharpZipLib.Zip;
 using Stopwatch = System.Diagnostics.Stopwatch;
 

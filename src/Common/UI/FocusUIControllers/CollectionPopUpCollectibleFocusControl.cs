@@ -3,7 +3,6 @@ using FluxCore;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Vexe.Runtime.Extensions;
 
 
 public class CollectionPopUpCollectibleFocusControl : CollectionPopUpBase

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorneNix.AndroidExtensions;
 using FluxCore;
 using com.calnero.tracer;
 

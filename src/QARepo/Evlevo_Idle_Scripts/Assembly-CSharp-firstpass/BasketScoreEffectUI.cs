@@ -1,6 +1,5 @@
 using UnityEngine;
 using MiniGames;
-using MiniGames.BasketBall;
 using BasketBallManager = MiniGames.BasketBall.GameManager;
 
 namespace Evlevo.MiniGames{

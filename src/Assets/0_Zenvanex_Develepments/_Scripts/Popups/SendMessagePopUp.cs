@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using com.calnero.managers;
-using com.calnero.diagnostics;
 
 using FluxCore;
 using FluxCore.Social;

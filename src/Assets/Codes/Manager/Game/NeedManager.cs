@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
 using FluxCore.DataGenerator;
-using FluxCore.Extensions;
-using GameFramework;
 
 using System;
 using com.calnero.tracer;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ObjectPooling;
 using FluxCore;
-using FluxCore.DataPackages;
-using LorneNix.AndroidExtensions;
 using UnityEngine;
 using com.calnero.quests;
 using com.calnero.managers.rewardManager;

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LorneNix.AndroidExtensions;
-using FluxCore.DataPackages;
 using FluxCore;
 using System.Collections;
 using System.Linq;
-using Social;
 using com.calnero.requirements;
 using com.calnero.managers.rewardManager;
 

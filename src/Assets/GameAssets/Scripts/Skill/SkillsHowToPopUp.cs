@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorneNix.AndroidExtensions;
 using FluxCore;
 
 public class SkillsHowToPopUp : PopUpBase

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorneNix.AndroidExtensions;
 
 public class TypeStorageUpgradePopUp : PopUpBase
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;
-using myRealmsBase.character;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

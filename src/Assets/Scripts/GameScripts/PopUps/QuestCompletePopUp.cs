@@ -2,8 +2,6 @@ using com.calnero.localization;
 using com.calnero.managers.rewardManager;
 using com.calnero.quests;
 using FluxCore;
-using FluxCore.PopulationHelpers;
-using FluxCore.PopulationHelpers.CategorySelectors;
 using UnityEngine;
 
 public sealed class QuestCompletePopUp : PopUpBase

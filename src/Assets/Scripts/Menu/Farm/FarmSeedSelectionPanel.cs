@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FluxCore;
-using OpenV2;
 using UnityEngine;
 
 public class FarmSeedSelectionPanel : MonoBehaviour

@@ -1,8 +1,5 @@
-using com.calnero.data;
-using com.calnero.events;
 using com.calnero.xml;
 using FluxCore;
-using com.calnero.globalui;
 using UnityEngine;
 
 public class MysteryChestButton : BaseUI, IMysteryChestSubscriber {

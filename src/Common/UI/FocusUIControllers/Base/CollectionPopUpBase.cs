@@ -1,7 +1,6 @@
 using com.calnero.xml;
 using FluxCore;
 using UnityEngine;
-using Vexe.Runtime.Extensions;
 
 
 [RequireComponent(typeof(CollectionController))]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using FluxCore;
-using DecorationsInfo;
 
 public class DecorationDIY : MonoBehaviour
 {

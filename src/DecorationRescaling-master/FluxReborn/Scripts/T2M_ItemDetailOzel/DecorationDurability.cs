@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using FluxCore;
-using DecorationsInfo;
 using com.calnero.tracer;
 using com.calnero.sounds;
 

@@ -1,10 +1,8 @@
-using FluxCore.Extensions;
 using System;
 using System.Collections.Generic;
 using com.calnero.managers;
 using FluxCore;
 using FluxCore.DataGenerator;
-using com.calnero.managers.scoreManager;
 using UnityEngine;
 
 public abstract class InteractionPanelUI<T> : BaseUI where T : BaseUI

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;
-using Services.Localization;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using FluxCore;
-using Services.Localization;
 using UnityEngine;
 
 /// <summary>

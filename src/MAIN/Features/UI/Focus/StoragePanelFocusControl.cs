@@ -2,7 +2,6 @@ using System.Collections;
 
 using FluxCore;
 
-using Services.Localization;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using FluxCore;
 
-using Services.Localization;
 
 using UnityEngine;
 

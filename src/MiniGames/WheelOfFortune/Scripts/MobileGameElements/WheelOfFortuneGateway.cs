@@ -2,12 +2,8 @@ using System;
 using MiniGames;
 using MiniGames.WheelOfFortune;
 using FluxCore;
-using MiniGames.WheelOfFortune.Gateway;
 using com.calnero.xml;
-using com.calnero.managers.inventory;
-using com.calnero.managers.scoreManager;
 using com.calnero.managers.rewardManager;
-using com.calnero.logging.logData;
 using com.calnero.tracer;
 
 public class WheelOfFortuneGateway : SubscriberBase, IMiniGameGateway<ISettingGroup, IMiniGameScore>, 

@@ -4,7 +4,6 @@ using com.calnero.localization;
 using com.calnero.requirements;
 using UI.Ribbon;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class CelebrityButtonUI : ConditionalButtonUI, ILevelSubscriber, IScoreSubscriber, ISubscriber
 {

@@ -1,5 +1,4 @@
 using FluxCore;
-using Json = com.calnero.framework.Json;
 using UnityEngine;
 using com.calnero.xml;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using FluxCore;
 using FluxCore.DataGenerator;
-using Json = com.calnero.framework.Json;
 using com.calnero.tracer;
 
 using com.calnero.xml;

@@ -1,7 +1,7 @@
 /// <summary>
 /// Told by the CollectibleItemManager when the amount or level of one of the player's collectible items changes.
 /// </summary>
-public interface ICollectionSubscriber
+public interface ICollectionSubscriber : ISubscriber
 {
     void OnPlayerItemChange(int itemId, int oldValue, int newValue);
 }

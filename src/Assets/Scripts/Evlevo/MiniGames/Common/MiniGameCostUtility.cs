@@ -1,4 +1,3 @@
-using com.calnero.managers.playParameterManager;
 using com.calnero.xml;
 using System.Collections.Generic;
 using System.Xml.Serialization;

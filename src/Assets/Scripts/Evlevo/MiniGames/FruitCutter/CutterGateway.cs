@@ -2,7 +2,6 @@ using System;
 using FluxCore;
 using MiniGames;
 using UnityEngine;
-using MiniGames.FruitCutter;
 using com.calnero.sounds;
 
 namespace Evlevo.MiniGames

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniGames.FruitCutter;
 
 namespace Evlevo.MiniGames
 {

@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GalsavikCore;
 using UnityEngine;
 using com.calnero.managers;
-using com.calnero.managers.json;
-using com.calnero.unityExtension;
 using com.calnero.xml;
 using FluxCore;
 using FluxCore.DataGenerator;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using FluxCore;
-using GameDataEditor;
 using System.Collections.Generic;
 public class WardrobeMenuLoader : MenuLoaderBase, IMenuLoader
 {

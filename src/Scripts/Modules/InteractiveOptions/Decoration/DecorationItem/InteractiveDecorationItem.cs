@@ -1,17 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using com.torriza.commons.extensions;
-using PlayMaker;
 using FluxCore;
 using com.calnero.managers.rewardManager;
-using FluxCore.DataStructures;
-using com.calnero.zoo;
 using System.Collections.Generic;
-using com.calnero.utility;
-using com.calnero.items;
-using com.calnero.level;
 using com.calnero.tracer;
-using com.calnero.game.zooma.util;
 using System;
 
 public class InteractiveDecorationItem : MonoBehaviour 

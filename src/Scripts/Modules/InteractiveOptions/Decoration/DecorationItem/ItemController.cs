@@ -1,4 +1,3 @@
-using com.calnero.game.zooma.module.coaster;
 using com.calnero.managers.rewardManager;
 using com.calnero.tracer;
 using FluxCore;

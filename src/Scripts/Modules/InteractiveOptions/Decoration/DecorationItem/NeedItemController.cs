@@ -1,15 +1,10 @@
-using com.calnero.game.zooma.util;
 using com.calnero.managers.rewardManager;
 using com.calnero.sounds;
 using com.calnero.tracer;
-using com.calnero.zoo.vip;
-using DG.Tweening;
 using FluxCore;
-using PlayMaker;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 
 public class NeedItemController : ItemController
 {    

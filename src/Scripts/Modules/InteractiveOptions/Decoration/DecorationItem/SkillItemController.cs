@@ -1,6 +1,5 @@
 using com.calnero.managers.rewardManager;
 using com.calnero.tracer;
-using com.calnero.zoo.vip;
 using FluxCore;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using FluxCore;
 using MiniGames;
-using MiniGames.BasketBall;
 using Evlevo.MiniGames;
 using UnityEngine;
 using BasketBallManager = MiniGames.BasketBall.GameManager;

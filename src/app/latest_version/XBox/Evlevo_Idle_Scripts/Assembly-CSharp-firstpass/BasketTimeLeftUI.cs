@@ -1,5 +1,4 @@
 using UnityEngine;
-using MiniGames.BasketBall;
 
 namespace Evlevo.MiniGames{
 	public class BasketTimeLeftUI : TimeLeftUI{

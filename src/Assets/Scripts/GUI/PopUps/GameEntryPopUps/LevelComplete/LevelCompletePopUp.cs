@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DeployAll;
 using FluxCore;
 using UnityEngine;
 using com.calnero.managers.rewardManager;

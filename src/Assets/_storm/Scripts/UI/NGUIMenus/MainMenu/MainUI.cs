@@ -1,5 +1,4 @@
 using System;
-using GameEvents;
 using System.Collections.Generic;
 using System.Linq;
 using FluxCore;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using GameEvents;
 
 public class NeedsButtonUI : ConditionalButtonUI
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameEvents;
 using UnityEngine;
 using System.Collections;
 

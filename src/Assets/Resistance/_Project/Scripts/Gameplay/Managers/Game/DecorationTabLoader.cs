@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using DecorationControllerLib;
-using DecorationDetailsLib;
-using FilterLib;
 using FluxCore;
-using HouseManagerLib;
 using UnityEngine;
 
 public class DecorationTabLoader : MonoBehaviour

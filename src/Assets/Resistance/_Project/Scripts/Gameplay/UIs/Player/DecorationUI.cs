@@ -1,6 +1,3 @@
-using DecorationControllerLib;
-using HouseManagerLib;
-using StorageManagerLib;
 using FluxCore;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.calnero.xml;
 using FluxCore;
-using HouseManagerLib;
 using UnityEngine;
 
 public class RoomSelectionButtonUI : BaseUI

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using FluxCore;
-using NeedManagerLib;
 
 public sealed class NeedDecorationIndicatorUI : DecorationItemIndicatorUI, INeedCriticalSubscriber
 {

@@ -1,5 +1,4 @@
 using FluxCore;
-using StorageManagerLib;
 using UnityEngine;
 
 public class StorageCapacityUI : BaseUI, IStorageSubscriber, ILevelSubscriber
