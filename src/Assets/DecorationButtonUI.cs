@@ -8,6 +8,7 @@ using com.calnero.requirements;
 using com.calnero.tracer;
 using com.calnero.xml;
 using com.calnero.sounds;
+using FluxCore;
 
 /// <summary>
 /// This class is used for decoration panel button info currently managed by Decoration Tab. It initializes itself from the given

@@ -695,7 +695,7 @@ public class DecorationItemController : TouchReceiver {
 
         int experienceReward = Mathf.CeilToInt(InventoryManager.Instance.ConvertCurrency(this.decorationDetails.ItemInfo.Price,
                                                CurrencyTypes.GOLD).Amount * GameManager.Instance.GetGameSettingFloat("DecorationExperienceRewardCoefficient"));
-        UIDropFactory.ThrowReward(new RewardData((int)ItemTypes.EXPERIENCE, 0, experienceReward), (int)BusinessLogTypes.STOREITEMPURCHASED,
+        UIDropFactory.ThrowReward(new RewardData((int)RewardType.Experience, 0, experienceReward), (int)BusinessLogTypes.STOREITEMPURCHASED,
                                   this.decorationId, this.transform.position,
                                   ((Vector3.up * Random.Range(6f, 8f) + Vector3.back * Random.Range(2f, 3f) + Vector3.left * Random.Range(-2f, 2f)).normalized * 180f),
                                   Vector2.one * DECORATION_INTERACTION_TIMER);

@@ -5,6 +5,7 @@ using FluxCore.Adaptors;
 using UnityEngine;
 using System.Xml.Serialization;
 using com.calnero.xml;
+using FluxCore;
 
 public abstract class IdleRequestActivatorBase
 {

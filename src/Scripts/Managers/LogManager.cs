@@ -133,9 +133,9 @@ public class LogManager : SingletonComponent<LogManager>
         };
     }
 
-    public void logAction(int reasonId, int reasonItemId = 0, Dictionary<string, object> extra = null, string reasonItemType = null, long value = 0, string label = "", LogPriority priority = LogPriority.Normal)
+    public void logAction(int reasonId, int reasonItemId = 0, Dictionary<string, object> subAttribute = null, string reasonItemType = null, long value = 0, string label = "", LogPriority priority = LogPriority.Normal)
     {
-        LogRecord record = ReasonRecord(LogRecord.Kind.Action, reasonId, reasonItemId, extra, value, label, priority);
+        LogRecord record = ReasonRecord(LogRecord.Kind.Action, reasonId, reasonItemId, subAttribute, value, label, priority);
         if (!string.IsNullOrEmpty(reasonItemType))
         {
             record.extra["reasonItemType"] = reasonItemType;

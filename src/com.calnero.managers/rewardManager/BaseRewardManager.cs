@@ -87,7 +87,7 @@ namespace com.calnero.managers.rewardManager
             return true;
         }
 
-        public void CommitRewards(List<RewardData> rewards, int reasonId = 0, int reasonItemId = 0)
+        public void CommitRewards(IEnumerable<RewardData> rewards, int reasonId = 0, int reasonItemId = 0)
         {
             if (rewards == null)
             {

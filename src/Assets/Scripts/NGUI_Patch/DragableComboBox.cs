@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SyviTec;
 using UnityEngine;
+using FluxCore;
 
 public class DragableComboBox : MonoBehaviour {
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 using SyviTec;
+using FluxCore;
 
 public class InactiveGameObjectStorage : MonoBehaviour 
 {

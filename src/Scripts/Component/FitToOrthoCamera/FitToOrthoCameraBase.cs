@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using SyviTec;
+using FluxCore;
 
 public abstract class FitToOrthoCameraBase<T> : FitToCameraBase<T>, IHaveOrthoTargetCamera where T : Component
   {

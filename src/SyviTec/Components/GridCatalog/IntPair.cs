@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using SyviTec;
+using FluxCore;
 
 public class IntPair 
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using FluxCore;
 
 /// <summary>
 /// Achievement count UI.

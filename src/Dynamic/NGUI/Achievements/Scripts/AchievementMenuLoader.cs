@@ -5,6 +5,7 @@ using com.calnero.quests;
 using UnityEngine;
 
 using com.calnero.achievements;
+using FluxCore;
 
 /// <summary>
 /// Achievement menu loader.

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using com.calnero.quests;
+using FluxCore;
 
 /// <summary>
 /// Quest count UI.

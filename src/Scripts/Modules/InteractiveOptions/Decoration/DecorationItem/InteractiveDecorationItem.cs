@@ -171,7 +171,7 @@ public class InteractiveDecorationItem : MonoBehaviour
             //Reward configuration
             activeActionParam.Rewards.Clear();
             if(visitItemCoin > 0)
-                activeActionParam.Rewards.Add(new RewardData((int)RewardDataTypes.Currency, (int)eCurrency.Coin, visitItemCoin));
+                activeActionParam.Rewards.Add(new RewardData((int)RewardDataTypes.Currency, (int)CurrencyTypes.Coin, visitItemCoin));
             if(visitItemXp > 0)
                 activeActionParam.Rewards.Add(new RewardData((int)RewardDataTypes.Xp, 0, visitItemXp));
         }    

@@ -37,7 +37,7 @@ public class NeedItemController : ItemController
             //Reward configuration
             actionParam.Rewards.Clear();
             if (visitItemCoin > 0)
-                actionParam.Rewards.Add(new RewardData((int)RewardDataTypes.Currency, (int)eCurrency.Coin, visitItemCoin));
+                actionParam.Rewards.Add(new RewardData((int)RewardDataTypes.Currency, (int)CurrencyTypes.Coin, visitItemCoin));
             if (visitItemXp > 0)
                 actionParam.Rewards.Add(new RewardData((int)RewardDataTypes.Xp, 0, visitItemXp));
         }

@@ -60,20 +60,20 @@ namespace Evlevo.MiniGames {
 
             var rewards = new com.calnero.managers.rewardManager.RewardData[drop != null ? 4 : 3];
             rewards[0] = new com.calnero.managers.rewardManager.RewardData(
-                (int)RewardLogChanger.rewardLogChanger.ResourceType.Coin,
+                (int)RewardType.Coin,
                 0,
                 Mathf.Max(1,
                 Mathf.CeilToInt(score * reward.CoinMultiplier))
             );
 
             rewards[1] = new com.calnero.managers.rewardManager.RewardData(
-                (int)RewardLogChanger.rewardLogChanger.ResourceType.Energy,
+                (int)RewardType.Energy,
                 0,
                 reward.Experience
             );
 
             rewards[2] = new com.calnero.managers.rewardManager.RewardData(
-                (int)RewardLogChanger.rewardLogChanger.ResourceType.Skill,
+                (int)RewardType.Skill,
                 ManagerBase<SkillManager>.Instance.GetSkillDetails(MiniGameManager.ActiveGameMeta.skillType).Id,
                 reward.Skill
             );

@@ -1,4 +1,5 @@
 using UnityEngine;
+using FluxCore;
 
 public class ColorPickerController : BaseUI, ICustomizableItemSubscriber, ISubscriber
 {

@@ -55,7 +55,7 @@ public class DressUpButtonUI : MenuItemBaseUI, ICustomizableItemSubscriber, ILev
 
 			UIDropFactory.CreateRewardAtUiPosition(
 				new com.calnero.managers.rewardManager.RewardData(
-					(int)com.calnero.managers.rewardManager.RewardType.Experience,
+					(int)RewardType.Experience,
 					0,
 					(int)(convertedPrice * rewardCoefficient)
 				), purchaseItemLogEvent, itemBase.ItemInfo.Id, homePoint, Vector2.one * 200f);
