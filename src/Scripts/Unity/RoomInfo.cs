@@ -34,6 +34,14 @@ public class RoomInfo
         return new Currency(currencyType, price != null ? price.Value : 0);
     }
 
+    /// <summary>
+    /// True when the player meets every requirement of the room but its cash price, which is the other way to unlock it.
+    /// </summary>
+    public bool AreRequirementsMet()
+    {
+        return Requirements.TrueForAll(r => (r.Type == RequirementType.PriceCost && r.SubType == (int)CurrencyTypes.Cash) || r.CheckRequirement());
+    }
+
     public bool HasCoinCost()
     {
         return GetPriceCurrency(CurrencyTypes.Coin).Amount > 0;

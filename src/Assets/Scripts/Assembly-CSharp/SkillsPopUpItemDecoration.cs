@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.calnero.requirements;
+using com.calnero.managers.rewardManager;
 using FluxCore;
 using UnityEngine;
 

@@ -145,16 +145,6 @@ public class ActionParameter
 
     private void ApplyNeedImpacts(int reasonId, int reasonItemId)
     {
-        foreach (var needParameter in NeedParameters)
-        {
-            if (needParameter.Impact > 0)
-            {
-                ManagerBase<NeedManager>.Instance.IncreaseNeed(needParameter.Id, needParameter.Impact, reasonId, reasonItemId);
-            }
-            else if (needParameter.Impact < 0)
-            {
-                ManagerBase<NeedManager>.Instance.DecreaseNeed(needParameter.Id, -needParameter.Impact, reasonId, reasonItemId);
-            }
-        }
+        NeedParameters.AffectNeeds(reasonId, reasonItemId);
     }
 }

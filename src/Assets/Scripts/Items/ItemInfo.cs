@@ -110,6 +110,14 @@ public class ItemInfo
         return skill != null ? skill.Value : 0;
     }
 
+    /// <summary>
+    /// True when the item asks for a level of the given skill (a skill requirement names the skill by its id).
+    /// </summary>
+    public bool HasRequiredSkill(Skill skill)
+    {
+        return Requirements.Exists(r => IsSkillRequirement(r) && r.SubType == skill.Id);
+    }
+
     private static bool IsSkillRequirement(Requirement requirement)
     {
         return requirement.Type == RequirementType.Skill || requirement.Type == RequirementType.CharacterSkillLevel;

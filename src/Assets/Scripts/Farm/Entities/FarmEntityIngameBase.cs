@@ -12,7 +12,7 @@ public abstract class FarmEntityIngameBase : MonoBehaviour, IFarmSubscriber {
     }
 
     public FarmEntityInstance.StateType InstanceStateType {
-        get { return this.isUnlocked() ? FarmEntityInstance.StateType.On : FarmEntityInstance.StateType.Off; }
+        get { return this.isUnlocked() ? FarmEntityInstance.StateType.Unlocked : FarmEntityInstance.StateType.Locked; }
     }
 
     public virtual FarmEntityBase LinkedFarmEntityBase {

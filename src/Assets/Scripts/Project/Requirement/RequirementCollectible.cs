@@ -6,7 +6,7 @@ public class RequirementCollectible : RequirementBase {
 	}
 	
 	public override void ConsumeRequirement (Requirement requirement) {
-		ManagerBase<CollectibleItemManager>.Instance.SubtractPlayerItemQuantityBy (requirement.SubType, requirement.Value);
+		ManagerBase<CollectibleItemManager>.Instance.SubtractPlayerItemQuantityBy (requirement.SubType, requirement.Value, 0);
 	}
 
 	public override com.calnero.xml.SpritePath GetThumbnail (Requirement requirement) {

@@ -16,7 +16,7 @@ public class CollectionInfoCardSellButton : MonoBehaviour {
                                  popUpController.sell =
                                      quantity =>
                                      ManagerBase<CollectibleItemManager>.Instance.SellItem(relatedInfoCard.cItemInfo,
-                                                                                           quantity);
+                                                                                           quantity, 2108040);
                                  popUpController.SetImageTo(relatedInfoCard.cardImage);
                              }
         }, "Collectible");
