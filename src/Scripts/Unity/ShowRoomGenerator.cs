@@ -56,7 +56,7 @@ public class ShowRoomGenerator : MonoBehaviour {
 		GameObject currentItem = null;
 		
 		StartCoroutine(
-			ManagerBase<StorageManager>.Instance.CreateDecoration(targetDecor, generateDIYGraphics: false, decorationFinishCallback: delegate(GameObject decorGO) 
+			ManagerBase<StorageManager>.Instance.CreateDecoration(targetDecor, callback: delegate(GameObject decorGO) 
 			{
 				currentItem = decorGO;
 				decorGO.GetComponent<DecorationItemController>().isFromDecorationMenu = true;

@@ -128,7 +128,7 @@ public class StyleShop : MonoBehaviour {
 	private IEnumerator Start()
 	{
 		StartCoroutine(ManagerBase<CharacterManager>.Instance.AddCharacterToScene());
-		ManagerBase<TouchManager>.Instance.EnableTouch(touchEnabled: false);
+		ManagerBase<TouchManager>.Instance.EnableTouch(false);
 		if (cameraController == null)
 		{
 			cameraController = FindObjectOfType(typeof(DressUpCameraController)) as DressUpCameraController;
@@ -172,8 +172,8 @@ public class StyleShop : MonoBehaviour {
 					{
 						continue;
 					}
-					CharacterPartStorage.GetCharacterMaterial(cItem.ItemInfo.ModelInfo.GetMaterialInfo(0).AssetName);
-					CharacterPartStorage.GetCharacterModel(cItem.ItemInfo.ModelInfo.MeshName);
+					yield return CharacterPartStorage.GetCharacterMaterial(cItem.ItemInfo.ModelInfo.GetMaterialInfo(0).AssetName, null);
+					yield return CharacterPartStorage.GetCharacterModel(cItem.ItemInfo.ModelInfo.MeshName, null);
 					yield return new WaitForEndOfFrame();
 				}
 				yield return new WaitForEndOfFrame();
@@ -192,7 +192,7 @@ public class StyleShop : MonoBehaviour {
 		if (platform != null)
 		{
 			platform.ResetSpeedList();
-			platform.TweenToDefaultState(instant: true);
+			platform.TweenToDefaultState();
 		}
 	}
 }
