@@ -119,6 +119,26 @@ namespace FluxCore.Social
             });
         }
 
+        // Changes the state of a message the player received (a gift is claimed) on the server, then here.
+        public void SetMessageState(FluxMessageInfo message, MessageState state, Action<bool> callback)
+        {
+            SingletonComponent<FluxManager>.Instance.client.SetMessageState(message.Id, state.ToString(), done =>
+            {
+                if (done)
+                {
+                    message.State = state;
+                }
+                else
+                {
+                    SingletonComponent<LogManager>.Instance.logError("State of message " + message.Id + " not changed", LogPriority.High, "MessageManager", "SetMessageState");
+                }
+                if (callback != null)
+                {
+                    callback(done);
+                }
+            });
+        }
+
         // The personal texts the player and the friend sent each other.
         public List<FluxMessageInfo> GetMessagesBetweenFriend(string friendId)
         {

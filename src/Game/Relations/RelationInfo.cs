@@ -1,3 +1,5 @@
+using UnityEngine;
+
 /// <summary>
 /// The relation with one friend: the current type and level, the points of each type and, per type, the highest
 /// level whose rewards were paid.
@@ -27,5 +29,12 @@ public class RelationInfo
             default:
                 return 0;
         }
+    }
+
+    // How far the points of the type have come toward the type's highest level (0 to 1).
+    public float GetProgressForType(RelationType type)
+    {
+        int limit = ManagerBase<VisitManager>.Instance.GetRelationLevelLimit(type);
+        return limit > 0 ? Mathf.Clamp01((float)GetValueForType(type) / limit) : 0f;
     }
 }

@@ -4,7 +4,8 @@ using com.calnero.managers.rewardManager;
 
 /// <summary>
 /// A level of a relation type: reached once the points of its type come to Target. Reaching it pays
-/// LevelUpRewards; a friend at this level gives DailyVisitRewards on the day's first visit.
+/// LevelUpRewards; a friend at this level gives DailyVisitRewards (and may drop DailyVisitDrops) on the day's
+/// first visit.
 /// </summary>
 public class RelationLevel
 {
@@ -20,4 +21,8 @@ public class RelationLevel
 
     [XmlArray("DailyVisitRewards"), XmlArrayItem("Reward")]
     public List<RewardData> DailyVisitRewards = new List<RewardData>();
+
+    // The items a visit of the day may drop besides DailyVisitRewards.
+    [XmlArray("DailyVisitDrops"), XmlArrayItem("Drop")]
+    public List<Drop> DailyVisitDrops = new List<Drop>();
 }

@@ -3,16 +3,18 @@ using System.Collections.Generic;
 using FluxCore;
 using FluxCore.DataGenerator;
 using FluxCore.Social;
+using com.calnero.managers.rewardManager;
 
 /// <summary>
 /// Gifts between friends, sent as messages through the server: one gift a day to each friend, at most
 /// sendGiftLimit gifts sent and receiveGiftLimit gifts received a day. A visit leaves the friend a visit gift,
-/// once a day each.
+/// once a day each. A gift claimed from the inbox pays giftRewards.
 /// </summary>
 public class SocialInteractionManager : ManagerBase<SocialInteractionManager>
 {
     public int sendGiftLimit = 10;
     public int receiveGiftLimit = 20;
+    public List<RewardData> giftRewards = new List<RewardData> { new RewardData((int)RewardType.Coin, 0, 10) };
 
     // Friends sent a gift (or a visit gift) today whose message the server has not answered yet.
     private readonly List<string> pendingGifts = new List<string>();
@@ -80,6 +82,30 @@ public class SocialInteractionManager : ManagerBase<SocialInteractionManager>
         List<FluxMessageInfo> gifts = SingletonComponent<MessageManager>.Instance.GetReceivedMessages(FluxMessageType.Gift);
         gifts.AddRange(SingletonComponent<MessageManager>.Instance.GetReceivedMessages(FluxMessageType.VisitGift));
         return gifts;
+    }
+
+    // Claims a new gift of the inbox: once the server marks it claimed, it pays giftRewards. False when the gift was
+    // claimed before or the day's limit of received gifts is reached.
+    public bool ClaimGift(FluxMessageInfo message, int reasonId)
+    {
+        if (message == null || message.State != MessageState.NEW || ReceiveGiftLimitReached())
+        {
+            return false;
+        }
+        // Marked at once so that a second tap can't claim it while the server answers.
+        message.State = MessageState.CLAIMED;
+        SingletonComponent<MessageManager>.Instance.SetMessageState(message, MessageState.CLAIMED, claimed =>
+        {
+            if (claimed)
+            {
+                SingletonComponent<RewardManager>.Instance.CommitRewards(giftRewards, reasonId);
+            }
+            else
+            {
+                message.State = MessageState.NEW;
+            }
+        });
+        return true;
     }
 
     public bool isVisitGift(FluxMessageInfo message)

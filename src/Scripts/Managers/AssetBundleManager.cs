@@ -80,6 +80,14 @@ public class AssetBundleManager : SingletonComponent<AssetBundleManager>
     }
 
     /// <summary>
+    /// As above; loads are not queued here, so isPrioritized changes nothing.
+    /// </summary>
+    public Coroutine LoadCollectionAsyncFromXml<T>(string collectionName, Action<T> callback, bool isPrioritized)
+    {
+        return StartCoroutine(LoadCollection(collectionName, callback, XmlSource));
+    }
+
+    /// <summary>
     /// As above, from the given source: a Local collection is read from persistentDataPath/XML/collectionName.xml
     /// when the device has one, else from the shipped data. Loads are not queued here, so isPrioritized changes nothing.
     /// </summary>

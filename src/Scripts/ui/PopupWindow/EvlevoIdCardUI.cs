@@ -172,7 +172,7 @@ public class EvlevoIdCardUI : PopUpBase
 
 	private void Start()
 	{
-		popUpData.DarkenPopUpBackground = false;
+		this.popUpData.DarkenPopUpBackground = false;
 		base.Init();
 
 		randomQuoteKeys = SingletonComponent<LocalizationManager>.Instance.GetLocalizationKeysWithPrefix("ui.popup.passport.quote.");

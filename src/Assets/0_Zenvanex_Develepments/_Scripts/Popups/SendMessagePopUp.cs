@@ -4,6 +4,7 @@ using com.calnero.managers;
 
 using FluxCore;
 using FluxCore.Social;
+using DataGenerator = FluxCore.DataGenerator;
 
 public class SendMessagePopUp : PopUpBase {
 

@@ -59,7 +59,7 @@ public class FacebookFriendAddPopUp : PopUpBase
             character = GetCharacter();
             if (character != null)
             {
-                character.SetGameObjectToUi(characterPlaceholder);
+                character.SetGameObjectToUi(characterPlaceholder.gameObject);
                 character.GetComponent<DynamicAnimationController>().StopAllAnimations(false);
             }
         }
