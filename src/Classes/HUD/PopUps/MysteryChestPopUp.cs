@@ -137,7 +137,7 @@ public class MysteryChestPopUp : PopUpBase, IMysteryChestSubscriber
         }
 
         var chestReward = SingletonComponent<MysteryChestManager>.Instance.OpenChest(_activeMysteryChestInfo.ChestId);
-        RewardSinglePopUp.Create(chestReward.RewardData, "ui.reward.singlepopup.title", reference: _activeMysteryChestInfo.GetChest().Id, completeCallback: ClaimBigReward);
+        RewardSinglePopUp.Create(chestReward.RewardData, "ui.reward.singlepopup.title", 0, _activeMysteryChestInfo.GetChest().Id, ClaimBigReward);
     }
 
     private void ClaimBigReward()
@@ -146,7 +146,7 @@ public class MysteryChestPopUp : PopUpBase, IMysteryChestSubscriber
 
         if (bigReward != null)
         {
-            RewardSinglePopUp.Create(bigReward.RewardData, "ui.reward.singlepopup.title", reference: _activeMysteryChestInfo.GetChest().Id, completeCallback: CloseIfCompleted);
+            RewardSinglePopUp.Create(bigReward.RewardData, "ui.reward.singlepopup.title", 0, _activeMysteryChestInfo.GetChest().Id, CloseIfCompleted);
         }
         else
         {

@@ -37,7 +37,7 @@ public class TiledItemUI : BaseUI
 			bgGenerator.isTrial = false;
 			bgGenerator.ConfirmTiledItem();
 			int amount = bgGenerator.tiledItem.ItemInfo.Price.Amount;
-			CurrencyRequest price = bgGenerator.tiledItem.ItemInfo.Price;
+			com.calnero.xml.Currency price = bgGenerator.tiledItem.ItemInfo.Price;
 			int num = 2104000;
 			int id = bgGenerator.tiledItem.ItemInfo.Id;
 			ManagerBase<InventoryManager>.Instance.DecreaseInventoryItem(price, num, id);

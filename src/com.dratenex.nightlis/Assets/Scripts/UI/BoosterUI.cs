@@ -71,7 +71,7 @@ public class BoosterUI : BaseUI, ICollectionSubscriber, IPoolable, ISubscriber
         }
 
         ManagerBase<PopUpManager>.Instance.CloseActivePopUp();
-        targetBooster.UseItem();
+        targetBooster.UseItem(false);
 
         SoundManager.Instance.PlaySound("sfx_potion_use");
 
