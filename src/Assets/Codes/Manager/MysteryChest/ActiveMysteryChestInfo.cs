@@ -13,7 +13,6 @@ public class ActiveMysteryChestInfo
     public bool IsBigRewardGiven;
     public List<int> GivenRewardIds = new List<int>();
 
-    [JsonIgnore]
     private MysteryChestInfo chest;
 
     public ActiveMysteryChestInfo()
