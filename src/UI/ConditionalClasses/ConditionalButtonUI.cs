@@ -3,6 +3,8 @@ using UnityEngine;
 
 public class ConditionalButtonUI : BaseUI
 {
+    public enum CONDITION_TYPE { CONDITION_0, CONDITION_1 }
+
     public int currentState = 0;
 
     public List<GameObject> conditionalGroups = new List<GameObject>();

@@ -1,3 +1,4 @@
+using System;
 using FluxCore;
 using UnityEngine;
 
@@ -13,11 +14,15 @@ namespace com.calnero.localization.ui
         public string localizationKey;
         public string[] replacementList;
 
+        // When set, the label's own widget is left alone: the text only goes to the text-refreshed callbacks.
+        public bool disableUpdateUILabel;
+
         protected bool isInitialized;
 
         private bool isSubscribed;
         private bool isOwnFontKept;
         private Font ownFont;
+        private Action<string> onTextRefreshed;
 
         protected virtual void Start()
         {
@@ -94,7 +99,23 @@ namespace com.calnero.localization.ui
                     ? localizationManager.GetLocalizedString(localizationKey, replacementList)
                     : localizationManager.GetLocalizedString(localizationKey);
             }
-            SetText(PostProcessText(text));
+            text = PostProcessText(text);
+            if (!disableUpdateUILabel)
+            {
+                SetText(text);
+            }
+            if (onTextRefreshed != null)
+            {
+                onTextRefreshed(text);
+            }
+        }
+
+        /// <summary>
+        /// Calls the callback with the label's text each time the text is shown anew.
+        /// </summary>
+        public void AddOnTextRefreshed(Action<string> callback)
+        {
+            onTextRefreshed += callback;
         }
 
         public void LanguageChanged(string languageCode)

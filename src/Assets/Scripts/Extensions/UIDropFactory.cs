@@ -127,7 +127,7 @@ public static class UIDropFactory
         }
 
         // add reward to player data
-        var reward = new RewardData((int)RewardType.CollectibleItem, drop.Id, 1);
+        var reward = new RewardData((int)RewardType.Collectible, drop.Id, 1);
 
         SingletonComponent<RewardManager>.Instance.CommitReward(reward, reasonId, reasonItemId, true);
 

@@ -33,7 +33,7 @@ public class ChestBoxReward : MonoBehaviour {
         var target     = (GameObject)((RewardType)reward.Type).GetRewardTarget();
 
         if (target == null) {
-            if (reward.Type == (int)RewardType.COLLECTIBLE_ITEM) {
+            if (reward.Type == (int)RewardType.Collectible) {
                 if (_ribbonUi == null) {
                     PrepareInventoryRibbon();
                 }
