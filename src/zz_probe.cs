@@ -7,7 +7,6 @@ public class InteractionCollection {}
 public class InventoryRibbonUI : UnityEngine.MonoBehaviour {}
 public class ScoreUI : UnityEngine.MonoBehaviour {}
 public class TimeLeftUI : UnityEngine.MonoBehaviour {}
-public interface ICutterGateway {}
 public class RateAppHandler {}
 public enum BoosterOfferType {}
 public class BoosterOfferPopUp : UnityEngine.MonoBehaviour {}

@@ -77,6 +77,16 @@ public static class ObjectPool
         return spawned;
     }
 
+    public static GameObject Spawn(GameObject prefab, Transform parent, Vector3 localPosition)
+    {
+        GameObject spawned = Spawn(prefab, parent);
+        if (spawned != null)
+        {
+            spawned.transform.localPosition = localPosition;
+        }
+        return spawned;
+    }
+
     /// <summary>Spawns under an interface parent, on its layer, with a plain local transform.</summary>
     public static GameObject SpawnUi(this GameObject prefab, GameObject parent)
     {

@@ -3,6 +3,7 @@ using MiniGames;
 using BasketBallManager = MiniGames.BasketBall.GameManager;
 
 namespace Evlevo.MiniGames{
+	using global::MiniGames.BasketBall;
 	public class BasketScoreEffectUI : MonoBehaviour {
 		public GameObject scoreContainer;
 		public GameObject timeContainer;

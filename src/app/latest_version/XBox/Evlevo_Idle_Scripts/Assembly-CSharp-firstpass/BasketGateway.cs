@@ -1,6 +1,7 @@
 using FluxCore;
 using MiniGames;
 using Evlevo.MiniGames;
+using MiniGames.BasketBall;
 using UnityEngine;
 using BasketBallManager = MiniGames.BasketBall.GameManager;
 

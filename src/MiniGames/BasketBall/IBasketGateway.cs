@@ -1,0 +1,9 @@
+namespace MiniGames.BasketBall
+{
+    /// <summary>
+    /// What the basketball game asks of the game that hosts it.
+    /// </summary>
+    public interface IBasketGateway : IMiniGameGateway<ISetting, IMiniGameScore>
+    {
+    }
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace MiniGames.FruitCutter
+{
+    /// <summary>
+    /// The fruit cutter: fruits are thrown up while the clock runs, a swipe across one cuts it for its points, and
+    /// cuts in one swipe beyond the combo threshold pay comboPoint each when the swipe ends.
+    /// </summary>
+    public class GameManager : TimedGameManager
+    {
+        private const string CutSound = "sfx_minigame_cutter_cut";
+
+        public GameObject[] fruitPrefabs;
+        public float spawnInterval = 0.8f;
+        public float throwSpeed = 12f;
+
+        public event Action<int, Vector3> BonusScoreEvent;
+        public event Action<int, Vector3> ComboChange;
+
+        private ICutterGateway _gateway;
+        private ISetting _settings;
+        private readonly List<Fruit> _fruits = new List<Fruit>();
+        private int _combo;
+        private Vector3 _lastCut;
+        private float _nextSpawn;
+
+        public static GameManager Instance { get; private set; }
+
+        public static ICutterGateway gateway
+        {
+            get
+            {
+                if (Instance._gateway == null)
+                {
+                    Instance._gateway = Instance.GetComponent<ICutterGateway>();
+                }
+                return Instance._gateway;
+            }
+        }
+
+        public static ISetting settings
+        {
+            get
+            {
+                if (Instance._settings == null)
+                {
+                    Instance._settings = gateway.LoadSettings();
+                }
+                return Instance._settings;
+            }
+        }
+
+        protected override float roundTime
+        {
+            get { return settings.gameTime; }
+        }
+
+        protected override bool haveOffer
+        {
+            get { return gateway.haveOffer; }
+        }
+
+        private void Awake()
+        {
+            Instance = this;
+        }
+
+        private void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
+        }
+
+        protected override void ResetRound()
+        {
+            foreach (Fruit fruit in _fruits)
+            {
+                if (fruit != null)
+                {
+                    Destroy(fruit.gameObject);
+                }
+            }
+            _fruits.Clear();
+            _combo = 0;
+            _nextSpawn = 0f;
+        }
+
+        protected override void Update()
+        {
+            base.Update();
+            if (gameState != MiniGameState.Playing)
+            {
+                return;
+            }
+
+            _nextSpawn -= Time.deltaTime;
+            if (_nextSpawn <= 0f && fruitPrefabs != null && fruitPrefabs.Length > 0)
+            {
+                _nextSpawn = spawnInterval;
+                ThrowFruit();
+            }
+
+            if (Input.GetMouseButton(0))
+            {
+                RaycastHit hit;
+                if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit))
+                {
+                    Fruit fruit = hit.collider.GetComponent<Fruit>();
+                    if (fruit != null)
+                    {
+                        Cut(fruit, hit.point);
+                    }
+                }
+            }
+            else if (_combo > 0)
+            {
+                EndCombo();
+            }
+        }
+
+        private void Cut(Fruit fruit, Vector3 position)
+        {
+            _fruits.Remove(fruit);
+            Destroy(fruit.gameObject);
+            gateway.PlaySound(CutSound);
+
+            score += fruit.point;
+            if (fruit.isBonus && BonusScoreEvent != null)
+            {
+                BonusScoreEvent(fruit.point, position);
+            }
+
+            _combo++;
+            _lastCut = position;
+            if (ComboChange != null)
+            {
+                ComboChange(_combo, position);
+            }
+        }
+
+        private void EndCombo()
+        {
+            if (_combo >= settings.comboThreshold)
+            {
+                score += _combo * settings.comboPoint;
+            }
+            _combo = 0;
+            if (ComboChange != null)
+            {
+                ComboChange(0, _lastCut);
+            }
+        }
+
+        private void ThrowFruit()
+        {
+            GameObject prefab = fruitPrefabs[UnityEngine.Random.Range(0, fruitPrefabs.Length)];
+            GameObject obj = (GameObject)Instantiate(prefab, transform);
+            obj.transform.localPosition = new Vector3(UnityEngine.Random.Range(-5f, 5f), -6f, 0f);
+            Rigidbody body = obj.GetComponent<Rigidbody>();
+            if (body != null)
+            {
+                body.velocity = new Vector3(UnityEngine.Random.Range(-2f, 2f), throwSpeed, 0f);
+            }
+            _fruits.Add(obj.GetComponent<Fruit>());
+        }
+    }
+}
