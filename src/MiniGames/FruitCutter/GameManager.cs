@@ -11,6 +11,7 @@ namespace MiniGames.FruitCutter
     public class GameManager : TimedGameManager
     {
         private const string CutSound = "sfx_minigame_cutter_cut";
+        private const float FallenY = -8f;
 
         public GameObject[] fruitPrefabs;
         public float spawnInterval = 0.8f;
@@ -102,6 +103,15 @@ namespace MiniGames.FruitCutter
             {
                 _nextSpawn = spawnInterval;
                 ThrowFruit();
+            }
+
+            for (int i = _fruits.Count - 1; i >= 0; --i)
+            {
+                if (_fruits[i].transform.localPosition.y < FallenY)
+                {
+                    Destroy(_fruits[i].gameObject);
+                    _fruits.RemoveAt(i);
+                }
             }
 
             if (Input.GetMouseButton(0))
