@@ -1,4 +1,3 @@
 public class ScoreUI : UnityEngine.MonoBehaviour {}
 public class TimeLeftUI : UnityEngine.MonoBehaviour {}
-public interface ICutterGateway {}
 public class AssetDownloader {}
