@@ -12,4 +12,3 @@ public class RateAppHandler {}
 public enum BoosterOfferType {}
 public class BoosterOfferPopUp : UnityEngine.MonoBehaviour {}
 public class InboxMessageButtonUI : UnityEngine.MonoBehaviour {}
-public class AssetDownloader {}

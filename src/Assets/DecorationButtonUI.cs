@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using FluxCore;
 using SyviTec;
 using UnityEngine;
 using com.calnero.managers.rewardManager;

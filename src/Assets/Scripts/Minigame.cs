@@ -3,5 +3,7 @@ public enum Minigame {
     FruitCutter,
     BasketBall,
     PianoTile,
-    WheelOfFortune
+    WheelOfFortune,
+    MemoryCardFlip,
+    MemoryTictakToe
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -318,5 +319,99 @@ public static class Extensions
     public static Vector3 Absolute(this Vector3 value)
     {
         return new Vector3(Mathf.Abs(value.x), Mathf.Abs(value.y), Mathf.Abs(value.z));
+    }
+
+    /// <summary>
+    /// Gets a pooled object ready to be used again: with recycle (the default) it goes back to the pool, deactivated,
+    /// after its IPoolable components let go of what they hold; without, only the components let go.
+    /// </summary>
+    public static void PrepareForPool(this GameObject target, bool recycle = true)
+    {
+        if (target == null)
+        {
+            return;
+        }
+        if (recycle)
+        {
+            ObjectPool.Recycle(target);
+            return;
+        }
+        foreach (IPoolable poolable in target.GetComponentsInChildren<IPoolable>(true))
+        {
+            poolable.PrepareForPool();
+        }
+    }
+
+    /// <summary>The pooled object of the component (an item button, a reward) made ready as PrepareForPool on its game object.</summary>
+    public static void PrepareForPool(this Component target, bool recycle)
+    {
+        if (target != null)
+        {
+            target.gameObject.PrepareForPool(recycle);
+        }
+    }
+
+    /// <summary>Lays out again every grid and table under the object (after items were added or removed).</summary>
+    public static void RepositionChildGrids(this GameObject target)
+    {
+        foreach (UIGrid grid in target.GetComponentsInChildren<UIGrid>(true))
+        {
+            grid.Reposition();
+        }
+        foreach (UITable table in target.GetComponentsInChildren<UITable>(true))
+        {
+            table.Reposition();
+        }
+    }
+
+    /// <summary>The world-space bounds of the widgets under the transform.</summary>
+    public static Bounds CalculateAbsoluteWidgetBounds(this Transform target)
+    {
+        return NGUIMath.CalculateAbsoluteWidgetBounds(target);
+    }
+
+    /// <summary>
+    /// Whether at least the given part (0..1) of the other collider's front face (x and y; depth is not looked at)
+    /// lies inside this collider: a decoration held over a slot.
+    /// </summary>
+    public static bool ContainsBoxCollider(this BoxCollider container, BoxCollider other, float ratio)
+    {
+        if (container == null || other == null)
+        {
+            return false;
+        }
+        Bounds outer = container.bounds;
+        Bounds inner = other.bounds;
+        return InsidePart(outer.min.x, outer.max.x, inner.min.x, inner.max.x) * InsidePart(outer.min.y, outer.max.y, inner.min.y, inner.max.y) >= ratio;
+    }
+
+    private static float InsidePart(float outerMin, float outerMax, float innerMin, float innerMax)
+    {
+        float length = innerMax - innerMin;
+        if (length <= 0f)
+        {
+            return innerMin >= outerMin && innerMin <= outerMax ? 1f : 0f;
+        }
+        return Mathf.Max(0f, Mathf.Min(outerMax, innerMax) - Mathf.Max(outerMin, innerMin)) / length;
+    }
+
+    /// <summary>Whether the two vectors are the same, up to float rounding.</summary>
+    public static bool IsEqual(this Vector3 value, Vector3 other)
+    {
+        return Mathf.Approximately(value.x, other.x) && Mathf.Approximately(value.y, other.y) && Mathf.Approximately(value.z, other.z);
+    }
+
+    /// <summary>The values of the filters (room names, categories), in order.</summary>
+    public static List<string> GetValues(this List<Filter> filters)
+    {
+        return filters.Select(filter => filter.Value).ToList();
+    }
+
+    /// <summary>Plays the particle system (and those under it) again from its start.</summary>
+    public static void RestartParticle(this ParticleSystem particle)
+    {
+        particle.Stop(true);
+        particle.Clear(true);
+        particle.Play(true);
     }
 }

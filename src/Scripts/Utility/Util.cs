@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using com.calnero.xml;
 using FluxCore;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -73,7 +74,7 @@ public static class Util
         return converted;
     }
 
-    public static void SetUiParent(GameObject child, GameObject parent)
+    public static void SetUiParent(this GameObject child, GameObject parent)
     {
         child.transform.SetParent(parent.transform, false);
         child.ResetLocalTransform();
@@ -160,7 +161,7 @@ public static class Util
         }
     }
 
-    public static void SafetyDestroyComponent(Component target)
+    public static void SafetyDestroyComponent(this Component target)
     {
         if (target != null)
         {
@@ -277,5 +278,177 @@ public static class Util
             case DirectionType.DownRight: x = 1f; y = 0f; break;
         }
         return camera.ViewportToWorldPoint(new Vector3(x, y, distance));
+    }
+
+    /// <summary>The point on the edge (or corner) of the interface camera's view in the given direction, on the interface plane.</summary>
+    public static Vector3 GetCameraEdgePosition(DirectionType direction, Camera camera)
+    {
+        Vector3 edge = GetCameraEdgePosition3D(direction, camera, camera.nearClipPlane);
+        edge.z = 0f;
+        return edge;
+    }
+
+    /// <summary>
+    /// Whether the pointer (the first touch, or the mouse) has been dragged out of the interface object on the given
+    /// side (both sides for a corner; still over it for Center).
+    /// </summary>
+    public static bool CheckDragOutDirection(GameObject target, DirectionType direction)
+    {
+        Camera uiCamera = NGUITools.FindCameraForLayer(target.layer);
+        if (uiCamera == null)
+        {
+            return false;
+        }
+        Vector3 pointer = Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition;
+        Bounds bounds = NGUIMath.CalculateAbsoluteWidgetBounds(target.transform);
+        Vector3 min = uiCamera.WorldToScreenPoint(bounds.min);
+        Vector3 max = uiCamera.WorldToScreenPoint(bounds.max);
+        bool left = pointer.x < Mathf.Min(min.x, max.x);
+        bool right = pointer.x > Mathf.Max(min.x, max.x);
+        bool down = pointer.y < Mathf.Min(min.y, max.y);
+        bool up = pointer.y > Mathf.Max(min.y, max.y);
+        switch (direction)
+        {
+            case DirectionType.Up: return up;
+            case DirectionType.Down: return down;
+            case DirectionType.Left: return left;
+            case DirectionType.Right: return right;
+            case DirectionType.UpLeft: return up && left;
+            case DirectionType.UpRight: return up && right;
+            case DirectionType.DownLeft: return down && left;
+            case DirectionType.DownRight: return down && right;
+            default: return !(up || down || left || right);
+        }
+    }
+
+    /// <summary>
+    /// The wall (WallPaper, the object tagged Background) or the floor (FloorTile, tagged Floor) of the room on the
+    /// scene.
+    /// </summary>
+    public static BackgroundGenerator FindBackgroundGenerator(TiledItemType type)
+    {
+        string tag = type == TiledItemType.FloorTile ? "Floor" : "Background";
+        foreach (GameObject tagged in GameObject.FindGameObjectsWithTag(tag))
+        {
+            BackgroundGenerator generator = tagged.GetComponent<BackgroundGenerator>();
+            if (generator != null)
+            {
+                return generator;
+            }
+        }
+        SingletonComponent<LogManager>.Instance.logError(FluxUtils.stringArrayToString("No background generator for ", type), LogPriority.High, "Util", "FindBackgroundGenerator");
+        return null;
+    }
+
+    /// <summary>The icon of a need (by its name, or "All" for every need) in the main interface atlas.</summary>
+    public static SpritePath GetNeedSprite(string needName)
+    {
+        return new SpritePath("MainUI", "Needs/NeedIcon_" + needName);
+    }
+
+    public static SpritePath GetNeedSprite(int needId)
+    {
+        ActiveNeed activeNeed = ManagerBase<NeedManager>.Instance.GetNeedDetails(needId);
+        if (activeNeed == null)
+        {
+            SingletonComponent<LogManager>.Instance.logError(FluxUtils.stringArrayToString("No need with id ", needId), LogPriority.High, "Util", "GetNeedSprite");
+            return GetNeedSprite("All");
+        }
+        return GetNeedSprite(activeNeed.Need.Name);
+    }
+
+    /// <summary>
+    /// Makes the slots of a model touchable: every child of its descendant named slotsName gets a box collider around
+    /// its mesh. False when the model has no such slots.
+    /// </summary>
+    public static bool AddColidersToSlots(GameObject model, string slotsName)
+    {
+        Transform slots = model.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == slotsName);
+        if (slots == null || slots.childCount == 0)
+        {
+            return false;
+        }
+        foreach (Transform slot in slots)
+        {
+            MeshFilter filter = slot.GetComponent<MeshFilter>();
+            FitBoxCollider(slot.gameObject, filter != null ? filter.sharedMesh : null);
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// Makes the models under root touchable: each MeshFilter or SkinnedMeshRenderer gets a box collider around its
+    /// mesh. False when there is no such model under root.
+    /// </summary>
+    public static bool PutCollidersOnModels<T>(Transform root) where T : Component
+    {
+        bool found = false;
+        foreach (T model in root.GetComponentsInChildren<T>(true))
+        {
+            MeshFilter filter = model as MeshFilter;
+            SkinnedMeshRenderer skinned = model as SkinnedMeshRenderer;
+            Mesh mesh = filter != null ? filter.sharedMesh : skinned != null ? skinned.sharedMesh : null;
+            if (mesh != null)
+            {
+                FitBoxCollider(model.gameObject, mesh);
+                found = true;
+            }
+        }
+        return found;
+    }
+
+    private static void FitBoxCollider(GameObject target, Mesh mesh)
+    {
+        BoxCollider collider = target.GetComponent<BoxCollider>();
+        if (collider == null)
+        {
+            collider = target.AddComponent<BoxCollider>();
+        }
+        if (mesh != null)
+        {
+            collider.center = mesh.bounds.center;
+            collider.size = mesh.bounds.size;
+        }
+    }
+
+    /// <summary>
+    /// Clips the mask panel to the focused object: only the part of the mask over the object is drawn. An interface
+    /// object counts by its widgets, an object of the scene by its renderers as the main camera shows them.
+    /// </summary>
+    public static void SetClippingMask(UIPanel mask, GameObject focus)
+    {
+        Bounds area;
+        Renderer[] renderers = focus.GetComponentsInChildren<Renderer>();
+        if (focus.GetComponentInChildren<UIWidget>() == null && renderers.Length > 0 && Camera.main != null)
+        {
+            Camera uiCamera = NGUITools.FindCameraForLayer(mask.gameObject.layer);
+            Bounds world = renderers[0].bounds;
+            foreach (Renderer renderer in renderers)
+            {
+                world.Encapsulate(renderer.bounds);
+            }
+            area = new Bounds(mask.transform.InverseTransformPoint(ConvertCameraPosToAnother(world.min, Camera.main, uiCamera)), Vector3.zero);
+            area.Encapsulate(mask.transform.InverseTransformPoint(ConvertCameraPosToAnother(world.max, Camera.main, uiCamera)));
+        }
+        else
+        {
+            area = NGUIMath.CalculateRelativeWidgetBounds(mask.transform, focus.transform);
+        }
+        mask.clipping = UIDrawCall.Clipping.SoftClip;
+        mask.baseClipRegion = new Vector4(area.center.x, area.center.y, area.size.x, area.size.y);
+    }
+
+    /// <summary>The experience a bought wardrobe item gives: its price in style points times DressExperienceRewardCoefficient.</summary>
+    public static int ConvertToExperience(CustomizableItem item)
+    {
+        int convertedPrice = ManagerBase<InventoryManager>.Instance.ConvertCurrency(item.ItemInfo.Price, CurrencyTypes.OutFit).Amount;
+        return (int)(convertedPrice * ManagerBase<GameManager>.Instance.GetGameSettingFloat("DressExperienceRewardCoefficient"));
+    }
+
+    /// <summary>The store version codes of the build (Resources/ApplicationVersionInfo), or null when the build has none.</summary>
+    public static ApplicationVersionInfo GetApplicationVersionInfo()
+    {
+        TextAsset versionInfo = Resources.Load<TextAsset>("ApplicationVersionInfo");
+        return versionInfo != null ? JsonConvert.DeserializeObject<ApplicationVersionInfo>(versionInfo.text) : null;
     }
 }

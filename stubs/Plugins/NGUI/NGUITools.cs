@@ -185,6 +185,20 @@ public static class NGUIMath
         return CalculateRelativeWidgetBounds(relativeTo, content, false);
     }
 
+    // The bounds of the widgets under trans in world space (at trans's position when it has none).
+    public static Bounds CalculateAbsoluteWidgetBounds(Transform trans)
+    {
+        Bounds local = CalculateRelativeWidgetBounds(trans, trans, false);
+        Vector3 min = local.min;
+        Vector3 max = local.max;
+        var b = new Bounds(trans.TransformPoint(min), Vector3.zero);
+        for (int i = 1; i < 8; i++)
+        {
+            b.Encapsulate(trans.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+        }
+        return b;
+    }
+
     // The bounds of the widgets under content (a clipping panel counts by its clipped area), in relativeTo's space.
     public static Bounds CalculateRelativeWidgetBounds(Transform relativeTo, Transform content, bool considerInactive, bool considerChildren = true)
     {

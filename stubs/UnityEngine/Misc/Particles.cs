@@ -45,6 +45,15 @@ namespace UnityEngine
             }
         }
 
+        // Nothing is emitted, so there are no particles to remove: the system goes back to its start.
+        public void Clear(bool withChildren)
+        {
+            foreach (ParticleSystem system in Affected(withChildren))
+            {
+                system.time = 0f;
+            }
+        }
+
         ParticleSystem[] Affected(bool withChildren)
         {
             return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };

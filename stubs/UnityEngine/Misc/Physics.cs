@@ -98,5 +98,9 @@ namespace UnityEngine
         public void AddForce(Vector3 force)
         {
         }
+
+        public void AddForceAtPosition(Vector3 force, Vector3 position)
+        {
+        }
     }
 }

@@ -139,6 +139,13 @@ namespace UnityEngine
             Array.Copy(colors, pixels, pixels.Length);
         }
 
+        // Takes the new size; the pixels are cleared, as Unity leaves them undefined.
+        public bool Resize(int width, int height)
+        {
+            Allocate(width, height);
+            return true;
+        }
+
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false)
         {
         }

@@ -49,19 +49,20 @@ public static class MaterialExtensions
 
     /// <summary>
     /// A material loaded from an asset bundle keeps a shader of the bundle's build: it takes the game's shader of the
-    /// same name again.
+    /// same name again. Returns the material.
     /// </summary>
-    public static void RefreshMaterialShader(this Material material)
+    public static Material RefreshMaterialShader(this Material material)
     {
         if (material == null || material.shader == null)
         {
-            return;
+            return material;
         }
         Shader shader = Shader.Find(material.shader.name);
         if (shader != null)
         {
             material.shader = shader;
         }
+        return material;
     }
 
     public static void RefreshMaterialShaders(this Renderer renderer)

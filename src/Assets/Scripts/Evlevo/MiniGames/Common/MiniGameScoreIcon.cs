@@ -11,9 +11,9 @@ public class MiniGameScoreIcon : MonoBehaviour
         // Sets score sprite
         string path = "ScoreIcon/";
 
-        if (RelatedGame != Minigame.Unknown)
+        if (RelatedGame != Minigame.None)
             path += RelatedGame.ToString();
-        else if (MiniGameManager.ActiveGameName != Minigame.Unknown)
+        else if (MiniGameManager.ActiveGameName != Minigame.None)
             path += MiniGameManager.ActiveGameName;
         else
         {

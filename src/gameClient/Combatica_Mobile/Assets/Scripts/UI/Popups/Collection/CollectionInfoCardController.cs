@@ -172,7 +172,7 @@ public class CollectionInfoCardController : BaseUI, ICollectionSubscriber, IPool
     #region IPoolable implementation
 
     public void PrepareForPool() {
-        ManagerBase<AtlasManager>.Instance.ReleaseAtlas(cardImage, cardForeground);
+        ManagerBase<AtlasManager>.Instance.ReleaseAtlas(new Component[] { cardImage, cardForeground });
     }
 
     #endregion
