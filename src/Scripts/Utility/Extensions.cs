@@ -33,6 +33,39 @@ public static class Extensions
         return AddChild(Util.FindAnchor(side).gameObject, prefabPath);
     }
 
+    public static GameObject AddChild(UIAnchor.Side side, GameObject prefab)
+    {
+        return NGUITools.AddChild(Util.FindAnchor(side).gameObject, prefab);
+    }
+
+    /// <summary>
+    /// Turns the screen to the orientation, and runs onChanged once the interface has been laid out for it (at once
+    /// when the screen is already so).
+    /// </summary>
+    public static void ChangeOrientation(this UIRoot root, ScreenOrientation orientation, Action onChanged)
+    {
+        if (Screen.orientation == orientation)
+        {
+            if (onChanged != null)
+            {
+                onChanged();
+            }
+            return;
+        }
+        Screen.orientation = orientation;
+        root.StartCoroutine(CallAfterOrientationChange(onChanged));
+    }
+
+    private static IEnumerator CallAfterOrientationChange(Action onChanged)
+    {
+        yield return new WaitForFixedUpdate();
+        yield return new WaitForEndOfFrame();
+        if (onChanged != null)
+        {
+            onChanged();
+        }
+    }
+
     public static bool IsUiObject(this GameObject target)
     {
         return target.GetComponentInParent<UIRoot>() != null || target.GetComponent<UIRect>() != null;
@@ -133,6 +166,18 @@ public static class Extensions
     public static Coroutine CallAfterNFrame(this MonoBehaviour behaviour, int frameCount, Action callback)
     {
         return behaviour.StartCoroutine(CallAfterFrames(frameCount, callback));
+    }
+
+    /// <summary>Runs the callback on the first frame the condition holds.</summary>
+    public static Coroutine WaitUntilWithCallback(this MonoBehaviour behaviour, Func<bool> condition, Action callback)
+    {
+        return behaviour.StartCoroutine(CallWhen(condition, callback));
+    }
+
+    private static IEnumerator CallWhen(Func<bool> condition, Action callback)
+    {
+        yield return new WaitUntil(condition);
+        callback();
     }
 
     private static IEnumerator CallAfterFrames(int frameCount, Action callback)

@@ -81,17 +81,18 @@ public static class Util
         child.SetLayerRecursive(parent.layer);
     }
 
-    public static void SetUiParent(GameObject child, UIAnchor.Side side)
+    public static void SetUiParent(GameObject child, UIAnchor.Side side = UIAnchor.Side.Center)
     {
         SetUiParent(child, FindAnchor(side).gameObject);
     }
 
-    public static void SetGameObjectToUi(this GameObject target, GameObject placeholder)
+    /// <summary>Puts a 3D object (the character) in the interface, at the place of the placeholder widget, on its layer.</summary>
+    public static void SetGameObjectToUi(this GameObject target, UIWidget placeholder)
     {
         target.transform.SetParent(placeholder.transform, false);
         target.transform.localPosition = Vector3.zero;
         target.transform.localRotation = Quaternion.identity;
-        target.SetLayerRecursive(placeholder.layer);
+        target.SetLayerRecursive(placeholder.gameObject.layer);
     }
 
     public static void NguiEnableTouch(bool isEnabled)
