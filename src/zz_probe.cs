@@ -1,3 +1,2 @@
 public class ScoreUI : UnityEngine.MonoBehaviour {}
 public class TimeLeftUI : UnityEngine.MonoBehaviour {}
-public class AssetDownloader {}
