@@ -19,6 +19,7 @@ namespace MiniGames.FruitCutter
 
         public event Action<int, Vector3> BonusScoreEvent;
         public event Action<int, Vector3> ComboChange;
+        public event Action<int> ScoreChange;
 
         private ICutterGateway _gateway;
         private ISetting _settings;
@@ -138,7 +139,7 @@ namespace MiniGames.FruitCutter
             Destroy(fruit.gameObject);
             gateway.PlaySound(CutSound);
 
-            score += fruit.point;
+            AddScore(fruit.point);
             if (fruit.isBonus && BonusScoreEvent != null)
             {
                 BonusScoreEvent(fruit.point, position);
@@ -152,11 +153,20 @@ namespace MiniGames.FruitCutter
             }
         }
 
+        private void AddScore(int points)
+        {
+            score += points;
+            if (ScoreChange != null)
+            {
+                ScoreChange(score);
+            }
+        }
+
         private void EndCombo()
         {
             if (_combo >= settings.comboThreshold)
             {
-                score += _combo * settings.comboPoint;
+                AddScore(_combo * settings.comboPoint);
             }
             _combo = 0;
             if (ComboChange != null)

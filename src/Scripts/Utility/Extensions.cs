@@ -12,6 +12,11 @@ using UnityEngine;
 /// </summary>
 public static class Extensions
 {
+    public static void ForEach<T>(this T[] array, Action<T> action)
+    {
+        Array.ForEach(array, action);
+    }
+
     public static GameObject AddChild(this GameObject parent, string prefabPath)
     {
         GameObject prefab = Resources.Load<GameObject>(prefabPath);

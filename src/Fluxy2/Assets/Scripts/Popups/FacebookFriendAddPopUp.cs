@@ -59,7 +59,7 @@ public class FacebookFriendAddPopUp : PopUpBase
             character = GetCharacter();
             if (character != null)
             {
-                character.SetGameObjectToUi(characterPlaceholder.gameObject);
+                character.SetGameObjectToUi(characterPlaceholder);
                 character.GetComponent<DynamicAnimationController>().StopAllAnimations(false);
             }
         }

@@ -1,2 +1,0 @@
-public class ScoreUI : UnityEngine.MonoBehaviour {}
-public class TimeLeftUI : UnityEngine.MonoBehaviour {}
