@@ -119,7 +119,7 @@ public class FriendTests
         FluxRoomData room = userData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1);
         Assert.Equal(8, room.Width);
         Assert.Equal(2, room.Decors.Count);
-        Assert.Equal("sofa_01", room.Decors["decor_1"].Name);
+        Assert.Equal("decor_bed_single", room.Decors["1"].Name);
         Assert.Equal(3, userData.GetUserData<FluxCharacterPartsData>(FluxMetaDataType.CharacterParts).ActiveCustomizableItems.Count);
         Assert.Equal("Lina", userData.GetUserData<FluxCommonData>(FluxMetaDataType.Common).EvlevoName);
     }

@@ -3,7 +3,8 @@
 // hands out player ids and sessions, and answers "multiple session" to a session that another sign-in replaced.
 // It also keeps each player's friends, the messages and gifts players send each other, and the members of
 // communities. The sample players shipped beside it (FluxServerSampleData/players/<id>/<document>.json) are copied into a
-// new server folder, so that a fresh install has another player to befriend, gift and visit.
+// new server folder, so that a fresh install has another player to befriend, gift and visit; a new player starts
+// with the documents in FluxServerSampleData/newplayer (its rooms' size and tiles).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +48,7 @@ namespace FluxServer
             string playerId = (lastId + 1).ToString();
             File.WriteAllText(counterFile, playerId);
             Directory.CreateDirectory(PlayerFolder(playerId));
+            CopyFiles(Path.Combine(AppContext.BaseDirectory, "FluxServerSampleData", "newplayer"), PlayerFolder(playerId));
             return playerId;
         }
 
@@ -304,10 +306,20 @@ namespace FluxServer
                     continue;
                 }
                 Directory.CreateDirectory(folder);
-                foreach (string file in Directory.GetFiles(sampleFolder))
-                {
-                    File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-                }
+                CopyFiles(sampleFolder, folder);
+            }
+        }
+
+        // A new player starts with the server's first documents (the rooms' size and tiles).
+        private static void CopyFiles(string fromFolder, string toFolder)
+        {
+            if (!Directory.Exists(fromFolder))
+            {
+                return;
+            }
+            foreach (string file in Directory.GetFiles(fromFolder))
+            {
+                File.Copy(file, Path.Combine(toFolder, Path.GetFileName(file)));
             }
         }
 

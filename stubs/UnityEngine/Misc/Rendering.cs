@@ -187,6 +187,11 @@ namespace UnityEngine
             this.shader = shader;
         }
 
+        // the blank placeholder an asset bundle hands out
+        Material()
+        {
+        }
+
         public Material(Material source)
         {
             name = source.name;
