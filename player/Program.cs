@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public static class Program
 {
-    const int MaxFrames = 30 * 120;
+    public const int MaxFrames = 30 * 120;
 
     public static int Main(string[] args)
     {
@@ -22,9 +22,14 @@ public static class Program
         if (!started)
         {
             Debug.LogError("The game did not reach its start scene within " + MaxFrames + " frames.");
+            foreach (MonoBehaviour manager in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(m => m is IManager && !((IManager)m).IsReady()))
+            {
+                Debug.LogError(manager.GetType().Name + " is not ready.");
+            }
             return 1;
         }
-        Debug.Log("Start scene " + SceneManager.GetActiveScene().name + " is active after " + Time.frameCount + " frames (" + Time.time.ToString("0.0") + " s).");
+        Debug.Log("Start scene " + SceneManager.GetActiveScene().name + " is active after " + Time.frameCount + " frames (" + Time.time.ToString("0.0") + " s), "
+            + (GameManager.Instance.IsFirstInstall() ? "on a first install: the new player's data was created." : "on the player's saved data."));
         EngineLoop.Quit();
         return 0;
     }
