@@ -28,8 +28,8 @@ public class ItemTests
     {
         DressCollection dresses = Load<DressCollection>("Dresses");
 
-        Assert.Equal(4, dresses.DressList.Count);
-        Assert.Equal(new[] { 0, 0, 2, 3 }, dresses.DressList.Select(d => d.ItemInfo.GetRequiredLevel()).ToArray());
+        Assert.Equal(7, dresses.DressList.Count);
+        Assert.Equal(new[] { 0, 0, 0, 0, 0, 2, 3 }, dresses.DressList.Select(d => d.ItemInfo.GetRequiredLevel()).ToArray());
         Dress hat = dresses.GetDressDetailsById(2001);
         Assert.True(hat.IsTypeOf(DressType.Hat));
         Assert.True(hat.IsTypeOf(CustomizableItemType.Dress));
@@ -39,7 +39,7 @@ public class ItemTests
         Assert.Equal("Hat", hat.GetFilterList(FilterType.DressType).Single().Value);
 
         BodyPartCollection bodyParts = Load<BodyPartCollection>("BodyParts");
-        Assert.True(bodyParts.GetBodyPart("bodypart_hair_short").IsColorChangeWithSkin());
+        Assert.True(bodyParts.GetBodyPart("evlevo_bodypart_hair_short").IsColorChangeWithSkin());
         Assert.True(bodyParts.GetBodyPart(1003).IsTypeOf(BodyPartType.Hair));
 
         CustomizableItemSetCollection sets = Load<CustomizableItemSetCollection>("CustomSets");
