@@ -18,6 +18,9 @@ public class QuestTests
     {
         EngineLoop.Reset();
         Application.SetDataFolder(Path.Combine(Path.GetTempPath(), "quests-" + Guid.NewGuid().ToString("N")));
+        // these tests start the two managers without the rest of the game that InitializeManagers makes them wait for
+        QuestManager.IsDependenciesReady = null;
+        AchievementManager.IsDependenciesReady = null;
     }
 
     // What InitializeManagers does for the quests: data, collections, task types, then the two managers.

@@ -21,19 +21,26 @@ namespace UnityEngine
             return LoadAsset(name, typeof(GameObject));
         }
 
-        // Art is not shipped: the asset asked for is a blank placeholder of its type.
+        // Art is not shipped: the asset asked for is a blank placeholder of its type (a model with an empty mesh and
+        // no bones, a material with a blank texture, a text of an empty JSON list: the bone names of a blank model).
         public Object LoadAsset(string name, Type type)
         {
             if (type == typeof(Object) || type == typeof(GameObject))
             {
-                return GameObject.CreateAsset(name);
+                GameObject model = GameObject.CreateAsset(name);
+                model.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+                return model;
             }
             if (typeof(Component).IsAssignableFrom(type))
             {
                 return GameObject.CreateAsset(name).AddComponent(type);
             }
-            var asset = (Object)Activator.CreateInstance(type, true);
+            var asset = type == typeof(TextAsset) ? new TextAsset("[]") : (Object)Activator.CreateInstance(type, true);
             asset.name = name;
+            if (asset is Material material)
+            {
+                material.mainTexture = new Texture2D(2, 2) { name = name };
+            }
             return asset;
         }
 
