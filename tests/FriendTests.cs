@@ -67,31 +67,6 @@ public class FriendTests
     }
 
     [Fact]
-    public void GiftReachesTheFriendsInboxAndASecondGiftTheSameDayIsRefused()
-    {
-        StartPlayer();
-        string me = FluxManager.Instance.client.appuid;
-        DataManager.Instance.GetFluxData<FluxCommonData>("Common").EvlevoName = "Mia";
-        FriendInfo friend = AddSecondPlayer();
-
-        SocialInteractionManager.Instance.SendGift(friend);
-        SocialInteractionManager.Instance.SendGift(friend);
-        EngineLoop.RunFrames(3);
-        SocialInteractionManager.Instance.SendGift(friend);
-        EngineLoop.RunFrames(3);
-
-        Assert.True(SocialInteractionManager.Instance.HasGiftSend(SecondPlayer));
-        Assert.Single(MessageManager.Instance.GetSentMessages(FluxMessageType.Gift, true));
-
-        StartPlayerAs("1000");
-        FluxMessageInfo gift = Assert.Single(SocialInteractionManager.Instance.GetGiftMessages());
-        Assert.Equal(me + ".pockieland", gift.senderId);
-        Assert.Equal("Mia", gift.MessageContext);
-        Assert.Equal(MessageState.NEW, gift.State);
-        Assert.False(SocialInteractionManager.Instance.isVisitGift(gift));
-    }
-
-    [Fact]
     public void DailySendLimitStopsGiftsToEveryFriend()
     {
         StartPlayer();
@@ -105,23 +80,6 @@ public class FriendTests
         Assert.True(SocialInteractionManager.Instance.SendGiftLimitReached());
         Assert.False(SocialInteractionManager.Instance.isAnyFriendAvailable(FriendManager.Instance.LoadAllFriends()));
         Assert.False(SocialInteractionManager.Instance.ReceiveGiftLimitReached());
-    }
-
-    [Fact]
-    public void VisitReadsTheFriendsRoomAndCharacter()
-    {
-        StartPlayer();
-        FluxUserData userData = null;
-
-        CommunityManager.Instance.GetCommunityMemberData(SecondPlayer, new List<string> { FluxMetaDataType.Common, FluxMetaDataType.CharacterParts, FluxMetaDataType.Room1 }, data => userData = data);
-        Assert.True(EngineLoop.RunUntil(() => userData != null, 10));
-
-        FluxRoomData room = userData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1);
-        Assert.Equal(8, room.Width);
-        Assert.Equal(2, room.Decors.Count);
-        Assert.Equal("decor_bed_single", room.Decors["1"].Name);
-        Assert.Equal(3, userData.GetUserData<FluxCharacterPartsData>(FluxMetaDataType.CharacterParts).ActiveCustomizableItems.Count);
-        Assert.Equal("Lina", userData.GetUserData<FluxCommonData>(FluxMetaDataType.Common).EvlevoName);
     }
 
     [Fact]

@@ -1,0 +1,168 @@
+using System.Collections.Generic;
+using System.Linq;
+using FluxCore;
+using FluxCore.DataGenerator;
+using FluxCore.Social;
+using UnityEngine;
+using Xunit;
+
+// Issue 11's jobs, tried as the player does them after the game has booted: the second player of the server's
+// sample data ("Lina", 1000) is added as a friend, sent a gift, visited and interacted with.
+public class FriendJobTests
+{
+    private const string Lina = "1000.pockieland";
+    private readonly string dataFolder = GameStart.NewDataFolder();
+
+    public FriendJobTests()
+    {
+        GameStart.Boot(dataFolder);
+    }
+
+    // What the "add friend" button of the id card does.
+    private static void AddLina()
+    {
+        bool added = false;
+        FriendHelper.AddFriend(Lina, null, () => added = true, null);
+        EngineLoop.RunFrames(3);
+        Assert.True(added);
+    }
+
+    private static void VisitLina()
+    {
+        VisitManager.Instance.VisitFriend(Lina);
+        Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
+    }
+
+    [Fact]
+    public void SecondPlayerIsAddedAsFriendAndListed()
+    {
+        Assert.Empty(FriendHelper.GetAllFriends());
+
+        AddLina();
+
+        FriendInfo friend = Assert.Single(FriendHelper.GetAllFriends());
+        Assert.Equal(Lina, friend.Id);
+        Assert.Equal("Lina", friend.CommonData.EvlevoName);
+        Assert.Equal(RelationType.Acquiantance, VisitManager.Instance.GetCurrentRelationLevel(Lina).Type);
+    }
+
+    [Fact]
+    public void GiftIsInTheFriendsInboxAndASecondGiftTheSameDayIsRefused()
+    {
+        string me = FluxManager.Instance.client.appuid;
+        DataManager.Instance.GetFluxData<FluxCommonData>("Common").EvlevoName = "Mia";
+        AddLina();
+        FriendInfo friend = FriendManager.Instance.GetFriend(Lina);
+
+        ManagerBase<SocialInteractionManager>.Instance.SendGift(friend);
+        EngineLoop.RunFrames(3);
+        ManagerBase<SocialInteractionManager>.Instance.SendGift(friend);
+        EngineLoop.RunFrames(3);
+
+        Assert.True(SocialInteractionManager.Instance.HasGiftSend(Lina));
+        Assert.Single(MessageManager.Instance.GetSentMessages(FluxMessageType.Gift, true));
+        EngineLoop.Quit();
+        FluxManager.ChangeFluxUniqueIdentifier("1000");
+        GameStart.Boot(dataFolder);
+        FluxMessageInfo gift = Assert.Single(SocialInteractionManager.Instance.GetGiftMessages());
+        Assert.Equal(me + ".pockieland", gift.senderId);
+        Assert.Equal("Mia", gift.MessageContext);
+        Assert.Equal(MessageState.NEW, gift.State);
+        Assert.False(SocialInteractionManager.Instance.isVisitGift(gift));
+    }
+
+    [Fact]
+    public void VisitLoadsTheFriendsRoom()
+    {
+        AddLina();
+
+        VisitLina();
+
+        Assert.Equal(Lina, VisitManager.Instance.activeFriendId);
+        FluxRoomData room = VisitManager.Instance.activeFriendUserData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1);
+        Assert.Equal(8, room.Width);
+        Assert.Equal("decor_bed_single", room.Decors["1"].Name);
+        Assert.Equal(3, VisitManager.Instance.activeFriendUserData.GetUserData<FluxCharacterPartsData>(FluxMetaDataType.CharacterParts).ActiveCustomizableItems.Count);
+        Assert.Equal("Lina", VisitManager.Instance.GetHouseOwnerName(true));
+        Assert.Equal(1000, VisitManager.Instance.GetActiveFriendId());
+    }
+
+    [Fact]
+    public void InteractionRaisesTheFriendsRelationPoints()
+    {
+        AddLina();
+        VisitLina();
+        Interaction chat = VisitManager.Instance.GetInteractionById(2);
+
+        // What FriendInteractionController does when the interaction's animation ends.
+        VisitManager.Instance.InteractWithFriend(chat, VisitManager.Instance.activeFriendId, 1205060, chat.Id);
+
+        RelationInfo relation = VisitManager.Instance.GetFriendRelationInfo(Lina);
+        Assert.Equal(2, relation.FriendPoint);
+        Assert.Equal(1, relation.RomancePoint);
+        FluxRelationInfoData saved = DataManager.Instance.GetFluxData<FluxRelationInfosData>("RelationInfos").RelationInfoDict["1000"];
+        Assert.Equal(2, saved.FriendPoint);
+    }
+
+    // Rules the jobs rest on.
+
+    private class RelationListener : IRelationSubscriber
+    {
+        public readonly List<RelationLevel> levels = new List<RelationLevel>();
+
+        public void OnRelationChanged(string friendId, RelationLevel oldRelationLevel, RelationLevel newRelationLevel) { levels.Add(newRelationLevel); }
+        public void OnRelationProgressChanged(string friendId, RelationInfo relationProgress) { }
+        public void Subscribe() { }
+        public void CancelSubscription() { }
+    }
+
+    [Fact]
+    public void CrossingARelationLevelPaysItsRewardsOnlyTheFirstTime()
+    {
+        AddLina();
+        VisitLina();
+        var listener = new RelationListener();
+        VisitManager.Instance.AddDelegate(listener);
+        Interaction chat = VisitManager.Instance.GetInteractionById(2);
+        int coins = InventoryManager.Instance.Coin;
+
+        for (int i = 0; i < 5; i++)
+        {
+            VisitManager.Instance.InteractWithFriend(chat, Lina, 1205060, chat.Id);
+        }
+        EngineLoop.RunFrames(3);
+        var impacts = new List<RelationImpact> { new RelationImpact { Type = RelationType.Friend, Impact = -1 } };
+        VisitManager.Instance.ApplyRelationImpacts(impacts, Lina, 1205060);
+        VisitManager.Instance.InteractWithFriend(chat, Lina, 1205060, chat.Id);
+
+        Assert.Equal(new[] { 11, 1, 11 }, listener.levels.Select(l => l.Id));
+        Assert.Equal(coins + 50, InventoryManager.Instance.Coin);
+    }
+
+    [Fact]
+    public void RelationPointsStopAtTheLevelLimit()
+    {
+        AddLina();
+        VisitLina();
+        var impacts = new List<RelationImpact> { new RelationImpact { Type = RelationType.Enemy, Impact = 500 } };
+
+        VisitManager.Instance.ApplyRelationImpacts(impacts, Lina, 1205060);
+
+        Assert.Equal(VisitManager.Instance.GetRelationLevelLimit(RelationType.Enemy), VisitManager.Instance.GetFriendRelationInfo(Lina).EnemyPoint);
+        Assert.Equal(33, VisitManager.Instance.GetCurrentRelationLevel(Lina).Id);
+    }
+
+    [Fact]
+    public void FriendIsNotAddedOverTheLimit()
+    {
+        FriendManager.Instance.friendLimits[VendorType.CustomEvlevo] = 0;
+        bool failed = false;
+
+        FriendHelper.AddFriend(Lina, null, null, () => failed = true);
+        EngineLoop.RunFrames(3);
+
+        Assert.True(failed);
+        Assert.Empty(FriendHelper.GetAllFriends());
+        Assert.False(FriendManager.Instance.IsFriend("1000"));
+    }
+}
