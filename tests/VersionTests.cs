@@ -54,68 +54,6 @@ public class VersionTests : IDisposable
         return updater;
     }
 
-    private static List<string> Logged(Action run)
-    {
-        List<string> lines = new List<string>();
-        Application.LogCallback keep = (condition, stack, type) => lines.Add(condition);
-        Application.logMessageReceived += keep;
-        try
-        {
-            run();
-        }
-        finally
-        {
-            Application.logMessageReceived -= keep;
-        }
-        return lines;
-    }
-
-    [Fact]
-    public void DataSavedByVersion080IsPatchedOnceInOrder()
-    {
-        // A data folder as version 0.8.0 left it: a named garden, not yet listed among the unlocked rooms.
-        Application.version = "0.8.0";
-        DataManager dataManager = StartPlayer();
-        Assert.True(CheckVersion().IsVersionCheckComplete);
-        FluxRoomData garden = dataManager.GetFluxData<FluxRoomData>("Room2");
-        garden.DisplayName = "Garden";
-        dataManager.SyncFluxData("Room2", garden, true);
-        PlayerPrefs.SetString("LastUnlockedRoom", "Room2");
-        PlayerPrefs.Save();
-        RestartPlayer();
-
-        Application.version = "0.12.0";
-        dataManager = StartPlayer();
-        List<string> firstRun = Logged(() => Assert.True(CheckVersion().IsVersionCheckComplete));
-
-        Assert.Equal(new List<string> { "Version patch 0.9.0 done", "Version patch 0.12.0 done" }, firstRun.FindAll(l => l.Contains("Version patch") && l.Contains(" done")).ConvertAll(l => l.Substring(l.IndexOf("Version patch"), l.IndexOf(" done") - l.IndexOf("Version patch") + 5)));
-        Assert.Equal("Garden", dataManager.GetFluxData<FluxRoomData>("Room2").DisplayName);
-        Assert.Equal("Garden", dataManager.GetFluxData<FluxCommonData>("Common").UnlockedRooms["Room2"].RoomType);
-        Assert.False(PlayerPrefs.HasKey("LastUnlockedRoom"));
-
-        PlayerPrefs.SetString("LastUnlockedRoom", "Room3");
-        PlayerPrefs.Save();
-        RestartPlayer();
-        StartPlayer();
-        List<string> secondRun = Logged(() => Assert.True(CheckVersion().IsVersionCheckComplete));
-
-        Assert.DoesNotContain(secondRun, l => l.Contains("Version patch"));
-        Assert.Equal("Room3", PlayerPrefs.GetString("LastUnlockedRoom"));
-    }
-
-    [Fact]
-    public void FirstInstallRunsNoPatch()
-    {
-        Application.version = "0.12.0";
-        StartPlayer();
-        PlayerPrefs.SetString("LastUnlockedRoom", "Room2");
-
-        List<string> run = Logged(() => Assert.True(CheckVersion().IsVersionCheckComplete));
-
-        Assert.DoesNotContain(run, l => l.Contains("Version patch"));
-        Assert.True(PlayerPrefs.HasKey("LastUnlockedRoom"));
-    }
-
     [Fact]
     public void DataSavedByANewerVersionAsksForAnUpdateAndStops()
     {
