@@ -13,6 +13,8 @@ public static class GameStart
     public static void Boot(string dataFolder)
     {
         EngineLoop.Reset();
+        // each boot subscribes the start's handler to this static event again, as one process of the game does once
+        FluxCore.FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
         Application.SetDataFolder(dataFolder);
         InitializeManagers initializer = Program.Boot();
         Assert.True(EngineLoop.RunUntil(() => Program.IsStarted(initializer), Program.MaxFrames));

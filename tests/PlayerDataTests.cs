@@ -125,6 +125,8 @@ public class PlayerDataTests
     public void SigningInOnAnotherDeviceEndsThisSession()
     {
         DataManager dataManager = StartPlayer();
+        // a boot in an earlier test left the start's own handler on this static event; this test has no start
+        FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
         int multipleSessions = 0;
         Action onMultipleSession = () => multipleSessions++;
         FluxSessionManager.onMultipleSession += onMultipleSession;
