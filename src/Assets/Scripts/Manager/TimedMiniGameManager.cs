@@ -110,6 +110,7 @@ public class MiniGameManager : ManagerBase<MiniGameManager> {
                     ManagerBase<GameManager>.Instance.LoadNextScene("PianoTile", true, "DefaultLoading");
                     break;
             }
+            if (LoadingScreenUI.currentLoading != null)
             LoadingScreenUI.currentLoading.AutoRemoveLoading = false;
         }
     }

@@ -86,6 +86,7 @@ namespace Evlevo.MiniGames {
         public virtual void OnGameResult(IMiniGameScore result) {
             FinalScore = result.score;
             shownRewards = GetRewards(result.score);
+            if (gameOverPopUp != null)
             gameOverPopUp.UpdateUI(result.score, result.score, shownRewards);
             SingletonComponent<RewardManager>
                 .Instance
