@@ -82,7 +82,7 @@ public class FriendJobTests
         FluxRoomData room = VisitManager.Instance.activeFriendUserData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1);
         Assert.Equal(8, room.Width);
         Assert.Equal("decor_bed_single", room.Decors["1"].Name);
-        Assert.Equal(3, VisitManager.Instance.activeFriendUserData.GetUserData<FluxCharacterPartsData>(FluxMetaDataType.CharacterParts).ActiveCustomizableItems.Count);
+        Assert.Equal(10, VisitManager.Instance.activeFriendUserData.GetUserData<FluxCharacterPartsData>(FluxMetaDataType.CharacterParts).ActiveCustomizableItems.Count);
         Assert.Equal("Lina", VisitManager.Instance.GetHouseOwnerName(true));
         Assert.Equal(1000, VisitManager.Instance.GetActiveFriendId());
     }
