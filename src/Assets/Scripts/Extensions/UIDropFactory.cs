@@ -39,6 +39,8 @@ public static class UIDropFactory
 
         // add reward to player data
         SingletonComponent<RewardManager>.Instance.CommitReward(reward, reasonId, reasonItemId, true);
+        if (typeToPrefab[Type.SpriteOnly] == null)
+            return null;
 
         // get target destination
         GameObject target = ((RewardType)reward.Type).GetRewardTarget();
@@ -189,6 +191,11 @@ public static class UIDropFactory
 
     public static UIDropControl CreateHomeValueDrop(ScoreType type, int amount, int reasonId, int reasonItemId, Vector3 startPosition, bool isWorldPosition = false)
     {
+        if (typeToPrefab[Type.SpriteWithLabel] == null)
+        {
+            ManagerBase<ScoreManager>.Instance.AddScore(type, amount, reasonId, reasonItemId);
+            return null;
+        }
         var createdUIDrop = Create(HomeValueSpritePath, Type.SpriteWithLabel).
             SetSize(Vector2.one * 200).
             SetPosition(startPosition, isWorldPosition);
@@ -261,7 +268,10 @@ public static class UIDropFactory
 
     public static UIDropControl ThrowReward(RewardData reward, int reasonId, int reasonItemId, Vector3 startPosition, Vector3 throwForce, Vector2 createdSpriteSize)
     {
-        var invisibleRigidbody = GameObject.Instantiate(Resources.Load<GameObject>("Drops/InvisibleDrop"));
+        GameObject invisibleDrop = Resources.Load<GameObject>("Drops/InvisibleDrop");
+        if (invisibleDrop == null)
+            return Create(reward, reasonId, reasonItemId);
+        var invisibleRigidbody = GameObject.Instantiate(invisibleDrop);
 
         invisibleRigidbody.transform.position = startPosition;
         invisibleRigidbody.GetComponent<Rigidbody>().AddForce(throwForce);

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using com.calnero.managers.rewardManager;
+using com.calnero.requirements;
+using UnityEngine;
+using Xunit;
+
+// Issue 7's jobs and issue 6's storage job, tried after the game has booted as the player does.
+public class ItemJobTests
+{
+    private static void GiveCoins(int amount)
+    {
+        Assert.True(RewardManager.Instance.CommitReward(new RewardData((int)RewardType.Coin, 0, amount), 1408000));
+    }
+
+    // What the decoration shop puts in the room: a trial decoration the player drags out of the decoration panel.
+    private static DecorationItemController TrialDecoration(Decoration decoration)
+    {
+        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+        DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
+        controller.decorationId = decoration.ItemInfo.Id;
+        controller.decorationDetails = decoration;
+        controller.generatedId = HouseManager.Instance.GetGeneratedIdCounterString();
+        controller.isTrialDecoration = true;
+        HouseManager.Instance.unboughtDecorationItems.Add(controller);
+        return controller;
+    }
+
+    [Fact]
+    public void BuyingADecorationTakesItsPriceAndTheShopRefusesOneThePlayerCantAfford()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        GiveCoins(150);
+        Decoration plant = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4003);
+        var ribbonObject = new GameObject("DecorationModeRibbon", typeof(TweenPosition));
+        DecorationModeRibbonUI ribbon = ribbonObject.AddComponent<DecorationModeRibbonUI>();
+        EngineLoop.RunFrame();
+
+        int homeValue = ScoreManager.Instance.GetHomeValue();
+        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        DecorationItemController first = TrialDecoration(plant);
+        ribbon.SaveDecorationModeButtonClicked();
+        Assert.Equal(GameStateKeys.Action, GameManager.Instance.GameState);
+        first.SaveDecoration();
+
+        Assert.Equal(150 - plant.ItemInfo.Price.Amount, InventoryManager.Instance.Coin);
+        Assert.False(first.isTrialDecoration);
+        Assert.Equal(1, HouseManager.Instance.GetItemQuantity(plant.ItemInfo.Name));
+        Assert.Equal(homeValue + plant.ItemInfo.Price.Amount, ScoreManager.Instance.GetHomeValue());
+
+        HouseManager.Instance.unboughtDecorationItems.Clear();
+        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        TrialDecoration(plant);
+        ribbon.SaveDecorationModeButtonClicked();
+
+        Assert.Equal(GameStateKeys.Decoration, GameManager.Instance.GameState);
+        Assert.Equal(50, InventoryManager.Instance.Coin);
+        Assert.Equal(1, HouseManager.Instance.GetItemQuantity(plant.ItemInfo.Name));
+    }
+
+    [Fact]
+    public void CoinsAndExperienceCommittedAsARewardListRaiseTheBalanceAndTheLevelWhichUnlocksALevelTwoRequirement()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        var levelTwo = new Requirement(RequirementType.Level, 0, 2);
+        Assert.Equal(1, LevelManager.Instance.Level);
+        Assert.False(levelTwo.CheckRequirement());
+
+        RewardManager.Instance.CommitRewards(new List<RewardData>
+        {
+            new RewardData((int)RewardType.Coin, 0, 250),
+            new RewardData((int)RewardType.Experience, 0, 120)
+        }, 1408000, 1);
+
+        Assert.Equal(2, LevelManager.Instance.Level);
+        Assert.Equal(120, LevelManager.Instance.Experience);
+        int levelTwoCoins = LevelManager.Instance.GetLevelInfo(2).LevelRewardList.Find(r => r.Percentage == 100).Rewards.Find(r => r.Type == (int)RewardType.Coin).Value;
+        Assert.Equal(250 + levelTwoCoins, InventoryManager.Instance.Coin);
+        Assert.True(levelTwo.CheckRequirement());
+        Assert.False(new Requirement(RequirementType.Level, 0, 3).CheckRequirement());
+    }
+
+    [Fact]
+    public void ADecorationRewardIsStoredAndReadBackWhenThePlayerRunsAgain()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        Assert.NotEmpty(StorageManager.Instance.tiledItemCollection.TiledItemList);
+        Assert.Null(StorageManager.Instance.FindInStorageWithId(4003));
+
+        Assert.True(RewardManager.Instance.CommitReward(new RewardData((int)RewardType.Decoration, 4003, 1), 1408000));
+        Assert.NotNull(StorageManager.Instance.FindInStorageWithId(4003));
+        EngineLoop.Quit();
+
+        GameStart.Boot(folder);
+        Assert.Equal("decor_plant_pot", StorageManager.Instance.FindInStorageWithId(4003).Item.ItemInfo.Name);
+    }
+}
