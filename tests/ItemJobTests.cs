@@ -46,6 +46,7 @@ public class ItemJobTests
         Assert.False(first.isTrialDecoration);
         Assert.Equal(1, HouseManager.Instance.GetItemQuantity(plant.ItemInfo.Name));
         Assert.Equal(homeValue + plant.ItemInfo.Price.Amount, ScoreManager.Instance.GetHomeValue());
+        Assert.True(LevelManager.Instance.Experience > 0);
 
         HouseManager.Instance.unboughtDecorationItems.Clear();
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
@@ -93,5 +94,34 @@ public class ItemJobTests
 
         GameStart.Boot(folder);
         Assert.Equal("decor_plant_pot", StorageManager.Instance.FindInStorageWithId(4003).Item.ItemInfo.Name);
+    }
+
+    [Fact]
+    public void ExperienceThatSkipsALevelPaysOnlyTheReachedLevelsRewardAndNegativeExperienceIsIgnored()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        int levelThreeCoins = LevelManager.Instance.GetLevelInfo(3).LevelRewardList.Find(r => r.Percentage == 100).Rewards.Find(r => r.Type == (int)RewardType.Coin).Value;
+
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience + 10, 1408000);
+        Assert.Equal(3, LevelManager.Instance.Level);
+        Assert.Equal(levelThreeCoins, InventoryManager.Instance.Coin);
+
+        int experience = LevelManager.Instance.Experience;
+        LevelManager.Instance.AddExperience(-50, 1408000);
+        Assert.Equal(experience, LevelManager.Instance.Experience);
+        Assert.Equal(3, LevelManager.Instance.Level);
+    }
+
+    [Fact]
+    public void AValidatedRewardOfADecorationNotInTheCatalogIsRefusedAndNothingIsStored()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        int stored = StorageManager.Instance.storage.StorageElements.Count;
+
+        Assert.False(RewardManager.Instance.CommitReward(new RewardData((int)RewardType.Decoration, 4999, 1), 1408000, 0, true));
+        Assert.True(RewardManager.Instance.CommitReward(new RewardData((int)RewardType.Decoration, 4003, 2), 1408000, 0, true));
+
+        Assert.Equal(stored + 2, StorageManager.Instance.storage.StorageElements.Count);
+        Assert.Null(StorageManager.Instance.FindInStorageWithId(4999));
     }
 }
