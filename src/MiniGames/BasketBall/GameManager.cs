@@ -7,7 +7,7 @@ namespace MiniGames.BasketBall
     /// The basketball: a swipe throws the ball at the hoop while the clock runs. A basket scores and adds seconds, a
     /// clean one more; a ball that drops to the ground costs points. A ball still flying at zero is the last shot.
     /// </summary>
-    public class GameManager : TimedGameManager
+    public class GameManager : HostedGameManager<GameManager, IBasketGateway, ISetting>
     {
         private const string ThrowSound = "sfx_minigame_basket_throw";
         private const string BasketSound = "sfx_minigame_basket_score";
@@ -18,60 +18,14 @@ namespace MiniGames.BasketBall
         public event Action<int, int, ScoreType> ScoreChange;
         public event Action<float, float, bool> TimeLeftChange;
 
-        private IBasketGateway _gateway;
-        private ISetting _settings;
         private bool _swiping;
         private Vector3 _swipeStart;
-
-        public static GameManager Instance { get; private set; }
-
-        public static IBasketGateway gateway
-        {
-            get
-            {
-                if (Instance._gateway == null)
-                {
-                    Instance._gateway = Instance.GetComponent<IBasketGateway>();
-                }
-                return Instance._gateway;
-            }
-        }
-
-        public static ISetting settings
-        {
-            get
-            {
-                if (Instance._settings == null)
-                {
-                    Instance._settings = gateway.LoadSettings();
-                }
-                return Instance._settings;
-            }
-        }
 
         public Ball activeBall { get; private set; }
 
         protected override float roundTime
         {
             get { return settings.gameTime; }
-        }
-
-        protected override bool haveOffer
-        {
-            get { return gateway.haveOffer; }
-        }
-
-        private void Awake()
-        {
-            Instance = this;
-        }
-
-        private void OnDestroy()
-        {
-            if (Instance == this)
-            {
-                Instance = null;
-            }
         }
 
         protected override bool CanFinish()

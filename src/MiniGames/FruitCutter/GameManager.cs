@@ -8,7 +8,7 @@ namespace MiniGames.FruitCutter
     /// The fruit cutter: fruits are thrown up while the clock runs, a swipe across one cuts it for its points, and
     /// cuts in one swipe beyond the combo threshold pay comboPoint each when the swipe ends.
     /// </summary>
-    public class GameManager : TimedGameManager
+    public class GameManager : HostedGameManager<GameManager, ICutterGateway, ISetting>
     {
         private const string CutSound = "sfx_minigame_cutter_cut";
         private const float FallenY = -8f;
@@ -21,60 +21,14 @@ namespace MiniGames.FruitCutter
         public event Action<int, Vector3> ComboChange;
         public event Action<int> ScoreChange;
 
-        private ICutterGateway _gateway;
-        private ISetting _settings;
         private readonly List<Fruit> _fruits = new List<Fruit>();
         private int _combo;
         private Vector3 _lastCut;
         private float _nextSpawn;
 
-        public static GameManager Instance { get; private set; }
-
-        public static ICutterGateway gateway
-        {
-            get
-            {
-                if (Instance._gateway == null)
-                {
-                    Instance._gateway = Instance.GetComponent<ICutterGateway>();
-                }
-                return Instance._gateway;
-            }
-        }
-
-        public static ISetting settings
-        {
-            get
-            {
-                if (Instance._settings == null)
-                {
-                    Instance._settings = gateway.LoadSettings();
-                }
-                return Instance._settings;
-            }
-        }
-
         protected override float roundTime
         {
             get { return settings.gameTime; }
-        }
-
-        protected override bool haveOffer
-        {
-            get { return gateway.haveOffer; }
-        }
-
-        private void Awake()
-        {
-            Instance = this;
-        }
-
-        private void OnDestroy()
-        {
-            if (Instance == this)
-            {
-                Instance = null;
-            }
         }
 
         protected override void ResetRound()

@@ -8,7 +8,7 @@ namespace MiniGames.PianoTile
     /// The piano tiles: rows of tiles come down the columns, each row with one black tile. Tapping the black tile of
     /// the lowest row scores a point and plays the song's next note; tapping another column ends the round.
     /// </summary>
-    public class GameManager : TimedGameManager
+    public class GameManager : HostedGameManager<GameManager, IGateway, ISetting>
     {
         private const int Columns = 4;
         private const int RowsAhead = 4;
@@ -16,60 +16,19 @@ namespace MiniGames.PianoTile
 
         public event Action<int> ScoreChange;
 
-        private IGateway _gateway;
-        private ISetting _settings;
         private AudioSource _audio;
         private readonly List<int> _rows = new List<int>();
         private int _note;
-
-        public static GameManager Instance { get; private set; }
-
-        public static IGateway gateway
-        {
-            get
-            {
-                if (Instance._gateway == null)
-                {
-                    Instance._gateway = Instance.GetComponent<IGateway>();
-                }
-                return Instance._gateway;
-            }
-        }
-
-        public static ISetting settings
-        {
-            get
-            {
-                if (Instance._settings == null)
-                {
-                    Instance._settings = gateway.LoadSettings();
-                }
-                return Instance._settings;
-            }
-        }
 
         protected override float roundTime
         {
             get { return settings.gameTime; }
         }
 
-        protected override bool haveOffer
+        protected override void Awake()
         {
-            get { return gateway.haveOffer; }
-        }
-
-        private void Awake()
-        {
-            Instance = this;
+            base.Awake();
             _audio = GetComponent<AudioSource>();
-        }
-
-        private void OnDestroy()
-        {
-            if (Instance == this)
-            {
-                Instance = null;
-            }
         }
 
         protected override void ResetRound()
