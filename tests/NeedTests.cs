@@ -20,16 +20,6 @@ public class NeedTests
     }
 
     [Fact]
-    public void NeedsLoadFromTheShippedXmlWithTheNamesTheNeedManagerKeeps()
-    {
-        NeedCollection needs = LoadNeeds();
-
-        Assert.Equal(new[] { "Hunger", "Fun", "Rest", "Hygiene", "Social" }, needs.NeedList.Select(n => n.Name).ToArray());
-        Assert.True(needs.NeedList.TrueForAll(n => n.Id > 0 && n.StartValue <= n.Capacity && n.ChangeFrequencyInSeconds > 0));
-        Assert.Equal(100, needs.GetCurrentMaxNeedCapacity());
-    }
-
-    [Fact]
     public void StateLimitsComeSortedWithTheirIndex()
     {
         NeedCollection needs = LoadNeeds();

@@ -9,11 +9,11 @@ public class FarmEntityInstance
 {
 	public enum StateType
 	{
-		[XmlElement("None")]
+		[XmlEnum("None")]
 		None,
-		[XmlElement("Locked")]
+		[XmlEnum("Locked")]
 		Locked,
-		[XmlElement("Unlocked")]
+		[XmlEnum("Unlocked")]
 		Unlocked
 	}
 

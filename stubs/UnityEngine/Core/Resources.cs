@@ -14,13 +14,24 @@ namespace UnityEngine
         static string FindFile(string path)
         {
             string full = Path.Combine(RootPath, path.Replace('\\', '/'));
-            string folder = Path.GetDirectoryName(full);
-            if (!Directory.Exists(folder))
+            string folder = FindFolder(Path.GetDirectoryName(full));
+            if (folder == null)
             {
                 return null;
             }
             string fileName = Path.GetFileName(full);
             return Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == fileName);
+        }
+
+        // Resources paths are not case-sensitive in Unity: a folder is matched ignoring case.
+        static string FindFolder(string folder)
+        {
+            if (Directory.Exists(folder) || folder.Length <= RootPath.Length)
+            {
+                return Directory.Exists(folder) ? folder : null;
+            }
+            string parent = FindFolder(Path.GetDirectoryName(folder));
+            return parent == null ? null : Directory.GetDirectories(parent).FirstOrDefault(d => string.Equals(Path.GetFileName(d), Path.GetFileName(folder), StringComparison.OrdinalIgnoreCase));
         }
 
         public static Object Load(string path)
