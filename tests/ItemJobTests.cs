@@ -16,6 +16,12 @@ public class ItemJobTests
     private static DecorationItemController TrialDecoration(Decoration decoration)
     {
         var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
+        decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        // as StorageManager.CreateDecoration makes it
+        if (decoration.IsInteractive)
+        {
+            decorationObject.AddComponent<DecorationDurability>().SetDurabilityDetails(decoration.Durability);
+        }
         DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
         controller.decorationId = decoration.ItemInfo.Id;
         controller.decorationDetails = decoration;
