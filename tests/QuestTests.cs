@@ -39,12 +39,6 @@ public class QuestTests
         Assert.True(EngineLoop.RunUntil(() => QuestManager.Instance.IsReady() && AchievementManager.Instance.IsReady(), 100));
     }
 
-    private static void RestartPlayer()
-    {
-        EngineLoop.Quit();
-        EngineLoop.Reset();
-    }
-
     // The inputs the wardrobe shop reports for one purchase (WardrobeManager.BuyCustomizableItemQuestInputs).
     private static void BuyDress(string name)
     {
@@ -55,28 +49,6 @@ public class QuestTests
     private static ActiveQuest Quest(int id)
     {
         return QuestManager.Instance.GetActiveQuest(id);
-    }
-
-    [Fact]
-    public void BuyingTwoItemsAccomplishesTheFirstQuestAndItsAcceptanceOffersTheQuestThatRequiresIt()
-    {
-        StartQuests();
-        Assert.Equal(QuestStateType.NEW, Quest(1).QuestState);
-        Assert.Null(Quest(2));
-
-        BuyDress("evlevo_dress_shirt_01");
-        Assert.Equal(QuestStateType.IN_PROGRESS_AFTER_COMPLETE, Quest(1).QuestState);
-        BuyDress("evlevo_dress_dress_01");
-
-        Assert.Equal(QuestStateType.Accomplished, Quest(1).QuestState);
-        Assert.Equal(1, QuestManager.Instance.GetCompletedQuestCount());
-        QuestManager.Instance.AcceptQuest(Quest(1));
-
-        // RequirementQuest (first commit) now holds for quest 2.
-        Assert.True(QuestManager.Instance.questCollection.FindQuestById(1).isAccepted);
-        Assert.True(Quest(1).IsEndedCompletely());
-        Assert.Equal(QuestStateType.NEW, Quest(2).QuestState);
-        Assert.Contains(2, QuestManager.Instance.GetNewQuestIds());
     }
 
     [Fact]
@@ -100,25 +72,6 @@ public class QuestTests
         TaskBase secondTier = fashion.TaskDetails.Find(t => t.ActiveTaskInfo.TaskId == 10002);
         Assert.Equal("1/5", secondTier.GetTargetText());
         Assert.Equal(AchievementState.IN_PROGRESS, fashion.state);
-    }
-
-    [Fact]
-    public void QuestAndAchievementProgressSurviveARestartOnTheSameData()
-    {
-        StartQuests();
-        BuyDress("evlevo_dress_shirt_01");
-        RestartPlayer();
-
-        StartQuests();
-
-        ActiveQuest quest = Quest(1);
-        Assert.Equal(QuestStateType.IN_PROGRESS_AFTER_COMPLETE, quest.QuestState);
-        Assert.Equal(1, quest.ActiveTaskList.Find(t => t.TaskId == 101).GetTaskCounter("Target"));
-        Assert.Equal(TaskState.COMPLETED, quest.ActiveTaskList.Find(t => t.TaskId == 102).State);
-        Assert.Equal(1, AchievementManager.Instance.GetUnclaimedRewardCount());
-
-        BuyDress("evlevo_dress_dress_01");
-        Assert.Equal(QuestStateType.Accomplished, Quest(1).QuestState);
     }
 
     [Fact]

@@ -113,8 +113,8 @@ public class UnboughtItemsPopUp : PopUpBase
             currency.transform.position = position;
         }
 
-        coinGameObject.GetComponentInChildren<UILabel>().text = totalCoinPrice.ToString();
-        cashGameObject.GetComponentInChildren<UILabel>().text = totalCashPrice.ToString();
+        coinGameObject.GetComponentInChildren<UILabel>(true).text = totalCoinPrice.ToString();
+        cashGameObject.GetComponentInChildren<UILabel>(true).text = totalCashPrice.ToString();
     }
 
     public void CloseSequenceCompleted()

@@ -1,0 +1,138 @@
+using System.Linq;
+using System.Reflection;
+using com.calnero.achievements;
+using FluxCore;
+using com.calnero.quests;
+using UnityEngine;
+using Xunit;
+
+// The quest jobs as the player does them: the game boots, the player buys clothes in the style shop (the unbought-items
+// pop-up's "buy all", which reports the purchases to the active tasks), and the quest and achievement count them.
+public class QuestJobTests
+{
+    private readonly string dataFolder = GameStart.NewDataFolder();
+
+    private static ActiveQuest Quest(int id)
+    {
+        return QuestManager.Instance.GetActiveQuest(id);
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child;
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // What the style shop scene holds (its camera and UI root), and the unbought-items pop-up as its prefab holds it,
+    // opened on the items the player tried on; then the player presses "buy all".
+    private static void BuyInStyleShop(params string[] itemNames)
+    {
+        new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+        GameObject uiCamera = Child(new GameObject("UI Root").AddComponent<UIRoot>().gameObject, "Camera");
+        uiCamera.AddComponent<Camera>();
+        uiCamera.AddComponent<UICamera>();
+        var shop = new GameObject("StyleShopMainUI");
+        shop.SetActive(false);
+        StyleShopMainUI shopUi = shop.AddComponent<StyleShopMainUI>();
+        shopUi.charConfigController = CharacterManager.Instance.charConfigController;
+
+        var popUpObject = new GameObject("UnboughtItemsPopUp");
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        UnboughtItemsPopUp popUp = popUpObject.AddComponent<UnboughtItemsPopUp>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        popUp.unboughtItemsGrid = Child(popUpObject, "Grid").AddComponent<UIGrid>();
+        GameObject template = Child(popUpObject, "Template");
+        template.SetActive(false);
+        SetField(template.AddComponent<UnboughtItemUIControl>(), "itemSprite", Child(template, "Sprite").AddComponent<UISprite>());
+        SetField(popUp, "unboughtItemUITemplate", template);
+        foreach (string price in new[] { "coinGameObject", "cashGameObject" })
+        {
+            GameObject priceObject = Child(popUpObject, price);
+            Child(priceObject, "Label").AddComponent<UILabel>();
+            SetField(popUp, price, priceObject);
+        }
+        SetField(popUp, "pricePositionTransformFirst", Child(popUpObject, "First").transform);
+        SetField(popUp, "pricePositionTransformSecond", Child(popUpObject, "Second").transform);
+        popUp.popUpData = new UnboughtItemsPopUp.PopUpData
+        {
+            StyleShopUi = shopUi,
+            UnboughtItems = itemNames.Select(name => WardrobeManager.Instance.allItemDictByName[name]).ToList()
+        };
+        popUpObject.SetActive(true);
+        EngineLoop.RunFrame();
+
+        popUp.BuyAllButtonClicked();
+    }
+
+    private static bool Owns(string itemName)
+    {
+        return WardrobeManager.Instance.FindInWardrobeWithId(WardrobeManager.Instance.allItemDictByName[itemName].ItemInfo.Id) != null;
+    }
+
+    [Fact]
+    public void BuyingTwoItemsCompletesTheQuestAndItsRewardReachesTheInventory()
+    {
+        GameStart.Boot(dataFolder);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
+        Assert.Equal(QuestStateType.NEW, Quest(1).QuestState);
+
+        BuyInStyleShop("evlevo_dress_body_tshirt", "evlevo_dress_leg_jeans");
+
+        Assert.True(Owns("evlevo_dress_body_tshirt") && Owns("evlevo_dress_leg_jeans"));
+        Assert.True(QuestManager.Instance.questCollection.FindQuestById(1).isAccepted);
+        Assert.True(Quest(1).IsEndedCompletely());
+        // 500 - 80 - 90 paid, + 150 of the quest's reward
+        Assert.Equal(480, InventoryManager.Instance.Coin);
+        Assert.Equal(QuestStateType.NEW, Quest(2).QuestState);
+    }
+
+    [Fact]
+    public void TheSamePurchaseCountsForTheAchievement()
+    {
+        GameStart.Boot(dataFolder);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
+        ActiveAchievement fashion = AchievementManager.Instance.ActiveAchievementCollection.GetVisibleActiveAchievements().Find(a => a.Id == 1);
+
+        BuyInStyleShop("evlevo_dress_body_tshirt");
+
+        Assert.True(fashion.HaveTaskToAccept());
+        Assert.Equal(1, AchievementManager.Instance.GetUnclaimedRewardCount());
+    }
+
+    [Fact]
+    public void QuestProgressSurvivesARunOfThePlayerOnTheSameData()
+    {
+        GameStart.Boot(dataFolder);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
+        BuyInStyleShop("evlevo_dress_body_tshirt");
+        EngineLoop.Quit();
+
+        GameStart.Boot(dataFolder);
+
+        Assert.Equal(QuestStateType.IN_PROGRESS_AFTER_COMPLETE, Quest(1).QuestState);
+        Assert.Equal(1, Quest(1).ActiveTaskList.Find(t => t.TaskId == 101).GetTaskCounter("Target"));
+        Assert.Equal(1, AchievementManager.Instance.GetUnclaimedRewardCount());
+        BuyInStyleShop("evlevo_dress_leg_jeans");
+        Assert.True(Quest(1).IsEndedCompletely());
+    }
+
+    [Fact]
+    public void APurchaseThePlayerCannotAffordCountsForNothing()
+    {
+        GameStart.Boot(dataFolder);
+
+        BuyInStyleShop("evlevo_dress_body_tshirt");
+
+        Assert.False(Owns("evlevo_dress_body_tshirt"));
+        Assert.Equal(0, Quest(1).ActiveTaskList.Find(t => t.TaskId == 101).GetTaskCounter("Target"));
+        Assert.Equal(0, AchievementManager.Instance.GetUnclaimedRewardCount());
+    }
+}
