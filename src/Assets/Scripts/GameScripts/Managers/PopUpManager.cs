@@ -117,12 +117,9 @@ public class PopUpManager : ManagerBase<PopUpManager>
     /// <returns>returns true if popup is successfully created or queued. If popup is not created or queued, then returns false.</returns>
     public bool CreatePopUp(string popUpName, PopUpMeta metaData = null, string source = null, object sourceType = null)
     {
-        var prefabObject = GetPopUpPrefab(popUpName);
-        if (prefabObject == null)
-        {
+        var prefab = GetPopUpPrefab(popUpName)?.GetComponent<PopUpBase>();
+        if (prefab == null)
             return false;
-        }
-        var prefab = prefabObject.GetComponent<PopUpBase>();
         if (metaData == null)
         {
             metaData = new PopUpMeta();
