@@ -13,6 +13,8 @@ public static class GameStart
     public static void Boot(string dataFolder)
     {
         EngineLoop.Reset();
+        // a new run of the player starts without the last run's handler on this process-wide event
+        FluxCore.FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
         Application.SetDataFolder(dataFolder);
         InitializeManagers initializer = Program.Boot();
         Assert.True(EngineLoop.RunUntil(() => Program.IsStarted(initializer), Program.MaxFrames));

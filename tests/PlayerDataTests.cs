@@ -14,6 +14,8 @@ public class PlayerDataTests
     public PlayerDataTests()
     {
         EngineLoop.Reset();
+        // the handler a game booted earlier in this process (GameStart) left on this process-wide event
+        FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
         dataFolder = Path.Combine(Path.GetTempPath(), "playerdata-" + Guid.NewGuid().ToString("N"));
         Application.SetDataFolder(dataFolder);
     }
