@@ -14,6 +14,8 @@ public class PlayerDataTests
     public PlayerDataTests()
     {
         EngineLoop.Reset();
+        // the handler a game booted earlier in this process (GameStart) left on this process-wide event
+        FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
         dataFolder = Path.Combine(Path.GetTempPath(), "playerdata-" + Guid.NewGuid().ToString("N"));
         Application.SetDataFolder(dataFolder);
     }
@@ -125,8 +127,6 @@ public class PlayerDataTests
     public void SigningInOnAnotherDeviceEndsThisSession()
     {
         DataManager dataManager = StartPlayer();
-        // a boot in an earlier test left the start's own handler on this static event; this test has no start
-        FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
         int multipleSessions = 0;
         Action onMultipleSession = () => multipleSessions++;
         FluxSessionManager.onMultipleSession += onMultipleSession;
