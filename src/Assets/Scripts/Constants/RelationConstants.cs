@@ -45,11 +45,11 @@ public static class RelationConstants
         switch (type)
         {
             case RelationType.Friend:
-                return 24;
+                return 41;
             case RelationType.Enemy:
-                return 26;
+                return 43;
             case RelationType.Romance:
-                return 28;
+                return 45;
         }
         return 0;
     }
@@ -62,11 +62,11 @@ public static class RelationConstants
         switch (type)
         {
             case RelationType.Friend:
-                return 23;
+                return 40;
             case RelationType.Enemy:
-                return 25;
+                return 42;
             case RelationType.Romance:
-                return 27;
+                return 44;
         }
         return 0;
     }
