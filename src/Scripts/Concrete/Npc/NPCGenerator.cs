@@ -1,5 +1,4 @@
-// PENDING (not compiled): goes beside NPCController (src/Scripts/Concrete/Npc/) once CharacterManager's group builds.
-// The NPC's PlayMaker template name below is a guess: the first commit names no NPC template; ship one with it.
+// The first commit names no PlayMaker template for an NPC: the name below follows the others (PMTemplates/<Name>FSMTemplate).
 using System.Collections;
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
