@@ -1,95 +1,48 @@
 using com.calnero.xml;
-using UnityEngine;
 
 /// <summary>
-/// A price in a list of prerequisites: its currency's icon, its text (TranslationPrefix + the currency, with
-/// [[Amount]]) and a mark once the player can pay it. When the balance changes it checks again and, if it became
-/// affordable or not, tells the screen that holds it.
+/// A price in a list of prerequisites (TranslationPrefix + the currency, with [[Amount]]), met once the player can
+/// pay it; it checks again when that currency's balance changes.
 /// </summary>
-public class PriceCostUI : MonoBehaviour, IInventorySubscriber
+public class PriceCostUI : PrerequisiteUI
 {
     public Currency currencyCost;
 
-    public UISprite icon;
+    protected override bool HasPrerequisite
+    {
+        get { return currencyCost != null; }
+    }
 
-    public LocalizedLabelUI label;
-
-    public GameObject metMark;
-
-    private bool? wasAffordable;
-
-    public string TranslationPrefix { get; set; }
-
-    public bool IsAffordable
+    protected override bool IsMet
     {
         get { return currencyCost != null && ManagerBase<InventoryManager>.Instance.CheckCurrency(currencyCost); }
     }
 
-    private void Start()
+    protected override string Kind
     {
-        if (label == null)
-        {
-            label = GetComponentInChildren<LocalizedLabelUI>(true);
-        }
-        Refresh();
-        Subscribe();
+        get { return currencyCost.CurrencyType.ToString(); }
     }
 
-    private void OnDestroy()
+    protected override string ValueName
     {
-        CancelSubscription();
+        get { return "Amount"; }
     }
 
-    private void Refresh()
+    protected override int Value
     {
-        if (currencyCost == null)
-        {
-            return;
-        }
-        if (label != null)
-        {
-            label.SetLocalizationTextKey(TranslationPrefix + currencyCost.CurrencyType.ToString().ToLowerInvariant(),
-                "Amount", currencyCost.Amount.ToString());
-        }
-        if (icon != null && ManagerBase<AtlasManager>.IsManagerActiveAndReady())
-        {
-            ManagerBase<AtlasManager>.Instance.SetSprite(icon, currencyCost.CurrencyType.GetSprite());
-        }
-
-        bool affordable = IsAffordable;
-        if (metMark != null)
-        {
-            metMark.SetActive(affordable);
-        }
-        if (wasAffordable.HasValue && wasAffordable.Value != affordable)
-        {
-            IHavePrerequisites holder = GetComponentInParent<IHavePrerequisites>();
-            if (holder != null)
-            {
-                holder.PrerequisitesAreUpdated();
-            }
-        }
-        wasAffordable = affordable;
+        get { return currencyCost.Amount; }
     }
 
-    public void InventoryRefreshed(CurrencyTypes currencyType, int oldValue, int newValue)
+    protected override SpritePath Thumbnail
+    {
+        get { return currencyCost.CurrencyType.GetSprite(); }
+    }
+
+    public override void InventoryRefreshed(CurrencyTypes currencyType, int oldValue, int newValue)
     {
         if (currencyCost != null && currencyType == currencyCost.CurrencyType)
         {
             Refresh();
-        }
-    }
-
-    public void Subscribe()
-    {
-        ManagerBase<InventoryManager>.Instance.AddDelegate(this);
-    }
-
-    public void CancelSubscription()
-    {
-        if (ManagerBase<InventoryManager>.IsManagerActive())
-        {
-            ManagerBase<InventoryManager>.Instance.RemoveDelegate(this);
         }
     }
 }

@@ -1,75 +1,42 @@
 using com.calnero.requirements;
-using UnityEngine;
+using com.calnero.xml;
 
 /// <summary>
-/// One requirement in a list of prerequisites: its icon, its text (TranslationPrefix + its type, with
-/// [[RequirementValue]]) and a mark once it is met. When the player's scores or balance change it checks again and,
-/// if it became met or unmet, tells the screen that holds it.
+/// A requirement in a list of prerequisites (TranslationPrefix + its type, with [[RequirementValue]]); besides the
+/// balance it checks again when the player's scores change.
 /// </summary>
-public class RequirementUI : MonoBehaviour, IScoreSubscriber, IInventorySubscriber
+public class RequirementUI : PrerequisiteUI, IScoreSubscriber
 {
     public Requirement requirement;
 
-    public UISprite icon;
+    protected override bool HasPrerequisite
+    {
+        get { return requirement != null; }
+    }
 
-    public LocalizedLabelUI label;
-
-    public GameObject metMark;
-
-    private bool? wasMet;
-
-    public string TranslationPrefix { get; set; }
-
-    public bool IsMet
+    protected override bool IsMet
     {
         get { return requirement != null && requirement.CheckRequirement(); }
     }
 
-    private void Start()
+    protected override string Kind
     {
-        if (label == null)
-        {
-            label = GetComponentInChildren<LocalizedLabelUI>(true);
-        }
-        Refresh();
-        Subscribe();
+        get { return requirement.Type.ToString(); }
     }
 
-    private void OnDestroy()
+    protected override string ValueName
     {
-        CancelSubscription();
+        get { return "RequirementValue"; }
     }
 
-    private void Refresh()
+    protected override int Value
     {
-        if (requirement == null)
-        {
-            return;
-        }
-        if (label != null)
-        {
-            label.SetLocalizationTextKey(TranslationPrefix + requirement.Type.ToString().ToLowerInvariant(),
-                "RequirementValue", requirement.Value.ToString());
-        }
-        if (icon != null && ManagerBase<AtlasManager>.IsManagerActiveAndReady())
-        {
-            ManagerBase<AtlasManager>.Instance.SetSprite(icon, requirement.GetThumbnail());
-        }
+        get { return requirement.Value; }
+    }
 
-        bool met = IsMet;
-        if (metMark != null)
-        {
-            metMark.SetActive(met);
-        }
-        if (wasMet.HasValue && wasMet.Value != met)
-        {
-            IHavePrerequisites holder = GetComponentInParent<IHavePrerequisites>();
-            if (holder != null)
-            {
-                holder.PrerequisitesAreUpdated();
-            }
-        }
-        wasMet = met;
+    protected override SpritePath Thumbnail
+    {
+        get { return requirement.GetThumbnail(); }
     }
 
     public void ScoreRefreshed(ScoreBase score)
@@ -77,26 +44,18 @@ public class RequirementUI : MonoBehaviour, IScoreSubscriber, IInventorySubscrib
         Refresh();
     }
 
-    public void InventoryRefreshed(CurrencyTypes currencyType, int oldValue, int newValue)
-    {
-        Refresh();
-    }
-
-    public void Subscribe()
+    public override void Subscribe()
     {
         ManagerBase<ScoreManager>.Instance.AddDelegate(this);
-        ManagerBase<InventoryManager>.Instance.AddDelegate(this);
+        base.Subscribe();
     }
 
-    public void CancelSubscription()
+    public override void CancelSubscription()
     {
         if (ManagerBase<ScoreManager>.IsManagerActive())
         {
             ManagerBase<ScoreManager>.Instance.RemoveDelegate(this);
         }
-        if (ManagerBase<InventoryManager>.IsManagerActive())
-        {
-            ManagerBase<InventoryManager>.Instance.RemoveDelegate(this);
-        }
+        base.CancelSubscription();
     }
 }
