@@ -50,7 +50,7 @@ public class iTween : MonoBehaviour
 
     private Vector3 to;
 
-    private Vector3[] pathPoints;
+    private LTSpline path;
 
     #region Public API
 
@@ -335,11 +335,12 @@ public class iTween : MonoBehaviour
         }
 
         // Control points before the first and after the last point, for the Catmull-Rom curve.
-        pathPoints = new Vector3[supplied.Count + 2];
+        var pathPoints = new Vector3[supplied.Count + 2];
         supplied.CopyTo(pathPoints, 1);
         pathPoints[0] = supplied[0] + (supplied[0] - supplied[1]);
         int last = supplied.Count - 1;
         pathPoints[pathPoints.Length - 1] = supplied[last] + (supplied[last] - supplied[last - 1]);
+        path = new LTSpline(pathPoints);
     }
 
     private void Apply()
@@ -348,7 +349,7 @@ public class iTween : MonoBehaviour
         switch (type)
         {
             case "move":
-                CurrentPosition = pathPoints != null ? Interp(pathPoints, eased) : Vector3.LerpUnclamped(from, to, eased);
+                CurrentPosition = path != null ? path.interp(eased) : Vector3.LerpUnclamped(from, to, eased);
                 break;
             case "scale":
                 transform.localScale = Vector3.LerpUnclamped(from, to, eased);
@@ -364,25 +365,6 @@ public class iTween : MonoBehaviour
                     Random.Range(-to.z * diminishing, to.z * diminishing));
                 break;
         }
-    }
-
-    // The point at t (0..1) on a Catmull-Rom curve through pts[1]..pts[n-2], pts[0] and pts[n-1] being control points.
-    private static Vector3 Interp(Vector3[] pts, float t)
-    {
-        int numSections = pts.Length - 3;
-        int currPt = Mathf.Min(Mathf.FloorToInt(t * numSections), numSections - 1);
-        float u = t * numSections - currPt;
-
-        Vector3 a = pts[currPt];
-        Vector3 b = pts[currPt + 1];
-        Vector3 c = pts[currPt + 2];
-        Vector3 d = pts[currPt + 3];
-
-        return .5f * (
-            (-a + 3f * b - 3f * c + d) * (u * u * u)
-            + (2f * a - 5f * b + 4f * c - d) * (u * u)
-            + (-a + c) * u
-            + 2f * b);
     }
 
     #endregion
