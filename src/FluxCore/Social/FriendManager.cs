@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using com.calnero.managers;
 using UnityEngine;
 
 namespace FluxCore.Social
@@ -10,7 +11,7 @@ namespace FluxCore.Social
     /// added or removed are told to the subscribers and, once enableSaveToPlayerData is on, saved on the server
     /// (custom friends, the game's own characters, are kept on this device only).
     /// </summary>
-    public class FriendManager : SingletonComponent<FriendManager>
+    public class FriendManager : BaseManager<FriendManager>
     {
         private const string CommonDocument = "Common";
 
@@ -26,23 +27,8 @@ namespace FluxCore.Social
 
         private readonly List<FriendInfo> friends = new List<FriendInfo>();
         private readonly List<IFriendSubscriber> subscribers = new List<IFriendSubscriber>();
-        private bool isReady;
 
-        public static IEnumerator WaitForActivation(Action callback = null)
-        {
-            yield return new WaitUntil(() => IsManagerActive() && Instance.IsReady());
-            if (callback != null)
-            {
-                callback();
-            }
-        }
-
-        public bool IsReady()
-        {
-            return isReady;
-        }
-
-        private IEnumerator Start()
+        protected override IEnumerator InitializeManager()
         {
             yield return FluxManager.WaitForActivation();
             List<string> friendIds = null;
@@ -66,8 +52,8 @@ namespace FluxCore.Social
             bool updated = false;
             UpdateFriendDetails(() => updated = true);
             yield return new WaitUntil(() => updated);
-            isReady = true;
-            SingletonComponent<LogManager>.Instance.log(friends.Count + " friends loaded", LogPriority.Medium, "FriendManager", "Start");
+            SetManagerReady();
+            SingletonComponent<LogManager>.Instance.log(friends.Count + " friends loaded", LogPriority.Medium, "FriendManager", "InitializeManager");
         }
 
         public List<FriendInfo> LoadAllFriends()

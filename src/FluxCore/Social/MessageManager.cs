@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using com.calnero.managers;
 using FluxCore.Adaptors;
 using FluxCore.DataGenerator;
 using FluxServer;
@@ -13,37 +14,22 @@ namespace FluxCore.Social
     /// signed in, then the inbox is looked at every refreshPeriod seconds; subscribers hear of the messages that
     /// arrived and of those sent.
     /// </summary>
-    public class MessageManager : SingletonComponent<MessageManager>
+    public class MessageManager : BaseManager<MessageManager>
     {
         public float refreshPeriod = 30f;
 
         private readonly List<FluxMessageInfo> messages = new List<FluxMessageInfo>();
         private event Action<List<FluxMessageInfo>> MessageArrived;
         private event Action<FluxMessageBase, string, FluxMessageType> MessageSent;
-        private bool isReady;
 
-        public static IEnumerator WaitForActivation(Action callback = null)
-        {
-            yield return new WaitUntil(() => IsManagerActive() && Instance.IsReady());
-            if (callback != null)
-            {
-                callback();
-            }
-        }
-
-        public bool IsReady()
-        {
-            return isReady;
-        }
-
-        private IEnumerator Start()
+        protected override IEnumerator InitializeManager()
         {
             yield return FluxManager.WaitForActivation();
             bool answered = false;
             Refresh(arrived => answered = true);
             yield return new WaitUntil(() => answered);
-            isReady = true;
-            SingletonComponent<LogManager>.Instance.log(messages.Count + " messages loaded", LogPriority.Medium, "MessageManager", "Start");
+            SetManagerReady();
+            SingletonComponent<LogManager>.Instance.log(messages.Count + " messages loaded", LogPriority.Medium, "MessageManager", "InitializeManager");
             while (true)
             {
                 yield return new WaitForSeconds(refreshPeriod);
