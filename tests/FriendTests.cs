@@ -126,7 +126,7 @@ public class FriendTests
         FluxMessageInfo text = Assert.Single(MessageManager.Instance.GetMessagesBetweenFriend(me));
         Assert.Equal("Hi Lina", text.MessageContext);
 
-        var server = new FluxGameServer(Path.Combine(Application.persistentDataPath, "FluxServer"));
+        var server = new FluxGameServer(Path.Combine(Application.persistentDataPath, "..", "FluxServer"));
         string otherDevice;
         server.OpenSession(me, out otherDevice);
         server.SendMessage(me, otherDevice, new FluxServerMessage { ReceiverId = "1000", Type = "msg_type_personal", Context = "Still there?", State = "NEW" });

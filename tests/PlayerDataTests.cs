@@ -106,7 +106,7 @@ public class PlayerDataTests
     public void DocumentsSyncedWhileSendingIsOffAreSentOnceItIsOnAgain()
     {
         DataManager dataManager = StartPlayer();
-        var server = new FluxGameServer(Path.Combine(Application.persistentDataPath, "FluxServer"));
+        var server = new FluxGameServer(Path.Combine(dataFolder, "FluxServer"));
         string playerId = FluxManager.Instance.client.appuid;
         string json;
 
@@ -133,7 +133,7 @@ public class PlayerDataTests
         try
         {
             string otherSession;
-            new FluxGameServer(Path.Combine(Application.persistentDataPath, "FluxServer")).OpenSession(FluxManager.Instance.client.appuid, out otherSession);
+            new FluxGameServer(Path.Combine(dataFolder, "FluxServer")).OpenSession(FluxManager.Instance.client.appuid, out otherSession);
 
             dataManager.SyncFluxData("Common", dataManager.GetFluxData<FluxCommonData>("Common"), true);
             EngineLoop.RunFrames(2);

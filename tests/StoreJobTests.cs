@@ -88,6 +88,27 @@ public class StoreJobTests
         Assert.Equal("Room3", PlayerPrefs.GetString("LastUnlockedRoom"));
     }
 
+    [Fact]
+    public void DataSavedByVersion075KeepsItsPlayerThroughThePatches()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        string player = FluxManager.Instance.client.appuid;
+        // As version 0.7.5 left the folder: a player at level 3; patch 0.8.0 clears the device's data.
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience + 10, 1408000);
+        PlayerPrefs.SetString("SavedApplicationVersion", "0.7.5");
+        PlayerPrefs.Save();
+        EngineLoop.Quit();
+
+        List<string> run = Logged(() => GameStart.Boot(folder));
+
+        Assert.Equal(new List<string> { "0.8.0", "0.9.0", "0.9.1" }, Patched(run));
+        Assert.Equal(player, FluxManager.Instance.client.appuid);
+        Assert.False(GameManager.Instance.IsFirstInstall());
+        Assert.Equal(3, LevelManager.Instance.Level);
+        Assert.Equal(LevelManager.Instance.GetLevelInfo(3).Experience + 10, LevelManager.Instance.Experience);
+    }
+
     private static List<string> Patched(List<string> log)
     {
         List<string> versions = new List<string>();

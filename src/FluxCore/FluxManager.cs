@@ -44,7 +44,8 @@ namespace FluxCore
             {
                 return;
             }
-            var server = new FluxGameServer(Path.Combine(Application.persistentDataPath, "FluxServer"));
+            // the server is another machine: its data is kept beside the device's data folder, not inside it
+            var server = new FluxGameServer(Path.Combine(Path.GetDirectoryName(Application.persistentDataPath), "FluxServer"));
             client = new FluxClient(server, this);
             string playerId = client.SignIn(PlayerPrefs.GetString(UniqueIdentifierKey, string.Empty));
             ChangeFluxUniqueIdentifier(playerId);

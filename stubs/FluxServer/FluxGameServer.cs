@@ -1,5 +1,5 @@
 // Stand-in for the game's server (Flux): in-process, no network. It keeps each player's data documents and
-// short-lived data as JSON files in a folder of its own (the client puts it under Application.persistentDataPath),
+// short-lived data as JSON files in a folder of its own (the client puts it beside Application.persistentDataPath),
 // hands out player ids and sessions, and answers "multiple session" to a session that another sign-in replaced.
 // It also keeps each player's friends, the messages and gifts players send each other, and the members of
 // communities. The sample players shipped beside it (FluxServerSampleData/players/<id>/<document>.json) are copied into a

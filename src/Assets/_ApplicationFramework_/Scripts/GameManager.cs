@@ -14,7 +14,7 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class GameManager : ManagerBase<GameManager>
 {
-    private const string InstalledPrefsKey = "Installed";
+    private const string InstalledPrefsKey = "FirstInstall";
     private const string CheatActivePrefsKey = "CheatActive";
     private const string LoadingScreenFolder = "Prefabs/Loading/";
 
