@@ -88,6 +88,34 @@ public class FriendJobTests
     }
 
     [Fact]
+    public void UnlockedCelebrityIsVisitedAndItsRoomLoaded()
+    {
+        // The celebrity pop-up's button for Stella Star, with its Normal and Locked groups as the prefab has them.
+        var buttonObject = new GameObject("CelebrityButton");
+        buttonObject.SetActive(false);
+        CelebrityButtonUI button = buttonObject.AddComponent<CelebrityButtonUI>();
+        button.celebrityInfo = CustomEvlevoManager.Instance.celebrityCollection.Celebrities[0];
+        foreach (string group in new[] { "Normal", "Locked" })
+        {
+            var child = new GameObject(group);
+            child.transform.parent = buttonObject.transform;
+            button.conditionalGroups.Add(child);
+        }
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
+
+        button.UnlockCelebrity();
+        // What VisitCelebrity does once its loading panel is shown (the panel's prefab is not shipped: issue 19).
+        VisitManager.Instance.VisitFriend(button.celebrityInfo.PlayerId);
+        Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
+
+        Assert.True(CustomEvlevoManager.Instance.activeCelebrityCollection.IsUnlocked(1));
+        Assert.Equal("true", DataManager.Instance.GetFluxData<FluxCelebrityData>("Celebrity").UnlockedCelebrityList["1"].ToLower());
+        Assert.Equal("91001.pockieland", VisitManager.Instance.activeFriendId);
+        Assert.Equal("Stella's studio", VisitManager.Instance.activeFriendUserData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1).DisplayName);
+        Assert.Equal("Stella Star", VisitManager.Instance.GetHouseOwnerName(true));
+    }
+
+    [Fact]
     public void InteractionRaisesTheFriendsRelationPoints()
     {
         AddLina();
