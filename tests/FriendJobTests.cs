@@ -109,7 +109,7 @@ public class FriendJobTests
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
 
         Assert.True(CustomEvlevoManager.Instance.activeCelebrityCollection.IsUnlocked(1));
-        Assert.Equal("true", DataManager.Instance.GetFluxData<FluxCelebrityData>("Celebrity").UnlockedCelebrityList["1"].ToLower());
+        Assert.Equal("True", DataManager.Instance.GetFluxData<FluxCelebrityData>("Celebrity").UnlockedCelebrityList["1"]);
         Assert.Equal("91001.pockieland", VisitManager.Instance.activeFriendId);
         Assert.Equal("Stella's studio", VisitManager.Instance.activeFriendUserData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1).DisplayName);
         Assert.Equal("Stella Star", VisitManager.Instance.GetHouseOwnerName(true));
