@@ -72,6 +72,36 @@ public class QuestJobTests
         popUp.BuyAllButtonClicked();
     }
 
+    // The achievement tab's button of the achievement as its prefab holds it, shown as the menu loader shows it; its claim button.
+    private static UIButton OpenAchievementTab(ActiveAchievement achievement)
+    {
+        var buttonObject = new GameObject("AchievementButton");
+        AchievementButtonUI button = buttonObject.AddComponent<AchievementButtonUI>();
+        button.conditionalGroups.Add(Child(buttonObject, "Progress"));
+        button.conditionalGroups.Add(Child(buttonObject, "Completed"));
+        AchievementBadgeUI badge = Child(buttonObject, "Badge").AddComponent<AchievementBadgeUI>();
+        SetField(badge, "_badges", new UITweener[0]);
+        SetField(button, "_badgeUi", badge);
+        UIButton claimButton = Child(buttonObject, "Claim").AddComponent<UIButton>();
+        claimButton.gameObject.AddComponent<TweenScale>();
+        SetField(button, "_claimButton", claimButton);
+        SetField(button, "_centerColumn", Child(buttonObject, "Center").AddComponent<UITable>());
+        SetField(button, "_rewardTable", Child(buttonObject, "Rewards").AddComponent<UITable>());
+        SetField(button, "_progressBar", Child(buttonObject, "Progress").AddComponent<UIProgressBar>());
+        SetField(button, "_progressLabel", Child(buttonObject, "ProgressLabel").AddComponent<UILabel>());
+        SetField(button, "_icon", Child(buttonObject, "Icon").AddComponent<UISprite>());
+        foreach (string label in new[] { "_title", "_description" })
+        {
+            GameObject labelObject = Child(buttonObject, label);
+            labelObject.AddComponent<UILabel>();
+            SetField(button, label, labelObject.AddComponent<LocalizedLabelUI>());
+        }
+        button.RelatedAchievement = achievement;
+        button.ResetInformation();
+        EngineLoop.RunFrame();
+        return claimButton;
+    }
+
     private static bool Owns(string itemName)
     {
         return WardrobeManager.Instance.FindInWardrobeWithId(WardrobeManager.Instance.allItemDictByName[itemName].ItemInfo.Id) != null;
@@ -101,10 +131,14 @@ public class QuestJobTests
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
         ActiveAchievement fashion = AchievementManager.Instance.ActiveAchievementCollection.GetVisibleActiveAchievements().Find(a => a.Id == 1);
 
+        UIButton claimButton = OpenAchievementTab(fashion);
+        Assert.False(claimButton.gameObject.activeSelf);
+
         BuyInStyleShop("evlevo_dress_body_tshirt");
 
         Assert.True(fashion.HaveTaskToAccept());
         Assert.Equal(1, AchievementManager.Instance.GetUnclaimedRewardCount());
+        Assert.True(claimButton.gameObject.activeSelf);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using com.calnero.core.objective;
 using com.calnero.managers;
 using com.calnero.quests;
@@ -111,7 +112,8 @@ namespace com.calnero.achievements
         private void OnAchievementChanged(ActiveAchievement achievement)
         {
             Save();
-            foreach (ISubscriber subscriber in subscriberList.ToArray())
+            // the achievement buttons subscribe to the QuestManager, the count to this manager
+            foreach (ISubscriber subscriber in subscriberList.Concat(SingletonComponent<QuestManager>.Instance.subscriberList).ToArray())
             {
                 IAchievementSubscriber achievementSubscriber = subscriber as IAchievementSubscriber;
                 if (achievementSubscriber != null)

@@ -15,7 +15,7 @@ namespace com.calnero.managers
         private bool isReady;
         private int waitingAssetCount;
 
-        protected readonly List<ISubscriber> subscriberList = new List<ISubscriber>();
+        protected internal readonly List<ISubscriber> subscriberList = new List<ISubscriber>();
 
         public static IEnumerator WaitForActivation(Action callback = null)
         {

@@ -64,6 +64,10 @@ public class AchievementButtonUI : ConditionalButtonUI, IAchievementSubscriber, 
 	private void CreateReward(RewardData reward)
 	{
 		var rewardObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestBookReward"));
+		if (rewardObj == null)
+		{
+			return;
+		}
 		rewardObj.SetUiParent(_rewardTable.gameObject);
 		var rewardUi = rewardObj.GetComponent<QuestBookRewardUI>();
 		rewardUi.reward = reward;
