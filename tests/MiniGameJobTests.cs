@@ -93,6 +93,11 @@ public class MiniGameJobTests
         RunGameSeconds(WheelOfFortuneController.settings.active.freeSpinPeriod, () => wheel.canSpin);
         Assert.Equal(SpinType.Free, wheel.GetSpinType());
         Assert.True(wheel.UseSpin());
+
+        // a level-up while it is open moves the wheel to the settings group of the new level
+        ISetting firstGroup = WheelOfFortuneController.settings.active;
+        LevelManager.Instance.GoToLevel(5, 0);
+        Assert.NotSame(firstGroup, WheelOfFortuneController.settings.active);
     }
 
     [Fact]

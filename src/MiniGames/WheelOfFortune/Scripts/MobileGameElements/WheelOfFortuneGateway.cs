@@ -6,7 +6,7 @@ using com.calnero.xml;
 using com.calnero.managers.rewardManager;
 using com.calnero.tracer;
 
-public class WheelOfFortuneGateway : SubscriberBase, IMiniGameGateway<ISettingGroup, IMiniGameScore>, 
+public class WheelOfFortuneGateway : BaseUI, IMiniGameGateway<ISettingGroup, IMiniGameScore>, 
     ILevelSubscriber, IWheelOfFortuneGateway
 {
     public event Action SettingChange;
