@@ -31,6 +31,41 @@ public class ItemJobTests
         return controller;
     }
 
+    // The sell pop-up as PopUpManager.CreatePopUp would open its prefab (not shipped), on the interface's root.
+    private static SellQuantityController SellQuantityPopUp()
+    {
+        GameObject uiCamera = new GameObject("Camera");
+        uiCamera.transform.parent = new GameObject("UI Root").AddComponent<UIRoot>().transform;
+        uiCamera.AddComponent<Camera>();
+        uiCamera.AddComponent<UICamera>();
+        var popUpObject = new GameObject("SellQuantityPopUp");
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        SellQuantityPopUp popUp = popUpObject.AddComponent<SellQuantityPopUp>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        popUp.popUpData = new PopUpDataBase { Source = "Decoration" };
+        popUp.closeButton = Widget<UIButton>(popUpObject, "Close");
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        SellQuantityController controller = popUpObject.AddComponent<SellQuantityController>();
+        controller.minusButton = Widget<UIButton>(popUpObject, "Minus");
+        controller.plusButton = Widget<UIButton>(popUpObject, "Plus");
+        controller.priceLabel = Widget<UILabel>(popUpObject, "Price");
+        controller.quantityLabel = Widget<UILabel>(popUpObject, "Quantity");
+        controller.toSellItemNameLabel = Widget<UILabel>(popUpObject, "Name");
+        controller.currencyImage = Widget<UISprite>(popUpObject, "Currency");
+        controller.toSellImage = Widget<UISprite>(popUpObject, "Image");
+        popUpObject.SetActive(true);
+        return controller;
+    }
+
+    private static T Widget<T>(GameObject parent, string name) where T : Component
+    {
+        var child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+
     [Fact]
     public void BuyingADecorationTakesItsPriceAndTheShopRefusesOneThePlayerCantAfford()
     {
@@ -99,7 +134,21 @@ public class ItemJobTests
         EngineLoop.Quit();
 
         GameStart.Boot(folder);
-        Assert.Equal("decor_plant_pot", StorageManager.Instance.FindInStorageWithId(4003).Item.ItemInfo.Name);
+        StorageElement stored = StorageManager.Instance.FindInStorageWithId(4003);
+        Assert.Equal("decor_plant_pot", stored.Item.ItemInfo.Name);
+
+        // sold from its button of the storage panel: 50 coins, half its price
+        int coins = InventoryManager.Instance.Coin;
+        StorageButtonUI button = new GameObject("StorageButton").AddComponent<StorageButtonUI>();
+        button.storageElements.Add(stored);
+        button.SellButtonClicked();
+        SellQuantityController sale = SellQuantityPopUp();
+        button.PrepareSellPopUp(sale.gameObject);
+        EngineLoop.RunFrames(2);
+        Assert.Equal("1/1", sale.quantityLabel.text);
+        sale.sellCurrentQuantity();
+        Assert.Null(StorageManager.Instance.FindInStorageWithId(4003));
+        Assert.Equal(coins + 50, InventoryManager.Instance.Coin);
     }
 
     [Fact]

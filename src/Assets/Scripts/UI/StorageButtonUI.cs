@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using com.calnero.xml;
 using UnityEngine;
 
 /// <summary>
@@ -65,6 +66,31 @@ public class StorageButtonUI : MonoBehaviour
         {
             PlaceDecoration(element);
         }
+    }
+
+    public void SellButtonClicked()
+    {
+        ManagerBase<PopUpManager>.Instance.CreatePopUp("SellQuantityPopUp", new PopUpMeta { PreProcess = PrepareSellPopUp }, "Decoration");
+    }
+
+    // as the collection card's sell button does: the stored pieces, at the item's sell price
+    public void PrepareSellPopUp(GameObject popUpObj)
+    {
+        SellQuantityController popUpController = popUpObj.GetComponent<SellQuantityController>();
+        popUpController.getMaxQuantity = () => storageElements.Count;
+        popUpController.getUnitPrice = () => GetItemBase().ItemInfo.CalculateSellPrice().Amount;
+        popUpController.sell = Sell;
+        popUpController.SetImageTo(GetItemBase().ItemInfo.Thumbnail);
+    }
+
+    private void Sell(int quantity)
+    {
+        Currency price = GetItemBase().ItemInfo.CalculateSellPrice();
+        foreach (StorageElement element in storageElements.GetRange(storageElements.Count - quantity, quantity))
+        {
+            ManagerBase<StorageManager>.Instance.RemoveElementFromStorage(element);
+        }
+        ManagerBase<InventoryManager>.Instance.IncreaseInventoryItem(price.CurrencyType, price.Amount * quantity, 2108040);
     }
 
     private void PlaceDecoration(StorageElement element)
