@@ -79,6 +79,51 @@ public class GameManagerTests
         Assert.True(manager.IsCheatActive);
     }
 
+    // The cheat menu as CheatHelper's button would open its prefab (not shipped): its lists, the button template and
+    // the input field; the player picks General, Coin and Add, types an amount and presses the do button.
+    [Fact]
+    public void TheCheatPopUpListsTheCheatsAndRunsAnActionOnItsInput()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        int coins = InventoryManager.Instance.Coin;
+        GameObject uiCamera = new GameObject("Camera");
+        uiCamera.transform.parent = new GameObject("UI Root").AddComponent<UIRoot>().transform;
+        uiCamera.AddComponent<Camera>();
+        uiCamera.AddComponent<UICamera>();
+        var popUpObject = new GameObject("CheatPopUp");
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        CheatPopUp popUp = popUpObject.AddComponent<CheatPopUp>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        popUp.categoryGrid = Child<UIGrid>(popUpObject, "Categories");
+        popUp.cheatGrid = Child<UIGrid>(popUpObject, "Cheats");
+        popUp.actionGrid = Child<UIGrid>(popUpObject, "Actions");
+        popUp.inputField = Child<UIInput>(popUpObject, "Input");
+        popUp.doButton = Child<UIButton>(popUpObject, "Do");
+        popUp.buttonTemplate = Child<UIButton>(popUpObject, "Template").gameObject;
+        Child<UILabel>(popUp.buttonTemplate, "Label");
+        popUp.buttonTemplate.SetActive(false);
+        popUpObject.SetActive(true);
+        EngineLoop.RunFrame();
+
+        popUp.categoryGrid.transform.Find("General").SendMessage("OnClick");
+        popUp.cheatGrid.transform.Find("Coin").SendMessage("OnClick");
+        popUp.actionGrid.transform.Find("Add").SendMessage("OnClick");
+        Assert.Equal("100000", popUp.inputField.value);
+        popUp.inputField.value = "250";
+        popUp.doButton.SendMessage("OnClick");
+
+        Assert.Equal(coins + 250, InventoryManager.Instance.Coin);
+    }
+
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+
     [Fact]
     public void StateChangesAreToldOnceAndCooldownCostsPerStartedMinute()
     {
