@@ -1,5 +1,6 @@
 using System.Linq;
 using com.calnero.requirements;
+using DecorationCompression;
 using FluxCore;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,35 @@ public class StorageDataTests
         EngineLoop.RunUntil(() => done, 20);
         Assert.True(done);
         return loaded;
+    }
+
+    // The editor's compression scene (its camera, its control and a decoration put in it): a quality set on the
+    // decoration is saved to the compression table, which the scene opened again reads back for it.
+    [Fact]
+    public void TheCompressionToolSavesADecorationsVertexAmountAndReadsItBack()
+    {
+        Application.SetDataFolder(GameStart.NewDataFolder());
+        Decoration plant = Load<DecorationCollection>("DecorationItems").GetDecorationDetailsById(4003);
+        new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+        new GameObject("DecorationStandaloneScene").AddComponent<DecorationStandaloneSceneControl>();
+        DecorationCompressionControl control = CompressionDecoration(plant);
+        EngineLoop.RunFrames(3);
+        control.Optimize(0.5f);
+        EngineLoop.RunFrames(3);
+
+        EngineLoop.Reset();
+        new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
+        new GameObject("DecorationStandaloneScene").AddComponent<DecorationStandaloneSceneControl>();
+        control = CompressionDecoration(plant);
+        EngineLoop.RunFrames(3);
+        Assert.Equal(0.5f, control.CurrentVertexPercentage);
+    }
+
+    private static DecorationCompressionControl CompressionDecoration(Decoration decoration)
+    {
+        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshSimplify));
+        decorationObject.GetComponent<MeshFilter>().sharedMesh = new Mesh();
+        return decorationObject.AddComponent<DecorationCompressionControl>().SetDecoration(decoration);
     }
 
     [Fact]

@@ -37,6 +37,7 @@ namespace DecorationCompression
         {
             cameraInitialPosition = Camera.main.transform.position;
             Self = this;
+            CompressionCollection = DecorationCompressionData.Collection.Load(CollectionXMLName);
         }
 
         public List<DecorationCompressionControl> GetCompressionControlersOnDecorationLine()
