@@ -8,6 +8,6 @@ public class BaseUI : SubscriberBase
 
 	private void Start()
 	{
-		base.Init();
+		Init();
 	}
 }
