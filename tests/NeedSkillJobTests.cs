@@ -8,9 +8,11 @@ public class NeedSkillJobTests
 {
     private const int CollectionCardUse = 2403030;
 
+    private readonly string dataFolder = GameStart.NewDataFolder();
+
     public NeedSkillJobTests()
     {
-        GameStart.Boot(GameStart.NewDataFolder());
+        GameStart.Boot(dataFolder);
     }
 
     private static void RunSeconds(float seconds, float step = 10f)
@@ -64,6 +66,15 @@ public class NeedSkillJobTests
         Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
         Assert.NotEmpty(farm.FarmEntityInstanceList);
         Assert.DoesNotContain(farm.FarmEntityInstanceList, farm.isUnlocked);
+
+        // The farm scene unlocks the level 1 plot; a seed is put on it as FarmManager.putSeedOn does; the farm outlives the run.
+        farm.unlockViableFarmEntityInstances();
+        farm.getPlayerFarmEntityInstance(farm.getFarmEntityInstance("farm_plot_1")).state = "farm_seed_wheat_default";
+        EngineLoop.Quit();
+        GameStart.Boot(dataFolder);
+        farm = ManagerBase<FarmManager>.Instance;
+        Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
+        Assert.True(farm.doesFarmPlotHaveSeed(farm.getFarmEntityInstance("farm_plot_1")));
     }
 
     [Fact]

@@ -1,5 +1,8 @@
 using System.IO;
+using System.Reflection;
+using System.Xml.Serialization;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
 using UnityEngine;
 
 namespace FluxCore
@@ -11,6 +14,19 @@ namespace FluxCore
     public static class JsonSupport
     {
         public static Formatting format = Formatting.Indented;
+
+        // The documents are the game's XML classes: what they mark [XmlIgnore] (links rebuilt on load) is not saved.
+        private static readonly JsonSerializerSettings settings = new JsonSerializerSettings { ContractResolver = new XmlIgnoreResolver() };
+
+        private class XmlIgnoreResolver : DefaultContractResolver
+        {
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty property = base.CreateProperty(member, memberSerialization);
+                property.Ignored |= member.IsDefined(typeof(XmlIgnoreAttribute), true);
+                return property;
+            }
+        }
 
         private static string PersistentPath(string path)
         {
@@ -25,7 +41,7 @@ namespace FluxCore
                 return;
             }
             Directory.CreateDirectory(Path.GetDirectoryName(fullPath));
-            File.WriteAllText(fullPath, JsonConvert.SerializeObject(data, format));
+            File.WriteAllText(fullPath, JsonConvert.SerializeObject(data, format, settings));
         }
 
         public static T LoadFromPersistent<T>(string path, bool checkResources = true, T defaultValue = null) where T : class
@@ -50,7 +66,7 @@ namespace FluxCore
         {
             try
             {
-                return JsonConvert.DeserializeObject<T>(json);
+                return JsonConvert.DeserializeObject<T>(json, settings);
             }
             catch (JsonException e)
             {
