@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class FluxCommonData
 {
-    public string EvlevoName = string.Empty;
+    public string EvlevoName;
     public int Gender;
     public int Level = 1;
     public int Experience;
