@@ -25,6 +25,36 @@ public class CharacterTests
         return agent;
     }
 
+    // The style shop's random button dresses the player as a custom character (here the one in the t-shirt and jeans);
+    // "buy all" pays for what is worn as UnboughtItemsPopUp does; the t-shirt is still worn after a restart.
+    [Fact]
+    public void ARandomCharactersTShirtBoughtInTheStyleShopIsWornAfterARestart()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        CharacterConfigController character = CharacterManager.Instance.charConfigController;
+        bool dressed = false;
+        System.Collections.IEnumerator RandomButton()
+        {
+            yield return character.RandomizeCharacter(true, new System.Collections.Generic.List<int> { 2 }, null, GenderType.Male);
+            dressed = true;
+        }
+        character.StartCoroutine(RandomButton());
+        Assert.True(EngineLoop.RunUntil(() => dressed, 300));
+        foreach (CustomizableItem item in character.GetUnboughtCustomizableItems())
+        {
+            WardrobeManager.Instance.AddWardrobeElement(item, 2204010, item.ItemInfo.Id, true, false);
+        }
+        character.SyncCharacterWithWardrobe();
+        EngineLoop.Quit();
+
+        GameStart.Boot(folder);
+
+        var worn = CharacterManager.Instance.charConfigController.GetActiveItemList();
+        Assert.Contains(worn, item => item.ItemInfo.Name == "evlevo_dress_body_tshirt");
+        Assert.DoesNotContain(worn, item => item.ItemInfo.Name == "evlevo_dress_body_base");
+    }
+
     [Fact]
     public void AgentWalksToItsTargetAndReportsArrivalOnce()
     {
