@@ -51,10 +51,21 @@ public class LocalizationTests
 
         var listener = new GameObject("listener").AddComponent<LanguageListener>();
         listener.Subscribe();
+        // A row of the language selector as its template holds it: its click is joined (the click's loading panel is a
+        // prefab that is not shipped), and it is marked once its language is the active one.
+        var row = new GameObject("tr");
+        UIButton rowButton = row.AddComponent<UIButton>();
+        LanguageButtonUI rowUi = row.AddComponent<LanguageButtonUI>();
+        GameObject selected = NGUITools.AddChild(row);
+        typeof(LanguageButtonUI).GetField("_selected", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(rowUi, selected);
+        rowUi.LangCode = "tr";
+        EngineLoop.RunFrame();
+        Assert.Single(rowButton.onClick);
         manager.ChangeLanguage("tr");
         Assert.True(EngineLoop.RunUntil(() => manager.ActiveLanguage == "tr", 20));
         Assert.Equal("Depo Dolu", manager.GetLocalizedString("ui.popup.decorationstoragefull.title"));
         Assert.Equal(new[] { "tr" }, listener.changes);
+        Assert.True(selected.activeSelf);
 
         EngineLoop.Reset();
         SingletonComponent<AssetBundleManager>.Instance.SetSourceTypes(ServerSourceAddress.Local, XmlSourceType.Local, string.Empty);

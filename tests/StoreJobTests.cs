@@ -58,6 +58,40 @@ public class StoreJobTests
         Assert.Equal(0, TotalPayment());
     }
 
+    private static T Part<T>(GameObject popUp, BankPopUp bank, string field) where T : Component
+    {
+        var part = new GameObject(field);
+        part.transform.parent = popUp.transform;
+        T component = part.AddComponent<T>();
+        typeof(BankPopUp).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(bank, component);
+        return component;
+    }
+
+    // The bank pop-up as its prefab holds it (panel, tween, tabs, close button, package grid): opened, its tabs and close
+    // button answer a click. (Its package rows are a prefab that is not shipped.)
+    [Fact]
+    public void TheBankPopUpsTabsAndCloseButtonAnswerAClick()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        var popUp = new GameObject("BankPopUp");
+        popUp.AddComponent<UIPanel>();
+        popUp.AddComponent<TweenScale>();
+        BankPopUp bank = popUp.AddComponent<BankPopUp>();
+        bank.closeFromOutside = false;
+        bank.darkenPopUpBackground = false;
+        UIButton close = Part<UIButton>(popUp, bank, "_closeButton");
+        UIButton coins = Part<UIButton>(popUp, bank, "_coinTabButton");
+        UIButton gems = Part<UIButton>(popUp, bank, "_gemTabButton");
+        Part<UIGrid>(popUp, bank, "_packageGrid");
+        EngineLoop.RunFrame();
+
+        Assert.Single(coins.onClick);
+        Assert.Single(gems.onClick);
+        close.SendMessage("OnClick");
+        EngineLoop.RunFrames(60);
+        Assert.True(bank == null);
+    }
+
     [Fact]
     public void DataSavedByVersion080GetsTheLaterPatchesOnceEach()
     {
