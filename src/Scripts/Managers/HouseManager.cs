@@ -208,7 +208,7 @@ public sealed class HouseManager : ManagerBase<HouseManager>, ITimeRegister
             nextRoomName = DEFAULT_ROOM;
         }
 
-        if (ActiveRoomFilename != nextRoomName)
+        if (ActiveRoomFilename != nextRoomName || !IsInHouse())
         {
             GameManager.Instance.LoadingAppear();
 

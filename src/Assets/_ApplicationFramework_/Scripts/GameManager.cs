@@ -68,6 +68,7 @@ public class GameManager : ManagerBase<GameManager>
         AssetBundleManager.Instance.LoadCollectionAsyncFromXml<SettingCollection>("Settings", collection =>
         {
             settingCollection = collection ?? new SettingCollection();
+            PushNotificationHelper.Instance.SetPostAvailable(GetGameSettingBool(Constants.GAMESETTING_ENABLE_AUTONOTIFICATION));
             collectionsToRead--;
         });
         AssetBundleManager.Instance.LoadCollectionAsyncFromXml<MaterialInfoCollection>("Materials", collection =>
@@ -213,7 +214,15 @@ public class GameManager : ManagerBase<GameManager>
         SingletonComponent<LogManager>.Instance.log("Loading scene " + sceneName, LogPriority.Normal, "GameManager", "LoadNextScene");
         OnSceneChange(true);
         LoadingAppear(loadingScreenName);
-        SceneManager.LoadScene(sceneName);
+        LoadingScreenUI loadingScreenUI = loadingScreen != null ? loadingScreen.GetComponent<LoadingScreenUI>() : null;
+        if (loadingScreenUI != null)
+        {
+            loadingScreenUI.LoadNextLevel(sceneName);
+        }
+        else
+        {
+            SceneManager.LoadScene(sceneName);
+        }
     }
 
     /// <summary>
@@ -240,12 +249,11 @@ public class GameManager : ManagerBase<GameManager>
 
     private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
     {
-        if (loadingScreen != null)
+        // a loading screen stays until its LoadingScreenUI removes it, which ends the scene change
+        if (loadingScreen == null)
         {
-            Destroy(loadingScreen);
-            loadingScreen = null;
+            OnSceneChange(false);
         }
-        OnSceneChange(false);
     }
 
     public SceneHistory GetCurrentSceneHistory()
