@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -18,5 +19,30 @@ public static class GameStart
         Application.SetDataFolder(dataFolder);
         InitializeManagers initializer = Program.Boot();
         Assert.True(EngineLoop.RunUntil(() => Program.IsStarted(initializer), Program.MaxFrames));
+    }
+
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+
+    // The loading screen as GameManager.LoadingAppear makes it from its prefab (not shipped): DefaultLoading's camera,
+    // background sprite and fades, progress label and slider.
+    public static LoadingScreenUI LoadingScreen()
+    {
+        var screen = new GameObject("DefaultLoading");
+        screen.SetActive(false);
+        DefaultLoadingUI loading = screen.AddComponent<DefaultLoadingUI>();
+        Child<Camera>(screen, "Camera");
+        loading.BackgroundSprite = Child<UISprite>(screen, "Background");
+        loading.BackgroundFx = loading.BackgroundSprite.gameObject.AddComponent<TweenAlpha>();
+        loading.ContentFx = Child<TweenAlpha>(screen, "Content");
+        loading.LabelEaseCounter = Child<UILabel>(screen, "Progress").gameObject.AddComponent<LabelEaseCounter>();
+        loading.SliderEase = Child<UISlider>(screen, "Slider").gameObject.AddComponent<SliderEase>();
+        screen.SetActive(true);
+        typeof(GameManager).GetField("loadingScreen", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameManager.Instance, screen);
+        return loading;
     }
 }

@@ -104,10 +104,13 @@ public class MiniGameJobTests
         int cost = MiniGameManager.Instance.Metas[Minigame.FruitCutter].energyCost;
         Assert.True(cost > 0);
 
-        // the fun center's button, then the scene's camera and game object
+        // the fun center's button, behind the loading screen, which stays up past its wait after the load
+        LoadingScreenUI loading = GameStart.LoadingScreen();
         MiniGameManager.Instance.LoadMiniGame(Minigame.FruitCutter);
-        EngineLoop.RunFrames(5);
-        Assert.Equal("FruitCutter", SceneManager.GetActiveScene().name);
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("FruitCutter"), 100));
+        EngineLoop.RunFrames(90);
+        Assert.True(loading != null);
+        // then the scene's camera and game object; with no observer in the scene, the loading screen ends on its timeout
         var camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
@@ -117,7 +120,7 @@ public class MiniGameJobTests
         CutterGameManager game = scene.AddComponent<CutterGameManager>();
         CutterGateway gateway = scene.AddComponent<CutterGateway>();
         scene.SetActive(true);
-        EngineLoop.RunFrames(5);
+        Assert.True(EngineLoop.RunUntil(() => loading == null, 300));
 
         int score = -1;
         game.GameResult += result => score = result.score;
@@ -129,6 +132,9 @@ public class MiniGameJobTests
         Assert.Equal(0, score);
         Assert.Equal(coins + 1, InventoryManager.Instance.Coin);
         Assert.True(Energy() > energy - cost);
+
+        MiniGameManager.Instance.ReturnToHouse();
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("3DRoom"), 5));
     }
 
     [Fact]

@@ -80,6 +80,24 @@ public class NotificationTests
     }
 
     [Fact]
+    public void TheLoadingScreensEndActivatesTheNotificationsWithTheAutomaticOnesTheSettingsAllow()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        LoadingScreenUI loading = GameStart.LoadingScreen();
+
+        // going home from the first dress-up, through the loading screen
+        HouseManager.Instance.ChangeRoom(string.Empty);
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("3DRoom"), 100));
+        Assert.True(loading != null && GameManager.Instance.IsSceneChanging);
+        Assert.True(EngineLoop.RunUntil(() => loading == null, 100));
+        Assert.False(GameManager.Instance.IsSceneChanging);
+
+        EngineLoop.Pause(true);
+
+        Assert.Contains(NotificationDevice.Scheduled, n => n.Id == "Auto_ComeBack");
+    }
+
+    [Fact]
     public void ANotificationWithoutTextsIsNotKept()
     {
         NotificationManager manager = StartNotifications();

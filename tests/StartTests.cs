@@ -1,10 +1,11 @@
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StartTests
 {
     [Fact]
-    public void TheGameStartsOnANewDataFolderAndAgainOnItsSavedData()
+    public void TheGameStartsOnANewDataFolderTheFirstDressUpGoesHomeAndTheNextRunStartsThere()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
@@ -12,7 +13,23 @@ public class StartTests
         Assert.Equal("StyleShop_FirstTime", SceneManager.GetActiveScene().name);
         Assert.True(FluxCore.DataGenerator.DataManager.Instance.GetFluxData<FluxRoomData>("Room1").Width > 0);
 
+        // the first dress-up's Done, on the style shop's UI (not started: the rest of its scene is not built)
+        StyleShopMainUI styleShop = new GameObject("StyleShopMainUI").AddComponent<StyleShopMainUI>();
+        styleShop.enabled = false;
+        styleShop.charConfigController = CharacterManager.Instance.charConfigController;
+        styleShop.DoneAcceptCallback();
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("3DRoom"), 100));
+        // the house button in the room shown does nothing; another room of the house is loaded
+        Scene house = SceneManager.GetActiveScene();
+        HouseManager.Instance.ChangeRoom(string.Empty, RoomType.Room);
+        HouseManager.Instance.ChangeRoom("Room2", RoomType.Room);
+        EngineLoop.RunFrames(2);
+        Assert.NotEqual(house, SceneManager.GetActiveScene());
+        Assert.Equal("StyleShop_FirstTime", GameManager.Instance.GetPreviousSceneHistory(2).SceneName);
+        EngineLoop.Quit();
+
         GameStart.Boot(folder);
         Assert.False(GameManager.Instance.IsFirstInstall());
+        Assert.Equal("3DRoom", SceneManager.GetActiveScene().name);
     }
 }
