@@ -226,7 +226,7 @@ public class GameManager : ManagerBase<GameManager>
     }
 
     /// <summary>
-    /// Shows the loading screen (Resources/Prefabs/Loading/name) until the next scene is loaded.
+    /// Shows the loading screen (Resources/Prefabs/Loading/name), which loads the next scene and removes itself.
     /// </summary>
     public void LoadingAppear(string loadingScreenName = "DefaultLoading")
     {
