@@ -66,7 +66,10 @@ public class CollectibleItem : System.IComparable
             if (playerController != null)
             {
                 playerController.PlayCharacterAnimation(animationInfo.Name);
-                var boosterAnim = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Particles/BoosterAnim")) as GameObject;
+                var boosterPrefab = Resources.Load("Prefabs/Particles/BoosterAnim");
+                if (boosterPrefab == null)
+                    return;
+                var boosterAnim = UnityEngine.Object.Instantiate(boosterPrefab) as GameObject;
                 boosterAnim.transform.SetParent(ManagerBase<CharacterManager>.Instance.character.transform);
                 boosterAnim.transform.localPosition = Vector3.zero;
                 UnityEngine.Object.Destroy(boosterAnim, 1.75f);

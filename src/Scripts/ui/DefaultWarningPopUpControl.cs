@@ -17,6 +17,8 @@ public class DefaultWarningPopUpControl : MonoBehaviour
         gObject.transform.localPosition = Vector3.zero;
 
         DefaultWarningPopUpControl pop = gObject.GetComponent<DefaultWarningPopUpControl>();
+        if (pop == null)
+            return null;
         pop.SetTitle("Something Went Wrong").SetInformation("There seems to be a problem. Please restart.").SetButtonLabel("Restart");
         return pop;
     }

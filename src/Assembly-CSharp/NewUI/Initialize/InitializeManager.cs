@@ -87,7 +87,7 @@ public class InitializeManagers : MonoBehaviour, IManager
         VersionUpdater versionUpdateChecker = gameObject.AddComponent<VersionUpdater>();
 
         versionUpdateChecker.ForceUpdateCallback = () => DefaultWarningPopUpControl.Create("Prefabs/PopUps/Core/DefaultWarningPopUp")
-                .SetTitle("Update Available")
+                ?.SetTitle("Update Available")
                 .SetInformation("A new version of Pockieland is available. Please download to continue playing.")
                 .SetButtonLabel("Download")
                 .AddOnButtonClickAction(VersionUpdater.RedirectToStore);
@@ -273,7 +273,7 @@ public class InitializeManagers : MonoBehaviour, IManager
         else
         {
             DefaultWarningPopUpControl.Create("Prefabs/PopUps/Core/DefaultWarningPopUp")
-                .SetTitle("Connection Lost!")
+                ?.SetTitle("Connection Lost!")
                 .SetInformation("The game is running on another device.")
                 .SetButtonLabel("Okay")
                 .AddOnButtonClickAction(Application.Quit);

@@ -68,6 +68,9 @@ public class RoomController : MonoBehaviour
     /// </summary>
     public void GenerateSurpriseItems(Dictionary<SurpriseItemType, int> sItemLimits)
     {
+        GameObject surpriseItemTemplate = Resources.Load<GameObject>("Prefabs/SurpriseItemTemplate");
+        if (surpriseItemTemplate == null)
+            return;
         float offset = 0.5f;
         if (surpriseItemPlaces == null)
         {
@@ -98,7 +101,7 @@ public class RoomController : MonoBehaviour
                 emptySlots.Remove(emptySlotIndex);
                 float xPos = ((surpriseItemPlaces.Length / 2f) - emptySlotIndex) * offset;
                 float zPos = type == SurpriseItemType.Junk ? Random.Range(-0.25f, -0.5f) : -0.5f;
-                GameObject surpriseItemGO = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/SurpriseItemTemplate"));
+                GameObject surpriseItemGO = ObjectPool.Spawn(surpriseItemTemplate);
                 surpriseItemGO.name = "SurpriseItem_" + sItemLimit.Key.ToString();
                 surpriseItemGO.transform.parent = surpriseItemContainer.transform;
                 surpriseItemGO.transform.localPosition = new Vector3(xPos, 0, zPos);

@@ -100,8 +100,10 @@ public class AnimationHelperButton : BaseUI
 
 	private void Start()
 	{
-		list = NGUITools.AddChild(gameObject,
-			Resources.Load<GameObject>("Prefabs/Menu/AnimationHelper/AnimationList"));
+		GameObject listPrefab = Resources.Load<GameObject>("Prefabs/Menu/AnimationHelper/AnimationList");
+		if (listPrefab == null)
+			return;
+		list = NGUITools.AddChild(gameObject, listPrefab);
 		listGrid = list.GetComponentInChildren<UIGrid>();
 		listGrid.sorting = UIGrid.Sorting.Alphabetic;
 		animSearch = list.GetComponentInChildren<UIInput>();

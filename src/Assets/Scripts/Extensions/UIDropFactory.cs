@@ -249,6 +249,8 @@ public static class UIDropFactory
 
     public static UIDropControl CreateRewardAtUiPosition(RewardData reward, int reasonId, int reasonItemId, Vector3 startUIPosition, Vector2 createdSpriteSize)
     {
+        if (typeToPrefab[Type.SpriteOnly] == null)
+            return Create(reward, reasonId, reasonItemId);
         return Create(reward, reasonId, reasonItemId).
             SetSize(createdSpriteSize).
             SetPosition(startUIPosition);
@@ -342,6 +344,8 @@ public static class UIDropFactory
                     (throwForce * UnityEngine.Random.Range(minForceNoise, maxForceNoise)),
                     createdSpriteSize));
         }
+        if (createdDropVisuals[0] == null)
+            return null;
 
         foreach (var created in createdDropVisuals)
         {

@@ -53,11 +53,15 @@ public class BankPopUp : PopUpBase
         foreach (Package package in SingletonComponent<FluxPaymentManager>.Instance.GetPackages(packageType))
         {
             var packageObject = Extensions.AddChild(_packageGrid.gameObject, prefabPath);
-            packageObject.transform.Find("Amount").GetComponent<UILabel>().text = package.items[0].amount.ToString();
-            packageObject.transform.Find("Price").GetComponent<UILabel>().text = package.Price;
+            // a row whose prefab is not shipped is a blank object: only its labels are skipped, the pack can still be chosen
+            if (packageObject.transform.Find("Amount") != null)
+            {
+                packageObject.transform.Find("Amount").GetComponent<UILabel>().text = package.items[0].amount.ToString();
+                packageObject.transform.Find("Price").GetComponent<UILabel>().text = package.Price;
+            }
 
             Package chosen = package;
-            EventDelegate.Add(packageObject.GetComponent<UIButton>().onClick, () => OnPackageClick(chosen));
+            EventDelegate.Add(packageObject.AddMissingComponent<UIButton>().onClick, () => OnPackageClick(chosen));
             _packageObjects.Add(packageObject);
         }
 

@@ -77,7 +77,8 @@ public class MysteryChestPopUp : PopUpBase, IMysteryChestSubscriber
         {
             var moreButtonContainer = Extensions.AddChild(_rewardGrid.gameObject, "Prefabs/PopUpParts/MysteryChestPopUp/MoreReward");
             var moreButton = moreButtonContainer.GetComponent<UIButton>();
-            EventDelegate.Add(moreButton.onClick, OnMoreClick);
+            if (moreButton != null)
+                EventDelegate.Add(moreButton.onClick, OnMoreClick);
             _rewardGrid.Reposition();
         }
 
@@ -123,6 +124,8 @@ public class MysteryChestPopUp : PopUpBase, IMysteryChestSubscriber
         {
             var rewardItem = Extensions.AddChild(_rewardGrid.gameObject, "Prefabs/PopUpParts/MysteryChestPopUp/RewardItem");
             var rewardUI = rewardItem.GetComponent<MysteryChestRewardUI>();
+            if (rewardUI == null)
+                continue;
             rewardUI.SetChestReward(reward);
         }
 

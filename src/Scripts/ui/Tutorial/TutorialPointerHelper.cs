@@ -33,6 +33,8 @@ public sealed class TutorialPointerHelper
             GameObject go = Extensions.AddChild(UIAnchor.Side.Top, "Prefabs/Menu/ArrowBubble");
             go.transform.Rotate(new Vector3(0, 0, 90));
             UIFollowTarget uift = go.GetComponent<UIFollowTarget>();
+            if (uift == null)
+                return go;
             uift.target = focusItem.transform;
 
             return go;

@@ -37,10 +37,14 @@ public class RepairPopUp : PopUpBase
 				ManagerBase<ScoreManager>.Instance.DecreaseScore(ScoreType.Energy, this.repairEnergyCost, 2104310, scoreReason);
 
 				// Fixing particle effect.
-				GameObject fixParticle = (GameObject)Instantiate( Resources.Load("Prefabs/Particles/FixedItemEffect"));
-				fixParticle.transform.parent = targetGO.transform;
-				fixParticle.transform.localPosition = new Vector3(0, 0, 0.3f);
-				fixParticle.GetComponent<PlayAndDeleteParticle>().playDelay = 0.9166667f;
+				Object fixEffect = Resources.Load("Prefabs/Particles/FixedItemEffect");
+				if (fixEffect != null)
+				{
+					GameObject fixParticle = (GameObject)Instantiate(fixEffect);
+					fixParticle.transform.parent = targetGO.transform;
+					fixParticle.transform.localPosition = new Vector3(0, 0, 0.3f);
+					fixParticle.GetComponent<PlayAndDeleteParticle>().playDelay = 0.9166667f;
+				}
 				targetGO.GetComponent<Animator>().SetTrigger("Fix");
 
 				// Fix the object

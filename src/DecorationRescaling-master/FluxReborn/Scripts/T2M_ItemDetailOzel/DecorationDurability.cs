@@ -50,10 +50,13 @@ public class DecorationDurability : MonoBehaviour
 
             if (IsBroken())
             {
-                var broken = Instantiate(Resources.Load<GameObject>(
-                    "Prefabs/Particles/BrokenItemEffect")) as GameObject;
-                broken.transform.parent = transform;
-                broken.transform.localPosition = new Vector3(0, 0, 0.3f);
+                var brokenEffect = Resources.Load<GameObject>("Prefabs/Particles/BrokenItemEffect");
+                if (brokenEffect != null)
+                {
+                    var broken = Instantiate(brokenEffect) as GameObject;
+                    broken.transform.parent = transform;
+                    broken.transform.localPosition = new Vector3(0, 0, 0.3f);
+                }
                 SoundManager.Instance.PlaySound("sfx_decorationitem_broken");
             }
             
@@ -91,7 +94,10 @@ public class DecorationDurability : MonoBehaviour
 
     private void CreateBoltUI()
     { // create bolt  
-        var bolt = Instantiate(Resources.Load<GameObject>("Prefabs/Bolt")) as GameObject;
+        var boltPrefab = Resources.Load<GameObject>("Prefabs/Bolt");
+        if (boltPrefab == null)
+            return;
+        var bolt = Instantiate(boltPrefab) as GameObject;
         bolt.transform.parent = gameObject.transform;
 
         var b = gameObject.GetComponent<BoxCollider>();

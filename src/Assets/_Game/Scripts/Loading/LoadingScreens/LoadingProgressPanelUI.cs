@@ -28,7 +28,10 @@ public class LoadingProgressPanelUI : MonoBehaviour
 
 	public static void CreateLoadingProgress(string description, float timeout = 15f, System.Action timedOutCallback = null, params string[] replacementDic)
 	{
-		GameObject gameObject = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Panels/LoadingProgressPanel"));
+		GameObject prefab = Resources.Load<GameObject>("Prefabs/Panels/LoadingProgressPanel");
+		if (prefab == null)
+			return;
+		GameObject gameObject = Object.Instantiate(prefab);
 		Util.SetUiParent(gameObject, UIAnchor.Side.Center);
 		gameObject.GetComponent<LoadingProgressPanelUI>().SetProgressDetails(description, timeout, replacementDic);
 		if (timedOutCallback != null)

@@ -41,19 +41,23 @@ internal class DarkenAndPopupStep : ITutorialStep
            {
                _isComplete = true;
            });
+        if (_popup == null)
+            _isComplete = true;
         if (_focusObjectType != TutorialObjectType.Invalid)
         {
             TutorialObject clickableObject = TutorialManager.Instance.GetTutorialObject(_focusObjectType);
             if ((clickableObject != null) && (clickableObject.IsClickable()))
             {
-                _popup.DisableAcceptButton();
+                if (_popup != null)
+                    _popup.DisableAcceptButton();
                 _isComplete = true;
             }
         }
         _maskStep = new TutorialMaskStep(_focusObjectType);
         _arrowStep = new ArrowShowStep(_focusObjectType);
         _maskStep.Begin();
-        Util.ChangeNguiActiveState(true, new GameObject[] { _popup.accept.gameObject });
+        if (_popup != null)
+            Util.ChangeNguiActiveState(true, new GameObject[] { _popup.accept.gameObject });
         TouchManager.Instance.EnableTouch(false);
         _arrowStep.Begin();
     }

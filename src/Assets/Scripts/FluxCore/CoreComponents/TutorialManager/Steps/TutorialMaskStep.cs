@@ -102,6 +102,8 @@ public class TutorialMaskStep : ITutorialStep
 
         GameObject go = Extensions.AddChild(UIAnchor.Side.Center, "Prefabs/Tutorial/TutorialMask");
         _activeMask = go.GetComponent<UIPanel>();
+        if (_activeMask == null)
+            return;
         _activeMask.gameObject.name = MASK_NAME;
         PopUpManager.SetPositionFromDepth(_activeMask.transform, _activeMask.depth);
         _activeMask.GetComponentInChildren<TweenColor>().PlayForward();

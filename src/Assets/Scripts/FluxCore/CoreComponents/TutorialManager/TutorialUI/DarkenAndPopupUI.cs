@@ -16,6 +16,8 @@ public class DarkenAndPopupUI : TutorialUIBase
     {
         GameObject go = Extensions.AddChild(anchor, prefabpath);
         DarkenAndPopupUI script = go.GetComponent<DarkenAndPopupUI>();
+        if (script == null)
+            return null;
         if (anchor == UIAnchor.Side.Bottom)
         {
             script.transform.SetPositionY(script.transform.position.y + 0.3f);
