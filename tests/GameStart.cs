@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Boots the game as the player does: on a data folder, frames run until the managers are ready and the start scene is active.
@@ -18,5 +19,42 @@ public static class GameStart
         Application.SetDataFolder(dataFolder);
         InitializeManagers initializer = Program.Boot();
         Assert.True(EngineLoop.RunUntil(() => Program.IsStarted(initializer), Program.MaxFrames));
+    }
+
+    // The house scene ("3DRoom") as the player enters it: the camera, the character's spawn point, the wall and the floor
+    // with their background generators, the decorations' holder and the RoomController, which brings the character in.
+    public static RoomController EnterHouse()
+    {
+        SceneManager.LoadScene("3DRoom");
+        EngineLoop.RunFrame();
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("SpawnPoint").tag = "SpawnPoint";
+        new GameObject("Decorations").tag = "Decorations";
+        new GameObject("Wall", typeof(MeshRenderer), typeof(BoxCollider), typeof(BackgroundGenerator)).tag = "Background";
+        new GameObject("Floor", typeof(MeshRenderer), typeof(BoxCollider), typeof(BackgroundGenerator)).tag = "Floor";
+        RoomController room = new GameObject("Room").AddComponent<RoomController>();
+        Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.GetComponent<PlayerController>() != null, 60));
+        EngineLoop.RunFrames(2);
+        return room;
+    }
+
+    // An owned decoration placed in the room as StorageManager.CreateDecoration builds it from its template.
+    public static T PlaceDecoration<T>(int decorationId) where T : ItemController
+    {
+        Decoration decoration = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationId);
+        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Animator));
+        decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
+        controller.decorationId = decorationId;
+        controller.decorationDetails = decoration;
+        controller.generatedId = HouseManager.Instance.GetGeneratedIdCounterString();
+        decorationObject.AddComponent<InteractiveDecorationItem>().activeActionParam = decoration.GetActionParameter();
+        decorationObject.AddComponent<DecorationDurability>().SetDurabilityDetails(decoration.Durability);
+        T item = decorationObject.AddComponent<T>();
+        item.generatedDecorationId = int.Parse(controller.generatedId);
+        item.decorationId = decorationId;
+        controller.isReady = true;
+        EngineLoop.RunFrames(2);
+        return item;
     }
 }

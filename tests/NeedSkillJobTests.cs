@@ -33,15 +33,25 @@ public class NeedSkillJobTests
         return SkillManager.Instance.GetActiveSkillItemsByDecorationId(decorationId);
     }
 
-    // One use of a skill item as SkillItemController.ApplyInteractionResult does it: its action rewards are committed
-    // when their drops are made (UIDropFactory.Create), then the skill manager counts the use.
-    private static void UseSkillItem(ActiveSkillItem item)
+    // The owned fridge placed in the house, and what its panel's prefab holds for the use button's handler
+    // (SkillItemController.ApplyInteractionResult, which throws the action's rewards as drops and counts the use).
+    private static SkillItemController PlaceFridge()
     {
-        foreach (RewardData reward in item.GetCurrentMastery().ActionRewards)
-        {
-            RewardManager.Instance.CommitReward(reward, (int)LogAction.SkillInteractionComplete, item.DecorationId, true);
-        }
-        SkillManager.Instance.UseSkillItem(item);
+        OwnDecoration(4002);
+        GameStart.EnterHouse();
+        var panel = new GameObject("SkillItemInteractionUI");
+        panel.SetActive(false);
+        SkillInteractionPanelUI ui = panel.AddComponent<SkillInteractionPanelUI>();
+        ui.useButton = NGUITools.AddChild(panel).AddComponent<UIButton>();
+        ui.useButtonTween = ui.useButton.gameObject.AddComponent<TweenScale>();
+        ui.closeButton = NGUITools.AddChild(panel).AddComponent<UIButton>();
+        ui.progressLabel = NGUITools.AddChild(panel).AddComponent<LocalizedLabelUI>();
+        ui.skillIcon = NGUITools.AddChild(panel).AddComponent<SkillIconSprite>();
+        ui.progressUI = NGUITools.AddChild(panel).AddComponent<SkillProgressUI>();
+        panel.SetActive(true);
+        SkillItemController fridge = GameStart.PlaceDecoration<SkillItemController>(4002);
+        ui.SetSkillItem(fridge, fridge.ActiveSkillItem);
+        return fridge;
     }
 
     [Fact]
@@ -88,6 +98,7 @@ public class NeedSkillJobTests
     [Fact]
     public void UsingAMuffinFromTheCollectionFillsHungerAndSpendsTheMuffin()
     {
+        GameStart.EnterHouse();
         CollectibleItemManager items = CollectibleItemManager.Instance;
         items.AddPlayerItemQuantityBy(6002, 1, 0);
         NeedManager.Instance.DecreaseNeed("Hunger", 50, 0);
@@ -100,19 +111,34 @@ public class NeedSkillJobTests
     }
 
     [Fact]
+    public void UsingTheBedFromItsPanelRestoresRestAndTakesEnergy()
+    {
+        GameStart.EnterHouse();
+        NeedItemController bed = GameStart.PlaceDecoration<NeedItemController>(4001);
+        NeedManager.Instance.DecreaseNeed("Rest", 50, 0);
+        int rest = NeedManager.Instance.GetNeedDetails("Rest").CurrentValue;
+        int energy = ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue;
+
+        bed.ApplyInteractionResult();
+
+        Assert.Equal(rest + 30, NeedManager.Instance.GetNeedDetails("Rest").CurrentValue);
+        Assert.Equal(energy - 1, ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);
+    }
+
+    [Fact]
     public void UsingTheFridgeAddsCookingExperienceAndReachingTheTargetRaisesTheLevelWithItsRewards()
     {
-        ActiveSkillItem fridge = OwnDecoration(4002);
+        SkillItemController fridge = PlaceFridge();
         ActiveSkill cooking = SkillManager.Instance.GetSkillDetails(SkillType.COOKING);
         int coins = InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin);
 
-        UseSkillItem(fridge);
+        fridge.ApplyInteractionResult();
         Assert.Equal(2, cooking.CurrentValue);
         Assert.Equal(1, cooking.CurrentLevel);
 
         for (int i = 0; i < 4; i++)
         {
-            UseSkillItem(fridge);
+            fridge.ApplyInteractionResult();
         }
         Assert.Equal(10, cooking.CurrentValue);
         Assert.Equal(2, cooking.CurrentLevel);
@@ -122,12 +148,13 @@ public class NeedSkillJobTests
     [Fact]
     public void ASkillItemRestsAfterItsMilestoneUsesUntilItsCooldownEnds()
     {
-        ActiveSkillItem fridge = OwnDecoration(4002);
+        SkillItemController placed = PlaceFridge();
+        ActiveSkillItem fridge = placed.ActiveSkillItem;
 
-        UseSkillItem(fridge);
-        UseSkillItem(fridge);
+        placed.ApplyInteractionResult();
+        placed.ApplyInteractionResult();
         Assert.True(fridge.IsUsable);
-        UseSkillItem(fridge);
+        placed.ApplyInteractionResult();
         Assert.False(fridge.IsUsable);
         Assert.Equal(1, fridge.Milestone);
 
