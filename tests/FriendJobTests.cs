@@ -27,9 +27,14 @@ public class FriendJobTests
         Assert.True(added);
     }
 
+    // The visit button of Lina's row in the friends list (FriendButtonUI, laid out inactive once started).
     private static void VisitLina()
     {
-        VisitManager.Instance.VisitFriend(Lina);
+        var row = new GameObject("FriendButton");
+        row.SetActive(false);
+        FriendButtonUI button = row.AddComponent<FriendButtonUI>();
+        button.friendInfo = FriendManager.Instance.GetFriend(Lina);
+        button.VisitFriend();
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
     }
 
@@ -87,21 +92,52 @@ public class FriendJobTests
         Assert.Equal(1000, VisitManager.Instance.GetActiveFriendId());
     }
 
+    // In Lina's house the player picks the chat from her interaction panel (the character's FSM keeps its id) and
+    // her FriendInteractionController plays it; when it ends the visit reward is asked for and the relation applied.
+    private static void ChatWithLina()
+    {
+        CharacterManager.Instance.character.GetPlayMakerFsm("CharacterFSM").FsmVariables.GetFsmInt("InteractionId").Value = 2;
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInteractionController>() != null, 300));
+        FriendInteractionController lina = Object.FindObjectOfType<FriendInteractionController>();
+        // her idle loop stands still while she interacts (her FSM's graph, which would stop it, is not shipped)
+        lina.GetComponent<AnimationLoopController>().enabled = false;
+        EngineLoop.RunFrames(2);
+        lina.FriendInteraction("fr_friend_chat");
+        EngineLoop.RunFrames(3);
+    }
+
     [Fact]
     public void InteractionRaisesTheFriendsRelationPoints()
     {
         AddLina();
         VisitLina();
-        Interaction chat = VisitManager.Instance.GetInteractionById(2);
+        GameStart.EnterHouse();
 
-        // What FriendInteractionController does when the interaction's animation ends.
-        VisitManager.Instance.InteractWithFriend(chat, VisitManager.Instance.activeFriendId, 1205060, chat.Id);
+        ChatWithLina();
 
         RelationInfo relation = VisitManager.Instance.GetFriendRelationInfo(Lina);
         Assert.Equal(2, relation.FriendPoint);
         Assert.Equal(1, relation.RomancePoint);
         FluxRelationInfoData saved = DataManager.Instance.GetFluxData<FluxRelationInfosData>("RelationInfos").RelationInfoDict["1000"];
         Assert.Equal(2, saved.FriendPoint);
+    }
+
+    [Fact]
+    public void TheVisitRewardIsPaidOnceAndStaysCollectedAfterARestart()
+    {
+        AddLina();
+        VisitLina();
+        GameStart.EnterHouse();
+        int coins = InventoryManager.Instance.Coin;
+
+        ChatWithLina();
+        ChatWithLina();
+
+        // 5 coins of the acquaintance's daily visit reward, once, and 5 of each chat
+        Assert.Equal(coins + 5 + 2 * 5, InventoryManager.Instance.Coin);
+        EngineLoop.Quit();
+        GameStart.Boot(dataFolder);
+        Assert.False(VisitManager.Instance.IsVisitRewardAvailableForFriend(Lina));
     }
 
     // Rules the jobs rest on.
