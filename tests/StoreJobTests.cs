@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Billing;
 using Core.Model;
 using FluxCore;
@@ -8,7 +9,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 10's jobs from the start: the game is booted as the player boots it, then driven through the calls its
-// screens make (BankPopUp's purchase, MysteryChestPopUp's open button).
+// screens make (BankPopUp's package rows, MysteryChestPopUp's open button and its opening).
 public class StoreJobTests
 {
     private static List<string> Logged(Action run)
@@ -37,11 +38,77 @@ public class StoreJobTests
         return DataManager.Instance.GetFluxData<FluxCommonData>("Common").TotalPayment;
     }
 
-    // What BankPopUp does when a package is chosen.
-    private static bool Buy(PaymentPackageType type, int index)
+    private static T Widget<T>(GameObject parent, string name) where T : Component
     {
-        FluxPaymentManager payments = SingletonComponent<FluxPaymentManager>.Instance;
-        return payments.Purchase(payments.GetPackages(type)[index].Id);
+        var child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // A pop-up object as its prefab starts it: its panel and opening tween; left inactive, its Init is called here as
+    // its Start would call it.
+    private static T PopUp<T>() where T : PopUpBase
+    {
+        var popUpObject = new GameObject(typeof(T).Name);
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        popUpObject.AddComponent<TweenScale>();
+        T popUp = popUpObject.AddComponent<T>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        return popUp;
+    }
+
+    private static void Init(PopUpBase popUp)
+    {
+        popUp.GetType().GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popUp, null);
+    }
+
+    // The bank opened on its coin packs, as its prefab holds it; the player taps a package row.
+    private static void ChooseCoinPack(int index)
+    {
+        BankPopUp bank = PopUp<BankPopUp>();
+        foreach (string button in new[] { "_closeButton", "_coinTabButton", "_gemTabButton" })
+        {
+            SetField(bank, button, Widget<UIButton>(bank.gameObject, button));
+        }
+        UIGrid packages = Widget<UIGrid>(bank.gameObject, "Packages");
+        SetField(bank, "_packageGrid", packages);
+        Init(bank);
+        EventDelegate.Execute(packages.transform.GetChild(index).GetComponent<UIButton>().onClick);
+    }
+
+    // The mystery chest pop-up as its prefab holds it.
+    private static void OpenMysteryChestPopUp()
+    {
+        MysteryChestPopUp popUp = PopUp<MysteryChestPopUp>();
+        GameObject root = popUp.gameObject;
+        SetField(popUp, "_closeButton", Widget<UIButton>(root, "Close"));
+        SetField(popUp, "_openButton", Widget<UIButton>(root, "Open"));
+        SetField(popUp, "_chestCountLabel", Widget<UILabel>(Widget<UIWidget>(root, "Count").gameObject, "Label"));
+        BuyButtonUI buy = Widget<UIButton>(root, "Buy").gameObject.AddComponent<BuyButtonUI>();
+        SetField(buy, "_amountLabel", Widget<UILabel>(buy.gameObject, "Amount"));
+        SetField(buy, "_amountIcon", Widget<UISprite>(buy.gameObject, "Icon"));
+        SetField(popUp, "_buyButton", buy);
+        SetField(popUp, "_chestNameLabel", Widget<UILabel>(root, "Name").gameObject.AddComponent<LocalizedLabelUI>());
+        SetField(popUp, "_countdownLabel", Widget<UILabel>(root, "Countdown").gameObject.AddComponent<TimeDifferenceUI>());
+        SetField(popUp, "_freechestCountdownLabel", Widget<UILabel>(Widget<UIWidget>(root, "FreeChest").gameObject, "Countdown").gameObject.AddComponent<TimeDifferenceUI>());
+        MysteryChestRewardUI mainReward = Widget<MysteryChestRewardUI>(root, "MainReward");
+        SetField(mainReward, "_claimedIndicator", Widget<UISprite>(mainReward.gameObject, "Claimed").gameObject);
+        SetField(mainReward, "_rewardSprite", Widget<UISprite>(mainReward.gameObject, "Sprite"));
+        SetField(mainReward, "_rewardValueTable", Widget<UITable>(mainReward.gameObject, "Value"));
+        SetField(mainReward, "_rewardValueIcon", Widget<UISprite>(mainReward.gameObject, "Icon"));
+        SetField(mainReward, "_rewardValue", Widget<UILabel>(mainReward.gameObject, "Amount"));
+        SetField(popUp, "_mainReward", mainReward);
+        SetField(popUp, "_mainRewardDescription", Widget<UILabel>(root, "Description").gameObject.AddComponent<LocalizedLabelUI>());
+        SetField(popUp, "_rewardGrid", Widget<UIGrid>(root, "Rewards"));
+        SetField(popUp, "_chestTweener", Widget<TweenRotation>(root, "Chest"));
+        Init(popUp);
     }
 
     [Fact]
@@ -51,7 +118,7 @@ public class StoreJobTests
         Assert.IsType<PaymentHandler>(SingletonComponent<FluxPaymentManager>.Instance.paymentHandler);
         int coins = Balance(CurrencyTypes.Coin);
 
-        List<string> log = Logged(() => Assert.True(Buy(PaymentPackageType.CoinPack, 0)));
+        List<string> log = Logged(() => ChooseCoinPack(0));
 
         Assert.Contains(log, l => l.Contains("Purchase of coin_small: NotPaid"));
         Assert.Equal(coins, Balance(CurrencyTypes.Coin));
@@ -165,7 +232,11 @@ public class StoreJobTests
             Assert.NotNull(chests.OpenChest(chest.ChestId));
         }
 
-        Assert.Equal(chest.GetChest().GetBigReward(), chests.ClaimBigReward(chest.ChestId));
+        int cash = Balance(CurrencyTypes.Cash);
+        OpenMysteryChestPopUp();
+
+        Assert.True(chest.IsBigRewardGiven);
+        Assert.Equal(cash + chest.GetChest().GetBigReward().RewardData.Value, Balance(CurrencyTypes.Cash));
         Assert.Null(chests.ClaimBigReward(chest.ChestId));
         Assert.Null(chests.OpenChest(chest.ChestId + 1));
     }
