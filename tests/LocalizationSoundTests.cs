@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using com.calnero.localization;
 using com.calnero.sounds;
 using FluxCore;
@@ -42,6 +43,19 @@ public class LocalizationTests
         }
     }
 
+    // A row of the language selector as its template holds it (left inactive, its Init is called as its Start would);
+    // the player taps it.
+    private static void PickLanguage(string code)
+    {
+        var row = new GameObject("LanguageButton");
+        row.SetActive(false);
+        row.AddComponent<UIButton>();
+        LanguageButtonUI button = row.AddComponent<LanguageButtonUI>();
+        button.LangCode = code;
+        typeof(LanguageButtonUI).GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(button, null);
+        EventDelegate.Execute(row.GetComponent<UIButton>().onClick);
+    }
+
     [Fact]
     public void ChangingLanguageChangesTheTextTellsSubscribersAndIsKeptForTheNextRun()
     {
@@ -51,7 +65,7 @@ public class LocalizationTests
 
         var listener = new GameObject("listener").AddComponent<LanguageListener>();
         listener.Subscribe();
-        manager.ChangeLanguage("tr");
+        PickLanguage("tr");
         Assert.True(EngineLoop.RunUntil(() => manager.ActiveLanguage == "tr", 20));
         Assert.Equal("Depo Dolu", manager.GetLocalizedString("ui.popup.decorationstoragefull.title"));
         Assert.Equal(new[] { "tr" }, listener.changes);
