@@ -163,6 +163,28 @@ public class NeedSkillJobTests
         Assert.True(fridge.IsUsable);
     }
 
+    // The skills pop-up, as its prefab holds it, starts the skill tutorial, whose pop-up is not shipped: the step is
+    // skipped, the tutorial ends and the pop-up queues run again.
+    [Fact]
+    public void TheSkillsPopUpsTutorialThatCantBeShownDoesNotBlockThePopUpQueues()
+    {
+        var popUpObject = new GameObject("SkillsPopUp");
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        popUpObject.AddComponent<TweenScale>();
+        SkillsPopUp popUp = popUpObject.AddComponent<SkillsPopUp>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        popUp.closeButton = NGUITools.AddChild(popUpObject).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUpObject.SetActive(true);
+
+        EngineLoop.RunFrames(5);
+
+        Assert.True(TutorialManager.Instance.GetTutorial(TutorialType.SkillTutorial).tutorialDone);
+        Assert.False(PopUpManager.Instance.BlockPopUpQueues);
+    }
+
     [Fact]
     public void EveryShippedSkillItemIsAnInteractiveDecorationWithItsSkillsRequirementAndAnInteraction()
     {
