@@ -127,9 +127,11 @@ public class PlayerDataTests
     public void SigningInOnAnotherDeviceEndsThisSession()
     {
         DataManager dataManager = StartPlayer();
-        int multipleSessions = 0;
-        Action onMultipleSession = () => multipleSessions++;
-        FluxSessionManager.onMultipleSession += onMultipleSession;
+        // the start's handler: before the pop-up manager is up, the warning whose prefab is not shipped is skipped
+        FluxSessionManager.onMultipleSession += InitializeManagers.MultipleSessionError;
+        var log = new List<string>();
+        Application.LogCallback keep = (condition, stack, type) => log.Add(condition);
+        Application.logMessageReceived += keep;
         try
         {
             string otherSession;
@@ -138,12 +140,14 @@ public class PlayerDataTests
             dataManager.SyncFluxData("Common", dataManager.GetFluxData<FluxCommonData>("Common"), true);
             EngineLoop.RunFrames(2);
 
-            Assert.Equal(1, multipleSessions);
+            Assert.Single(log, line => line.Contains("Multiple Session Error"));
+            Assert.False(dataManager.enableSendData);
             Assert.False(FluxManager.Instance.IsReady());
         }
         finally
         {
-            FluxSessionManager.onMultipleSession -= onMultipleSession;
+            Application.logMessageReceived -= keep;
+            FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
         }
     }
 
