@@ -64,6 +64,44 @@ public class ItemJobTests
         Assert.Equal(1, HouseManager.Instance.GetItemQuantity(plant.ItemInfo.Name));
     }
 
+    // The bed used until it breaks (each use wears it), then the repair pop-up, as its prefab holds it, opened on it and
+    // its fix button pressed.
+    [Fact]
+    public void ABrokenDecorationIsRepairedFromItsPopUpForItsEnergy()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        GameStart.EnterHouse();
+        NeedItemController bed = GameStart.PlaceDecoration<NeedItemController>(4001);
+        DecorationDurability durability = bed.GetComponent<DecorationDurability>();
+        while (!durability.IsBroken())
+        {
+            bed.DecreaseDurability();
+        }
+        int energy = ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue;
+
+        var popUpObject = new GameObject("RepairPopUp");
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        popUpObject.AddComponent<TweenScale>();
+        RepairPopUp popUp = popUpObject.AddComponent<RepairPopUp>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        popUp.closeButton = NGUITools.AddChild(popUpObject).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUp.upArrow = NGUITools.AddChild(popUpObject).AddComponent<UISprite>();
+        popUp.downArrow = NGUITools.AddChild(popUpObject).AddComponent<UISprite>();
+        popUp.energyCostLabel = NGUITools.AddChild(popUpObject).AddComponent<UILabel>();
+        popUp.fixButton = NGUITools.AddChild(popUpObject).AddComponent<UIButton>();
+        popUp.popUpData = new RepairPopUp.PopUpData { TargetGameObject = bed.gameObject };
+        popUpObject.SetActive(true);
+        EngineLoop.RunFrame();
+
+        popUp.FixButtonClicked();
+
+        Assert.Equal(energy - GameManager.Instance.GetGameSettingInt("RepairEnergyCost"), ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);
+        Assert.Equal(durability.maxDurability, durability.currentDurability);
+    }
+
     [Fact]
     public void CoinsAndExperienceCommittedAsARewardListRaiseTheBalanceAndTheLevelWhichUnlocksALevelTwoRequirement()
     {
