@@ -221,9 +221,13 @@ namespace UnityEngine
         // Destroys every object and clears the loop: a fresh start for the player or a test.
         public static void Reset()
         {
-            foreach (GameObject go in gameObjects.Where(g => g.transform.parent == null).ToList())
+            // an OnDestroy may create an object (a manager asked for again): it is destroyed in the next pass
+            while (gameObjects.Any(g => g.transform.parent == null))
             {
-                Object.DestroyImmediate(go);
+                foreach (GameObject go in gameObjects.Where(g => g.transform.parent == null).ToList())
+                {
+                    Object.DestroyImmediate(go);
+                }
             }
             gameObjects.Clear();
             behaviours.Clear();
