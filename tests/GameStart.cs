@@ -28,11 +28,22 @@ public static class GameStart
         SceneManager.LoadScene("3DRoom");
         EngineLoop.RunFrame();
         new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
-        new GameObject("SpawnPoint").tag = "SpawnPoint";
-        new GameObject("Decorations").tag = "Decorations";
-        new GameObject("Wall", typeof(MeshRenderer), typeof(BoxCollider), typeof(BackgroundGenerator)).tag = "Background";
-        new GameObject("Floor", typeof(MeshRenderer), typeof(BoxCollider), typeof(BackgroundGenerator)).tag = "Floor";
-        RoomController room = new GameObject("Room").AddComponent<RoomController>();
+        var roomObject = new GameObject("Room");
+        roomObject.SetActive(false);
+        NGUITools.AddChild(roomObject).tag = "SpawnPoint";
+        NGUITools.AddChild(roomObject).tag = "Decorations";
+        GameObject wall = NGUITools.AddChild(roomObject);
+        wall.tag = "Background";
+        GameObject floor = NGUITools.AddChild(roomObject);
+        floor.tag = "Floor";
+        foreach (GameObject background in new[] { wall, floor })
+        {
+            background.AddComponent<MeshRenderer>();
+            background.AddComponent<BoxCollider>();
+            background.AddComponent<BackgroundGenerator>();
+        }
+        RoomController room = roomObject.AddComponent<RoomController>();
+        roomObject.SetActive(true);
         Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.GetComponent<PlayerController>() != null, 60));
         EngineLoop.RunFrames(2);
         return room;
