@@ -124,6 +124,33 @@ public class QuestJobTests
         Assert.True(Quest(1).IsEndedCompletely());
     }
 
+    // A dress's button in the style shop: its buy button takes the price, gives the dress and its experience, and
+    // logs the purchase (2204010, named after the pop-up's "buy all" in the reason table).
+    [Fact]
+    public void BuyingADressFromItsButtonGivesItWithItsExperienceAndLogsThePurchase()
+    {
+        GameStart.Boot(dataFolder);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
+        new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+        Child(new GameObject("UI Root").AddComponent<UIRoot>().gameObject, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+        var row = new GameObject("DressUpButton");
+        row.SetActive(false);
+        DressUpButtonUI button = row.AddComponent<DressUpButtonUI>();
+        button.itemBase = WardrobeManager.Instance.allItemDictByName["evlevo_dress_body_tshirt"];
+        int experience = LevelManager.Instance.Experience;
+        var log = new System.Collections.Generic.List<string>();
+        Application.LogCallback keep = (condition, stack, type) => log.Add(condition);
+        Application.logMessageReceived += keep;
+
+        button.BuyButtonClicked();
+
+        Application.logMessageReceived -= keep;
+        Assert.True(Owns("evlevo_dress_body_tshirt"));
+        Assert.Equal(420, InventoryManager.Instance.Coin);
+        Assert.True(LevelManager.Instance.Experience > experience);
+        Assert.Contains(log, line => line.StartsWith("Action UnboughtItemsPopUp.BuyAllButtonClicked item " + button.itemBase.ItemInfo.Id));
+    }
+
     [Fact]
     public void APurchaseThePlayerCannotAffordCountsForNothing()
     {
