@@ -1,6 +1,7 @@
 using System.IO;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Boots the game as the player does: on a data folder, frames run until the managers are ready and the start scene is active.
@@ -44,5 +45,53 @@ public static class GameStart
         screen.SetActive(true);
         typeof(GameManager).GetField("loadingScreen", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(GameManager.Instance, screen);
         return loading;
+    }
+
+    // The house scene ("3DRoom") as the player enters it: the camera, the character's spawn point, the wall and the floor
+    // with their background generators, the decorations' holder and the RoomController, which brings the character in.
+    public static RoomController EnterHouse()
+    {
+        SceneManager.LoadScene("3DRoom");
+        EngineLoop.RunFrame();
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        var roomObject = new GameObject("Room");
+        roomObject.SetActive(false);
+        NGUITools.AddChild(roomObject).tag = "SpawnPoint";
+        NGUITools.AddChild(roomObject).tag = "Decorations";
+        GameObject wall = NGUITools.AddChild(roomObject);
+        wall.tag = "Background";
+        GameObject floor = NGUITools.AddChild(roomObject);
+        floor.tag = "Floor";
+        foreach (GameObject background in new[] { wall, floor })
+        {
+            background.AddComponent<MeshRenderer>();
+            background.AddComponent<BoxCollider>();
+            background.AddComponent<BackgroundGenerator>();
+        }
+        RoomController room = roomObject.AddComponent<RoomController>();
+        roomObject.SetActive(true);
+        Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.GetComponent<PlayerController>() != null, 60));
+        EngineLoop.RunFrames(2);
+        return room;
+    }
+
+    // An owned decoration placed in the room as StorageManager.CreateDecoration builds it from its template.
+    public static T PlaceDecoration<T>(int decorationId) where T : ItemController
+    {
+        Decoration decoration = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationId);
+        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Animator));
+        decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+        DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
+        controller.decorationId = decorationId;
+        controller.decorationDetails = decoration;
+        controller.generatedId = HouseManager.Instance.GetGeneratedIdCounterString();
+        decorationObject.AddComponent<InteractiveDecorationItem>().activeActionParam = decoration.GetActionParameter();
+        decorationObject.AddComponent<DecorationDurability>().SetDurabilityDetails(decoration.Durability);
+        T item = decorationObject.AddComponent<T>();
+        item.generatedDecorationId = int.Parse(controller.generatedId);
+        item.decorationId = decorationId;
+        controller.isReady = true;
+        EngineLoop.RunFrames(2);
+        return item;
     }
 }
