@@ -50,8 +50,7 @@ public class StoreJobTests
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    // A pop-up object as its prefab starts it: its panel and opening tween; left inactive, its Init is called here as
-    // its Start would call it.
+    // A pop-up object as its prefab starts it: its panel and opening tween; left inactive until its parts are set.
     private static T PopUp<T>() where T : PopUpBase
     {
         var popUpObject = new GameObject(typeof(T).Name);
@@ -64,12 +63,14 @@ public class StoreJobTests
         return popUp;
     }
 
-    private static void Init(PopUpBase popUp)
+    // Opened: its Start sets it up.
+    private static void Open(PopUpBase popUp)
     {
-        popUp.GetType().GetMethod("Init", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(popUp, null);
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrame();
     }
 
-    // The bank opened on its coin packs, as its prefab holds it; the player taps a package row.
+    // The bank as its prefab holds it, opened; the player taps the gem tab, the coin tab, then a package row.
     private static void ChooseCoinPack(int index)
     {
         BankPopUp bank = PopUp<BankPopUp>();
@@ -79,7 +80,14 @@ public class StoreJobTests
         }
         UIGrid packages = Widget<UIGrid>(bank.gameObject, "Packages");
         SetField(bank, "_packageGrid", packages);
-        Init(bank);
+        Open(bank);
+        FluxPaymentManager payments = SingletonComponent<FluxPaymentManager>.Instance;
+        EventDelegate.Execute(bank.transform.Find("_gemTabButton").GetComponent<UIButton>().onClick);
+        EngineLoop.RunFrame();
+        Assert.Equal(payments.GetPackages(PaymentPackageType.GemPack).Count, packages.transform.childCount);
+        EventDelegate.Execute(bank.transform.Find("_coinTabButton").GetComponent<UIButton>().onClick);
+        EngineLoop.RunFrame();
+        Assert.Equal(payments.GetPackages(PaymentPackageType.CoinPack).Count, packages.transform.childCount);
         EventDelegate.Execute(packages.transform.GetChild(index).GetComponent<UIButton>().onClick);
     }
 
@@ -108,7 +116,7 @@ public class StoreJobTests
         SetField(popUp, "_mainRewardDescription", Widget<UILabel>(root, "Description").gameObject.AddComponent<LocalizedLabelUI>());
         SetField(popUp, "_rewardGrid", Widget<UIGrid>(root, "Rewards"));
         SetField(popUp, "_chestTweener", Widget<TweenRotation>(root, "Chest"));
-        Init(popUp);
+        Open(popUp);
     }
 
     [Fact]
@@ -123,40 +131,6 @@ public class StoreJobTests
         Assert.Contains(log, l => l.Contains("Purchase of coin_small: NotPaid"));
         Assert.Equal(coins, Balance(CurrencyTypes.Coin));
         Assert.Equal(0, TotalPayment());
-    }
-
-    private static T Part<T>(GameObject popUp, BankPopUp bank, string field) where T : Component
-    {
-        var part = new GameObject(field);
-        part.transform.parent = popUp.transform;
-        T component = part.AddComponent<T>();
-        typeof(BankPopUp).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(bank, component);
-        return component;
-    }
-
-    // The bank pop-up as its prefab holds it (panel, tween, tabs, close button, package grid): opened, its tabs and close
-    // button answer a click. (Its package rows are a prefab that is not shipped.)
-    [Fact]
-    public void TheBankPopUpsTabsAndCloseButtonAnswerAClick()
-    {
-        GameStart.Boot(GameStart.NewDataFolder());
-        var popUp = new GameObject("BankPopUp");
-        popUp.AddComponent<UIPanel>();
-        popUp.AddComponent<TweenScale>();
-        BankPopUp bank = popUp.AddComponent<BankPopUp>();
-        bank.closeFromOutside = false;
-        bank.darkenPopUpBackground = false;
-        UIButton close = Part<UIButton>(popUp, bank, "_closeButton");
-        UIButton coins = Part<UIButton>(popUp, bank, "_coinTabButton");
-        UIButton gems = Part<UIButton>(popUp, bank, "_gemTabButton");
-        Part<UIGrid>(popUp, bank, "_packageGrid");
-        EngineLoop.RunFrame();
-
-        Assert.Single(coins.onClick);
-        Assert.Single(gems.onClick);
-        close.SendMessage("OnClick");
-        EngineLoop.RunFrames(60);
-        Assert.True(bank == null);
     }
 
     [Fact]
