@@ -123,8 +123,7 @@ public class FriendJobTests
         LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
 
         button.UnlockCelebrity();
-        // What VisitCelebrity does once its loading panel is shown (the panel's prefab is not shipped: issue 19).
-        VisitManager.Instance.VisitFriend(button.celebrityInfo.PlayerId);
+        button.VisitCelebrity();
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
 
         Assert.True(CustomEvlevoManager.Instance.activeCelebrityCollection.IsUnlocked(1));
