@@ -28,8 +28,8 @@ public class ItemTests
     {
         DressCollection dresses = Load<DressCollection>("Dresses");
 
-        Assert.Equal(7, dresses.DressList.Count);
-        Assert.Equal(new[] { 0, 0, 0, 0, 0, 2, 3 }, dresses.DressList.Select(d => d.ItemInfo.GetRequiredLevel()).ToArray());
+        Assert.Equal(8, dresses.DressList.Count);
+        Assert.Equal(new[] { 0, 0, 0, 0, 0, 0, 2, 3 }, dresses.DressList.Select(d => d.ItemInfo.GetRequiredLevel()).ToArray());
         Dress hat = dresses.GetDressDetailsById(2001);
         Assert.True(hat.IsTypeOf(DressType.Hat));
         Assert.True(hat.IsTypeOf(CustomizableItemType.Dress));

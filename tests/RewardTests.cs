@@ -31,7 +31,7 @@ public class RewardTests
     }
 
     [Fact]
-    public void ARewardCommittedBeforeTheInventoryIsReadyIsPaidOnceItIsAndSubmittingItDoesNotPayTwice()
+    public void ARewardCommittedBeforeTheInventoryIsReadyIsPaidOnceItIsAndSubmittingItOrOneNeverCommittedPaysNothing()
     {
         var rewards = CurrencyRewardManager.Instance;
         var coins = new RewardData((int)RewardType.Coin, 0, 40);
@@ -46,8 +46,9 @@ public class RewardTests
 
         Assert.True(rewards.SubmitReward(coins, 1408000, 5));
         Assert.Equal(40, InventoryManager.Instance.Coin);
-        Assert.True(rewards.SubmitReward(new RewardData((int)RewardType.Coin, 0, 5), 1));
-        Assert.Equal(45, InventoryManager.Instance.Coin);
+        Assert.False(rewards.SubmitReward(coins, 1408000, 5));
+        Assert.False(rewards.SubmitReward(new RewardData((int)RewardType.Coin, 0, 5), 1));
+        Assert.Equal(40, InventoryManager.Instance.Coin);
     }
 
     [Fact]

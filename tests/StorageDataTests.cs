@@ -27,7 +27,7 @@ public class StorageDataTests
     {
         TiledItemCollection tiles = Load<TiledItemCollection>("TiledItems");
 
-        Assert.Equal(new[] { 5001, 5003, 5002 }, tiles.TiledItemList.Select(t => t.ItemInfo.Id).ToArray());
+        Assert.Equal(new[] { 5001, 5004, 5003, 5002 }, tiles.TiledItemList.Select(t => t.ItemInfo.Id).ToArray());
         TiledItem floor = tiles.GetTiledItemById(5003);
         Assert.Equal(TiledItemType.FloorTile, floor.Type);
         Assert.Equal(GeneralItemType.TiledItem, floor.ItemInfo.Type);

@@ -8,7 +8,7 @@ namespace com.calnero.managers.rewardManager
     /// Gives rewards to the player through the manager that owns each reward's type (the subclass's OnGiveReward).
     /// A reward is committed when it is earned: it is given at once, or, while the manager owning its type is not
     /// ready yet, as soon as that manager is. The screen that shows it (a drop reaching its ribbon, a popup closed)
-    /// then submits it; a reward submitted that was never committed is given at submission.
+    /// then submits it; a reward submitted that is not committed (never, or already submitted) gives nothing.
     /// </summary>
     public abstract class BaseRewardManager<T> : BaseManager<T> where T : BaseRewardManager<T>
     {
@@ -100,8 +100,8 @@ namespace com.calnero.managers.rewardManager
         }
 
         /// <summary>
-        /// The reward has been shown to the player. One that was committed is already given; one that was not is
-        /// given now.
+        /// The reward has been shown to the player: it was given when it was committed, so it is only taken off the
+        /// committed rewards. A reward not committed (or submitted twice) is not given.
         /// </summary>
         public bool SubmitReward(RewardData reward, int reasonId = 0, int reasonItemId = 0)
         {
@@ -109,12 +109,8 @@ namespace com.calnero.managers.rewardManager
             {
                 return true;
             }
-            if (!CommitReward(reward, reasonId, reasonItemId))
-            {
-                return false;
-            }
-            committedRewards.Remove(reward);
-            return true;
+            SingletonComponent<LogManager>.Instance.logWarning("Reward of type " + (reward != null ? reward.Type : 0) + " submitted without being committed", LogPriority.Low, typeof(T).Name, "SubmitReward");
+            return false;
         }
 
         protected virtual void Update()
