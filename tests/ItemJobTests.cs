@@ -13,7 +13,7 @@ public class ItemJobTests
     }
 
     // What the decoration shop puts in the room: a trial decoration the player drags out of the decoration panel.
-    private static DecorationItemController TrialDecoration(Decoration decoration)
+    internal static DecorationItemController TrialDecoration(Decoration decoration)
     {
         var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
         decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));

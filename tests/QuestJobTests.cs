@@ -3,6 +3,7 @@ using System.Reflection;
 using com.calnero.achievements;
 using FluxCore;
 using com.calnero.quests;
+using com.calnero.tracer;
 using UnityEngine;
 using Xunit;
 
@@ -134,5 +135,54 @@ public class QuestJobTests
         Assert.False(Owns("evlevo_dress_body_tshirt"));
         Assert.Equal(0, Quest(1).ActiveTaskList.Find(t => t.TaskId == 101).GetTaskCounter("Target"));
         Assert.Equal(0, AchievementManager.Instance.GetUnclaimedRewardCount());
+    }
+
+    [Fact]
+    public void TheSofaFinishesSerialQuest12AndThePopUpPaysItsSerialRewardOnce()
+    {
+        GameStart.Boot(dataFolder);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
+        // quest 11: two tiles bought, as TiledItemUI.OkButtonClicked reports each
+        for (int i = 0; i < 2; i++)
+        {
+            TaskTraceService.Instance.DataInputForActiveTask(TaskTypes.BuyDecorationItems, new[] { "DecorativeItem", "tile_floor_tiles_white" });
+        }
+        Assert.True(Quest(11).IsEndedCompletely());
+
+        // the sofa bought in the decoration shop, then sat on twice (ItemController.QuestInputs after each use)
+        var ribbon = new GameObject("DecorationModeRibbon", typeof(TweenPosition)).AddComponent<DecorationModeRibbonUI>();
+        EngineLoop.RunFrame();
+        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        DecorationItemController sofa = ItemJobTests.TrialDecoration(StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4005));
+        ribbon.SaveDecorationModeButtonClicked();
+        sofa.SaveDecoration();
+        NeedItemController sofaUse = sofa.gameObject.AddComponent<NeedItemController>();
+        sofaUse.decorationId = 4005;
+        MethodInfo questInputs = typeof(NeedItemController).GetMethod("QuestInputs", BindingFlags.Instance | BindingFlags.NonPublic);
+        questInputs.Invoke(sofaUse, null);
+        questInputs.Invoke(sofaUse, null);
+        Assert.True(Quest(12).IsEndedCompletely());
+        Assert.Equal(3, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
+
+        // the quest complete pop-up as its prefab holds it; the player collects
+        var popUpObject = new GameObject("QuestCompletePopUp", typeof(TweenScale));
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        QuestCompletePopUp popUp = popUpObject.AddComponent<QuestCompletePopUp>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        Child(popUpObject, "Grid").AddComponent<UIGrid>();
+        popUp.rewardTemplate = Child(popUpObject, "RewardTemplate");
+        popUp.rewardTemplate.AddComponent<RewardUI>();
+        popUp.description = Child(popUpObject, "Description").AddComponent<LocalizedLabelUI>();
+        popUp.collectRewardsButton = Child(popUpObject, "Collect").AddComponent<UIButton>();
+        popUp.shareCollectButton = Child(popUpObject, "Share").AddComponent<UIButton>();
+        popUp.popUpData = new QuestCompletePopUp.PopUpData { CompletedQuest = Quest(12) };
+        popUpObject.SetActive(true);
+        EngineLoop.RunFrame();
+        popUp.CollectRewards();
+
+        Assert.Equal(3, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
+        Assert.Equal(500 - 200 + 100, InventoryManager.Instance.Coin);
     }
 }
