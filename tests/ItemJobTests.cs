@@ -130,4 +130,52 @@ public class ItemJobTests
         Assert.Equal(stored + 2, StorageManager.Instance.storage.StorageElements.Count);
         Assert.Null(StorageManager.Instance.FindInStorageWithId(4999));
     }
+
+    // A tab of the decoration shop as DecorationTabLoader.PrepareDecorationPanel makes it, in its panel prefab's grid.
+    private static List<ItemBase> ShopTab(string roomName, GeneralItemType itemType)
+    {
+        var panel = new GameObject("DecorationShopPanel_All");
+        new GameObject("Grid", typeof(UIGrid), typeof(InactiveGameObjectStorage)).transform.parent = panel.transform;
+        DecorationMenuLoader loader = panel.AddComponent<DecorationMenuLoader>();
+        loader.gItemType = itemType;
+        loader.filters.Add(new Filter(FilterType.RoomName, roomName.TrimEmptySpaces()));
+        loader.filters.Add(new Filter(FilterType.CategoryName, "All"));
+        loader.InitializeItemList();
+        return loader.GetFilteredItemList();
+    }
+
+    [Fact]
+    public void TheShopsTabsListDecorationsAndTilesWithTheirModelsAndAFloorTileBoughtThereReplacesTheFloor()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        GiveCoins(100);
+        Assert.Equal("decor_sofa_small", Assert.Single(ShopTab("Living Room", GeneralItemType.DecorationItem)).ItemInfo.Name);
+        List<ItemBase> floors = ShopTab("Floor Tile", GeneralItemType.TiledItem);
+        Assert.Equal(new[] { 5004, 5003 }, floors.ConvertAll(f => f.ItemInfo.Id));
+        // what StorageManager.CreateDecoration and BackgroundGenerator.Regenerate load
+        Assert.Equal("mat_decor_sofa_small", StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4005).ItemInfo.ModelInfo.GetMaterialInfo(0).AssetName);
+
+        // the room's floor, then the tile chosen from the tab (DecorationButtonUI.CreateTiledItem) and its edit menu's OK
+        new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+        BackgroundGenerator floor = new GameObject("Floor", typeof(MeshRenderer), typeof(BoxCollider)).AddComponent<BackgroundGenerator>();
+        floor.gameObject.tag = "Floor";
+        new GameObject("Background", typeof(BackgroundGenerator)).tag = "Background";
+        floor.SetTiledItem(5003);
+        floor.UpdateLastItem();
+        floor.SetTiledItem(floors[0] as TiledItem);
+        floor.Regenerate(0, 0);
+        Assert.True(EngineLoop.RunUntil(floor.IsInitialized, 50));
+        floor.isTrial = true;
+        TiledItemUI editMenu = new GameObject("TiledItemEditMenu").AddComponent<TiledItemUI>();
+        editMenu.bgGenerator = floor;
+        editMenu.OkButtonClicked();
+
+        Assert.Equal(50, InventoryManager.Instance.Coin);
+        Assert.False(floor.isTrial);
+        Assert.NotNull(StorageManager.Instance.FindInStorageWithId(5003));
+        EngineLoop.Quit();
+        GameStart.Boot(folder);
+        Assert.NotNull(StorageManager.Instance.FindInStorageWithId(5003));
+    }
 }
