@@ -86,7 +86,7 @@ public class NeedSkillJobTests
     }
 
     [Fact]
-    public void UsingAMuffinFromTheCollectionFillsHungerAndSpendsTheMuffin()
+    public void UsingAMuffinOrASmoothieFromTheCollectionFillsItsNeedOrEnergyAndSpendsIt()
     {
         CollectibleItemManager items = CollectibleItemManager.Instance;
         items.AddPlayerItemQuantityBy(6002, 1, 0);
@@ -97,6 +97,13 @@ public class NeedSkillJobTests
 
         Assert.Equal(hunger + 40, NeedManager.Instance.GetNeedDetails("Hunger").CurrentValue);
         Assert.Equal(0, items.GetPlayerItemQuantity(6002));
+
+        items.AddPlayerItemQuantityBy(6001, 1, 0);
+        ScoreManager.Instance.DecreaseScore(ScoreType.Energy, 20, 0);
+        int energy = ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue;
+        items.UseItem(items.GetItem(6001), false, CollectionCardUse, 6001);
+        Assert.Equal(energy + items.GetItem(6001).UseAction.Rewards[0].GetRealValue(), ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);
+        Assert.Equal(0, items.GetPlayerItemQuantity(6001));
     }
 
     [Fact]
@@ -165,5 +172,31 @@ public class NeedSkillJobTests
         Assert.True(needs.IsNeedInCriticalLevel("Rest"));
         Assert.Contains(needs.GetNeedDetails("Rest"), needs.GetCriticalNeeds());
         Assert.True(needs.HasCriticalNeed());
+    }
+
+    // The collection pop-up's CollectionController as its prefab holds it: the tab template (a type button whose two
+    // faces have localized labels), the grid of tabs and the panels.
+    [Fact]
+    public void TheCollectionPopUpBuildsTheBoostersTab()
+    {
+        var popUp = new GameObject("CollectionPopUp");
+        popUp.SetActive(false);
+        CollectionController collection = popUp.AddComponent<CollectionController>();
+        collection.typeGrid = new GameObject("TypeGrid").AddComponent<UIGrid>();
+        collection.typeGrid.transform.parent = popUp.transform;
+        collection.panels = new GameObject("Panels");
+        collection.panels.transform.parent = popUp.transform;
+        collection.CollectionContentRootTemplate = new GameObject("CollectionContentRoot");
+        collection.TypeButtonTemplate = new GameObject("TypeButton", typeof(TabButton));
+        TypeButtonController typeButton = collection.TypeButtonTemplate.AddComponent<TypeButtonController>();
+        typeButton.selectedLabel = new GameObject("Selected", typeof(UILabel), typeof(LocalizedLabelUI)).GetComponent<UILabel>();
+        typeButton.unselectedLabel = new GameObject("Unselected", typeof(UILabel), typeof(LocalizedLabelUI)).GetComponent<UILabel>();
+        typeButton.selectedLabel.transform.parent = typeButton.unselectedLabel.transform.parent = collection.TypeButtonTemplate.transform;
+        popUp.SetActive(true);
+        EngineLoop.RunFrames(2);
+
+        TypeButtonController tab = Assert.Single(collection.typeGrid.GetComponentsInChildren<TypeButtonController>());
+        Assert.EndsWith("Boosters", tab.selectedLabel.text);
+        Assert.EndsWith("Boosters", tab.unselectedLabel.text);
     }
 }
