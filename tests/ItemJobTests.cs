@@ -178,4 +178,34 @@ public class ItemJobTests
         GameStart.Boot(folder);
         Assert.NotNull(StorageManager.Instance.FindInStorageWithId(5003));
     }
+
+    // A card of DoItYourselfInformationPopUp as its item card prefab holds it, for each material and for the result.
+    private static DIYItemCardController DiyCard()
+    {
+        DIYItemCardController card = new GameObject("ItemCard").AddComponent<DIYItemCardController>();
+        card.itemImage = new GameObject("Image").AddComponent<UISprite>();
+        card.itemQuantityRoot = new GameObject("Quantity", typeof(UILabel));
+        card.completeViaGemRoot = new GameObject("CompleteViaGem", typeof(UILabel));
+        card.completeViaRequirmentRoot = new GameObject("CompleteViaRequirement");
+        card.completeViaGemRoot.SetActive(false);
+        card.completeViaRequirmentRoot.SetActive(false);
+        return card;
+    }
+
+    [Fact]
+    public void TheDiyWreathsCardsShowItsMaterialsAndItsPriceInCashUntilThePlayerHasThem()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        Decoration wreath = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4006);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6003, 1, 0);
+
+        var labels = wreath.DoItYourselfRequirementCollectibleItemIds.ConvertAll(m => DiyCard().Initialize(m.ItemId, DIYItemCardController.DiyItemType.CollectibleItem, true, m.Quantity).itemQuantityRoot.GetComponent<UILabel>().text);
+        DIYItemCardController result = DiyCard().Initialize(4006, DIYItemCardController.DiyItemType.Decoration, false, 1);
+
+        Assert.Equal(new List<string> { "1/2", "0/1" }, labels);
+        Assert.Equal("2", result.completeViaGemRoot.GetComponent<UILabel>().text);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6003, 1, 0);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6004, 1, 0);
+        Assert.True(DiyCard().Initialize(4006, DIYItemCardController.DiyItemType.Decoration, false, 1).completeViaRequirmentRoot.activeSelf);
+    }
 }
