@@ -90,4 +90,20 @@ public class NotificationTests
 
         Assert.Empty(NotificationDevice.Scheduled);
     }
+
+    [Fact]
+    public void AfterTheBootANotificationIsPostedWithItsText()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        NotificationDevice.CancelAll();
+        NotificationManager.Instance.AddNotification(new NotificationInformationGeneral("Ingame_NeedLow"), 600f, NotificationPlatform.AndroidAndIos, 10);
+        NotificationManager.Instance.Activate();
+
+        EngineLoop.Pause(true);
+
+        DeviceNotification posted = NotificationDevice.Scheduled.First(n => n.Id == "10");
+        Assert.Equal("Feeling low", posted.Title);
+        Assert.Equal("Your character needs you. Come and take care of them!", posted.Message);
+        EngineLoop.Pause(false);
+    }
 }
