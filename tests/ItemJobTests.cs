@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using com.calnero.managers.rewardManager;
 using com.calnero.requirements;
+using FluxCore;
+using FluxCore.DataGenerator;
 using UnityEngine;
 using Xunit;
 
@@ -207,5 +209,24 @@ public class ItemJobTests
         CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6003, 1, 0);
         CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6004, 1, 0);
         Assert.True(DiyCard().Initialize(4006, DIYItemCardController.DiyItemType.Decoration, false, 1).completeViaRequirmentRoot.activeSelf);
+    }
+
+    // The style shop's colour button (MultiColorMenuLoader.ColorButtonClicked) on the owned straw hat, then a restart.
+    [Fact]
+    public void AColourChosenForTheHatIsSavedAndReadBack()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        CustomizableItem hat = WardrobeManager.Instance.allItemDictById[2001];
+        WardrobeManager.Instance.AddWardrobeElement(hat, 0, 0, true);
+        WardrobeManager.Instance.SelectCustomizableItem(hat);
+        EngineLoop.RunFrames(20);
+        WardrobeManager.Instance.SelectCustomizableItem(hat, hat.ItemInfo.GetMultiColorDetail(ColorType.Color2));
+        EngineLoop.RunFrames(20);
+        WardrobeManager.Instance.SaveFluxData();
+        EngineLoop.Quit();
+
+        GameStart.Boot(folder);
+        Assert.Equal("Color2", DataManager.Instance.GetFluxData<FluxCharacterPartsData>("CharacterParts").ActiveCustomizableItemDict["2001"]);
     }
 }
