@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using com.calnero.managers.rewardManager;
 using com.calnero.requirements;
 using FluxCore;
@@ -228,5 +229,20 @@ public class ItemJobTests
 
         GameStart.Boot(folder);
         Assert.Equal("Color2", DataManager.Instance.GetFluxData<FluxCharacterPartsData>("CharacterParts").ActiveCustomizableItemDict["2001"]);
+    }
+
+    // The screenshot scene: the scene parameters it reads and its camera with AutoScreenshotController.
+    [Fact]
+    public void AFootItemsScreenshotIsSaved()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        GameManager.Instance.AddSceneParameter("ScreenshotItemType", "Dress");
+        GameManager.Instance.AddSceneParameter("FilterType", "Name");
+        GameManager.Instance.AddSceneParameter("FilterValue", "foot_sneakers");
+        new GameObject("Decorations").tag = "Decorations";
+        new GameObject("Main Camera", typeof(Camera)).AddComponent<AutoScreenshotController>();
+
+        string png = Path.Combine(Application.persistentDataPath, "DressScreenshot", "evlevo_dress_foot_sneakers.png");
+        Assert.True(EngineLoop.RunUntil(() => File.Exists(png), 600));
     }
 }
