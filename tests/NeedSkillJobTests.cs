@@ -175,7 +175,7 @@ public class NeedSkillJobTests
     }
 
     // The collection pop-up's CollectionController as its prefab holds it: the tab template (a type button whose two
-    // faces have localized labels), the grid of tabs and the panels.
+    // faces have a localized label and an image), the grid of tabs and the panels.
     [Fact]
     public void TheCollectionPopUpBuildsTheBoostersTab()
     {
@@ -188,9 +188,12 @@ public class NeedSkillJobTests
         collection.panels.transform.parent = popUp.transform;
         collection.CollectionContentRootTemplate = new GameObject("CollectionContentRoot");
         collection.TypeButtonTemplate = new GameObject("TypeButton", typeof(TabButton));
+        collection.TypeButtonTemplate.transform.parent = popUp.transform;
         TypeButtonController typeButton = collection.TypeButtonTemplate.AddComponent<TypeButtonController>();
         typeButton.selectedLabel = new GameObject("Selected", typeof(UILabel), typeof(LocalizedLabelUI)).GetComponent<UILabel>();
         typeButton.unselectedLabel = new GameObject("Unselected", typeof(UILabel), typeof(LocalizedLabelUI)).GetComponent<UILabel>();
+        typeButton.selectedImage = typeButton.selectedLabel.gameObject.AddComponent<UISprite>();
+        typeButton.unselectedImage = typeButton.unselectedLabel.gameObject.AddComponent<UISprite>();
         typeButton.selectedLabel.transform.parent = typeButton.unselectedLabel.transform.parent = collection.TypeButtonTemplate.transform;
         popUp.SetActive(true);
         EngineLoop.RunFrames(2);
@@ -198,5 +201,7 @@ public class NeedSkillJobTests
         TypeButtonController tab = Assert.Single(collection.typeGrid.GetComponentsInChildren<TypeButtonController>());
         Assert.EndsWith("Boosters", tab.selectedLabel.text);
         Assert.EndsWith("Boosters", tab.unselectedLabel.text);
+        // closed while the atlas manager its buttons release their sprites to is there
+        Object.DestroyImmediate(popUp);
     }
 }
