@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using com.calnero.managers.rewardManager;
 using com.calnero.requirements;
+using FluxCore;
+using FluxCore.DataGenerator;
 using UnityEngine;
 using Xunit;
 
@@ -13,7 +16,7 @@ public class ItemJobTests
     }
 
     // What the decoration shop puts in the room: a trial decoration the player drags out of the decoration panel.
-    private static DecorationItemController TrialDecoration(Decoration decoration)
+    internal static DecorationItemController TrialDecoration(Decoration decoration)
     {
         var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
         decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
@@ -216,5 +219,117 @@ public class ItemJobTests
 
         Assert.Equal(stored + 2, StorageManager.Instance.storage.StorageElements.Count);
         Assert.Null(StorageManager.Instance.FindInStorageWithId(4999));
+    }
+
+    // A tab of the decoration shop as DecorationTabLoader.PrepareDecorationPanel makes it, in its panel prefab's grid.
+    private static List<ItemBase> ShopTab(string roomName, GeneralItemType itemType)
+    {
+        var panel = new GameObject("DecorationShopPanel_All");
+        new GameObject("Grid", typeof(UIGrid), typeof(InactiveGameObjectStorage)).transform.parent = panel.transform;
+        DecorationMenuLoader loader = panel.AddComponent<DecorationMenuLoader>();
+        loader.gItemType = itemType;
+        loader.filters.Add(new Filter(FilterType.RoomName, roomName.TrimEmptySpaces()));
+        loader.filters.Add(new Filter(FilterType.CategoryName, "All"));
+        loader.InitializeItemList();
+        return loader.GetFilteredItemList();
+    }
+
+    [Fact]
+    public void TheShopsTabsListDecorationsAndTilesWithTheirModelsAndAFloorTileBoughtThereReplacesTheFloor()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        GiveCoins(100);
+        Assert.Equal("decor_sofa_small", Assert.Single(ShopTab("Living Room", GeneralItemType.DecorationItem)).ItemInfo.Name);
+        List<ItemBase> floors = ShopTab("Floor Tile", GeneralItemType.TiledItem);
+        Assert.Equal(new[] { 5004, 5003 }, floors.ConvertAll(f => f.ItemInfo.Id));
+        // what StorageManager.CreateDecoration and BackgroundGenerator.Regenerate load
+        Assert.Equal("mat_decor_sofa_small", StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4005).ItemInfo.ModelInfo.GetMaterialInfo(0).AssetName);
+
+        // the room's floor, then the tile chosen from the tab (DecorationButtonUI.CreateTiledItem) and its edit menu's OK
+        new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+        BackgroundGenerator floor = new GameObject("Floor", typeof(MeshRenderer), typeof(BoxCollider)).AddComponent<BackgroundGenerator>();
+        floor.gameObject.tag = "Floor";
+        new GameObject("Background", typeof(BackgroundGenerator)).tag = "Background";
+        floor.SetTiledItem(5003);
+        floor.UpdateLastItem();
+        floor.SetTiledItem(floors[0] as TiledItem);
+        floor.Regenerate(0, 0);
+        Assert.True(EngineLoop.RunUntil(floor.IsInitialized, 50));
+        floor.isTrial = true;
+        TiledItemUI editMenu = new GameObject("TiledItemEditMenu").AddComponent<TiledItemUI>();
+        editMenu.bgGenerator = floor;
+        editMenu.OkButtonClicked();
+
+        Assert.Equal(50, InventoryManager.Instance.Coin);
+        Assert.False(floor.isTrial);
+        Assert.NotNull(StorageManager.Instance.FindInStorageWithId(5003));
+        EngineLoop.Quit();
+        GameStart.Boot(folder);
+        Assert.NotNull(StorageManager.Instance.FindInStorageWithId(5003));
+    }
+
+    // A card of DoItYourselfInformationPopUp as its item card prefab holds it, for each material and for the result.
+    private static DIYItemCardController DiyCard()
+    {
+        DIYItemCardController card = new GameObject("ItemCard").AddComponent<DIYItemCardController>();
+        card.itemImage = new GameObject("Image").AddComponent<UISprite>();
+        card.itemQuantityRoot = new GameObject("Quantity", typeof(UILabel));
+        card.completeViaGemRoot = new GameObject("CompleteViaGem", typeof(UILabel));
+        card.completeViaRequirmentRoot = new GameObject("CompleteViaRequirement");
+        card.completeViaGemRoot.SetActive(false);
+        card.completeViaRequirmentRoot.SetActive(false);
+        return card;
+    }
+
+    [Fact]
+    public void TheDiyWreathsCardsShowItsMaterialsAndItsPriceInCashUntilThePlayerHasThem()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        Decoration wreath = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4006);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6003, 1, 0);
+
+        var labels = wreath.DoItYourselfRequirementCollectibleItemIds.ConvertAll(m => DiyCard().Initialize(m.ItemId, DIYItemCardController.DiyItemType.CollectibleItem, true, m.Quantity).itemQuantityRoot.GetComponent<UILabel>().text);
+        DIYItemCardController result = DiyCard().Initialize(4006, DIYItemCardController.DiyItemType.Decoration, false, 1);
+
+        Assert.Equal(new List<string> { "1/2", "0/1" }, labels);
+        Assert.Equal("2", result.completeViaGemRoot.GetComponent<UILabel>().text);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6003, 1, 0);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6004, 1, 0);
+        Assert.True(DiyCard().Initialize(4006, DIYItemCardController.DiyItemType.Decoration, false, 1).completeViaRequirmentRoot.activeSelf);
+    }
+
+    // The style shop's colour button (MultiColorMenuLoader.ColorButtonClicked) on the owned straw hat, then a restart.
+    [Fact]
+    public void AColourChosenForTheHatIsSavedAndReadBack()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        CustomizableItem hat = WardrobeManager.Instance.allItemDictById[2001];
+        WardrobeManager.Instance.AddWardrobeElement(hat, 0, 0, true);
+        WardrobeManager.Instance.SelectCustomizableItem(hat);
+        EngineLoop.RunFrames(20);
+        WardrobeManager.Instance.SelectCustomizableItem(hat, hat.ItemInfo.GetMultiColorDetail(ColorType.Color2));
+        EngineLoop.RunFrames(20);
+        WardrobeManager.Instance.SaveFluxData();
+        EngineLoop.Quit();
+
+        GameStart.Boot(folder);
+        Assert.Equal("Color2", DataManager.Instance.GetFluxData<FluxCharacterPartsData>("CharacterParts").ActiveCustomizableItemDict["2001"]);
+    }
+
+    // The screenshot scene: the scene parameters it reads and its camera with AutoScreenshotController.
+    [Fact]
+    public void AFootItemsScreenshotIsSaved()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        GameManager.Instance.AddSceneParameter("ScreenshotItemType", "Dress");
+        GameManager.Instance.AddSceneParameter("FilterType", "Name");
+        GameManager.Instance.AddSceneParameter("FilterValue", "foot_sneakers");
+        new GameObject("Decorations").tag = "Decorations";
+        new GameObject("Main Camera", typeof(Camera)).AddComponent<AutoScreenshotController>();
+
+        string png = Path.Combine(Application.persistentDataPath, "DressScreenshot", "evlevo_dress_foot_sneakers.png");
+        Assert.True(EngineLoop.RunUntil(() => File.Exists(png), 600));
     }
 }
