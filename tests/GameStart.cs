@@ -59,9 +59,9 @@ public static class GameStart
         NGUITools.AddChild(roomObject).tag = "SpawnPoint";
         NGUITools.AddChild(roomObject).tag = "Decorations";
         GameObject wall = NGUITools.AddChild(roomObject);
-        wall.tag = "Background";
+        wall.name = wall.tag = "Background";
         GameObject floor = NGUITools.AddChild(roomObject);
-        floor.tag = "Floor";
+        floor.name = floor.tag = "Floor";
         foreach (GameObject background in new[] { wall, floor })
         {
             background.AddComponent<MeshRenderer>();

@@ -70,10 +70,13 @@ public class ItemJobTests
     }
 
     [Fact]
-    public void BuyingADecorationTakesItsPriceAndTheShopRefusesOneThePlayerCantAfford()
+    public void BuyingADecorationTakesItsPriceSavesItWithTheRoomAndTheShopRefusesOneThePlayerCantAfford()
     {
-        GameStart.Boot(GameStart.NewDataFolder());
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
         GiveCoins(150);
+        RoomController room = GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
         Decoration plant = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4003);
         var ribbonObject = new GameObject("DecorationModeRibbon", typeof(TweenPosition));
         DecorationModeRibbonUI ribbon = ribbonObject.AddComponent<DecorationModeRibbonUI>();
@@ -82,6 +85,7 @@ public class ItemJobTests
         int homeValue = ScoreManager.Instance.GetHomeValue();
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
         DecorationItemController first = TrialDecoration(plant);
+        first.transform.parent = GameObject.FindGameObjectWithTag("Decorations").transform;
         ribbon.SaveDecorationModeButtonClicked();
         Assert.Equal(GameStateKeys.Action, GameManager.Instance.GameState);
         first.SaveDecoration();
@@ -100,6 +104,11 @@ public class ItemJobTests
         Assert.Equal(GameStateKeys.Decoration, GameManager.Instance.GameState);
         Assert.Equal(50, InventoryManager.Instance.Coin);
         Assert.Equal(1, HouseManager.Instance.GetItemQuantity(plant.ItemInfo.Name));
+        EngineLoop.RunFrames(3);
+        EngineLoop.Quit();
+
+        GameStart.Boot(folder);
+        Assert.Contains(DataManager.Instance.GetFluxData<FluxRoomData>(room.roomName).Decors.Values, d => d.Name == plant.ItemInfo.Name);
     }
 
     // The bed used until it breaks (each use wears it), then the repair pop-up, as its prefab holds it, opened on it and
@@ -235,7 +244,7 @@ public class ItemJobTests
     }
 
     [Fact]
-    public void TheShopsTabsListDecorationsAndTilesWithTheirModelsAndAFloorTileBoughtThereReplacesTheFloor()
+    public void TheShopsTabsListDecorationsAndTilesWithTheirModelsAndAFloorTileBoughtThereReplacesTheRoomsFloor()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
@@ -247,11 +256,10 @@ public class ItemJobTests
         Assert.Equal("mat_decor_sofa_small", StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4005).ItemInfo.ModelInfo.GetMaterialInfo(0).AssetName);
 
         // the room's floor, then the tile chosen from the tab (DecorationButtonUI.CreateTiledItem) and its edit menu's OK
-        new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
-        BackgroundGenerator floor = new GameObject("Floor", typeof(MeshRenderer), typeof(BoxCollider)).AddComponent<BackgroundGenerator>();
-        floor.gameObject.tag = "Floor";
-        new GameObject("Background", typeof(BackgroundGenerator)).tag = "Background";
-        floor.SetTiledItem(5003);
+        RoomController room = GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
+        BackgroundGenerator floor = GameObject.FindGameObjectWithTag("Floor").GetComponent<BackgroundGenerator>();
+        Assert.Equal(5003, floor.tiledItem.ItemInfo.Id);
         floor.UpdateLastItem();
         floor.SetTiledItem(floors[0] as TiledItem);
         floor.Regenerate(0, 0);
@@ -264,9 +272,11 @@ public class ItemJobTests
         Assert.Equal(50, InventoryManager.Instance.Coin);
         Assert.False(floor.isTrial);
         Assert.NotNull(StorageManager.Instance.FindInStorageWithId(5003));
+        EngineLoop.RunFrames(3);
         EngineLoop.Quit();
         GameStart.Boot(folder);
         Assert.NotNull(StorageManager.Instance.FindInStorageWithId(5003));
+        Assert.Equal(5004, DataManager.Instance.GetFluxData<FluxRoomData>(room.roomName).FloorTileId);
     }
 
     // A card of DoItYourselfInformationPopUp as its item card prefab holds it, for each material and for the result.

@@ -210,18 +210,18 @@ public class QuestJobTests
         }
         Assert.True(Quest(11).IsEndedCompletely());
 
-        // the sofa bought in the decoration shop, then sat on twice (ItemController.QuestInputs after each use)
+        // the sofa bought in the decoration shop, then sat on twice from its panel in the house
+        GameStart.EnterHouse();
         var ribbon = new GameObject("DecorationModeRibbon", typeof(TweenPosition)).AddComponent<DecorationModeRibbonUI>();
         EngineLoop.RunFrame();
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
         DecorationItemController sofa = ItemJobTests.TrialDecoration(StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4005));
         ribbon.SaveDecorationModeButtonClicked();
         sofa.SaveDecoration();
-        NeedItemController sofaUse = sofa.gameObject.AddComponent<NeedItemController>();
-        sofaUse.decorationId = 4005;
-        MethodInfo questInputs = typeof(NeedItemController).GetMethod("QuestInputs", BindingFlags.Instance | BindingFlags.NonPublic);
-        questInputs.Invoke(sofaUse, null);
-        questInputs.Invoke(sofaUse, null);
+        NeedItemController sofaUse = GameStart.PlaceDecoration<NeedItemController>(4005);
+        NeedManager.Instance.DecreaseNeed("Rest", 50, 0);
+        sofaUse.ApplyInteractionResult();
+        sofaUse.ApplyInteractionResult();
         Assert.True(Quest(12).IsEndedCompletely());
         Assert.Equal(3, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
 
