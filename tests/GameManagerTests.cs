@@ -90,12 +90,8 @@ public class GameManagerTests
         uiCamera.transform.parent = new GameObject("UI Root").AddComponent<UIRoot>().transform;
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
-        var popUpObject = new GameObject("CheatPopUp");
-        popUpObject.SetActive(false);
-        popUpObject.AddComponent<UIPanel>();
-        CheatPopUp popUp = popUpObject.AddComponent<CheatPopUp>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
+        CheatPopUp popUp = GameStart.PopUp<CheatPopUp>();
+        GameObject popUpObject = popUp.gameObject;
         popUp.categoryGrid = Child<UIGrid>(popUpObject, "Categories");
         popUp.cheatGrid = Child<UIGrid>(popUpObject, "Cheats");
         popUp.actionGrid = Child<UIGrid>(popUpObject, "Actions");

@@ -94,4 +94,17 @@ public static class GameStart
         EngineLoop.RunFrames(2);
         return item;
     }
+
+    // A pop-up object as its prefab starts it: its panel and opening tween; left inactive until its parts are set.
+    public static T PopUp<T>() where T : PopUpBase
+    {
+        var popUpObject = new GameObject(typeof(T).Name);
+        popUpObject.SetActive(false);
+        popUpObject.AddComponent<UIPanel>();
+        popUpObject.AddComponent<TweenScale>();
+        T popUp = popUpObject.AddComponent<T>();
+        popUp.closeFromOutside = false;
+        popUp.darkenPopUpBackground = false;
+        return popUp;
+    }
 }

@@ -41,12 +41,8 @@ public class ItemJobTests
         uiCamera.transform.parent = new GameObject("UI Root").AddComponent<UIRoot>().transform;
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
-        var popUpObject = new GameObject("SellQuantityPopUp");
-        popUpObject.SetActive(false);
-        popUpObject.AddComponent<UIPanel>();
-        SellQuantityPopUp popUp = popUpObject.AddComponent<SellQuantityPopUp>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
+        SellQuantityPopUp popUp = GameStart.PopUp<SellQuantityPopUp>();
+        GameObject popUpObject = popUp.gameObject;
         popUp.popUpData = new PopUpDataBase { Source = "Decoration" };
         popUp.closeButton = Widget<UIButton>(popUpObject, "Close");
         popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
@@ -126,13 +122,8 @@ public class ItemJobTests
         }
         int energy = ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue;
 
-        var popUpObject = new GameObject("RepairPopUp");
-        popUpObject.SetActive(false);
-        popUpObject.AddComponent<UIPanel>();
-        popUpObject.AddComponent<TweenScale>();
-        RepairPopUp popUp = popUpObject.AddComponent<RepairPopUp>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
+        RepairPopUp popUp = GameStart.PopUp<RepairPopUp>();
+        GameObject popUpObject = popUp.gameObject;
         popUp.closeButton = NGUITools.AddChild(popUpObject).AddComponent<UIButton>();
         popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
         popUp.upArrow = NGUITools.AddChild(popUpObject).AddComponent<UISprite>();

@@ -186,13 +186,8 @@ public class NeedSkillJobTests
     [Fact]
     public void TheSkillsPopUpsTutorialThatCantBeShownDoesNotBlockThePopUpQueues()
     {
-        var popUpObject = new GameObject("SkillsPopUp");
-        popUpObject.SetActive(false);
-        popUpObject.AddComponent<UIPanel>();
-        popUpObject.AddComponent<TweenScale>();
-        SkillsPopUp popUp = popUpObject.AddComponent<SkillsPopUp>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
+        SkillsPopUp popUp = GameStart.PopUp<SkillsPopUp>();
+        GameObject popUpObject = popUp.gameObject;
         popUp.closeButton = NGUITools.AddChild(popUpObject).AddComponent<UIButton>();
         popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
         popUpObject.SetActive(true);

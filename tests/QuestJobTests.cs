@@ -43,12 +43,8 @@ public class QuestJobTests
         StyleShopMainUI shopUi = shop.AddComponent<StyleShopMainUI>();
         shopUi.charConfigController = CharacterManager.Instance.charConfigController;
 
-        var popUpObject = new GameObject("UnboughtItemsPopUp");
-        popUpObject.SetActive(false);
-        popUpObject.AddComponent<UIPanel>();
-        UnboughtItemsPopUp popUp = popUpObject.AddComponent<UnboughtItemsPopUp>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
+        UnboughtItemsPopUp popUp = GameStart.PopUp<UnboughtItemsPopUp>();
+        GameObject popUpObject = popUp.gameObject;
         popUp.unboughtItemsGrid = Child(popUpObject, "Grid").AddComponent<UIGrid>();
         GameObject template = Child(popUpObject, "Template");
         template.SetActive(false);
@@ -226,12 +222,8 @@ public class QuestJobTests
         Assert.Equal(3, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
 
         // the quest complete pop-up as its prefab holds it; the player collects
-        var popUpObject = new GameObject("QuestCompletePopUp", typeof(TweenScale));
-        popUpObject.SetActive(false);
-        popUpObject.AddComponent<UIPanel>();
-        QuestCompletePopUp popUp = popUpObject.AddComponent<QuestCompletePopUp>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
+        QuestCompletePopUp popUp = GameStart.PopUp<QuestCompletePopUp>();
+        GameObject popUpObject = popUp.gameObject;
         Child(popUpObject, "Grid").AddComponent<UIGrid>();
         popUp.rewardTemplate = Child(popUpObject, "RewardTemplate");
         popUp.rewardTemplate.AddComponent<RewardUI>();

@@ -50,19 +50,6 @@ public class StoreJobTests
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    // A pop-up object as its prefab starts it: its panel and opening tween; left inactive until its parts are set.
-    private static T PopUp<T>() where T : PopUpBase
-    {
-        var popUpObject = new GameObject(typeof(T).Name);
-        popUpObject.SetActive(false);
-        popUpObject.AddComponent<UIPanel>();
-        popUpObject.AddComponent<TweenScale>();
-        T popUp = popUpObject.AddComponent<T>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
-        return popUp;
-    }
-
     // Opened: its Start sets it up.
     private static void Open(PopUpBase popUp)
     {
@@ -73,7 +60,7 @@ public class StoreJobTests
     // The bank as its prefab holds it, opened; the player taps the gem tab, the coin tab, then a package row.
     private static void ChooseCoinPack(int index)
     {
-        BankPopUp bank = PopUp<BankPopUp>();
+        BankPopUp bank = GameStart.PopUp<BankPopUp>();
         foreach (string button in new[] { "_closeButton", "_coinTabButton", "_gemTabButton" })
         {
             SetField(bank, button, Widget<UIButton>(bank.gameObject, button));
@@ -94,7 +81,7 @@ public class StoreJobTests
     // The mystery chest pop-up as its prefab holds it.
     private static void OpenMysteryChestPopUp()
     {
-        MysteryChestPopUp popUp = PopUp<MysteryChestPopUp>();
+        MysteryChestPopUp popUp = GameStart.PopUp<MysteryChestPopUp>();
         GameObject root = popUp.gameObject;
         SetField(popUp, "_closeButton", Widget<UIButton>(root, "Close"));
         SetField(popUp, "_openButton", Widget<UIButton>(root, "Open"));
