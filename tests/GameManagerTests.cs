@@ -86,10 +86,7 @@ public class GameManagerTests
     {
         GameStart.Boot(GameStart.NewDataFolder());
         int coins = InventoryManager.Instance.Coin;
-        GameObject uiCamera = new GameObject("Camera");
-        uiCamera.transform.parent = new GameObject("UI Root").AddComponent<UIRoot>().transform;
-        uiCamera.AddComponent<Camera>();
-        uiCamera.AddComponent<UICamera>();
+        GameStart.UiRoot();
         CheatPopUp popUp = GameStart.PopUp<CheatPopUp>();
         GameObject popUpObject = popUp.gameObject;
         popUp.categoryGrid = Child<UIGrid>(popUpObject, "Categories");

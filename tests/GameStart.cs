@@ -107,4 +107,13 @@ public static class GameStart
         popUp.darkenPopUpBackground = false;
         return popUp;
     }
+
+    // The interface's root and its camera, as every scene holds them.
+    public static void UiRoot()
+    {
+        GameObject uiCamera = new GameObject("Camera");
+        uiCamera.transform.parent = new GameObject("UI Root").AddComponent<UIRoot>().transform;
+        uiCamera.AddComponent<Camera>();
+        uiCamera.AddComponent<UICamera>();
+    }
 }

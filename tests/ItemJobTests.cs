@@ -37,10 +37,7 @@ public class ItemJobTests
     // The sell pop-up as PopUpManager.CreatePopUp would open its prefab (not shipped), on the interface's root.
     private static SellQuantityController SellQuantityPopUp()
     {
-        GameObject uiCamera = new GameObject("Camera");
-        uiCamera.transform.parent = new GameObject("UI Root").AddComponent<UIRoot>().transform;
-        uiCamera.AddComponent<Camera>();
-        uiCamera.AddComponent<UICamera>();
+        GameStart.UiRoot();
         SellQuantityPopUp popUp = GameStart.PopUp<SellQuantityPopUp>();
         GameObject popUpObject = popUp.gameObject;
         popUp.popUpData = new PopUpDataBase { Source = "Decoration" };

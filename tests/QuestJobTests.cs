@@ -35,9 +35,7 @@ public class QuestJobTests
     private static void BuyInStyleShop(params string[] itemNames)
     {
         new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
-        GameObject uiCamera = Child(new GameObject("UI Root").AddComponent<UIRoot>().gameObject, "Camera");
-        uiCamera.AddComponent<Camera>();
-        uiCamera.AddComponent<UICamera>();
+        GameStart.UiRoot();
         var shop = new GameObject("StyleShopMainUI");
         shop.SetActive(false);
         StyleShopMainUI shopUi = shop.AddComponent<StyleShopMainUI>();
@@ -163,7 +161,7 @@ public class QuestJobTests
         GameStart.Boot(dataFolder);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
         new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
-        Child(new GameObject("UI Root").AddComponent<UIRoot>().gameObject, "Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+        GameStart.UiRoot();
         var row = new GameObject("DressUpButton");
         row.SetActive(false);
         DressUpButtonUI button = row.AddComponent<DressUpButtonUI>();
