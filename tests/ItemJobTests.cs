@@ -205,6 +205,54 @@ public class ItemJobTests
         Assert.Equal(3, LevelManager.Instance.Level);
     }
 
+    // A loader of LevelCompletePopUp as the prefab holds it: its grid in a scroll view.
+    private static LevelCompleteLoader LevelCompleteLoader(GameObject popUp)
+    {
+        LevelCompleteLoader loader = Widget<LevelCompleteLoader>(popUp, "Loader");
+        GameObject scrollView = Widget<UIPanel>(loader.gameObject, "ScrollView").gameObject;
+        scrollView.AddComponent<UIScrollView>();
+        Widget<UIGrid>(scrollView, "Grid");
+        return loader;
+    }
+
+    // Half of level 1's experience: the mid-level reward is paid as it is earned, and "MidLevelPopUp" (LevelCompletePopUp
+    // with isMidLevel, as its prefab holds it, with the reward's row its loader shows) submits it on Awesome without paying again.
+    [Fact]
+    public void HalfALevelsExperiencePaysTheMidLevelRewardOnceAndItsPopUpSubmitsIt()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        RewardData midLevelCoins = LevelManager.Instance.GetLevelInfo(1).LevelRewardList.Find(r => r.Percentage == 50).Rewards[0];
+
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(2).Experience / 2, 1408000);
+        Assert.Equal(1, LevelManager.Instance.Level);
+        Assert.Equal(midLevelCoins.Value, InventoryManager.Instance.Coin);
+
+        GameStart.UiRoot();
+        LevelCompletePopUp popUp = GameStart.PopUp<LevelCompletePopUp>();
+        popUp.isMidLevel = true;
+        popUp.popUpData = new LevelCompletePopUp.PopUpData { ReachedLevel = 1 };
+        popUp.awesomeButton = Widget<UIButton>(popUp.gameObject, "Awesome");
+        popUp.shareCheckBox = Widget<UIToggle>(popUp.gameObject, "Share");
+        popUp.LevelLabels = new[] { Widget<UILabel>(popUp.gameObject, "Level") };
+        popUp.NextLevelLabels = new[] { Widget<UILabel>(popUp.gameObject, "NextLevel") };
+        popUp.ItemLoader = LevelCompleteLoader(popUp.gameObject);
+        popUp.RewardLoader = LevelCompleteLoader(popUp.gameObject);
+        RewardUI row = Widget<RewardUI>(popUp.RewardLoader.gameObject, "Reward");
+        row.rewardInfo = midLevelCoins;
+        row.rewardAmount = Widget<UILabel>(row.gameObject, "Amount");
+        row.rewardIcon = Widget<UISprite>(row.gameObject, "Icon");
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrames(2);
+        Assert.Equal("2", popUp.NextLevelLabels[0].text);
+
+        popUp.AwesomeButtonClicked();
+        EngineLoop.RunFrames(60);
+
+        Assert.True(popUp == null);
+        Assert.Equal(midLevelCoins.Value, InventoryManager.Instance.Coin);
+        Assert.False(RewardManager.Instance.SubmitReward(midLevelCoins));
+    }
+
     [Fact]
     public void AValidatedRewardOfADecorationNotInTheCatalogIsRefusedAndNothingIsStored()
     {

@@ -234,6 +234,7 @@ public class QuestJobTests
         popUp.CollectRewards();
 
         Assert.Equal(3, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
-        Assert.Equal(500 - 200 + 100, InventoryManager.Instance.Coin);
+        // the sofa's experience also passed half of level 1: its mid-level reward, 20
+        Assert.Equal(500 - 200 + 100 + 20, InventoryManager.Instance.Coin);
     }
 }

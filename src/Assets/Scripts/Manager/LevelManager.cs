@@ -329,6 +329,7 @@ public class LevelManager : ManagerBase<LevelManager>
                 LevelInfo currentLevelInfo = GetLevelInfo(Level);
                 if(currentLevelInfo.LevelRewardList.Find(r => r.Percentage == 50) != null)
                 {
+                    RewardManager.Instance.CommitRewards(currentLevelInfo.LevelRewardList.Find(r => r.Percentage == 50).Rewards, 101000, Level);
                     // level up mid
                     PopUpMeta meta = new PopUpMeta()
                     {
