@@ -345,23 +345,71 @@ public class ItemJobTests
         Assert.True(DiyCard().Initialize(4006, DIYItemCardController.DiyItemType.Decoration, false, 1).completeViaRequirmentRoot.activeSelf);
     }
 
-    // The style shop's colour button (MultiColorMenuLoader.ColorButtonClicked) on the owned straw hat, then a restart.
+    // Every item of the style shop (DressUpMenuLoader's list of all its tabs) that is or holds a body or leg part: tapped
+    // on its button and bought; each is worn at once, and the last one also after a restart.
     [Fact]
-    public void AColourChosenForTheHatIsSavedAndReadBack()
+    public void EveryBodyAndLegPartTheStyleShopSellsIsWornAfterBuyingAndAfterARestart()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
-        CustomizableItem hat = WardrobeManager.Instance.allItemDictById[2001];
-        WardrobeManager.Instance.AddWardrobeElement(hat, 0, 0, true);
-        WardrobeManager.Instance.SelectCustomizableItem(hat);
-        EngineLoop.RunFrames(20);
-        WardrobeManager.Instance.SelectCustomizableItem(hat, hat.ItemInfo.GetMultiColorDetail(ColorType.Color2));
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 1000, 0);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 100, 0);
+        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        GameStart.UiRoot();
+        var shop = new GameObject("DressUpMenu");
+        shop.SetActive(false);
+        DressUpMenuLoader loader = shop.AddComponent<DressUpMenuLoader>();
+        loader.isExclusive = true;
+        loader.InitializeItemList();
+        System.Func<ItemBase, List<int>> bodyAndLegParts = item => (item is CustomizableItemSet set ? set.ItemList : new List<int> { item.ItemInfo.Id })
+            .FindAll(id => WardrobeManager.Instance.allItemDictById[id] is Dress dress && (dress.IsTypeOf(DressType.Body) || dress.IsTypeOf(DressType.Leg)));
+        System.Action<ItemBase> assertWorn = item =>
+        {
+            List<CustomizableItem> worn = CharacterManager.Instance.charConfigController.GetActiveItemList();
+            Assert.All(bodyAndLegParts(item), id => Assert.Contains(worn, w => w.ItemInfo.Id == id));
+        };
+        List<ItemBase> sold = loader.itemList.FindAll(item => bodyAndLegParts(item).Count > 0);
+        Assert.NotEmpty(sold);
+        foreach (ItemBase item in sold)
+        {
+            DressUpButtonUI button = Widget<DressUpButtonUI>(shop, item.ItemInfo.Name);
+            button.itemBase = item;
+            button.DressUpItemSelected();
+            EngineLoop.RunFrames(20);
+            button.BuyButtonClicked();
+            assertWorn(item);
+        }
+        // leaving the shop (StyleShopMainUI.BackToMapButtonClicked)
+        CharacterManager.Instance.charConfigController.SyncCharacterWithWardrobe();
+        EngineLoop.Quit();
+
+        GameStart.Boot(folder);
+        assertWorn(sold[sold.Count - 1]);
+    }
+
+    // The style shop's colour button (MultiColorMenuLoader.ColorButtonClicked) on the owned sneakers, worn with the casual
+    // costume, then a restart: the colour is saved and the boot shows it.
+    [Fact]
+    public void AColourChosenForTheSneakersIsSavedAndShownAfterARestart()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        CustomizableItem sneakers = WardrobeManager.Instance.allItemDictById[2004];
+        foreach (CustomizableItem item in new[] { WardrobeManager.Instance.allItemDictById[3002], sneakers })
+        {
+            WardrobeManager.Instance.AddWardrobeElement(item, 0, 0, true);
+            WardrobeManager.Instance.SelectCustomizableItem(item);
+            EngineLoop.RunFrames(20);
+        }
+        WardrobeManager.Instance.SelectCustomizableItem(sneakers, sneakers.ItemInfo.GetMultiColorDetail(ColorType.Color2));
         EngineLoop.RunFrames(20);
         WardrobeManager.Instance.SaveFluxData();
         EngineLoop.Quit();
 
         GameStart.Boot(folder);
-        Assert.Equal("Color2", DataManager.Instance.GetFluxData<FluxCharacterPartsData>("CharacterParts").ActiveCustomizableItemDict["2001"]);
+        Assert.Equal("Color2", DataManager.Instance.GetFluxData<FluxCharacterPartsData>("CharacterParts").ActiveCustomizableItemDict["2004"]);
+        CharacterPart worn = CharacterManager.Instance.charConfigController.charConfig.partList.Find(p => p.itemBase.ItemInfo.Id == 2004);
+        Assert.Equal(ColorType.Color2, worn.selectedColor.Type);
     }
 
     // The screenshot scene: the scene parameters it reads and its camera with AutoScreenshotController.

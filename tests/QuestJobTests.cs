@@ -109,13 +109,13 @@ public class QuestJobTests
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
         Assert.Equal(QuestStateType.NEW, Quest(1).QuestState);
 
-        BuyInStyleShop("evlevo_dress_body_tshirt", "evlevo_dress_leg_jeans");
+        BuyInStyleShop("evlevo_customset_costume_summer", "evlevo_dress_hat_straw");
 
-        Assert.True(Owns("evlevo_dress_body_tshirt") && Owns("evlevo_dress_leg_jeans"));
+        Assert.True(Owns("evlevo_customset_costume_summer") && Owns("evlevo_dress_hat_straw"));
         Assert.True(QuestManager.Instance.questCollection.FindQuestById(1).isAccepted);
         Assert.True(Quest(1).IsEndedCompletely());
-        // 500 - 80 - 90 paid, + 150 of the quest's reward
-        Assert.Equal(480, InventoryManager.Instance.Coin);
+        // 500 - 300 - 150 paid, + 150 of the quest's reward
+        Assert.Equal(200, InventoryManager.Instance.Coin);
         Assert.Equal(QuestStateType.NEW, Quest(2).QuestState);
     }
 
@@ -129,7 +129,7 @@ public class QuestJobTests
         UIButton claimButton = OpenAchievementTab(fashion);
         Assert.False(claimButton.gameObject.activeSelf);
 
-        BuyInStyleShop("evlevo_dress_body_tshirt");
+        BuyInStyleShop("evlevo_dress_hat_straw");
 
         Assert.True(fashion.HaveTaskToAccept());
         Assert.Equal(1, AchievementManager.Instance.GetUnclaimedRewardCount());
@@ -141,7 +141,7 @@ public class QuestJobTests
     {
         GameStart.Boot(dataFolder);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
-        BuyInStyleShop("evlevo_dress_body_tshirt");
+        BuyInStyleShop("evlevo_dress_hat_straw");
         EngineLoop.Quit();
 
         GameStart.Boot(dataFolder);
@@ -149,7 +149,7 @@ public class QuestJobTests
         Assert.Equal(QuestStateType.IN_PROGRESS_AFTER_COMPLETE, Quest(1).QuestState);
         Assert.Equal(1, Quest(1).ActiveTaskList.Find(t => t.TaskId == 101).GetTaskCounter("Target"));
         Assert.Equal(1, AchievementManager.Instance.GetUnclaimedRewardCount());
-        BuyInStyleShop("evlevo_dress_leg_jeans");
+        BuyInStyleShop("evlevo_customset_costume_summer");
         Assert.True(Quest(1).IsEndedCompletely());
     }
 
@@ -165,7 +165,7 @@ public class QuestJobTests
         var row = new GameObject("DressUpButton");
         row.SetActive(false);
         DressUpButtonUI button = row.AddComponent<DressUpButtonUI>();
-        button.itemBase = WardrobeManager.Instance.allItemDictByName["evlevo_dress_body_tshirt"];
+        button.itemBase = WardrobeManager.Instance.allItemDictByName["evlevo_dress_hat_straw"];
         int experience = LevelManager.Instance.Experience;
         var log = new System.Collections.Generic.List<string>();
         Application.LogCallback keep = (condition, stack, type) => log.Add(condition);
@@ -174,8 +174,8 @@ public class QuestJobTests
         button.BuyButtonClicked();
 
         Application.logMessageReceived -= keep;
-        Assert.True(Owns("evlevo_dress_body_tshirt"));
-        Assert.Equal(420, InventoryManager.Instance.Coin);
+        Assert.True(Owns("evlevo_dress_hat_straw"));
+        Assert.Equal(350, InventoryManager.Instance.Coin);
         Assert.True(LevelManager.Instance.Experience > experience);
         Assert.Contains(log, line => line.StartsWith("Action UnboughtItemsPopUp.BuyAllButtonClicked item " + button.itemBase.ItemInfo.Id));
     }
@@ -185,9 +185,9 @@ public class QuestJobTests
     {
         GameStart.Boot(dataFolder);
 
-        BuyInStyleShop("evlevo_dress_body_tshirt");
+        BuyInStyleShop("evlevo_dress_hat_straw");
 
-        Assert.False(Owns("evlevo_dress_body_tshirt"));
+        Assert.False(Owns("evlevo_dress_hat_straw"));
         Assert.Equal(0, Quest(1).ActiveTaskList.Find(t => t.TaskId == 101).GetTaskCounter("Target"));
         Assert.Equal(0, AchievementManager.Instance.GetUnclaimedRewardCount());
     }
