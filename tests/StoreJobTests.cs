@@ -58,7 +58,7 @@ public class StoreJobTests
     }
 
     // The bank as its prefab holds it, opened; the player taps the gem tab, the coin tab, then a package row.
-    private static void ChooseCoinPack(int index)
+    private static BankPopUp ChooseCoinPack(int index)
     {
         BankPopUp bank = GameStart.PopUp<BankPopUp>();
         foreach (string button in new[] { "_closeButton", "_coinTabButton", "_gemTabButton" })
@@ -76,6 +76,7 @@ public class StoreJobTests
         EngineLoop.RunFrame();
         Assert.Equal(payments.GetPackages(PaymentPackageType.CoinPack).Count, packages.transform.childCount);
         EventDelegate.Execute(packages.transform.GetChild(index).GetComponent<UIButton>().onClick);
+        return bank;
     }
 
     // The mystery chest pop-up as its prefab holds it.
@@ -112,12 +113,20 @@ public class StoreJobTests
         GameStart.Boot(GameStart.NewDataFolder());
         Assert.IsType<PaymentHandler>(SingletonComponent<FluxPaymentManager>.Instance.paymentHandler);
         int coins = Balance(CurrencyTypes.Coin);
+        GameStart.EnterHouse();
+        Assert.True(TouchManager.Instance.isActive);
 
-        List<string> log = Logged(() => ChooseCoinPack(0));
+        BankPopUp bank = null;
+        List<string> log = Logged(() => bank = ChooseCoinPack(0));
 
         Assert.Contains(log, l => l.Contains("Purchase of coin_small: NotPaid"));
         Assert.Equal(coins, Balance(CurrencyTypes.Coin));
         Assert.Equal(0, TotalPayment());
+        // the bank is still open, touch off behind it; its close button gives touch back
+        Assert.False(TouchManager.Instance.isActive);
+        EventDelegate.Execute(bank.transform.Find("_closeButton").GetComponent<UIButton>().onClick);
+        Assert.True(EngineLoop.RunUntil(() => bank == null, 60));
+        Assert.True(TouchManager.Instance.isActive);
     }
 
     [Fact]

@@ -131,7 +131,8 @@ public class PopUpBase : BaseUI
             var PopUpCloser = Extensions.AddChild(this.gameObject, "Prefabs/PopUpParts/PopUpCloser");
             PopUpCloser.transform.parent = this.transform;
             var tw = PopUpCloser.GetComponent<UIPlayTween>();
-            tw.tweenTarget = this.gameObject;
+            if (tw != null)
+                tw.tweenTarget = this.gameObject;
             PopUpCloser.name = "PopUpCloser";
 
             if (background == null)
@@ -149,7 +150,8 @@ public class PopUpBase : BaseUI
                 background.gameObject.GetComponent<UISprite>().ResizeCollider();
             }
 
-            EventDelegate.Add(tw.onFinished, DestroyPopup);
+            if (tw != null)
+                EventDelegate.Add(tw.onFinished, DestroyPopup);
         }
         SetParent();
 
