@@ -79,7 +79,7 @@ public static class GameStart
     public static T PlaceDecoration<T>(int decorationId) where T : ItemController
     {
         Decoration decoration = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationId);
-        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Animator));
+        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Animator), typeof(PlayMakerFSM));
         decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
         DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
         controller.decorationId = decorationId;

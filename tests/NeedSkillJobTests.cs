@@ -35,22 +35,32 @@ public class NeedSkillJobTests
         return SkillManager.Instance.GetActiveSkillItemsByDecorationId(decorationId);
     }
 
+    // An item's use panel as its prefab holds it: the use and close buttons, the progress label, slider and tween;
+    // left inactive until its own parts are set.
+    private static T InteractionPanel<T>(string name) where T : InteractionPanelUI<T>
+    {
+        var panel = new GameObject(name);
+        panel.SetActive(false);
+        T ui = panel.AddComponent<T>();
+        ui.useButton = NGUITools.AddChild(panel).AddComponent<UIButton>();
+        ui.useButtonTween = ui.useButton.gameObject.AddComponent<TweenScale>();
+        ui.closeButton = NGUITools.AddChild(panel).AddComponent<UIButton>();
+        ui.progressLabel = NGUITools.AddChild(panel).AddComponent<LocalizedLabelUI>();
+        ui.interactionProgress = NGUITools.AddChild(panel).AddComponent<SliderEase>();
+        ui.tweenPos = panel.AddComponent<TweenPosition>();
+        return ui;
+    }
+
     // The owned fridge placed in the house, and what its panel's prefab holds for the use button's handler
     // (SkillItemController.ApplyInteractionResult, which throws the action's rewards as drops and counts the use).
     private static SkillItemController PlaceFridge()
     {
         OwnDecoration(4002);
         GameStart.EnterHouse();
-        var panel = new GameObject("SkillItemInteractionUI");
-        panel.SetActive(false);
-        SkillInteractionPanelUI ui = panel.AddComponent<SkillInteractionPanelUI>();
-        ui.useButton = NGUITools.AddChild(panel).AddComponent<UIButton>();
-        ui.useButtonTween = ui.useButton.gameObject.AddComponent<TweenScale>();
-        ui.closeButton = NGUITools.AddChild(panel).AddComponent<UIButton>();
-        ui.progressLabel = NGUITools.AddChild(panel).AddComponent<LocalizedLabelUI>();
-        ui.skillIcon = NGUITools.AddChild(panel).AddComponent<SkillIconSprite>();
-        ui.progressUI = NGUITools.AddChild(panel).AddComponent<SkillProgressUI>();
-        panel.SetActive(true);
+        SkillInteractionPanelUI ui = InteractionPanel<SkillInteractionPanelUI>("SkillItemInteractionUI");
+        ui.skillIcon = NGUITools.AddChild(ui.gameObject).AddComponent<SkillIconSprite>();
+        ui.progressUI = NGUITools.AddChild(ui.gameObject).AddComponent<SkillProgressUI>();
+        ui.gameObject.SetActive(true);
         SkillItemController fridge = GameStart.PlaceDecoration<SkillItemController>(4002);
         ui.SetSkillItem(fridge, fridge.ActiveSkillItem);
         return fridge;
@@ -128,16 +138,36 @@ public class NeedSkillJobTests
         Assert.Equal(0, items.GetPlayerItemQuantity(6001));
     }
 
+    // The HUD's needs menu and the bed's use panel as their prefabs hold them; the bed is tapped, the character's graph
+    // (not shipped) prepares its panel on reaching it, and the panel's use button is pressed.
     [Fact]
     public void UsingTheBedFromItsPanelRestoresRestAndTakesEnergy()
     {
         GameStart.EnterHouse();
+        var menu = new GameObject("NeedsMenu");
+        menu.SetActive(false);
+        menu.AddComponent<NeedsButtonUI>();
+        NeedsMenuUIController needsMenu = menu.AddComponent<NeedsMenuUIController>();
+        needsMenu.needGrid = NGUITools.AddChild(menu).AddComponent<UIGrid>();
+        needsMenu.tweenNotify = menu.AddComponent<TweenScale>();
+        needsMenu.tweenPosition = menu.AddComponent<TweenPosition>();
+        menu.SetActive(true);
+        // its Start shows the needs, which hide again after their show time
+        RunSeconds(40f);
+        Assert.Equal(AnimationOrTween.Direction.Reverse, needsMenu.tweenPosition.direction);
         NeedItemController bed = GameStart.PlaceDecoration<NeedItemController>(4001);
         NeedManager.Instance.DecreaseNeed("Rest", 50, 0);
         int rest = NeedManager.Instance.GetNeedDetails("Rest").CurrentValue;
         int energy = ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue;
+        NeedInteractionPanelUI panel = InteractionPanel<NeedInteractionPanelUI>("NeedItemInteractionUI");
+        panel.iconSprite = NGUITools.AddChild(panel.gameObject).AddComponent<UISprite>();
+        panel.interactionProgress.GetComponent<UIProgressBar>().foregroundWidget = NGUITools.AddChild(panel.gameObject).AddComponent<UISprite>();
+        panel.gameObject.SetActive(true);
 
-        bed.ApplyInteractionResult();
+        Assert.True(bed.GetComponent<InteractiveDecorationItem>().InteractWithItem(bed.DecorInfo));
+        bed.PrepareUiForInteraction();
+        Assert.True(panel.IsOpen);
+        panel.UseButtonClicked();
 
         Assert.Equal(rest + 30, NeedManager.Instance.GetNeedDetails("Rest").CurrentValue);
         Assert.Equal(energy - 1, ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);

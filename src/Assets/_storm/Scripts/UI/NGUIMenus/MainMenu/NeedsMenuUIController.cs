@@ -31,6 +31,8 @@ public class NeedsMenuUIController : BaseUI, INeedSubscriber
         GameObject needCellPrefab = Resources.Load<GameObject>("Prefabs/Menu/Need/NeedIndicator");
         foreach (string needName in NeedManager.NeedList)
         {
+            if (needCellPrefab == null)
+                break;
             GameObject cellGO = NGUITools.AddChild(needGrid.gameObject, needCellPrefab);
             NeedsUI cell = cellGO.GetComponent<NeedsUI>();
             cell.needName = needName;
