@@ -27,14 +27,24 @@ public class FriendJobTests
         Assert.True(added);
     }
 
-    // The visit button of Lina's row in the friends list (FriendButtonUI, laid out inactive once started).
+    // The friend pop-up as its prefab holds it (its close button, and the friend menu with its grid), opened: Lina's row.
+    private static FriendButtonUI LinaInTheFriendMenu()
+    {
+        FriendPopUp popUp = GameStart.PopUp<FriendPopUp>();
+        popUp.closeButton = NGUITools.AddChild(popUp.gameObject).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        GameObject menu = NGUITools.AddChild(popUp.gameObject);
+        menu.AddComponent<FriendMenuLoader>();
+        NGUITools.AddChild(menu).AddComponent<UIGrid>();
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrames(5);
+        return menu.GetComponentsInChildren<FriendButtonUI>(true).Single(row => row.friendInfo.Id == Lina);
+    }
+
+    // The visit button of Lina's row in the friends list.
     private static void VisitLina()
     {
-        var row = new GameObject("FriendButton");
-        row.SetActive(false);
-        FriendButtonUI button = row.AddComponent<FriendButtonUI>();
-        button.friendInfo = FriendManager.Instance.GetFriend(Lina);
-        button.VisitFriend();
+        LinaInTheFriendMenu().VisitFriend();
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
     }
 
@@ -49,6 +59,7 @@ public class FriendJobTests
         Assert.Equal(Lina, friend.Id);
         Assert.Equal("Lina", friend.CommonData.EvlevoName);
         Assert.Equal(RelationType.Acquiantance, VisitManager.Instance.GetCurrentRelationLevel(Lina).Type);
+        Assert.Equal("Lina", LinaInTheFriendMenu().friendInfo.CommonData.EvlevoName);
     }
 
     [Fact]

@@ -47,31 +47,34 @@ public class FriendMenuLoader : BaseUI, IFriendSubscriber
     {
         var friend = grid.gameObject.AddChild("Prefabs/Menu/Friend/FriendPopUpButton");
         friend.SetActive(true);
-        var button = friend.GetComponent<FriendButtonUI>();
+        var button = NGUITools.AddMissingComponent<FriendButtonUI>(friend);
         button.friendInfo = fInfo;
         button.isNpc = ManagerBase<CustomEvlevoManager>.Instance.npcCollection.IsNpc(fInfo.Id);
-        button.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
+        NGUITools.AddMissingComponent<UIPanel>(friend).depth = parentPanel.depth + 1;
     }
 
     private void LoadFbAddButton()
     {
         var fbAdd = grid.gameObject.AddChild("Prefabs/Menu/Friend/FriendFacebookAdd");
         fbAdd.SetActive(true);
-        fbAdd.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
+        if (fbAdd.GetComponent<UIPanel>() != null)
+            fbAdd.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
     }
 
     private void LoadFbConnectButton()
     {
         var fbConnect = grid.gameObject.AddChild("Prefabs/Menu/Friend/FriendFacebookConnect");
         fbConnect.SetActive(true);
-        fbConnect.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
+        if (fbConnect.GetComponent<UIPanel>() != null)
+            fbConnect.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
     }
 
     private void LoadFbReconnectButton()
     {
         var fbReconnect = grid.gameObject.AddChild("Prefabs/Menu/Friend/FriendFacebookReconnect");
         fbReconnect.SetActive(true);
-        fbReconnect.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
+        if (fbReconnect.GetComponent<UIPanel>() != null)
+            fbReconnect.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
     }
 
     private void LoadFriends()
