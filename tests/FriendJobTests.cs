@@ -87,6 +87,42 @@ public class FriendJobTests
         Assert.False(SocialInteractionManager.Instance.isVisitGift(gift));
     }
 
+    // The send-message pop-up as its prefab holds it (close and send buttons with their tweens, title, text input and
+    // the message history with its table), opened on Lina.
+    private static SendMessagePopUp MessageLina()
+    {
+        SendMessagePopUp popUp = GameStart.PopUp<SendMessagePopUp>();
+        GameObject root = popUp.gameObject;
+        popUp.popUpData = new SendMessagePopUp.PopUpData { Friend = FriendManager.Instance.GetFriend(Lina) };
+        popUp.closeButton = NGUITools.AddChild(root).AddComponent<UIButton>();
+        popUp.sendButton = NGUITools.AddChild(root).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUp.sendButton.gameObject.AddComponent<UIPlayTween>();
+        popUp.title = NGUITools.AddChild(root).AddComponent<UILabel>();
+        NGUITools.AddChild(root).AddComponent<UIInput>();
+        GameObject history = NGUITools.AddChild(root);
+        history.AddComponent<SendMessageHistoryLoader>().table = NGUITools.AddChild(history).AddComponent<UITable>();
+        history.AddComponent<UIScrollView>();
+        root.SetActive(true);
+        EngineLoop.RunFrames(2);
+        return popUp;
+    }
+
+    [Fact]
+    public void ATextSentToLinaShowsInTheHistoryWithHer()
+    {
+        AddLina();
+        SendMessagePopUp popUp = MessageLina();
+
+        popUp.GetComponentInChildren<UIInput>().value = "Hello Lina";
+        EventDelegate.Execute(popUp.sendButton.onClick);
+        EngineLoop.RunFrames(3);
+        popUp.CloseButtonClicked();
+
+        SendMessagePopUpMessageUI line = Assert.Single(MessageLina().GetComponentsInChildren<SendMessagePopUpMessageUI>());
+        Assert.Equal("Hello Lina", line.messageInfo.MessageContext);
+    }
+
     [Fact]
     public void VisitLoadsTheFriendsRoom()
     {

@@ -12,11 +12,11 @@ public class SendMessageHistoryLoader : BaseUI, IMessageSubscriber {
     List<FluxMessageInfo> messages;
 
     private void CreateMessage(FluxMessageInfo messageInfo, bool isMine = false) {
-        var child = NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Prefabs/Menu/SendMessagePopUp_Message"));
+        var child = gameObject.AddChild("Prefabs/Menu/SendMessagePopUp_Message");
         child.transform.parent = table.transform;
         child.name = "Message" + (historySize + 1);
 
-        var logUI = child.GetComponent<SendMessagePopUpMessageUI>();
+        var logUI = NGUITools.AddMissingComponent<SendMessagePopUpMessageUI>(child);
         logUI.messageInfo = messageInfo;
         logUI.isMine = isMine;
 

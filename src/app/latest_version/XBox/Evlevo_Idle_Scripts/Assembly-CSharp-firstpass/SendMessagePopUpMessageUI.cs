@@ -14,6 +14,8 @@ public class SendMessagePopUpMessageUI : MonoBehaviour
 
     private void Start()
     {
+        if (messageLabel == null)
+            return;
         messageLabel.text = messageInfo.MessageContext;
         messageLabel.pivot = isMine ? UIWidget.Pivot.Right : UIWidget.Pivot.Left;
     }
