@@ -27,14 +27,24 @@ public class FriendJobTests
         Assert.True(added);
     }
 
-    // The visit button of Lina's row in the friends list (FriendButtonUI, laid out inactive once started).
+    // The friend pop-up as its prefab holds it (its close button, and the friend menu with its grid), opened: Lina's row.
+    private static FriendButtonUI LinaInTheFriendMenu()
+    {
+        FriendPopUp popUp = GameStart.PopUp<FriendPopUp>();
+        popUp.closeButton = NGUITools.AddChild(popUp.gameObject).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        GameObject menu = NGUITools.AddChild(popUp.gameObject);
+        menu.AddComponent<FriendMenuLoader>();
+        NGUITools.AddChild(menu).AddComponent<UIGrid>();
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrames(5);
+        return menu.GetComponentsInChildren<FriendButtonUI>(true).Single(row => row.friendInfo.Id == Lina);
+    }
+
+    // The visit button of Lina's row in the friends list.
     private static void VisitLina()
     {
-        var row = new GameObject("FriendButton");
-        row.SetActive(false);
-        FriendButtonUI button = row.AddComponent<FriendButtonUI>();
-        button.friendInfo = FriendManager.Instance.GetFriend(Lina);
-        button.VisitFriend();
+        LinaInTheFriendMenu().VisitFriend();
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
     }
 
@@ -49,6 +59,7 @@ public class FriendJobTests
         Assert.Equal(Lina, friend.Id);
         Assert.Equal("Lina", friend.CommonData.EvlevoName);
         Assert.Equal(RelationType.Acquiantance, VisitManager.Instance.GetCurrentRelationLevel(Lina).Type);
+        Assert.Equal("Lina", LinaInTheFriendMenu().friendInfo.CommonData.EvlevoName);
     }
 
     [Fact]
@@ -74,6 +85,42 @@ public class FriendJobTests
         Assert.Equal("Mia", gift.MessageContext);
         Assert.Equal(MessageState.NEW, gift.State);
         Assert.False(SocialInteractionManager.Instance.isVisitGift(gift));
+    }
+
+    // The send-message pop-up as its prefab holds it (close and send buttons with their tweens, title, text input and
+    // the message history with its table), opened on Lina.
+    private static SendMessagePopUp MessageLina()
+    {
+        SendMessagePopUp popUp = GameStart.PopUp<SendMessagePopUp>();
+        GameObject root = popUp.gameObject;
+        popUp.popUpData = new SendMessagePopUp.PopUpData { Friend = FriendManager.Instance.GetFriend(Lina) };
+        popUp.closeButton = NGUITools.AddChild(root).AddComponent<UIButton>();
+        popUp.sendButton = NGUITools.AddChild(root).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUp.sendButton.gameObject.AddComponent<UIPlayTween>();
+        popUp.title = NGUITools.AddChild(root).AddComponent<UILabel>();
+        NGUITools.AddChild(root).AddComponent<UIInput>();
+        GameObject history = NGUITools.AddChild(root);
+        history.AddComponent<SendMessageHistoryLoader>().table = NGUITools.AddChild(history).AddComponent<UITable>();
+        history.AddComponent<UIScrollView>();
+        root.SetActive(true);
+        EngineLoop.RunFrames(2);
+        return popUp;
+    }
+
+    [Fact]
+    public void ATextSentToLinaShowsInTheHistoryWithHer()
+    {
+        AddLina();
+        SendMessagePopUp popUp = MessageLina();
+
+        popUp.GetComponentInChildren<UIInput>().value = "Hello Lina";
+        EventDelegate.Execute(popUp.sendButton.onClick);
+        EngineLoop.RunFrames(3);
+        popUp.CloseButtonClicked();
+
+        SendMessagePopUpMessageUI line = Assert.Single(MessageLina().GetComponentsInChildren<SendMessagePopUpMessageUI>());
+        Assert.Equal("Hello Lina", line.messageInfo.MessageContext);
     }
 
     [Fact]

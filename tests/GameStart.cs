@@ -79,7 +79,7 @@ public static class GameStart
     public static T PlaceDecoration<T>(int decorationId) where T : ItemController
     {
         Decoration decoration = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationId);
-        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Animator));
+        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Animator), typeof(PlayMakerFSM));
         decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
         DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
         controller.decorationId = decorationId;
@@ -103,7 +103,6 @@ public static class GameStart
         popUpObject.AddComponent<UIPanel>();
         popUpObject.AddComponent<TweenScale>();
         T popUp = popUpObject.AddComponent<T>();
-        popUp.closeFromOutside = false;
         popUp.darkenPopUpBackground = false;
         return popUp;
     }
