@@ -1,5 +1,7 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using com.calnero.managers.rewardManager;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -48,7 +50,8 @@ public static class GameStart
     }
 
     // The house scene ("3DRoom") as the player enters it: the camera, the character's spawn point, the wall and the floor
-    // with their background generators, the decorations' holder and the RoomController, which brings the character in.
+    // with their background generators, the decorations' holder and the line they stand on, and the RoomController,
+    // which brings the character in.
     public static RoomController EnterHouse()
     {
         SceneManager.LoadScene("3DRoom");
@@ -58,6 +61,7 @@ public static class GameStart
         roomObject.SetActive(false);
         NGUITools.AddChild(roomObject).tag = "SpawnPoint";
         NGUITools.AddChild(roomObject).tag = "Decorations";
+        NGUITools.AddChild(roomObject).tag = "DecorLine";
         GameObject wall = NGUITools.AddChild(roomObject);
         wall.name = wall.tag = "Background";
         GameObject floor = NGUITools.AddChild(roomObject);
@@ -75,24 +79,22 @@ public static class GameStart
         return room;
     }
 
-    // An owned decoration placed in the room as StorageManager.CreateDecoration builds it from its template.
+    // A decoration given to the player (it goes to storage), placed in the room from its button of the storage panel
+    // in decoration mode, and the room saved.
     public static T PlaceDecoration<T>(int decorationId) where T : ItemController
     {
-        Decoration decoration = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationId);
-        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(Animator));
-        decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-        DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
-        controller.decorationId = decorationId;
-        controller.decorationDetails = decoration;
-        controller.generatedId = HouseManager.Instance.GetGeneratedIdCounterString();
-        decorationObject.AddComponent<InteractiveDecorationItem>().activeActionParam = decoration.GetActionParameter();
-        decorationObject.AddComponent<DecorationDurability>().SetDurabilityDetails(decoration.Durability);
-        T item = decorationObject.AddComponent<T>();
-        item.generatedDecorationId = int.Parse(controller.generatedId);
-        item.decorationId = decorationId;
-        controller.isReady = true;
+        Assert.True(EngineLoop.RunUntil(() => HouseManager.Instance.activeRoomController.IsReady, 600));
+        Assert.True(RewardManager.Instance.CommitReward(new RewardData((int)RewardType.Decoration, decorationId, 1), 1408000));
+        StorageButtonUI button = new GameObject("StorageButton").AddComponent<StorageButtonUI>();
+        button.storageElements.Add(StorageManager.Instance.FindInStorageWithId(decorationId));
+        string generatedId = button.storageElements[0].GeneratedId;
+        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        button.StorageItemClicked();
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectsOfType<DecorationItemController>().Any(d => d.generatedId == generatedId && d.isReady), 60));
+        HouseManager.Instance.SaveRoom();
+        GameManager.Instance.ChangeGameState(GameStateKeys.Action);
         EngineLoop.RunFrames(2);
-        return item;
+        return Object.FindObjectsOfType<DecorationItemController>().First(d => d.generatedId == generatedId).GetComponent<T>();
     }
 
     // A pop-up object as its prefab starts it: its panel and opening tween; left inactive until its parts are set.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using com.calnero.managers.rewardManager;
 using com.calnero.requirements;
 using FluxCore;
@@ -13,25 +14,6 @@ public class ItemJobTests
     private static void GiveCoins(int amount)
     {
         Assert.True(RewardManager.Instance.CommitReward(new RewardData((int)RewardType.Coin, 0, amount), 1408000));
-    }
-
-    // What the decoration shop puts in the room: a trial decoration the player drags out of the decoration panel.
-    internal static DecorationItemController TrialDecoration(Decoration decoration)
-    {
-        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
-        decorationObject.GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-        // as StorageManager.CreateDecoration makes it
-        if (decoration.IsInteractive)
-        {
-            decorationObject.AddComponent<DecorationDurability>().SetDurabilityDetails(decoration.Durability);
-        }
-        DecorationItemController controller = decorationObject.AddComponent<DecorationItemController>();
-        controller.decorationId = decoration.ItemInfo.Id;
-        controller.decorationDetails = decoration;
-        controller.generatedId = HouseManager.Instance.GetGeneratedIdCounterString();
-        controller.isTrialDecoration = true;
-        HouseManager.Instance.unboughtDecorationItems.Add(controller);
-        return controller;
     }
 
     // The sell pop-up as PopUpManager.CreatePopUp would open its prefab (not shipped), on the interface's root.
@@ -62,46 +44,101 @@ public class ItemJobTests
         return child.AddComponent<T>();
     }
 
+    // The decoration panel holding a button of its shop's tab for each decoration, as the DecorationItemButton prefab
+    // holds it: the image with its two effects, the mask, the labels, the need indicators' table, the arrow and the
+    // Normal, MaxBought and Lock groups (Lock with its Quest, Level and Skill reasons).
+    internal static List<DecorationButtonUI> ShopButtons(params int[] decorationIds)
+    {
+        var panel = new GameObject("DecorationPanel", typeof(TweenPosition));
+        panel.SetActive(false);
+        DecorationPanelController panelController = panel.AddComponent<DecorationPanelController>();
+        panelController.roomTabButton = Widget<TabButton>(panel, "RoomTab").gameObject;
+        panelController.shopTabButton = Widget<TabButton>(panel, "ShopTab").gameObject;
+        panelController.storageTabButton = Widget<TabButton>(panel, "StorageTab").gameObject;
+        var buttons = new List<DecorationButtonUI>();
+        foreach (int decorationId in decorationIds)
+        {
+            GameObject buttonObject = Widget<UIDragScrollView>(panel, "MenuItem" + decorationId).gameObject;
+            DecorationButtonUI button = buttonObject.AddComponent<DecorationButtonUI>();
+            button.itemBase = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationId);
+            button.itemImage = Widget<UISprite>(buttonObject, "Image");
+            button.itemImage.gameObject.AddComponent<TweenScale>().tweenGroup = 5;
+            button.itemImage.gameObject.AddComponent<TweenRotation>().tweenGroup = 3;
+            button.itemMask = Widget<UISprite>(buttonObject, "Mask");
+            button.nameLabel = Widget<LocalizedLabelUI>(buttonObject, "Name").GetComponent<UILabel>();
+            button.quantityLabel = Widget<UILabel>(buttonObject, "Quantity");
+            button.maxQuantityLabel = Widget<UILabel>(buttonObject, "MaxQuantity");
+            button.needContainer = Widget<UITable>(buttonObject, "Needs");
+            button.arrow = Widget<TweenPosition>(buttonObject, "Arrow").gameObject;
+            Widget<UIWidget>(buttonObject, "Normal");
+            button.maxBoughtLabel = Widget<LocalizedLabelUI>(Widget<UIWidget>(buttonObject, "MaxBought").gameObject, "Label");
+            GameObject locked = Widget<UIWidget>(buttonObject, "Lock").gameObject;
+            foreach (string reason in new[] { "Quest", "Level", "Skill" })
+            {
+                Widget<LocalizedLabelUI>(locked, reason);
+            }
+            buttons.Add(button);
+        }
+        panel.SetActive(true);
+        EngineLoop.RunFrame();
+        return buttons;
+    }
+
+    // The player presses a decoration's button and drags it out to the right, into the room.
+    internal static DecorationItemController DragIntoRoom(DecorationButtonUI button)
+    {
+        button.ShowArrow();
+        Input.mousePosition = new Vector3(Screen.width, 0f, 0f);
+        button.GenericDecorationMenuItemClicked();
+        Assert.True(EngineLoop.RunUntil(() => HouseManager.Instance.unboughtDecorationItems.Exists(d => d.decorationId == button.itemBase.ItemInfo.Id), 60));
+        EngineLoop.RunFrames(2);
+        return HouseManager.Instance.unboughtDecorationItems.Find(d => d.decorationId == button.itemBase.ItemInfo.Id);
+    }
+
     [Fact]
-    public void BuyingADecorationTakesItsPriceSavesItWithTheRoomAndTheShopRefusesOneThePlayerCantAfford()
+    public void APlantAndASofaDraggedFromTheShopsTabAreBoughtAndTheRoomStillHoldsThemAfterARestartAndItsNextSave()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
-        GiveCoins(150);
+        GiveCoins(350);
         RoomController room = GameStart.EnterHouse();
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
-        Decoration plant = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4003);
         var ribbonObject = new GameObject("DecorationModeRibbon", typeof(TweenPosition));
         DecorationModeRibbonUI ribbon = ribbonObject.AddComponent<DecorationModeRibbonUI>();
-        EngineLoop.RunFrame();
-
+        List<DecorationButtonUI> buttons = ShopButtons(4003, 4005);
         int homeValue = ScoreManager.Instance.GetHomeValue();
-        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
-        DecorationItemController first = TrialDecoration(plant);
-        first.transform.parent = GameObject.FindGameObjectWithTag("Decorations").transform;
-        ribbon.SaveDecorationModeButtonClicked();
-        Assert.Equal(GameStateKeys.Action, GameManager.Instance.GameState);
-        first.SaveDecoration();
 
-        Assert.Equal(150 - plant.ItemInfo.Price.Amount, InventoryManager.Instance.Coin);
-        Assert.False(first.isTrialDecoration);
-        Assert.Equal(1, HouseManager.Instance.GetItemQuantity(plant.ItemInfo.Name));
-        Assert.Equal(homeValue + plant.ItemInfo.Price.Amount, ScoreManager.Instance.GetHomeValue());
+        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        List<DecorationItemController> placed = buttons.ConvertAll(DragIntoRoom);
+        ribbon.SaveDecorationModeButtonClicked();
+
+        Assert.Equal(50, InventoryManager.Instance.Coin);
+        Assert.All(placed, d => Assert.False(d.isTrialDecoration));
+        Assert.Equal(1, HouseManager.Instance.GetItemQuantity("decor_sofa_small"));
+        Assert.Equal(homeValue + 300, ScoreManager.Instance.GetHomeValue());
         Assert.True(LevelManager.Instance.Experience > 0);
 
-        HouseManager.Instance.unboughtDecorationItems.Clear();
+        // one the player can't afford stays unbought
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
-        TrialDecoration(plant);
+        DragIntoRoom(buttons[0]);
         ribbon.SaveDecorationModeButtonClicked();
-
         Assert.Equal(GameStateKeys.Decoration, GameManager.Instance.GameState);
         Assert.Equal(50, InventoryManager.Instance.Coin);
-        Assert.Equal(1, HouseManager.Instance.GetItemQuantity(plant.ItemInfo.Name));
+        Assert.Equal(1, HouseManager.Instance.GetItemQuantity("decor_plant_pot"));
+        ribbon.CancelDecorationModeButtonClicked();
         EngineLoop.RunFrames(3);
         EngineLoop.Quit();
 
+        // the room is rebuilt with both, and its next save keeps them
         GameStart.Boot(folder);
-        Assert.Contains(DataManager.Instance.GetFluxData<FluxRoomData>(room.roomName).Decors.Values, d => d.Name == plant.ItemInfo.Name);
+        room = GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
+        Assert.True(EngineLoop.RunUntil(() => room.GetComponentsInChildren<DecorationItemController>().Length == 2, 300));
+        HouseManager.Instance.SaveRoom(true);
+        EngineLoop.RunFrames(3);
+        EngineLoop.Quit();
+        GameStart.Boot(folder);
+        Assert.Equal(new[] { "decor_plant_pot", "decor_sofa_small" }, DataManager.Instance.GetFluxData<FluxRoomData>(room.roomName).Decors.Values.Select(d => d.Name).OrderBy(n => n));
     }
 
     // The bed used until it breaks (each use wears it), then the repair pop-up, as its prefab holds it, opened on it and
@@ -160,7 +197,7 @@ public class ItemJobTests
     }
 
     [Fact]
-    public void ADecorationRewardIsStoredAndReadBackWhenThePlayerRunsAgain()
+    public void ADecorationRewardIsStoredAndReadBackWhenThePlayerRunsAgainThenSoldOrPlacedFromItsStorageButton()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
@@ -187,6 +224,12 @@ public class ItemJobTests
         sale.sellCurrentQuantity();
         Assert.Null(StorageManager.Instance.FindInStorageWithId(4003));
         Assert.Equal(coins + 50, InventoryManager.Instance.Coin);
+
+        // a stored bed placed in the house from its button stands in the room and is no longer stored
+        RoomController room = GameStart.EnterHouse();
+        Assert.NotNull(GameStart.PlaceDecoration<NeedItemController>(4001));
+        Assert.Null(StorageManager.Instance.FindInStorageWithId(4001));
+        Assert.Contains(DataManager.Instance.GetFluxData<FluxRoomData>(room.roomName).Decors.Values, d => d.Name == "decor_bed_single");
     }
 
     [Fact]

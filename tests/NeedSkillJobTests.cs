@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.calnero.managers.rewardManager;
 using UnityEngine;
 using Xunit;
 
@@ -28,19 +27,12 @@ public class NeedSkillJobTests
         }
     }
 
-    // What the decoration shop's reward does: the decoration goes to storage and is owned, which makes it a skill item.
-    private static ActiveSkillItem OwnDecoration(int decorationId)
-    {
-        RewardManager.Instance.CommitRewards(new List<RewardData> { new RewardData((int)RewardType.Decoration, decorationId, 1) }, 0, 0);
-        return SkillManager.Instance.GetActiveSkillItemsByDecorationId(decorationId);
-    }
-
     // The owned fridge placed in the house, and what its panel's prefab holds for the use button's handler
     // (SkillItemController.ApplyInteractionResult, which throws the action's rewards as drops and counts the use).
     private static SkillItemController PlaceFridge()
     {
-        OwnDecoration(4002);
         GameStart.EnterHouse();
+        SkillItemController fridge = GameStart.PlaceDecoration<SkillItemController>(4002);
         var panel = new GameObject("SkillItemInteractionUI");
         panel.SetActive(false);
         SkillInteractionPanelUI ui = panel.AddComponent<SkillInteractionPanelUI>();
@@ -51,7 +43,6 @@ public class NeedSkillJobTests
         ui.skillIcon = NGUITools.AddChild(panel).AddComponent<SkillIconSprite>();
         ui.progressUI = NGUITools.AddChild(panel).AddComponent<SkillProgressUI>();
         panel.SetActive(true);
-        SkillItemController fridge = GameStart.PlaceDecoration<SkillItemController>(4002);
         ui.SetSkillItem(fridge, fridge.ActiveSkillItem);
         return fridge;
     }

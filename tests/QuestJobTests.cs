@@ -205,14 +205,13 @@ public class QuestJobTests
         Assert.True(Quest(11).IsEndedCompletely());
 
         // the sofa bought in the decoration shop, then sat on twice from its panel in the house
-        GameStart.EnterHouse();
+        RoomController room = GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
         var ribbon = new GameObject("DecorationModeRibbon", typeof(TweenPosition)).AddComponent<DecorationModeRibbonUI>();
-        EngineLoop.RunFrame();
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
-        DecorationItemController sofa = ItemJobTests.TrialDecoration(StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4005));
+        DecorationItemController sofa = ItemJobTests.DragIntoRoom(ItemJobTests.ShopButtons(4005)[0]);
         ribbon.SaveDecorationModeButtonClicked();
-        sofa.SaveDecoration();
-        NeedItemController sofaUse = GameStart.PlaceDecoration<NeedItemController>(4005);
+        NeedItemController sofaUse = sofa.GetComponent<NeedItemController>();
         NeedManager.Instance.DecreaseNeed("Rest", 50, 0);
         sofaUse.ApplyInteractionResult();
         sofaUse.ApplyInteractionResult();

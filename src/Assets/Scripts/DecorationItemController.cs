@@ -604,7 +604,11 @@ public class DecorationItemController : TouchReceiver {
         }
 
         if (this.editMenuUI == null) {
-            GameObject editMenu = Instantiate(Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationItemEditMenu"));
+            GameObject editMenuPrefab = Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationItemEditMenu");
+            if (editMenuPrefab == null) {
+                return;
+            }
+            GameObject editMenu = Instantiate(editMenuPrefab);
             this.editMenuUI = editMenu.GetComponent<DecorationUI>();
             this.editMenuUI.isTrialDecoration = this.isTrialDecoration;
         }

@@ -21,14 +21,16 @@ namespace UnityEngine
             return LoadAsset(name, typeof(GameObject));
         }
 
-        // Art is not shipped: the asset asked for is a blank placeholder of its type (a model with an empty mesh and
-        // no bones, a material with a blank texture, a text of an empty JSON list: the bone names of a blank model).
+        // Art is not shipped: the asset asked for is a blank placeholder of its type (a model with an empty mesh, skinned
+        // and static, and no bones, a material with a blank texture, a text of an empty JSON list: the bone names of a
+        // blank model).
         public Object LoadAsset(string name, Type type)
         {
             if (type == typeof(Object) || type == typeof(GameObject))
             {
                 GameObject model = GameObject.CreateAsset(name);
                 model.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+                model.AddComponent<MeshFilter>().sharedMesh = new Mesh();
                 return model;
             }
             if (typeof(Component).IsAssignableFrom(type))

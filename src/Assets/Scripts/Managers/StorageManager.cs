@@ -362,7 +362,7 @@ public class StorageManager : ManagerBase<StorageManager>
 	public IEnumerator CreateDecoration(Decoration decorationDetails, string generatedId = "", bool isAttached = false, Transform parent = null, Action<GameObject> callback = null)
 	{
 		GameObject decorationTemplate = Resources.Load<GameObject>("Prefabs/DecorationItemTemplate");
-		GameObject decorationItem = UnityEngine.Object.Instantiate(decorationTemplate) as GameObject;
+		GameObject decorationItem = (decorationTemplate == null) ? new GameObject("DecorationItemTemplate", typeof(MeshFilter), typeof(MeshRenderer), typeof(Animator), typeof(DecorationItemController)) : UnityEngine.Object.Instantiate(decorationTemplate) as GameObject;
 		decorationItem.name = decorationDetails.ItemInfo.Name;
 		decorationItem.transform.position = Vector3.zero;
 		if (string.IsNullOrEmpty(generatedId))
