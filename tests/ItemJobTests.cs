@@ -105,11 +105,14 @@ public class ItemJobTests
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
         var ribbonObject = new GameObject("DecorationModeRibbon", typeof(TweenPosition));
         DecorationModeRibbonUI ribbon = ribbonObject.AddComponent<DecorationModeRibbonUI>();
-        List<DecorationButtonUI> buttons = ShopButtons(4003, 4005);
+        List<DecorationButtonUI> buttons = ShopButtons(4003, 4005, 4002);
         int homeValue = ScoreManager.Instance.GetHomeValue();
+        // the fridge asks for level 2
+        Assert.Equal((int)DecorationButtonState.Lock, buttons[2].currentState);
+        Assert.True(buttons[2].FindChildWithName("Lock").transform.Find("Level").gameObject.activeSelf);
 
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
-        List<DecorationItemController> placed = buttons.ConvertAll(DragIntoRoom);
+        List<DecorationItemController> placed = buttons.GetRange(0, 2).ConvertAll(DragIntoRoom);
         ribbon.SaveDecorationModeButtonClicked();
 
         Assert.Equal(50, InventoryManager.Instance.Coin);

@@ -264,6 +264,10 @@ public class DecorationButtonUI : MenuItemBaseUI, IOwnedDecorationSubscriber, II
     private void AddNeedIndicator(NeedParameter needParam, GameObject parent)
     {
         DecorationPanelEffectIndicatorUI indicator = parent.AddChild("Prefabs/Menu/Decoration/DecorationPanelEffectIndicator").GetComponent<DecorationPanelEffectIndicatorUI>();
+        if (indicator == null)
+        {
+            return;
+        }
         indicator.name = "DecorationPanelNeedIndicator_" + needParam.Id;
         indicator.SetInfo(Util.GetNeedSprite(needParam.Id), indicator.GetNeedEffectRatio(needParam.Impact));
     }
@@ -271,6 +275,10 @@ public class DecorationButtonUI : MenuItemBaseUI, IOwnedDecorationSubscriber, II
     private void AddSkillIndicator(RewardData skillReward, GameObject parent)
     {
         DecorationPanelEffectIndicatorUI indicator = parent.AddChild("Prefabs/Menu/Decoration/DecorationPanelEffectIndicator").GetComponent<DecorationPanelEffectIndicatorUI>();
+        if (indicator == null)
+        {
+            return;
+        }
         indicator.name = "DecorationPanelSkillIndicator_" + skillReward.SubType;
         indicator.SetInfo(skillReward.GetSpritePath(), indicator.GetSkillEffectRatio(skillReward.Value));
         indicator.GetComponentInChildren<UITable>().gameObject.SetActive(false);

@@ -1,9 +1,9 @@
 /// <summary>
-/// State of a decoration button in the shop.
+/// State of a decoration button in the shop, in the order of the button's conditional groups.
 /// </summary>
 public enum DecorationButtonState
 {
     Normal,
-    Lock,
-    MaxBought
+    MaxBought,
+    Lock
 }
