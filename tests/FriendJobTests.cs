@@ -90,6 +90,11 @@ public class FriendJobTests
         Assert.Equal(10, VisitManager.Instance.activeFriendUserData.GetUserData<FluxCharacterPartsData>(FluxMetaDataType.CharacterParts).ActiveCustomizableItems.Count);
         Assert.Equal("Lina", VisitManager.Instance.GetHouseOwnerName(true));
         Assert.Equal(1000, VisitManager.Instance.GetActiveFriendId());
+
+        // her house, entered, holds her decorations
+        RoomController house = GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => house.GetComponentsInChildren<DecorationItemController>().Length == room.Decors.Count, 300));
+        Assert.Contains(house.GetComponentsInChildren<DecorationItemController>(), d => d.decorationId == 4001);
     }
 
     // In Lina's house the player picks the chat from her interaction panel (the character's FSM keeps its id) and
