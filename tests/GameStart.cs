@@ -49,14 +49,14 @@ public static class GameStart
         return loading;
     }
 
-    // The house scene ("3DRoom") as the player enters it: the camera, the character's spawn point, the wall and the floor
-    // with their background generators, the decorations' holder and the line they stand on, and the RoomController,
-    // which brings the character in.
+    // The house scene ("3DRoom") as the player enters it: the camera and its scrolling, the character's spawn point, the
+    // wall and the floor with their background generators, the decorations' holder and the line they stand on, and the
+    // RoomController, which brings the character in.
     public static RoomController EnterHouse()
     {
         SceneManager.LoadScene("3DRoom");
         EngineLoop.RunFrame();
-        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController)).tag = "MainCamera";
         var roomObject = new GameObject("Room");
         roomObject.SetActive(false);
         NGUITools.AddChild(roomObject).tag = "SpawnPoint";

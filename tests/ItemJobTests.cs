@@ -84,6 +84,14 @@ public class ItemJobTests
         return buttons;
     }
 
+    // The house's decoration mode ribbon, as 3DRoom holds it; the player enters decoration mode.
+    internal static DecorationModeRibbonUI DecorationMode()
+    {
+        DecorationModeRibbonUI ribbon = new GameObject("DecorationModeRibbon", typeof(TweenPosition)).AddComponent<DecorationModeRibbonUI>();
+        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        return ribbon;
+    }
+
     // The player presses a decoration's button and drags it out to the right, into the room.
     internal static DecorationItemController DragIntoRoom(DecorationButtonUI button)
     {
@@ -103,15 +111,13 @@ public class ItemJobTests
         GiveCoins(350);
         RoomController room = GameStart.EnterHouse();
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
-        var ribbonObject = new GameObject("DecorationModeRibbon", typeof(TweenPosition));
-        DecorationModeRibbonUI ribbon = ribbonObject.AddComponent<DecorationModeRibbonUI>();
         List<DecorationButtonUI> buttons = ShopButtons(4003, 4005, 4002);
         int homeValue = ScoreManager.Instance.GetHomeValue();
         // the fridge asks for level 2
         Assert.Equal((int)DecorationButtonState.Lock, buttons[2].currentState);
         Assert.True(buttons[2].FindChildWithName("Lock").transform.Find("Level").gameObject.activeSelf);
 
-        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        DecorationModeRibbonUI ribbon = DecorationMode();
         List<DecorationItemController> placed = buttons.GetRange(0, 2).ConvertAll(DragIntoRoom);
         ribbon.SaveDecorationModeButtonClicked();
 
@@ -316,14 +322,41 @@ public class ItemJobTests
     // A card of DoItYourselfInformationPopUp as its item card prefab holds it, for each material and for the result.
     private static DIYItemCardController DiyCard()
     {
-        DIYItemCardController card = new GameObject("ItemCard").AddComponent<DIYItemCardController>();
-        card.itemImage = new GameObject("Image").AddComponent<UISprite>();
-        card.itemQuantityRoot = new GameObject("Quantity", typeof(UILabel));
-        card.completeViaGemRoot = new GameObject("CompleteViaGem", typeof(UILabel));
-        card.completeViaRequirmentRoot = new GameObject("CompleteViaRequirement");
+        DIYItemCardController card = new GameObject("ItemCard", typeof(UISprite)).AddComponent<DIYItemCardController>();
+        card.itemImage = Widget<UISprite>(card.gameObject, "Image");
+        card.itemQuantityRoot = Widget<UILabel>(card.gameObject, "Quantity").gameObject;
+        card.completeViaGemRoot = Widget<UILabel>(card.gameObject, "CompleteViaGem").gameObject;
+        card.completeViaRequirmentRoot = Widget<UIButton>(card.gameObject, "CompleteViaRequirement").gameObject;
+        card.requestFromFriendRoot = Widget<UIButton>(card.gameObject, "RequestFromFriend").gameObject;
+        card.shineBehindItem = Widget<UISprite>(card.gameObject, "Shine").gameObject;
+        card.completeViaGemRoot.AddComponent<UIButton>();
         card.completeViaGemRoot.SetActive(false);
         card.completeViaRequirmentRoot.SetActive(false);
         return card;
+    }
+
+    // DoItYourselfInformationPopUp as its prefab holds it, opened on a DIY decoration of the room (tapped in the house):
+    // its bubble and arrow following the decoration, the plus and equal signs, the info label and the item card template.
+    private static DoItYourselfInformationPopUp DiyPopUp(DecorationItemController decoration)
+    {
+        DoItYourselfInformationPopUp popUp = GameStart.PopUp<DoItYourselfInformationPopUp>();
+        GameObject popUpObject = popUp.gameObject;
+        popUpObject.AddComponent<UIFollowTarget>();
+        popUp.closeButton = Widget<UIButton>(popUpObject, "Close");
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUp.bubbleArrow = Widget<UIFollowTarget>(popUpObject, "Arrow").gameObject;
+        popUp.bubbleBackground = Widget<UISprite>(popUpObject, "Bubble");
+        popUp.plusImage = Widget<UISprite>(popUpObject, "Plus").gameObject;
+        popUp.equalImage = Widget<UISprite>(popUpObject, "Equal").gameObject;
+        popUp.infoLabel = Widget<LocalizedLabelUI>(popUpObject, "Info");
+        popUp.mainScaleRoot = Widget<UIWidget>(popUpObject, "MainScaleRoot").gameObject;
+        popUp.itemScaleRoot = Widget<UIWidget>(popUp.mainScaleRoot, "ItemScaleRoot").gameObject;
+        popUp.itemCard = DiyCard().gameObject;
+        popUp.itemCard.transform.parent = popUpObject.transform;
+        popUp.popUpData = new DoItYourselfInformationPopUp.PopUpData { DecorController = decoration };
+        popUpObject.SetActive(true);
+        EngineLoop.RunFrame();
+        return popUp;
     }
 
     [Fact]
@@ -341,6 +374,42 @@ public class ItemJobTests
         CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6003, 1, 0);
         CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6004, 1, 0);
         Assert.True(DiyCard().Initialize(4006, DIYItemCardController.DiyItemType.Decoration, false, 1).completeViaRequirmentRoot.activeSelf);
+    }
+
+    // The wreath bought from the shop's tab stands as a box; once the player has its materials, its pop-up finishes it.
+    [Fact]
+    public void TheDiyWreathFinishedFromItsPopUpStandsFinishedWithItsMaterialsSpentAlsoAfterARestart()
+    {
+        string folder = GameStart.NewDataFolder();
+        GameStart.Boot(folder);
+        GiveCoins(120);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6003, 2, 0);
+        CollectibleItemManager.Instance.AddPlayerItemQuantityBy(6004, 1, 0);
+        RoomController room = GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
+        DecorationModeRibbonUI ribbon = DecorationMode();
+        DecorationItemController box = DragIntoRoom(ShopButtons(4006)[0]);
+        ribbon.SaveDecorationModeButtonClicked();
+        Assert.Equal(0, InventoryManager.Instance.Coin);
+        // the box is made (DecorationDIY's last step removes it)
+        Assert.True(EngineLoop.RunUntil(() => box.GetComponent<DecorationDIY>() == null, 60));
+
+        DoItYourselfInformationPopUp popUp = DiyPopUp(box);
+        Assert.Equal("2/2", popUp.itemScaleRoot.GetComponentsInChildren<DIYItemCardController>()[0].itemQuantityRoot.GetComponent<UILabel>().text);
+        popUp.CompleteViaRequirmentsButtonClicked();
+        Assert.True(EngineLoop.RunUntil(() => box == null, 300));
+
+        DecorationItemController wreath = Assert.Single(room.GetComponentsInChildren<DecorationItemController>(), d => d.decorationId == 4006);
+        Assert.True(wreath.isDIYComplete);
+        Assert.Equal(0, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
+        Assert.Equal(0, CollectibleItemManager.Instance.GetPlayerItemQuantity(6004));
+        EngineLoop.RunFrames(3);
+        EngineLoop.Quit();
+
+        GameStart.Boot(folder);
+        room = GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => room.GetComponentsInChildren<DecorationItemController>().Any(d => d.decorationId == 4006 && d.isDIYComplete), 300));
+        Assert.Equal(0, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
     }
 
     // The style shop's colour button (MultiColorMenuLoader.ColorButtonClicked) on the owned straw hat, then a restart.

@@ -207,8 +207,7 @@ public class QuestJobTests
         // the sofa bought in the decoration shop, then sat on twice from its panel in the house
         RoomController room = GameStart.EnterHouse();
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
-        var ribbon = new GameObject("DecorationModeRibbon", typeof(TweenPosition)).AddComponent<DecorationModeRibbonUI>();
-        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        DecorationModeRibbonUI ribbon = ItemJobTests.DecorationMode();
         DecorationItemController sofa = ItemJobTests.DragIntoRoom(ItemJobTests.ShopButtons(4005)[0]);
         ribbon.SaveDecorationModeButtonClicked();
         NeedItemController sofaUse = sofa.GetComponent<NeedItemController>();

@@ -11,7 +11,12 @@ public class DecorationDIY : MonoBehaviour
 	
 	private void AddPartToBox(string partPath, Vector3 localPosition, Vector3 localAngle, Vector3 localScale, Transform parent)
 	{
-		GameObject newPart = Instantiate(Resources.Load<GameObject>(partPath)) as GameObject;
+		GameObject partPrefab = Resources.Load<GameObject>(partPath);
+		if (partPrefab == null)
+		{
+			return;
+		}
+		GameObject newPart = Instantiate(partPrefab) as GameObject;
 		newPart.transform.parent = parent;
 		newPart.transform.localPosition = localPosition;
 		newPart.transform.localScale = localScale;

@@ -65,7 +65,12 @@ public class DIYCompletionSequence : MonoBehaviour {
 	IEnumerator StartParticleEffectIn(float s)
 	{
 		yield return new WaitForSeconds(s);
-		GameObject particleEffect = (GameObject.Instantiate(Resources.Load("Prefabs/DIY/DIYComplete")) as GameObject);
+		GameObject particlePrefab = Resources.Load<GameObject>("Prefabs/DIY/DIYComplete");
+		if (particlePrefab == null)
+		{
+			yield break;
+		}
+		GameObject particleEffect = (GameObject.Instantiate(particlePrefab) as GameObject);
 		particleEffect.transform.position = targetDIYDecoration.transform.position;
 		Vector3 particlePos = particleEffect.transform.position;
 		particlePos.z -= 0.3f;
