@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The needs and skills jobs, tried on a booted game through the first commit's own calls.
@@ -58,24 +59,54 @@ public class NeedSkillJobTests
         Assert.True(TutorialManager.Instance.IsReady());
     }
 
-    // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager.
+    // The farm scene as it holds it: the camera, the interface's centre, the seed selection panel, the time display,
+    // the touch control and FarmSceneLoader, which unlocks the plots the player may use, builds them and brings the
+    // character in.
+    private static void EnterFarm()
+    {
+        SceneManager.LoadScene("Farm");
+        EngineLoop.RunFrame();
+        new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController)).tag = "MainCamera";
+        GameStart.UiRoot();
+        new GameObject("Center").AddComponent<UIAnchor>().side = UIAnchor.Side.Center;
+        new GameObject("FarmSeedSelectionPanel", typeof(TweenPosition), typeof(UIGrid)).AddComponent<FarmSeedSelectionPanel>();
+        new GameObject("FarmTimeBuyoutControl").AddComponent<FarmTimeBuyoutControl>();
+        new GameObject("FarmUserControl").AddComponent<FarmUserControl>();
+        new GameObject("FarmSceneLoader").AddComponent<FarmSceneLoader>();
+        Assert.True(EngineLoop.RunUntil(() => FarmPlayerController.Instance != null, 60));
+    }
+
+    // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
+    // player taps the plot, picks wheat from the seed selection's row, and once it has grown taps it again to harvest it.
     [Fact]
-    public void TheFarmManagerAskedForAsTheFarmSceneDoesBecomesReadyWithTheShippedFarmAndANewPlayersEmptyFarm()
+    public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
         FarmManager farm = ManagerBase<FarmManager>.Instance;
-
         Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
-        Assert.NotEmpty(farm.FarmEntityInstanceList);
         Assert.DoesNotContain(farm.FarmEntityInstanceList, farm.isUnlocked);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 10, 0);
+        int wheat = CollectibleItemManager.Instance.GetPlayerItemQuantity(6003);
 
-        // The farm scene unlocks the level 1 plot; a seed is put on it as FarmManager.putSeedOn does; the farm outlives the run.
-        farm.unlockViableFarmEntityInstances();
-        farm.getPlayerFarmEntityInstance(farm.getFarmEntityInstance("farm_plot_1")).state = "farm_seed_wheat_default";
+        EnterFarm();
+        FarmEntityIngamePlot plot = Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => p.isUnlocked());
+        plot.OnClick();
+        var row = new GameObject("SeedButton");
+        row.SetActive(false);
+        row.transform.parent = FarmSeedSelectionPanel.Instance.transform;
+        FarmSeedSelectionButtonUI seedButton = row.AddComponent<FarmSeedSelectionButtonUI>();
+        seedButton.TargetSeed = (FarmEntityProducer)farm.getFarmEntityBase("farm_seed_wheat_default");
+        seedButton.ButtonSelected();
+        Assert.True(EngineLoop.RunUntil(() => plot.HasSeedOnSelf, 600));
+        Assert.Equal(0, InventoryManager.Instance.Coin);
+
+        RunSeconds(310f);
+        plot.OnClick();
+        Assert.True(EngineLoop.RunUntil(() => !plot.HasSeedOnSelf, 600));
+        Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
         EngineLoop.Quit();
+
         GameStart.Boot(dataFolder);
-        farm = ManagerBase<FarmManager>.Instance;
-        Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
-        Assert.True(farm.doesFarmPlotHaveSeed(farm.getFarmEntityInstance("farm_plot_1")));
+        Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
     }
 
     [Fact]

@@ -31,6 +31,7 @@ namespace UnityEngine
                 GameObject model = GameObject.CreateAsset(name);
                 model.AddComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
                 model.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+                model.AddComponent<MeshRenderer>();
                 return model;
             }
             if (typeof(Component).IsAssignableFrom(type))

@@ -132,6 +132,8 @@ public static class UIDropFactory
         var reward = new RewardData((int)RewardType.Collectible, drop.Id, 1);
 
         SingletonComponent<RewardManager>.Instance.CommitReward(reward, reasonId, reasonItemId, true);
+        if (typeToPrefab[Type.SpriteOnly] == null)
+            return null;
 
         // instantiate reward
         var go = ObjectPool.Spawn(Resources.Load<GameObject>("Drops/UIDrop") , Util.FindAnchor(UIAnchor.Side.Center).gameObject.transform);
@@ -258,7 +260,10 @@ public static class UIDropFactory
 
     public static UIDropControl ThrowDrop(Drop drop, int reasonId, int reasonItemId, Vector3 startPosition, Vector3 throwForce, Vector2 createdSpriteSize)
     {
-        GameObject invisibleRigidbody = GameObject.Instantiate(Resources.Load<GameObject>("Drops/InvisibleDrop"));
+        GameObject invisibleDrop = Resources.Load<GameObject>("Drops/InvisibleDrop");
+        if (invisibleDrop == null)
+            return Create(drop, reasonId, reasonItemId);
+        GameObject invisibleRigidbody = GameObject.Instantiate(invisibleDrop);
 
         invisibleRigidbody.transform.position = startPosition;
         invisibleRigidbody.GetComponent<Rigidbody>().AddForce(throwForce);

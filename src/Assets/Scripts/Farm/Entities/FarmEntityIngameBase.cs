@@ -197,6 +197,9 @@ public abstract class FarmEntityIngameBase : MonoBehaviour, IFarmSubscriber {
     #region Effects
     protected void ThrowCosmeticDrops(int quantity) {
         GameObject cosmeticDropObject = Resources.Load<GameObject>("Drops/Cosmetic Drop");
+        if (cosmeticDropObject == null) {
+            return;
+        }
         List<CosmeticDropControl> drops = new List<CosmeticDropControl>();
         for (int i = 0; i < quantity; i++) {
             GameObject dropObject = GameObject.Instantiate(cosmeticDropObject);

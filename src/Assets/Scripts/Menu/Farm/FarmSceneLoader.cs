@@ -75,6 +75,6 @@ public class FarmSceneLoader : MonoBehaviour
 
 	public GameObject getFarmEntityIngameTemplate()
 	{
-		return Instantiate(farmEntityIngameTemplate);
+		return (farmEntityIngameTemplate == null) ? new GameObject("FarmEntityIngameTemplate", typeof(Animation)) : Instantiate(farmEntityIngameTemplate);
 	}
 }
