@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using com.calnero.requirements;
 using DecorationCompression;
 using FluxCore;
@@ -23,33 +24,46 @@ public class StorageDataTests
         return loaded;
     }
 
-    // The editor's compression scene (its camera, its control and a decoration put in it): a quality set on the
-    // decoration is saved to the compression table, which the scene opened again reads back for it.
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // The editor's compression scene: its camera, its control with the decoration line, and the options panel as its
+    // prefab holds it. "Load decorations" with "decor_" puts the shop's decorations on the line; the next one is
+    // compressed to half its vertices, which is saved to the compression table that the scene opened again reads.
     [Fact]
-    public void TheCompressionToolSavesADecorationsVertexAmountAndReadsItBack()
+    public void TheCompressionSceneLoadsTheDecorationsOnItsLineAndOneCompressedThereIsSaved()
     {
         Application.SetDataFolder(GameStart.NewDataFolder());
-        Decoration plant = Load<DecorationCollection>("DecorationItems").GetDecorationDetailsById(4003);
         new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-        new GameObject("DecorationStandaloneScene").AddComponent<DecorationStandaloneSceneControl>();
-        DecorationCompressionControl control = CompressionDecoration(plant);
+        DecorationStandaloneSceneControl scene = new GameObject("DecorationStandaloneScene").AddComponent<DecorationStandaloneSceneControl>();
+        SetField(scene, "decorationLine", new GameObject("DecorationLine").transform);
+        DSC_OptionsUI options = new GameObject("Options", typeof(TweenPosition), typeof(BoxCollider)).AddComponent<DSC_OptionsUI>();
+        UIInput[] inputs = { new GameObject("LoadDecoration").AddComponent<UIInput>(), new GameObject("SetQuality").AddComponent<UIInput>() };
+        foreach (UIInput input in inputs)
+        {
+            input.label = input.gameObject.AddComponent<UILabel>();
+        }
+        SetField(options, "loadDecorationInput", inputs[0]);
+        SetField(options, "setQualityInput", inputs[1]);
+        EngineLoop.RunFrame();
+        options.OpenOptions();
+        inputs[0].value = "decor_";
+
+        options.LoadDecorationsButtonClicked();
+        Assert.True(EngineLoop.RunUntil(() => scene.GetCompressionControlersOnDecorationLine().Count == 6 && scene.GetCompressionControlersOnDecorationLine().All(c => c != null), 300));
+        Assert.All(scene.GetCompressionControlersOnDecorationLine(), c => Assert.StartsWith("decor_", c.Decoration.ItemInfo.Name));
+        scene.TargetNextDecorationItem();
+        DecorationCompressionControl compressed = scene.TargetDecoration;
         EngineLoop.RunFrames(3);
-        control.Optimize(0.5f);
+        compressed.Optimize(0.5f);
         EngineLoop.RunFrames(3);
 
         EngineLoop.Reset();
         new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
-        new GameObject("DecorationStandaloneScene").AddComponent<DecorationStandaloneSceneControl>();
-        control = CompressionDecoration(plant);
-        EngineLoop.RunFrames(3);
-        Assert.Equal(0.5f, control.CurrentVertexPercentage);
-    }
-
-    private static DecorationCompressionControl CompressionDecoration(Decoration decoration)
-    {
-        var decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshSimplify));
-        decorationObject.GetComponent<MeshFilter>().sharedMesh = new Mesh();
-        return decorationObject.AddComponent<DecorationCompressionControl>().SetDecoration(decoration);
+        scene = new GameObject("DecorationStandaloneScene").AddComponent<DecorationStandaloneSceneControl>();
+        Assert.Equal(0.5f, scene.CompressionCollection.GetVertexCount(compressed.Decoration.ItemInfo.Name));
     }
 
     [Fact]

@@ -38,6 +38,8 @@ namespace DecorationCompression
             cameraInitialPosition = Camera.main.transform.position;
             Self = this;
             CompressionCollection = DecorationCompressionData.Collection.Load(CollectionXMLName);
+            AssetBundleManager.Instance.LoadCollectionAsyncFromXml<DecorationCollection>("DecorationItems", collection => decorationCollection = collection, false, XmlSourceType.Local);
+            AssetBundleManager.Instance.LoadCollectionAsyncFromXml<MaterialInfoCollection>("Materials", collection => materialCollection = collection);
         }
 
         public List<DecorationCompressionControl> GetCompressionControlersOnDecorationLine()
@@ -302,7 +304,23 @@ namespace DecorationCompression
         /// <returns>The created decoration</returns>
         public GameObject CreateDecoration(Decoration decoration)
         {
-            return null;
+            MaterialInfo matInfo = materialCollection.GetMaterialInfo(decoration.ItemInfo.ModelInfo.MaterialNames[0]);
+            GameObject decorationObject = new GameObject(decoration.ItemInfo.Name, typeof(MeshFilter), typeof(MeshRenderer));
+            decorationObject.GetComponent<MeshFilter>().sharedMesh = new Mesh();
+            // the model and the material come as the game's decorations get them; the compression starts on the model
+            StartCoroutine(DecorationModelStorage.GetDecorationModel(decoration.ItemInfo.ModelInfo.MeshName, model =>
+            {
+                decorationObject.GetComponent<MeshFilter>().sharedMesh = model.GetComponent<MeshFilter>().sharedMesh;
+                Destroy(model);
+                StartCoroutine(DecorationModelStorage.GetDecorationMaterial(matInfo.AssetName, material =>
+                {
+                    material.PrepareMaterial(matInfo, true);
+                    decorationObject.GetComponent<MeshRenderer>().material = material;
+                    decorationObject.AddComponent<MeshSimplify>();
+                    decorationObject.AddComponent<DecorationCompressionControl>().SetDecoration(decoration);
+                }));
+            }));
+            return decorationObject;
         }
 
         public void SetTarget(DecorationCompressionControl targetDecoration)
