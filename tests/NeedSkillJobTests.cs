@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using com.calnero.managers.rewardManager;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The needs and skills jobs, tried on a booted game through the first commit's own calls.
@@ -28,13 +28,6 @@ public class NeedSkillJobTests
         }
     }
 
-    // What the decoration shop's reward does: the decoration goes to storage and is owned, which makes it a skill item.
-    private static ActiveSkillItem OwnDecoration(int decorationId)
-    {
-        RewardManager.Instance.CommitRewards(new List<RewardData> { new RewardData((int)RewardType.Decoration, decorationId, 1) }, 0, 0);
-        return SkillManager.Instance.GetActiveSkillItemsByDecorationId(decorationId);
-    }
-
     // An item's use panel as its prefab holds it: the use and close buttons, the progress label, slider and tween;
     // left inactive until its own parts are set.
     private static T InteractionPanel<T>(string name) where T : InteractionPanelUI<T>
@@ -55,13 +48,12 @@ public class NeedSkillJobTests
     // (SkillItemController.ApplyInteractionResult, which throws the action's rewards as drops and counts the use).
     private static SkillItemController PlaceFridge()
     {
-        OwnDecoration(4002);
         GameStart.EnterHouse();
+        SkillItemController fridge = GameStart.PlaceDecoration<SkillItemController>(4002);
         SkillInteractionPanelUI ui = InteractionPanel<SkillInteractionPanelUI>("SkillItemInteractionUI");
         ui.skillIcon = NGUITools.AddChild(ui.gameObject).AddComponent<SkillIconSprite>();
         ui.progressUI = NGUITools.AddChild(ui.gameObject).AddComponent<SkillProgressUI>();
         ui.gameObject.SetActive(true);
-        SkillItemController fridge = GameStart.PlaceDecoration<SkillItemController>(4002);
         ui.SetSkillItem(fridge, fridge.ActiveSkillItem);
         return fridge;
     }
@@ -77,24 +69,54 @@ public class NeedSkillJobTests
         Assert.True(TutorialManager.Instance.IsReady());
     }
 
-    // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager.
+    // The farm scene as it holds it: the camera, the interface's centre, the seed selection panel, the time display,
+    // the touch control and FarmSceneLoader, which unlocks the plots the player may use, builds them and brings the
+    // character in.
+    private static void EnterFarm()
+    {
+        SceneManager.LoadScene("Farm");
+        EngineLoop.RunFrame();
+        new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController)).tag = "MainCamera";
+        GameStart.UiRoot();
+        new GameObject("Center").AddComponent<UIAnchor>().side = UIAnchor.Side.Center;
+        new GameObject("FarmSeedSelectionPanel", typeof(TweenPosition), typeof(UIGrid)).AddComponent<FarmSeedSelectionPanel>();
+        new GameObject("FarmTimeBuyoutControl").AddComponent<FarmTimeBuyoutControl>();
+        new GameObject("FarmUserControl").AddComponent<FarmUserControl>();
+        new GameObject("FarmSceneLoader").AddComponent<FarmSceneLoader>();
+        Assert.True(EngineLoop.RunUntil(() => FarmPlayerController.Instance != null, 60));
+    }
+
+    // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
+    // player taps the plot, picks wheat from the seed selection's row, and once it has grown taps it again to harvest it.
     [Fact]
-    public void TheFarmManagerAskedForAsTheFarmSceneDoesBecomesReadyWithTheShippedFarmAndANewPlayersEmptyFarm()
+    public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
         FarmManager farm = ManagerBase<FarmManager>.Instance;
-
         Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
-        Assert.NotEmpty(farm.FarmEntityInstanceList);
         Assert.DoesNotContain(farm.FarmEntityInstanceList, farm.isUnlocked);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 10, 0);
+        int wheat = CollectibleItemManager.Instance.GetPlayerItemQuantity(6003);
 
-        // The farm scene unlocks the level 1 plot; a seed is put on it as FarmManager.putSeedOn does; the farm outlives the run.
-        farm.unlockViableFarmEntityInstances();
-        farm.getPlayerFarmEntityInstance(farm.getFarmEntityInstance("farm_plot_1")).state = "farm_seed_wheat_default";
+        EnterFarm();
+        FarmEntityIngamePlot plot = Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => p.isUnlocked());
+        plot.OnClick();
+        var row = new GameObject("SeedButton");
+        row.SetActive(false);
+        row.transform.parent = FarmSeedSelectionPanel.Instance.transform;
+        FarmSeedSelectionButtonUI seedButton = row.AddComponent<FarmSeedSelectionButtonUI>();
+        seedButton.TargetSeed = (FarmEntityProducer)farm.getFarmEntityBase("farm_seed_wheat_default");
+        seedButton.ButtonSelected();
+        Assert.True(EngineLoop.RunUntil(() => plot.HasSeedOnSelf, 600));
+        Assert.Equal(0, InventoryManager.Instance.Coin);
+
+        RunSeconds(310f);
+        plot.OnClick();
+        Assert.True(EngineLoop.RunUntil(() => !plot.HasSeedOnSelf, 600));
+        Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
         EngineLoop.Quit();
+
         GameStart.Boot(dataFolder);
-        farm = ManagerBase<FarmManager>.Instance;
-        Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
-        Assert.True(farm.doesFarmPlotHaveSeed(farm.getFarmEntityInstance("farm_plot_1")));
+        Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
     }
 
     [Fact]
