@@ -32,6 +32,7 @@ public class CharacterTests
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
+        GameStart.StyleShopScene();
         CharacterConfigController character = CharacterManager.Instance.charConfigController;
         bool dressed = false;
         System.Collections.IEnumerator RandomButton()

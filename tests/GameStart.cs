@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using com.calnero.managers.rewardManager;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 // Boots the game as the player does: on a data folder, frames run until the managers are ready and the start scene is active.
@@ -49,13 +48,19 @@ public static class GameStart
         return loading;
     }
 
-    // The house scene ("3DRoom") as the player enters it: the camera and its scrolling, the character's spawn point, the
-    // wall and the floor with their background generators, the decorations' holder and the line they stand on, and the
-    // RoomController, which brings the character in.
+    // The house scene ("3DRoom") as the player enters it (the game's scene change): the camera and its scrolling, the
+    // character's spawn point, the wall and the floor with their background generators, the decorations' holder and the
+    // line they stand on, and the RoomController, which brings the character in.
     public static RoomController EnterHouse()
     {
-        SceneManager.LoadScene("3DRoom");
+        GameManager.Instance.LoadNextScene("3DRoom");
         EngineLoop.RunFrame();
+        return HouseScene();
+    }
+
+    // The house scene's objects, once it is loaded.
+    public static RoomController HouseScene()
+    {
         new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController)).tag = "MainCamera";
         var roomObject = new GameObject("Room");
         roomObject.SetActive(false);
@@ -77,6 +82,16 @@ public static class GameStart
         Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.GetComponent<PlayerController>() != null, 60));
         EngineLoop.RunFrames(2);
         return room;
+    }
+
+    // The style shop scene, the start scene of a first install, as the player sees it: the camera with its dress-up
+    // controller, the turning platform the character stands on, and StyleShop, which brings the character in.
+    public static void StyleShopScene()
+    {
+        new GameObject("Main Camera", typeof(Camera), typeof(DressUpCameraController)).tag = "MainCamera";
+        new GameObject("DressUpPlatform", typeof(DressUpPlatform)).tag = "SpawnPoint";
+        new GameObject("StyleShop").AddComponent<StyleShop>();
+        Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.activeInHierarchy, 60));
     }
 
     // A decoration given to the player (it goes to storage), placed in the room from its button of the storage panel

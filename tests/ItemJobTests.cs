@@ -469,7 +469,7 @@ public class ItemJobTests
         GameStart.Boot(folder);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 1000, 0);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 100, 0);
-        new GameObject("Main Camera", typeof(Camera)).tag = "MainCamera";
+        GameStart.StyleShopScene();
         GameStart.UiRoot();
         var shop = new GameObject("DressUpMenu");
         shop.SetActive(false);
@@ -509,6 +509,7 @@ public class ItemJobTests
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
+        GameStart.StyleShopScene();
         CustomizableItem sneakers = WardrobeManager.Instance.allItemDictById[2004];
         foreach (CustomizableItem item in new[] { WardrobeManager.Instance.allItemDictById[3002], sneakers })
         {

@@ -44,17 +44,21 @@ public class NeedSkillJobTests
         return ui;
     }
 
-    // The owned fridge placed in the house, and what its panel's prefab holds for the use button's handler
-    // (SkillItemController.ApplyInteractionResult, which throws the action's rewards as drops and counts the use).
-    private static SkillItemController PlaceFridge()
+    // The owned fridge placed in the house, and its use panel as its prefab holds it (with the cooldown's label, the
+    // speed-up button and the table that aligns them). The fridge is used from level 2 on.
+    private static SkillItemController PlaceFridge(out SkillInteractionPanelUI ui)
     {
         GameStart.EnterHouse();
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(2).Experience, 1408000);
         SkillItemController fridge = GameStart.PlaceDecoration<SkillItemController>(4002);
-        SkillInteractionPanelUI ui = InteractionPanel<SkillInteractionPanelUI>("SkillItemInteractionUI");
+        ui = InteractionPanel<SkillInteractionPanelUI>("SkillItemInteractionUI");
+        ui.gameObject.AddComponent<UITable>();
         ui.skillIcon = NGUITools.AddChild(ui.gameObject).AddComponent<SkillIconSprite>();
         ui.progressUI = NGUITools.AddChild(ui.gameObject).AddComponent<SkillProgressUI>();
+        ui.cooldownLabel = NGUITools.AddChild(ui.gameObject).AddComponent<TimeDifferenceUI>();
+        ui.speedUpButton = NGUITools.AddChild(ui.gameObject).AddComponent<UIButton>();
+        ui.speedUpPriceLabel = NGUITools.AddChild(ui.gameObject).AddComponent<UILabel>();
         ui.gameObject.SetActive(true);
-        ui.SetSkillItem(fridge, fridge.ActiveSkillItem);
         return fridge;
     }
 
@@ -69,13 +73,19 @@ public class NeedSkillJobTests
         Assert.True(TutorialManager.Instance.IsReady());
     }
 
-    // The farm scene as it holds it: the camera, the interface's centre, the seed selection panel, the time display,
-    // the touch control and FarmSceneLoader, which unlocks the plots the player may use, builds them and brings the
-    // character in.
+    // The farm entered from the house: the pop-up of places (as its prefab holds it) goes to the farm scene, which holds
+    // the camera, the interface's centre, the seed selection panel, the time display, the touch control and
+    // FarmSceneLoader, which unlocks the plots the player may use, builds them and brings the character in.
     private static void EnterFarm()
     {
-        SceneManager.LoadScene("Farm");
+        GoToScenePopUp places = GameStart.PopUp<GoToScenePopUp>();
+        places.closeButton = NGUITools.AddChild(places.gameObject).AddComponent<UIButton>();
+        places.closeButton.gameObject.AddComponent<UIPlayTween>();
+        places.gameObject.SetActive(true);
         EngineLoop.RunFrame();
+        places.GoToScene(places.scene_farm);
+        EngineLoop.RunFrame();
+        Assert.Equal("Farm", SceneManager.GetActiveScene().name);
         new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController)).tag = "MainCamera";
         GameStart.UiRoot();
         new GameObject("Center").AddComponent<UIAnchor>().side = UIAnchor.Side.Center;
@@ -86,8 +96,17 @@ public class NeedSkillJobTests
         Assert.True(EngineLoop.RunUntil(() => FarmPlayerController.Instance != null, 60));
     }
 
+    // The character stands in the scene: active, at the scene's spawn point.
+    private static void AssertCharacterStandsInTheScene()
+    {
+        GameObject character = CharacterManager.Instance.character;
+        Assert.True(character != null && character.activeInHierarchy);
+        Assert.Equal("SpawnPoint", character.transform.parent.tag);
+    }
+
     // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
-    // player taps the plot, picks wheat from the seed selection's row, and once it has grown taps it again to harvest it.
+    // player goes from the house to the farm, taps the plot, picks wheat from the seed selection's row, once it has grown
+    // taps it again to harvest it, and goes home with the HUD's home button; the character goes along.
     [Fact]
     public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
@@ -96,8 +115,10 @@ public class NeedSkillJobTests
         Assert.DoesNotContain(farm.FarmEntityInstanceList, farm.isUnlocked);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 10, 0);
         int wheat = CollectibleItemManager.Instance.GetPlayerItemQuantity(6003);
+        GameStart.EnterHouse();
 
         EnterFarm();
+        AssertCharacterStandsInTheScene();
         FarmEntityIngamePlot plot = Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => p.isUnlocked());
         plot.OnClick();
         var row = new GameObject("SeedButton");
@@ -113,6 +134,12 @@ public class NeedSkillJobTests
         plot.OnClick();
         Assert.True(EngineLoop.RunUntil(() => !plot.HasSeedOnSelf, 600));
         Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
+        new GameObject("MainUI").AddComponent<MainUI>().GoToHomeFromFarm();
+        EngineLoop.RunFrame();
+        Assert.Equal("3DRoom", SceneManager.GetActiveScene().name);
+        RoomController room = GameStart.HouseScene();
+        Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
+        AssertCharacterStandsInTheScene();
         EngineLoop.Quit();
 
         GameStart.Boot(dataFolder);
@@ -160,8 +187,39 @@ public class NeedSkillJobTests
         Assert.Equal(0, items.GetPlayerItemQuantity(6001));
     }
 
-    // The HUD's needs menu and the bed's use panel as their prefabs hold them; the bed is tapped, the character's graph
-    // (not shipped) prepares its panel on reaching it, and the panel's use button is pressed.
+    // A tap on a placed item: the touch manager hands the finger's touch to the item under it.
+    private static void Tap(ItemController item)
+    {
+        DecorationItemController decoration = item.GetComponent<DecorationItemController>();
+        decoration.TouchDetected(new Touch { phase = TouchPhase.Began });
+        decoration.TouchDetected(new Touch { phase = TouchPhase.Ended });
+    }
+
+    // The character's graph (not shipped) on a tapped item: once the character stands at the item selected, it makes it
+    // the item interacted with, prepares its panel and starts the interaction.
+    private static void ReachTappedItem(ItemController item)
+    {
+        PlayMakerFSM character = CharacterManager.Instance.PlayerFsm;
+        Assert.Equal(item.gameObject, character.FsmVariables.GetFsmGameObject("DecorationItemSelected").Value);
+        character.FsmVariables.GetFsmGameObject("DecorationItemInteracted").Value = item.gameObject;
+        character.Fsm.SentEvents.Clear();
+        item.PrepareUiForInteraction();
+        item.StartInteraction();
+        EngineLoop.RunFrames(2);
+    }
+
+    // The graph again, when the character's interaction sends its exit and then its end: it hands them to the item.
+    private static void EndInteraction(ItemController item)
+    {
+        List<string> events = CharacterManager.Instance.PlayerFsm.Fsm.SentEvents;
+        Assert.True(EngineLoop.RunUntil(() => events.Contains("ItemInteractionExit"), 600));
+        item.GetComponent<InteractiveDecorationItem>().InteractionExit(true);
+        Assert.True(EngineLoop.RunUntil(() => events.Contains("ItemInteractionFinished"), 600));
+        item.GetComponent<InteractiveDecorationItem>().InteractionFinished(true);
+    }
+
+    // The HUD's needs menu and the bed's use panel as their prefabs hold them; the bed is tapped, and the use button
+    // pressed until Rest is full ends the use: the panel closes and touch comes back.
     [Fact]
     public void UsingTheBedFromItsPanelRestoresRestAndTakesEnergy()
     {
@@ -178,59 +236,70 @@ public class NeedSkillJobTests
         RunSeconds(40f);
         Assert.Equal(AnimationOrTween.Direction.Reverse, needsMenu.tweenPosition.direction);
         NeedItemController bed = GameStart.PlaceDecoration<NeedItemController>(4001);
-        NeedManager.Instance.DecreaseNeed("Rest", 50, 0);
-        int rest = NeedManager.Instance.GetNeedDetails("Rest").CurrentValue;
+        NeedManager.Instance.DecreaseNeed("Rest", 100, 0);
+        NeedManager.Instance.IncreaseNeed("Rest", 70, 0);
         int energy = ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue;
         NeedInteractionPanelUI panel = InteractionPanel<NeedInteractionPanelUI>("NeedItemInteractionUI");
         panel.iconSprite = NGUITools.AddChild(panel.gameObject).AddComponent<UISprite>();
         panel.interactionProgress.GetComponent<UIProgressBar>().foregroundWidget = NGUITools.AddChild(panel.gameObject).AddComponent<UISprite>();
         panel.gameObject.SetActive(true);
 
-        Assert.True(bed.GetComponent<InteractiveDecorationItem>().InteractWithItem(bed.DecorInfo));
-        bed.PrepareUiForInteraction();
+        Tap(bed);
+        ReachTappedItem(bed);
         Assert.True(panel.IsOpen);
+        Assert.EndsWith("]Filling up Rest", panel.progressLabel.GetText());
+        Assert.False(TouchManager.Instance.isActive);
         panel.UseButtonClicked();
 
-        Assert.Equal(rest + 30, NeedManager.Instance.GetNeedDetails("Rest").CurrentValue);
+        Assert.Equal(100, NeedManager.Instance.GetNeedDetails("Rest").CurrentValue);
         Assert.Equal(energy - 1, ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);
+        EndInteraction(bed);
+        Assert.False(panel.IsOpen);
+        Assert.True(TouchManager.Instance.isActive);
     }
 
+    // The fridge is tapped and used from its panel: each use adds cooking experience, the milestone's use ends the use
+    // and pays the milestone (coins and cooking experience), the fridge wears and rests; after its cooldown its panel shows Use again, and two more uses
+    // reach the next cooking level with its rewards.
     [Fact]
-    public void UsingTheFridgeAddsCookingExperienceAndReachingTheTargetRaisesTheLevelWithItsRewards()
+    public void UsingTheFridgeToItsMilestonePaysItWearsItAndRestsItUntilItsCooldownEnds()
     {
-        SkillItemController fridge = PlaceFridge();
+        SkillItemController fridge = PlaceFridge(out SkillInteractionPanelUI panel);
+        ActiveSkillItem item = fridge.ActiveSkillItem;
         ActiveSkill cooking = SkillManager.Instance.GetSkillDetails(SkillType.COOKING);
+        DecorationDurability durability = fridge.GetComponent<DecorationDurability>();
+        int wear = durability.currentDurability;
         int coins = InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin);
 
-        fridge.ApplyInteractionResult();
-        Assert.Equal(2, cooking.CurrentValue);
-        Assert.Equal(1, cooking.CurrentLevel);
-
-        for (int i = 0; i < 4; i++)
+        Tap(fridge);
+        ReachTappedItem(fridge);
+        Assert.True(panel.useButton.gameObject.activeSelf);
+        for (int use = 0; use < 3; use++)
         {
-            fridge.ApplyInteractionResult();
+            panel.UseButtonClicked();
         }
-        Assert.Equal(10, cooking.CurrentValue);
+        Assert.Equal(6, cooking.CurrentValue);
+        EndInteraction(fridge);
+        Assert.False(panel.IsOpen);
+        Assert.True(TouchManager.Instance.isActive);
+        Assert.Equal(8, cooking.CurrentValue);
+        Assert.Equal(coins + 10, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin));
+        Assert.Equal(wear - 1, durability.currentDurability);
+        Assert.False(item.IsUsable);
+        Assert.Equal(1, item.Milestone);
+
+        RunSeconds(305f);
+        Assert.True(item.IsUsable);
+        Assert.Equal(0, SkillManager.Instance.GetActiveSkillItemCooldown(item));
+        Tap(fridge);
+        ReachTappedItem(fridge);
+        Assert.True(panel.useButton.gameObject.activeSelf);
+        Assert.False(panel.cooldownLabel.gameObject.activeSelf);
+        panel.UseButtonClicked();
+        panel.UseButtonClicked();
+        Assert.Equal(12, cooking.CurrentValue);
         Assert.Equal(2, cooking.CurrentLevel);
-        Assert.Equal(coins + 30, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin));
-    }
-
-    [Fact]
-    public void ASkillItemRestsAfterItsMilestoneUsesUntilItsCooldownEnds()
-    {
-        SkillItemController placed = PlaceFridge();
-        ActiveSkillItem fridge = placed.ActiveSkillItem;
-
-        placed.ApplyInteractionResult();
-        placed.ApplyInteractionResult();
-        Assert.True(fridge.IsUsable);
-        placed.ApplyInteractionResult();
-        Assert.False(fridge.IsUsable);
-        Assert.Equal(1, fridge.Milestone);
-
-        RunSeconds(310f);
-
-        Assert.True(fridge.IsUsable);
+        Assert.Equal(coins + 10 + 30, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin));
     }
 
     // The skills pop-up, as its prefab holds it, starts the skill tutorial, whose pop-up is not shipped: the step is

@@ -114,6 +114,8 @@ public class StoreJobTests
         Assert.IsType<PaymentHandler>(SingletonComponent<FluxPaymentManager>.Instance.paymentHandler);
         int coins = Balance(CurrencyTypes.Coin);
         GameStart.EnterHouse();
+        // the house's first-time tutorial passes its welcome, whose pop-up is not shipped, and waits for the camera's slide
+        Assert.True(EngineLoop.RunUntil(() => TutorialManager.Instance.GetTutorial(TutorialType.FirstTimeTutorial).currentTutorialStep?.GetType().Name == "SlideCameraStep", 60));
         Assert.True(TouchManager.Instance.isActive);
 
         BankPopUp bank = null;

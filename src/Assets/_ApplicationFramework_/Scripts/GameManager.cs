@@ -201,7 +201,8 @@ public class GameManager : ManagerBase<GameManager>
 
     /// <summary>
     /// Loads the scene, with the scene parameters set so far (cleaned first if asked), behind the loading screen
-    /// named, and records it in the scene history.
+    /// named, and records it in the scene history. The character leaves the old scene with it kept (the next scene
+    /// brings it in again).
     /// </summary>
     public void LoadNextScene(string sceneName, bool cleanSceneParameters = false, string loadingScreenName = "DefaultLoading")
     {
@@ -213,6 +214,10 @@ public class GameManager : ManagerBase<GameManager>
 
         SingletonComponent<LogManager>.Instance.log("Loading scene " + sceneName, LogPriority.Normal, "GameManager", "LoadNextScene");
         OnSceneChange(true);
+        if (CharacterManager.IsManagerActive())
+        {
+            ManagerBase<CharacterManager>.Instance.DetachCharacterFromParent();
+        }
         LoadingAppear(loadingScreenName);
         LoadingScreenUI loadingScreenUI = loadingScreen != null ? loadingScreen.GetComponent<LoadingScreenUI>() : null;
         if (loadingScreenUI != null)

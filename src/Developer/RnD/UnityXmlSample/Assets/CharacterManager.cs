@@ -511,7 +511,7 @@ public class CharacterManager : ManagerBase<CharacterManager>
             character.transform.SetParent(null);   // detaches hierarchy
             DontDestroyOnLoad(character);
 
-            CameraScrollController cameraScrollController = Camera.main.GetComponent<CameraScrollController>();
+            CameraScrollController cameraScrollController = Camera.main != null ? Camera.main.GetComponent<CameraScrollController>() : null;
 
             if (cameraScrollController != null)
             {

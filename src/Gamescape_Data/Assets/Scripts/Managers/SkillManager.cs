@@ -412,7 +412,7 @@ public sealed class SkillManager : ManagerBase<SkillManager>, ITimeRegister
 
     public void SetActiveSkillItemCooldown(ActiveSkillItem activeSkillItem)
     {
-        SingletonComponent<TimeManager>.Instance.updateAndReboundTimeEntry(this.gameObject, activeSkillItem.GetCooldownKey(), (float) ((activeSkillItem.DurationLeft != -1) ? activeSkillItem.DurationLeft : activeSkillItem.GetCurrentMastery().MilestoneColldown));
+        SingletonComponent<TimeManager>.Instance.updateAndReboundTimeEntry(this.gameObject, activeSkillItem.GetCooldownKey(), (float) ((activeSkillItem.DurationLeft != -1) ? activeSkillItem.DurationLeft : activeSkillItem.GetCurrentMastery().MilestoneColldown), false);
         activeSkillItem.IsUsable = false;
         this.NotifyDelegates(activeSkillItem);
     }

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Plays the character's animation loop of its LoopType (from CharacterManager's AnimationLoopCollection) through the
 /// character's DynamicAnimationController: each animation after the previous one ends, from the first again after the
-/// last.
+/// last, while the character is idle: an interacting character (PlayerInteractionController) plays its interaction's
+/// animations, and the loop goes on once the interaction is over.
 /// </summary>
 public class AnimationLoopController : MonoBehaviour
 {
@@ -24,8 +25,10 @@ public class AnimationLoopController : MonoBehaviour
             yield break;
         }
 
+        PlayerInteractionController interaction = GetComponent<PlayerInteractionController>();
         while (enabled)
         {
+            yield return new WaitWhile(() => interaction != null && interaction.IsInteractionModeActive);
             AnimationLoop loop = CharacterManager.Instance.animatitonLoopCollection.GetAnimationLoop(LoopType);
             if (loop == null || loop.AnimationNames.Count == 0)
             {
