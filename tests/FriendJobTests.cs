@@ -68,11 +68,11 @@ public class FriendJobTests
         string me = FluxManager.Instance.client.appuid;
         DataManager.Instance.GetFluxData<FluxCommonData>("Common").EvlevoName = "Mia";
         AddLina();
-        FriendInfo friend = FriendManager.Instance.GetFriend(Lina);
+        FriendButtonUI row = LinaInTheFriendMenu();
 
-        ManagerBase<SocialInteractionManager>.Instance.SendGift(friend);
+        row.SendGift();
         EngineLoop.RunFrames(3);
-        ManagerBase<SocialInteractionManager>.Instance.SendGift(friend);
+        row.SendGift();
         EngineLoop.RunFrames(3);
 
         Assert.True(SocialInteractionManager.Instance.HasGiftSend(Lina));

@@ -105,8 +105,6 @@ public static class GameStart
         popUpObject.AddComponent<UIPanel>();
         popUpObject.AddComponent<TweenScale>();
         T popUp = popUpObject.AddComponent<T>();
-        popUp.closeFromOutside = false;
-        popUp.darkenPopUpBackground = false;
         return popUp;
     }
 

@@ -98,6 +98,7 @@ public class NeedSkillJobTests
         int wheat = CollectibleItemManager.Instance.GetPlayerItemQuantity(6003);
 
         EnterFarm();
+        Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => !p.isUnlocked()).OnClick();
         FarmEntityIngamePlot plot = Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => p.isUnlocked());
         plot.OnClick();
         var row = new GameObject("SeedButton");

@@ -39,7 +39,12 @@ public abstract class DecorationItemIndicatorUI : SubscriberBase, ISubscriber
         }
 
         BoxCollider boxCollider = gameObject.GetComponent<BoxCollider>();
-        indicatorBubble = Instantiate(Resources.Load<GameObject>(PrefabPath));
+        GameObject indicatorPrefab = Resources.Load<GameObject>(PrefabPath);
+        if (indicatorPrefab == null)
+        {
+            return;
+        }
+        indicatorBubble = Instantiate(indicatorPrefab);
         indicatorBubble.transform.parent = transform;
         indicatorBubble.transform.localPosition = new Vector3(0f, (boxCollider.bounds.size.y + 2 * boxCollider.center.y) * 0.5f, 0f);
 

@@ -533,9 +533,13 @@ public class RoomController : MonoBehaviour
             leftWallTransform.eulerAngles = new Vector3(0, 90, 0);
             leftWallTransform.transform.position = new Vector3(-wallTransform.localScale.x / 2, wallTransform.position.y,
                 wallTransform.position.z + (leftWallTransform.localScale.x / 2 - 3.5f));
-            GameObject leftWallCover = Instantiate(Resources.Load<GameObject>("Prefabs/Rooms/SideWall"));
-            leftWallCover.transform.position = new Vector3(leftWallTransform.position.x - 0.5f - leftWallTransform.localScale.z / 2, leftWallTransform.position.y, leftWallTransform.position.z);
-            leftWallCover.transform.localEulerAngles += new Vector3(0, 0, 180);
+            GameObject sideWallCover = Resources.Load<GameObject>("Prefabs/Rooms/SideWall");
+            GameObject leftWallCover = sideWallCover == null ? null : Instantiate(sideWallCover);
+            if (leftWallCover != null)
+            {
+                leftWallCover.transform.position = new Vector3(leftWallTransform.position.x - 0.5f - leftWallTransform.localScale.z / 2, leftWallTransform.position.y, leftWallTransform.position.z);
+                leftWallCover.transform.localEulerAngles += new Vector3(0, 0, 180);
+            }
                 
             GameObject rightWall = Instantiate(wall.gameObject);
             Transform rightWallTransform = rightWall.transform;
@@ -548,14 +552,19 @@ public class RoomController : MonoBehaviour
             rightWallTransform.eulerAngles = new Vector3(0, 270, 0);
             rightWallTransform.transform.position = new Vector3(wallTransform.localScale.x / 2, wallTransform.position.y,
                 wallTransform.position.z + (rightWallTransform.localScale.x / 2 - 3.5f));
-            GameObject rightWallCover = Instantiate(Resources.Load<GameObject>("Prefabs/Rooms/SideWall"));
-            rightWallCover.transform.position = new Vector3(rightWallTransform.position.x + 0.5f + rightWallTransform.localScale.z / 2, rightWallTransform.position.y, rightWallTransform.position.z);
-            rightWallCover.transform.localEulerAngles += new Vector3(0, 0, 180);
+            GameObject rightWallCover = sideWallCover == null ? null : Instantiate(sideWallCover);
+            if (rightWallCover != null)
+            {
+                rightWallCover.transform.position = new Vector3(rightWallTransform.position.x + 0.5f + rightWallTransform.localScale.z / 2, rightWallTransform.position.y, rightWallTransform.position.z);
+                rightWallCover.transform.localEulerAngles += new Vector3(0, 0, 180);
+            }
 
             rightWallTransform.parent = wallTransform;
-            rightWallCover.transform.parent = wallTransform;
+            if (rightWallCover != null)
+                rightWallCover.transform.parent = wallTransform;
             leftWallTransform.parent = wallTransform;
-            leftWallCover.transform.parent = wallTransform;
+            if (leftWallCover != null)
+                leftWallCover.transform.parent = wallTransform;
         } else
         {
             yield return null;

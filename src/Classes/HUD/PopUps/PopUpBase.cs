@@ -214,6 +214,11 @@ public class PopUpBase : BaseUI
                 popUpBgObject.name = "PopUpBackground";
 
                 DarkenBackgroundPanel = popUpBgObject.GetComponent<UIPanel>();
+                if (DarkenBackgroundPanel == null)
+                {
+                    Destroy(popUpBgObject);
+                    return;
+                }
                 DarkenBackgroundPanel.depth = 0;
                 PopUpManager.SetPositionFromDepth(DarkenBackgroundPanel.transform, DarkenBackgroundPanel.depth);
             }
@@ -237,7 +242,7 @@ public class PopUpBase : BaseUI
                 DestroyDarkenBackground();
                 ActivateBlurEffect(false);
             }
-            else if (activePopUp.darkenPopUpBackground)
+            else if (activePopUp.darkenPopUpBackground && DarkenBackgroundPanel != null)
             {
                 DarkenBackgroundPanel.depth = activePopUp.depth - 1;
                 PopUpManager.SetPositionFromDepth(DarkenBackgroundPanel.transform, DarkenBackgroundPanel.depth);

@@ -94,7 +94,8 @@ public class FriendButtonUI : BaseUI, IMessageSubscriber
 
     private void RefreshFriendInfo()
     {
-        DailyRewardIcon.gameObject.SetActive(ManagerBase<VisitManager>.Instance.IsVisitRewardAvailableForFriend(friendInfo.Id));
+        if (DailyRewardIcon != null)
+            DailyRewardIcon.gameObject.SetActive(ManagerBase<VisitManager>.Instance.IsVisitRewardAvailableForFriend(friendInfo.Id));
 
         if (friendInfo != null)
         {
@@ -135,7 +136,7 @@ public class FriendButtonUI : BaseUI, IMessageSubscriber
                 levelLabel.text = friendInfo.CommonData.Level.ToString();
             }
 
-            if (isNpc)
+            if (isNpc && removeButton != null)
             {
                 removeButton.gameObject.SetActive(false);
             }
@@ -147,6 +148,8 @@ public class FriendButtonUI : BaseUI, IMessageSubscriber
 
     private void RefreshSendingGiftState()
     {
+        if (SendGiftRoot == null)
+            return;
         if (isNpc)
         {
             SendGiftRoot.SetActive(false);
@@ -162,6 +165,8 @@ public class FriendButtonUI : BaseUI, IMessageSubscriber
     private void RefreshRelationInfo()
     {
         var relationLevel = ManagerBase<VisitManager>.Instance.GetCurrentRelationLevel(friendInfo.Id);
+        if (relationIcons == null)
+            return;
         if (relationLevel.Type != RelationType.Acquiantance)
         {
             relationIcons.SetActive(true);

@@ -102,6 +102,9 @@ public sealed class FarmEntityIngamePlot : FarmEntityIngameBase, IUserIntractabl
 		} else {
 			FarmUserControl.Instance.processStateInput (FarmStateInput.Create (FarmStateIntent.DefaultState, this));
 			GameObject goBubble = UnityEngine.Resources.Load<GameObject> ("Prefabs/Menu/InformationBubble");
+			if (goBubble == null) {
+				return;
+			}
 			GameObject go = Util.FindAnchor (UIAnchor.Side.Center).gameObject;
 			go = NGUITools.AddChild (go, goBubble);
 			OneLineInfoBubble bubble = go.GetComponent<OneLineInfoBubble> ();

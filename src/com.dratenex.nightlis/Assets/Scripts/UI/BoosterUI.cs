@@ -347,6 +347,10 @@ public class BoosterUI : BaseUI, ICollectionSubscriber, IPoolable, ISubscriber
         ManagerBase<AtlasManager>.Instance.SetSprite(boosterImage, targetBooster.ItemInfo.Thumbnail);
 
         var ingredientPrefab = Resources.Load<GameObject>("Prefabs/PopUpParts/CollectionPopUp/IngredientUI");
+        if (ingredientPrefab == null)
+        {
+            return;
+        }
 
         foreach (var requiredIngredient in targetRecipe.requiredCollectibleItemIdWithQuantities)
         {
