@@ -105,8 +105,9 @@ public class NeedSkillJobTests
     }
 
     // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
-    // player goes from the house to the farm, taps the plot, picks wheat from the seed selection's row, once it has grown
-    // taps it again to harvest it, and goes home with the HUD's home button; the character goes along.
+    // player goes from the house to the farm, taps the locked plot and then the free one, picks wheat from the seed
+    // selection's row, once it has grown taps it again to harvest it, and goes home with the HUD's home button; the
+    // character goes along.
     [Fact]
     public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
@@ -119,6 +120,7 @@ public class NeedSkillJobTests
 
         EnterFarm();
         AssertCharacterStandsInTheScene();
+        Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => !p.isUnlocked()).OnClick();
         FarmEntityIngamePlot plot = Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => p.isUnlocked());
         plot.OnClick();
         var row = new GameObject("SeedButton");
