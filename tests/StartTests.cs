@@ -13,7 +13,7 @@ public class StartTests
         Assert.Equal("StyleShop_FirstTime", SceneManager.GetActiveScene().name);
         Assert.True(FluxCore.DataGenerator.DataManager.Instance.GetFluxData<FluxRoomData>("Room1").Width > 0);
         // The first dress-up scene's shop and its UI, as the scene holds them: a new player's name label gets a generated name.
-        new GameObject("StyleShop").AddComponent<StyleShop>();
+        GameStart.StyleShopScene();
         StyleShopMainUI shopUi = new GameObject("StyleShopMainUI").AddComponent<StyleShopMainUI>();
         shopUi.nameLabel = new GameObject("Name").AddComponent<UILabel>();
         shopUi.MaleToggle = new GameObject("Male").AddComponent<UIToggle>();
