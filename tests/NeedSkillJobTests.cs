@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -86,8 +87,19 @@ public class NeedSkillJobTests
         Assert.True(EngineLoop.RunUntil(() => FarmPlayerController.Instance != null, 60));
     }
 
+    // The growing seed on the plot tapped, and the buy-out button of the time display it shows pressed.
+    private static void BuyOutTheSeedsTime(FarmEntityIngamePlot plot)
+    {
+        plot.OnClick();
+        TimeBuyoutUI display = Object.FindObjectOfType<TimeBuyoutUI>();
+        EventDelegate.Execute(display.GetComponent<UIButton>().onClick);
+        EngineLoop.RunFrames(2);
+        Assert.Null(Object.FindObjectOfType<TimeBuyoutUI>());
+    }
+
     // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
-    // player taps the plot, picks wheat from the seed selection's row, and once it has grown taps it again to harvest it.
+    // player taps the plot, picks wheat from the row the seed selection lists, buys out its growing time from the time
+    // display of the growing seed, and taps it again to harvest it.
     [Fact]
     public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
@@ -100,16 +112,19 @@ public class NeedSkillJobTests
         EnterFarm();
         FarmEntityIngamePlot plot = Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => p.isUnlocked());
         plot.OnClick();
-        var row = new GameObject("SeedButton");
-        row.SetActive(false);
-        row.transform.parent = FarmSeedSelectionPanel.Instance.transform;
-        FarmSeedSelectionButtonUI seedButton = row.AddComponent<FarmSeedSelectionButtonUI>();
-        seedButton.TargetSeed = (FarmEntityProducer)farm.getFarmEntityBase("farm_seed_wheat_default");
-        seedButton.ButtonSelected();
+        FarmSeedSelectionPanel.Instance.GetComponentsInChildren<FarmSeedSelectionButtonUI>().Single(row => row.TargetSeed.ItemInfo.Name == "farm_seed_wheat_default").ButtonSelected();
         Assert.True(EngineLoop.RunUntil(() => plot.HasSeedOnSelf, 600));
         Assert.Equal(0, InventoryManager.Instance.Coin);
 
-        RunSeconds(310f);
+        // the growing seed's time is bought out from its time display: refused without cash, bought with it
+        Assert.Equal(0, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
+        BuyOutTheSeedsTime(plot);
+        Assert.True(farm.doesTimeEntryExists(plot.LinkedFarmEntityInstance));
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 100, 0);
+        BuyOutTheSeedsTime(plot);
+        Assert.False(farm.doesTimeEntryExists(plot.LinkedFarmEntityInstance));
+        Assert.InRange(InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash), 1, 99);
+
         plot.OnClick();
         Assert.True(EngineLoop.RunUntil(() => !plot.HasSeedOnSelf, 600));
         Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));

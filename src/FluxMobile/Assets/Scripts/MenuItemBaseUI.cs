@@ -35,7 +35,8 @@ public class MenuItemBaseUI : ConditionalButtonUI, IPoolable
 	protected void Refresh()
 	{
 		SetPrice(itemBase.ItemInfo.Price);
-		nameLabel.GetComponent<LocalizedLabelUI>().SetLocalizationTextKey(itemBase.ItemInfo.Name);
+		if (nameLabel != null)
+			nameLabel.GetComponent<LocalizedLabelUI>().SetLocalizationTextKey(itemBase.ItemInfo.Name);
 		SetMenuItemSprite();
 	}
 

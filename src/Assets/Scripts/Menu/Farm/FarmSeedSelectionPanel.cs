@@ -54,8 +54,8 @@ public class FarmSeedSelectionPanel : MonoBehaviour
 
         foreach(FarmEntityProducer farmProducer in seedList)
         {
-            GameObject newButton = NGUITools.AddChild(targetGrid.gameObject, seedButtonTemplate);
-            newButton.GetComponent<FarmSeedSelectionButtonUI>().TargetSeed = farmProducer;
+            GameObject newButton = seedButtonTemplate != null ? NGUITools.AddChild(targetGrid.gameObject, seedButtonTemplate) : NGUITools.AddChild(targetGrid.gameObject);
+            NGUITools.AddMissingComponent<FarmSeedSelectionButtonUI>(newButton).TargetSeed = farmProducer;
         }
     }
 

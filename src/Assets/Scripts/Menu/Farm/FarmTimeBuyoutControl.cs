@@ -64,7 +64,7 @@ public class FarmTimeBuyoutControl : MonoBehaviour, ICameraSubscriber
         }
 
         // Create UI
-        activeBuyoutUI = NGUITools.AddChild(targetParent, timeBuyoutTemplateUI).GetComponent<TimeBuyoutUI>();
+        activeBuyoutUI = NGUITools.AddMissingComponent<TimeBuyoutUI>(timeBuyoutTemplateUI != null ? NGUITools.AddChild(targetParent, timeBuyoutTemplateUI) : NGUITools.AddChild(targetParent));
         activeBuyoutUI.init(timeBuyoutable, 30f, () => {
             activeBuyoutUI = null;
         });
@@ -74,7 +74,7 @@ public class FarmTimeBuyoutControl : MonoBehaviour, ICameraSubscriber
         targetFollowObject.AddComponent<ExistsWhenTargetExists>().target = activeBuyoutUI.gameObject;
         targetFollowObject.transform.position = timeBuyoutable.TimeBuyoutUIPosition();
 
-        activeBuyoutUI.GetComponent<UIFollowTarget>().target = targetFollowObject.transform;
+        NGUITools.AddMissingComponent<UIFollowTarget>(activeBuyoutUI.gameObject).target = targetFollowObject.transform;
         activeBuyoutUI.GetComponent<UIFollowTarget>().repositionSelfToTarget();
     }
 

@@ -43,6 +43,8 @@ public class TimeBuyoutUI : MonoBehaviour
 
         ManagerBase<AtlasManager>.Instance.SetSprite(image, timeBuyoutable.ThumbnailInformation(), null);
 
+        if (buyoutButton == null)
+            buyoutButton = gameObject.AddComponent<UIButton>();
         buyoutButton.onClick.Add(new EventDelegate(() =>
         {
             if (this.targetTimeBuyoutable == null ||
@@ -103,8 +105,10 @@ public class TimeBuyoutUI : MonoBehaviour
                 break;
             }
 
-            timeLeftLabel.text = toTimeString(storedSecondsLeft);
-            priceLabel.text = convertSecondsToGem(storedSecondsLeft, targetTimeBuyoutable.CashPerSecond).ToString();
+            if (timeLeftLabel != null)
+                timeLeftLabel.text = toTimeString(storedSecondsLeft);
+            if (priceLabel != null)
+                priceLabel.text = convertSecondsToGem(storedSecondsLeft, targetTimeBuyoutable.CashPerSecond).ToString();
 
             yield return new UnityEngine.WaitForSeconds(frequency);
         }

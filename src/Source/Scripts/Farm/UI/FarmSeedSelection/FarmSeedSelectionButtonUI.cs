@@ -43,8 +43,8 @@ public class FarmSeedSelectionButtonUI : MenuItemBaseUI, ISkillSubscriber
 
         if (conditionalGroups == null || conditionalGroups.Count == 0)
         {
-            conditionalGroups.Add(FindChildWithName(ButtonState.Normal.ToString()));
-            conditionalGroups.Add(FindChildWithName(ButtonState.LevelLock.ToString()));
+            conditionalGroups.Add(FindChildWithName(ButtonState.Normal.ToString()) ?? NGUITools.AddChild(gameObject));
+            conditionalGroups.Add(FindChildWithName(ButtonState.LevelLock.ToString()) ?? NGUITools.AddChild(gameObject));
         }
 
         itemBase = TargetSeed;
@@ -62,12 +62,16 @@ public class FarmSeedSelectionButtonUI : MenuItemBaseUI, ISkillSubscriber
 	public void setSeedlevel()
 	{
 		GameObject level = conditionalGroups[(int)ButtonState.LevelLock];
+		if (level.GetComponentInChildren<UILabel>(true) == null)
+			return;
 		UILabel label = level.GetComponentsInChildren<UILabel>(true)[0];
 		label.text = "Level " + itemBase.ItemInfo.GetRequiredSkill(SkillType.Farming);
 	}
     
     public void setDuration()
     {
+        if (durationLabel == null)
+            return;
         float duration = Mathf.FloorToInt(this.TargetSeed.Duration);
         int hour = (int)duration / 3600;
         duration = duration - (hour * 3600);
@@ -106,12 +110,14 @@ public class FarmSeedSelectionButtonUI : MenuItemBaseUI, ISkillSubscriber
 
     public void setRewardCoin()
     {
-        coinEarnLabel.text = TargetSeed.CollectProducerActionParameter.GetCoinReward().Amount.ToString();
+        if (coinEarnLabel != null)
+            coinEarnLabel.text = TargetSeed.CollectProducerActionParameter.GetCoinReward().Amount.ToString();
     }
 
     public void setRewardExperience()
     {
-        experienceEarnLabel.text = TargetSeed.CollectProducerActionParameter.GetExperienceReward().ToString();
+        if (experienceEarnLabel != null)
+            experienceEarnLabel.text = TargetSeed.CollectProducerActionParameter.GetExperienceReward().ToString();
     }
 
     public void Subscribe()
