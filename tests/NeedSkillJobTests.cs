@@ -134,6 +134,30 @@ public class NeedSkillJobTests
         Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
     }
 
+    // The character's graph (not shipped) asks the idle request system for a request while the character idles; once the
+    // collection's start time has passed, the hungry character's request is shown in its bubble. Pressing the bubble runs
+    // the request's guidance, which for a need request closes the bubble and hands the character back to its graph.
+    [Fact]
+    public void AHungryIdleCharactersRequestIsShownAndPressingItsBubbleRunsItsGuidance()
+    {
+        GameStart.EnterHouse();
+        NeedManager.Instance.DecreaseNeed("Hunger", 100, 0);
+        RunSeconds(IdleRequestManager.Instance.idleRequestCollection.idleStartTime);
+
+        IdleRequestManager.Instance.ShowIdleRequest();
+        IdleRequestBubbleUI bubble = IdleRequestBubbleUI.Instance;
+        IdleRequest request = bubble.idleRequest;
+        List<string> characterEvents = bubble.PlayerFsm.Fsm.SentEvents;
+        Assert.Equal("idle_need_hunger", request.Name);
+        Assert.Equal("CharacterBubble", characterEvents.Last());
+
+        EventDelegate.Execute(bubble.Button.onClick);
+        EngineLoop.RunFrames(2);
+        Assert.Equal("CharacterBubbleFinished", characterEvents.Last());
+        Assert.True(bubble == null);
+        Assert.True(request.idleRequestActivator.isActive);
+    }
+
     [Fact]
     public void NeedsFallOneAPeriodAtTheirCollectionsRate()
     {

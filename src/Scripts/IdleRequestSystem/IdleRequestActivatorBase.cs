@@ -82,8 +82,12 @@ public abstract class IdleRequestActivatorBase
         _chargingCount = 0;
 
         GameObject guide = Extensions.AddChild(UIAnchor.Side.Top, IdleRequestActivatorBase.prefabpath);
-        idleRequestBubble = guide.GetComponent<IdleRequestBubbleUI>();
+        NGUITools.AddMissingComponent<UIFollowTarget>(guide);
+        NGUITools.AddMissingComponent<TweenScale>(guide);
+        idleRequestBubble = NGUITools.AddMissingComponent<IdleRequestBubbleUI>(guide);
         idleRequestBubble.idleRequest = ir;
+        if (idleRequestBubble.Button == null)
+            idleRequestBubble.Button = guide.AddComponent<UIButton>();
 
         EventDelegate.Add(idleRequestBubble.Button.onClick, () =>
         {

@@ -20,7 +20,8 @@ public class IdleRequestUseNeedItem : IdleRequestActivatorBase
 
     public override void ShowThumbnail(SpritePath thumbnail)
     {
-        this.idleRequestBubble.Button.gameObject.GetComponent<UISprite>().enabled = false;
+        if (this.idleRequestBubble.Button.gameObject.GetComponent<UISprite>() != null)
+            this.idleRequestBubble.Button.gameObject.GetComponent<UISprite>().enabled = false;
 
         base.ShowThumbnail(Util.GetNeedSprite(NeedName));
     }
