@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -104,10 +105,20 @@ public class NeedSkillJobTests
         Assert.Equal("SpawnPoint", character.transform.parent.tag);
     }
 
+    // The growing seed on the plot tapped, and the buy-out button of the time display it shows pressed.
+    private static void BuyOutTheSeedsTime(FarmEntityIngamePlot plot)
+    {
+        plot.OnClick();
+        TimeBuyoutUI display = Object.FindObjectOfType<TimeBuyoutUI>();
+        EventDelegate.Execute(display.GetComponent<UIButton>().onClick);
+        EngineLoop.RunFrames(2);
+        Assert.Null(Object.FindObjectOfType<TimeBuyoutUI>());
+    }
+
     // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
-    // player goes from the house to the farm, taps the locked plot and then the free one, picks wheat from the seed
-    // selection's row, once it has grown taps it again to harvest it, and goes home with the HUD's home button; the
-    // character goes along.
+    // player goes from the house to the farm, taps the locked plot and then the free one, picks wheat from the row the
+    // seed selection lists, buys out its growing time from the time display of the growing seed, taps it again to
+    // harvest it, and goes home with the HUD's home button; the character goes along.
     [Fact]
     public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
@@ -123,16 +134,19 @@ public class NeedSkillJobTests
         Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => !p.isUnlocked()).OnClick();
         FarmEntityIngamePlot plot = Assert.Single(Object.FindObjectsOfType<FarmEntityIngamePlot>(), p => p.isUnlocked());
         plot.OnClick();
-        var row = new GameObject("SeedButton");
-        row.SetActive(false);
-        row.transform.parent = FarmSeedSelectionPanel.Instance.transform;
-        FarmSeedSelectionButtonUI seedButton = row.AddComponent<FarmSeedSelectionButtonUI>();
-        seedButton.TargetSeed = (FarmEntityProducer)farm.getFarmEntityBase("farm_seed_wheat_default");
-        seedButton.ButtonSelected();
+        FarmSeedSelectionPanel.Instance.GetComponentsInChildren<FarmSeedSelectionButtonUI>().Single(row => row.TargetSeed.ItemInfo.Name == "farm_seed_wheat_default").ButtonSelected();
         Assert.True(EngineLoop.RunUntil(() => plot.HasSeedOnSelf, 600));
         Assert.Equal(0, InventoryManager.Instance.Coin);
 
-        RunSeconds(310f);
+        // the growing seed's time is bought out from its time display: refused without cash, bought with it
+        Assert.Equal(0, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
+        BuyOutTheSeedsTime(plot);
+        Assert.True(farm.doesTimeEntryExists(plot.LinkedFarmEntityInstance));
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 100, 0);
+        BuyOutTheSeedsTime(plot);
+        Assert.False(farm.doesTimeEntryExists(plot.LinkedFarmEntityInstance));
+        Assert.InRange(InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash), 1, 99);
+
         plot.OnClick();
         Assert.True(EngineLoop.RunUntil(() => !plot.HasSeedOnSelf, 600));
         Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
@@ -146,6 +160,30 @@ public class NeedSkillJobTests
 
         GameStart.Boot(dataFolder);
         Assert.Equal(wheat + 1, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
+    }
+
+    // The character's graph (not shipped) asks the idle request system for a request while the character idles; once the
+    // collection's start time has passed, the hungry character's request is shown in its bubble. Pressing the bubble runs
+    // the request's guidance, which for a need request closes the bubble and hands the character back to its graph.
+    [Fact]
+    public void AHungryIdleCharactersRequestIsShownAndPressingItsBubbleRunsItsGuidance()
+    {
+        GameStart.EnterHouse();
+        NeedManager.Instance.DecreaseNeed("Hunger", 100, 0);
+        RunSeconds(IdleRequestManager.Instance.idleRequestCollection.idleStartTime);
+
+        IdleRequestManager.Instance.ShowIdleRequest();
+        IdleRequestBubbleUI bubble = IdleRequestBubbleUI.Instance;
+        IdleRequest request = bubble.idleRequest;
+        List<string> characterEvents = bubble.PlayerFsm.Fsm.SentEvents;
+        Assert.Equal("idle_need_hunger", request.Name);
+        Assert.Equal("CharacterBubble", characterEvents.Last());
+
+        EventDelegate.Execute(bubble.Button.onClick);
+        EngineLoop.RunFrames(2);
+        Assert.Equal("CharacterBubbleFinished", characterEvents.Last());
+        Assert.True(bubble == null);
+        Assert.True(request.idleRequestActivator.isActive);
     }
 
     [Fact]
