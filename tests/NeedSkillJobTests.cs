@@ -163,27 +163,28 @@ public class NeedSkillJobTests
     }
 
     // The character's graph (not shipped) asks the idle request system for a request while the character idles; once the
-    // collection's start time has passed, the hungry character's request is shown in its bubble. Pressing the bubble runs
-    // the request's guidance, which for a need request closes the bubble and hands the character back to its graph.
+    // collection's start time has passed, the hungry character's request is shown in its bubble, and pressing the bubble
+    // guides the character to the dining table of the house, the item that fills its hunger.
     [Fact]
-    public void AHungryIdleCharactersRequestIsShownAndPressingItsBubbleRunsItsGuidance()
+    public void AHungryIdleCharactersRequestIsShownAndPressingItsBubbleGuidesItToAnItemThatFillsTheNeed()
     {
         GameStart.EnterHouse();
+        NeedItemController table = GameStart.PlaceDecoration<NeedItemController>(4007);
         NeedManager.Instance.DecreaseNeed("Hunger", 100, 0);
         RunSeconds(IdleRequestManager.Instance.idleRequestCollection.idleStartTime);
 
         IdleRequestManager.Instance.ShowIdleRequest();
         IdleRequestBubbleUI bubble = IdleRequestBubbleUI.Instance;
-        IdleRequest request = bubble.idleRequest;
-        List<string> characterEvents = bubble.PlayerFsm.Fsm.SentEvents;
-        Assert.Equal("idle_need_hunger", request.Name);
-        Assert.Equal("CharacterBubble", characterEvents.Last());
+        PlayMakerFSM character = bubble.PlayerFsm;
+        Assert.Equal("idle_use_need_item_hunger", bubble.idleRequest.Name);
+        Assert.Equal("CharacterBubble", character.Fsm.SentEvents.Last());
 
         EventDelegate.Execute(bubble.Button.onClick);
         EngineLoop.RunFrames(2);
-        Assert.Equal("CharacterBubbleFinished", characterEvents.Last());
         Assert.True(bubble == null);
-        Assert.True(request.idleRequestActivator.isActive);
+        Assert.Contains("CharacterBubbleFinished", character.Fsm.SentEvents);
+        Assert.Equal("InteractWithDecoration", character.Fsm.SentEvents.Last());
+        Assert.Equal(table.gameObject, character.FsmVariables.GetFsmGameObject("DecorationItemSelected").Value);
     }
 
     [Fact]

@@ -52,7 +52,7 @@ public class StorageDataTests
         inputs[0].value = "decor_";
 
         options.LoadDecorationsButtonClicked();
-        Assert.True(EngineLoop.RunUntil(() => scene.GetCompressionControlersOnDecorationLine().Count == 6 && scene.GetCompressionControlersOnDecorationLine().All(c => c != null), 300));
+        Assert.True(EngineLoop.RunUntil(() => scene.GetCompressionControlersOnDecorationLine().Count == 7 && scene.GetCompressionControlersOnDecorationLine().All(c => c != null), 300));
         Assert.All(scene.GetCompressionControlersOnDecorationLine(), c => Assert.StartsWith("decor_", c.Decoration.ItemInfo.Name));
         scene.TargetNextDecorationItem();
         DecorationCompressionControl compressed = scene.TargetDecoration;
