@@ -115,15 +115,14 @@ public class NeedSkillJobTests
         Assert.Null(Object.FindObjectOfType<TimeBuyoutUI>());
     }
 
-    // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
-    // player goes from the house to the farm, taps the locked plot and then the free one, picks wheat from the row the
+    // The farm manager is started with the others at the boot. The player goes from the house to the farm, taps the locked plot and then the free one, picks wheat from the row the
     // seed selection lists, buys out its growing time from the time display of the growing seed, taps it again to
     // harvest it, and goes home with the HUD's home button; the character goes along.
     [Fact]
     public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
-        FarmManager farm = ManagerBase<FarmManager>.Instance;
-        Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
+        Assert.True(FarmManager.IsManagerActiveAndReady());
+        FarmManager farm = FarmManager.Instance;
         Assert.DoesNotContain(farm.FarmEntityInstanceList, farm.isUnlocked);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 10, 0);
         int wheat = CollectibleItemManager.Instance.GetPlayerItemQuantity(6003);
@@ -301,7 +300,7 @@ public class NeedSkillJobTests
 
     // The fridge is tapped and used from its panel: each use adds cooking experience, the milestone's use ends the use
     // and pays the milestone (coins and cooking experience), the fridge wears and rests; after its cooldown its panel shows Use again, and two more uses
-    // reach the next cooking level with its rewards.
+    // reach the next cooking level with its rewards, and are counted after a restart.
     [Fact]
     public void UsingTheFridgeToItsMilestonePaysItWearsItAndRestsItUntilItsCooldownEnds()
     {
@@ -341,6 +340,12 @@ public class NeedSkillJobTests
         Assert.Equal(12, cooking.CurrentValue);
         Assert.Equal(2, cooking.CurrentLevel);
         Assert.Equal(coins + 10 + 30, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin));
+
+        // what the skill manager saves at quit is sent, whichever quits first
+        Assert.Equal(2, item.MilestoneUseCounter);
+        EngineLoop.Quit();
+        GameStart.Boot(dataFolder);
+        Assert.Equal(2, SkillManager.Instance.GetActiveSkillItemsByGeneratedId(item.GeneratedId).MilestoneUseCounter);
     }
 
     // The skills pop-up, as its prefab holds it, starts the skill tutorial, whose pop-up is not shipped: the step is

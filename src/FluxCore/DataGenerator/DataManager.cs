@@ -10,7 +10,7 @@ namespace FluxCore.DataGenerator
     /// <summary>
     /// The player's data documents: loads each one from the server once the FluxManager is signed in (a new player
     /// gets them at their starting values), hands them out by name, and sends back those synced: at once, or at most
-    /// every sendPeriod seconds, and all of them when the game pauses or quits.
+    /// every sendPeriod seconds, and all of them when the game pauses or quits (and at once those synced after it quit).
     /// </summary>
     public class DataManager : SingletonComponent<DataManager>
     {
@@ -24,6 +24,8 @@ namespace FluxCore.DataGenerator
 
         private readonly Dictionary<string, object> documents = new Dictionary<string, object>();
         private bool isReady;
+        // Set at quit: a manager that saves after this object has quit sends its document at once.
+        private bool isQuitting;
 
         public static IEnumerator WaitForActivation(Action callback = null)
         {
@@ -94,7 +96,7 @@ namespace FluxCore.DataGenerator
             documents[key] = data;
             DataSyncer syncer = GetSyncer(key);
             syncer.SetData(data);
-            if (isImmediate && enableSendData)
+            if ((isImmediate || isQuitting) && enableSendData)
             {
                 syncer.Send(null);
             }
@@ -212,6 +214,7 @@ namespace FluxCore.DataGenerator
 
         private void OnApplicationQuit()
         {
+            isQuitting = true;
             SendChanged();
         }
     }

@@ -161,6 +161,7 @@ public class InitializeManagers : MonoBehaviour, IManager
         WardrobeManager.Instance.enabled = true;
         CollectibleItemManager.Instance.enabled = true;
         HouseManager.Instance.enabled = true;
+        FarmManager.Instance.enabled = true;
         CharacterManager.Instance.enabled = true;
         CustomEvlevoManager.Instance.enabled = true;
         MiniGameManager.Instance.enabled = true;
