@@ -67,34 +67,31 @@ public class QuestJobTests
         popUp.BuyAllButtonClicked();
     }
 
-    // The achievement tab's button of the achievement as its prefab holds it, shown as the menu loader shows it; its claim button.
-    private static UIButton OpenAchievementTab(ActiveAchievement achievement)
+    // The quest book as its prefab holds it (its close button, and the quest and achievement tabs' menus, each with its
+    // grid and scroll view), opened: the rows its menus list.
+    private static QuestBookPopUp OpenQuestBook()
     {
-        var buttonObject = new GameObject("AchievementButton");
-        AchievementButtonUI button = buttonObject.AddComponent<AchievementButtonUI>();
-        button.conditionalGroups.Add(Child(buttonObject, "Progress"));
-        button.conditionalGroups.Add(Child(buttonObject, "Completed"));
-        AchievementBadgeUI badge = Child(buttonObject, "Badge").AddComponent<AchievementBadgeUI>();
-        SetField(badge, "_badges", new UITweener[0]);
-        SetField(button, "_badgeUi", badge);
-        UIButton claimButton = Child(buttonObject, "Claim").AddComponent<UIButton>();
-        claimButton.gameObject.AddComponent<TweenScale>();
-        SetField(button, "_claimButton", claimButton);
-        SetField(button, "_centerColumn", Child(buttonObject, "Center").AddComponent<UITable>());
-        SetField(button, "_rewardTable", Child(buttonObject, "Rewards").AddComponent<UITable>());
-        SetField(button, "_progressBar", Child(buttonObject, "Progress").AddComponent<UIProgressBar>());
-        SetField(button, "_progressLabel", Child(buttonObject, "ProgressLabel").AddComponent<UILabel>());
-        SetField(button, "_icon", Child(buttonObject, "Icon").AddComponent<UISprite>());
-        foreach (string label in new[] { "_title", "_description" })
+        QuestBookPopUp book = GameStart.PopUp<QuestBookPopUp>();
+        book.closeButton = Child(book.gameObject, "Close").AddComponent<UIButton>();
+        book.closeButton.gameObject.AddComponent<UIPlayTween>();
+        book.popUpData = new QuestBookPopUp.PopUpData();
+        foreach (GameObject menu in new[] { Child(book.gameObject, "Quests"), Child(book.gameObject, "Achievements") })
         {
-            GameObject labelObject = Child(buttonObject, label);
-            labelObject.AddComponent<UILabel>();
-            SetField(button, label, labelObject.AddComponent<LocalizedLabelUI>());
+            Child(menu, "Grid").AddComponent<UIGrid>();
+            Child(menu, "ScrollView").AddComponent<UIScrollView>();
         }
-        button.RelatedAchievement = achievement;
-        button.ResetInformation();
-        EngineLoop.RunFrame();
-        return claimButton;
+        book.transform.Find("Quests").gameObject.AddComponent<QuestMenuLoader>();
+        book.transform.Find("Achievements").gameObject.AddComponent<UIPanel>();
+        book.transform.Find("Achievements").gameObject.AddComponent<AchievementMenuLoader>();
+        book.gameObject.SetActive(true);
+        EngineLoop.RunFrames(2);
+        return book;
+    }
+
+    // The achievement tab's row of the achievement, as the quest book lists it.
+    private static AchievementButtonUI AchievementRow(int id)
+    {
+        return OpenQuestBook().GetComponentsInChildren<AchievementButtonUI>(true).Single(row => row.RelatedAchievement.Id == id);
     }
 
     private static bool Owns(string itemName)
@@ -120,20 +117,70 @@ public class QuestJobTests
     }
 
     [Fact]
-    public void TheSamePurchaseCountsForTheAchievement()
+    public void TheSamePurchaseCountsForTheAchievementAndItsRowClaimsIt()
     {
         GameStart.Boot(dataFolder);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
-        ActiveAchievement fashion = AchievementManager.Instance.ActiveAchievementCollection.GetVisibleActiveAchievements().Find(a => a.Id == 1);
-
-        UIButton claimButton = OpenAchievementTab(fashion);
+        AchievementButtonUI fashion = AchievementRow(1);
+        var claimButton = (UIButton)typeof(AchievementButtonUI).GetField("_claimButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fashion);
         Assert.False(claimButton.gameObject.activeSelf);
 
         BuyInStyleShop("evlevo_dress_hat_straw");
 
-        Assert.True(fashion.HaveTaskToAccept());
+        Assert.True(fashion.RelatedAchievement.HaveTaskToAccept());
         Assert.Equal(1, AchievementManager.Instance.GetUnclaimedRewardCount());
         Assert.True(claimButton.gameObject.activeSelf);
+        int coins = InventoryManager.Instance.Coin;
+        fashion.ClaimReward();
+        Assert.Equal(coins + 50, InventoryManager.Instance.Coin);
+        Assert.Equal(0, AchievementManager.Instance.GetUnclaimedRewardCount());
+        Assert.False(claimButton.gameObject.activeSelf);
+    }
+
+    // The serial quest pop-up as its prefab holds it (close and back buttons, title, description, timer, indicator, the
+    // serial reward, the task and reward grids and the quest giver's place), opened on the quest.
+    private static SerialQuestPopUp OpenSerialQuest(ActiveQuest quest)
+    {
+        SerialQuestPopUp popUp = GameStart.PopUp<SerialQuestPopUp>();
+        GameObject root = popUp.gameObject;
+        popUp.closeButton = Child(root, "Close").AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUp.backButton = Child(root, "Back").AddComponent<UIButton>();
+        popUp.questTitle = Child(root, "Title").AddComponent<LocalizedLabelUI>();
+        popUp.questDescription = Child(root, "Description").AddComponent<LocalizedLabelUI>();
+        popUp.serialQuestTimer = Child(root, "Timer").AddComponent<QuestTimerUI>();
+        Child(popUp.serialQuestTimer.gameObject, "Label").AddComponent<UILabel>();
+        popUp.indicatorSprite = Child(root, "Indicator").AddComponent<UISprite>();
+        popUp.indicatorGrid = Child(popUp.indicatorSprite.gameObject, "Grid").AddComponent<UIGrid>();
+        popUp.questIndicator = popUp.indicatorSprite.gameObject.AddComponent<UIProgressBar>();
+        popUp.serialQuestReward = Child(root, "SerialReward");
+        popUp.serialQuestReward.AddComponent<QuestBookRewardUI>();
+        popUp.tasksGrid = Child(root, "Tasks").AddComponent<UIGrid>();
+        popUp.rewardsGrid = Child(root, "Rewards").AddComponent<UITable>();
+        popUp.questGiverTarget = Child(root, "QuestGiver").transform;
+        popUp.popUpData = new SerialQuestPopUp.PopUpData { ActiveQuestInfo = quest };
+        root.SetActive(true);
+        EngineLoop.RunFrames(3);
+        return popUp;
+    }
+
+    // The quest book lists the quests offered; the serial quest opened from its row is marked opened, the book closes,
+    // and its pop-up shows its quest giver.
+    [Fact]
+    public void TheQuestBookListsTheOfferedQuestsAndOpensOne()
+    {
+        GameStart.Boot(dataFolder);
+        QuestBookPopUp book = OpenQuestBook();
+        QuestBookButtonUI[] rows = book.GetComponentsInChildren<QuestBookButtonUI>(true);
+        Assert.Equal(new[] { 1, 11 }, rows.Select(row => row.aQuest.Id).OrderBy(id => id));
+
+        rows.Single(row => row.aQuest.Id == 11).OpenQuestPopUp();
+        EngineLoop.RunFrame();
+
+        Assert.Equal(QuestStateType.IN_PROCESS, Quest(11).QuestState);
+        Assert.True(book == null);
+        SerialQuestPopUp popUp = OpenSerialQuest(Quest(11));
+        Assert.True(EngineLoop.RunUntil(() => popUp.questGiverTarget.childCount == 1 && popUp.questGiverTarget.GetChild(0).gameObject.activeSelf, 300));
     }
 
     [Fact]

@@ -164,6 +164,7 @@ public class SerialQuestPopUp : PopUpBase, IQuestSubscriber
 
 		var GMobj = Resources.Load<GameObject>("Prefabs/Menu/Quest/SerialQuestDivider");
 
+		if (GMobj != null)
 		for (int i = numberOfQuest - 1; i > 0; i--)
 		{			
 			NGUITools.AddChild(indicatorGrid.gameObject, GMobj);

@@ -125,10 +125,23 @@ public class AchievementButtonUI : ConditionalButtonUI, IAchievementSubscriber, 
 	public void ResetInformation()
 	{
 		var achievementInfo = RelatedAchievement.achievementInfo;
+		if (_claimButton == null)
+		{
+			// a row whose prefab is not shipped: the blank row holds the columns, progress bar and claim button it sets up
+			_centerColumn = NGUITools.AddChild(gameObject).AddComponent<UITable>();
+			_rewardTable = NGUITools.AddChild(_centerColumn.gameObject).AddComponent<UITable>();
+			_progressBar = NGUITools.AddChild(_centerColumn.gameObject).AddComponent<UIProgressBar>();
+			_progressLabel = NGUITools.AddChild(_progressBar.gameObject).AddComponent<UILabel>();
+			_claimButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+			_claimButton.gameObject.AddComponent<TweenScale>();
+		}
 		ManagerBase<AtlasManager>.Instance.SetSprite(_icon, achievementInfo.Thumbnail);
-		_title.SetLocalizationTextKey(achievementInfo.Name);
-		_description.SetLocalizationTextKey(achievementInfo.Description);
-		_badgeUi.ResetBadge(RelatedAchievement.GetCompletedTaskCount());
+		if (_title != null)
+			_title.SetLocalizationTextKey(achievementInfo.Name);
+		if (_description != null)
+			_description.SetLocalizationTextKey(achievementInfo.Description);
+		if (_badgeUi != null)
+			_badgeUi.ResetBadge(RelatedAchievement.GetCompletedTaskCount());
 		RefreshMenu();
 	}
 

@@ -60,9 +60,9 @@ public class AchievementMenuLoader : BaseUI
 	{
 		if (!achievementObjects.ContainsKey(achievement.Id))
 		{
-			var questObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/AchievementButton"));
+			var questObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/AchievementButton")) ?? AGrid.gameObject.AddChild("Prefabs/Menu/Quest/AchievementButton");
 			questObj.SetUiParent(AGrid.gameObject);
-			var questButtonUi = questObj.GetComponent<AchievementButtonUI>();
+			var questButtonUi = NGUITools.AddMissingComponent<AchievementButtonUI>(questObj);
 			questButtonUi.RelatedAchievement = achievement;
 			questObj.name = "Achievement" + achievement.Id;
 			questButtonUi.ResetInformation();

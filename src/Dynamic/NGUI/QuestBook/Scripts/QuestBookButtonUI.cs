@@ -87,6 +87,10 @@ public class QuestBookButtonUI : BaseUI, IQuestSubscriber, IPoolable
 	private void CreateQuestReward(RewardData reward)
 	{
 		var rewardObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestBookReward"));
+		if (rewardObj == null)
+		{
+			return;
+		}
 		rewardObj.SetUiParent(rewards.gameObject);
 		var rewardUi = rewardObj.GetComponent<QuestBookRewardUI>();
 		rewardUi.reward = reward;
@@ -131,7 +135,8 @@ public class QuestBookButtonUI : BaseUI, IQuestSubscriber, IPoolable
 		foreach (var reward in questInfo.Rewards)
 		{
 			CreateQuestReward(reward);
-			lastDivider = NGUITools.AddChild(rewards.gameObject, Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestBookRewardDivider"));
+			if (Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestBookRewardDivider") != null)
+				lastDivider = NGUITools.AddChild(rewards.gameObject, Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestBookRewardDivider"));
 		}
 		Destroy(lastDivider);
 

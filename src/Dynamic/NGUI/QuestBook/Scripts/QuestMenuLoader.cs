@@ -107,7 +107,7 @@ public class QuestMenuLoader : BaseUI, IQuestSubscriber
 		QuestBookButtonUI questButtonUi;
 		if (!questObjects.TryGetValue(activeQuest.Id, out questButtonUi))
 		{
-			var questObj = ObjectPool.Spawn(Resources.Load<GameObject>(PrefabConstants.QUESTBOOK_QUEST_BUTTON));
+			var questObj = ObjectPool.Spawn(Resources.Load<GameObject>(PrefabConstants.QUESTBOOK_QUEST_BUTTON)) ?? BlankQuestButton(QGrid.gameObject);
 			Util.SetUiParent(questObj, QGrid.gameObject);
 			questButtonUi = questObj.GetComponent<QuestBookButtonUI>();
 			questButtonUi.aQuest = activeQuest;
@@ -121,6 +121,19 @@ public class QuestMenuLoader : BaseUI, IQuestSubscriber
 		{
 			questButtonUi.order.text = order.ToString();
 		}
+	}
+
+	// Where the button's prefab is not shipped: a blank row holding its script and what the script sets up, the reward
+	// table on its background, the serial quest's timer with its label, and the title.
+	private static GameObject BlankQuestButton(GameObject grid)
+	{
+		var questObj = grid.AddChild(PrefabConstants.QUESTBOOK_QUEST_BUTTON);
+		var questButtonUi = questObj.AddComponent<QuestBookButtonUI>();
+		questButtonUi.rewards = NGUITools.AddChild(NGUITools.AddChild(questObj).AddComponent<UISprite>().gameObject).AddComponent<UITable>();
+		questButtonUi.timer = NGUITools.AddChild(questObj).AddComponent<QuestTimerUI>();
+		NGUITools.AddChild(questButtonUi.timer.gameObject).AddComponent<UILabel>();
+		questButtonUi.questTitle = NGUITools.AddChild(questObj).AddComponent<UILabel>();
+		return questObj;
 	}
 
 	private void LoadQuests()
