@@ -85,6 +85,36 @@ public class FriendJobTests
         Assert.Equal("Mia", gift.MessageContext);
         Assert.Equal(MessageState.NEW, gift.State);
         Assert.False(SocialInteractionManager.Instance.isVisitGift(gift));
+
+        // Lina's inbox lists it; she opens it, then taps it again
+        InboxMessageButtonUI giftRow = Assert.Single(OpenInbox().GetComponentsInChildren<InboxMessageButtonUI>());
+        Assert.Same(gift, giftRow.message);
+        int coins = InventoryManager.Instance.Coin;
+        giftRow.OpenGift();
+        EngineLoop.RunFrames(3);
+        giftRow.OpenGift();
+        EngineLoop.RunFrames(3);
+        Assert.Equal(coins + 10, InventoryManager.Instance.Coin);
+        Assert.Equal(MessageState.CLAIMED, gift.State);
+    }
+
+    // The inbox tab as its prefab holds it (its empty and message panels, claim-all and send-all buttons, and the scroll
+    // view with its table), opened.
+    private static InboxMenuLoader OpenInbox()
+    {
+        var inbox = new GameObject("Inbox");
+        inbox.SetActive(false);
+        InboxMenuLoader loader = inbox.AddComponent<InboxMenuLoader>();
+        loader.emptyInboxPanel = NGUITools.AddChild(inbox);
+        loader.messagePanel = NGUITools.AddChild(inbox);
+        loader.claimAll = NGUITools.AddChild(inbox).AddComponent<UIButton>();
+        loader.sendAll = NGUITools.AddChild(inbox).AddComponent<UIButton>();
+        GameObject scrollView = NGUITools.AddChild(loader.messagePanel);
+        scrollView.AddComponent<UIScrollView>();
+        NGUITools.AddChild(scrollView).AddComponent<UITable>();
+        inbox.SetActive(true);
+        EngineLoop.RunFrames(3);
+        return loader;
     }
 
     // The send-message pop-up as its prefab holds it (close and send buttons with their tweens, title, text input and

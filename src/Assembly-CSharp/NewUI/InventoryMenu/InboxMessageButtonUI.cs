@@ -26,11 +26,11 @@ public class InboxMenuLoader : BaseUI, IMessageSubscriber
 
     private void CreateInboxMessage(FluxMessageInfo fMessageInfo, int index)
     {
-        GameObject newButton = NGUITools.AddChild(scrollview.gameObject, Resources.Load<GameObject>("Prefabs/Menu/Inbox/InboxMessageButton"));
+        GameObject newButton = scrollview.gameObject.AddChild("Prefabs/Menu/Inbox/InboxMessageButton");
         newButton.transform.parent = table.transform;
-        newButton.GetComponentInChildren<UIDragScrollView>().scrollView = scrollview;
+        (newButton.GetComponentInChildren<UIDragScrollView>() ?? newButton.AddComponent<UIDragScrollView>()).scrollView = scrollview;
 
-        InboxMessageButtonUI messageButton = newButton.GetComponent<InboxMessageButtonUI>();
+        InboxMessageButtonUI messageButton = NGUITools.AddMissingComponent<InboxMessageButtonUI>(newButton);
         messageButton.message = fMessageInfo;
         messageButton.menuLoader = this;
         inboxSize++;
