@@ -188,26 +188,39 @@ public class FriendJobTests
         EngineLoop.RunFrames(3);
     }
 
-    [Fact]
-    public void UnlockedCelebrityIsVisitedAndItsRoomLoaded()
+    // The friend pop-up's celebrity tab as its prefab holds it (its close button, and the celebrity menu with its grid),
+    // opened: the celebrities' rows.
+    private static CelebrityButtonUI[] CelebritiesInTheFriendPopUp()
     {
-        // The celebrity pop-up's button for Stella Star, with its Normal and Locked groups as the prefab has them.
-        var buttonObject = new GameObject("CelebrityButton");
-        buttonObject.SetActive(false);
-        CelebrityButtonUI button = buttonObject.AddComponent<CelebrityButtonUI>();
-        button.celebrityInfo = CustomEvlevoManager.Instance.celebrityCollection.Celebrities[0];
-        foreach (string group in new[] { "Normal", "Locked" })
-        {
-            var child = new GameObject(group);
-            child.transform.parent = buttonObject.transform;
-            button.conditionalGroups.Add(child);
-        }
-        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
+        FriendPopUp popUp = GameStart.PopUp<FriendPopUp>();
+        popUp.closeButton = NGUITools.AddChild(popUp.gameObject).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        GameObject menu = NGUITools.AddChild(popUp.gameObject);
+        NGUITools.AddChild(menu).AddComponent<UIGrid>();
+        menu.AddComponent<CelebrityMenuLoader>();
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrames(3);
+        return menu.GetComponentsInChildren<CelebrityButtonUI>(true);
+    }
 
-        button.UnlockCelebrity();
-        button.VisitCelebrity();
+    [Fact]
+    public void CelebritiesAreListedOneRefusedAndAnUnlockedOneVisited()
+    {
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
+        CelebrityButtonUI[] rows = CelebritiesInTheFriendPopUp();
+        Assert.Equal(new[] { 1, 2, 3 }, rows.Select(row => row.celebrityInfo.Id));
+        Assert.All(rows, row => Assert.Equal(1, row.currentState));
+
+        // Rocco needs level 5; Stella, level 3
+        rows[1].UnlockCelebrity();
+        rows[0].UnlockCelebrity();
+        Assert.False(CustomEvlevoManager.Instance.activeCelebrityCollection.IsUnlocked(2));
+        Assert.Equal(1, rows[1].currentState);
+        Assert.Equal(0, rows[0].currentState);
+        rows[0].VisitCelebrity();
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
 
+        Assert.True(rows[0] == null);
         Assert.True(CustomEvlevoManager.Instance.activeCelebrityCollection.IsUnlocked(1));
         Assert.Equal("True", DataManager.Instance.GetFluxData<FluxCelebrityData>("Celebrity").UnlockedCelebrityList["1"]);
         Assert.Equal("91001.pockieland", VisitManager.Instance.activeFriendId);

@@ -47,8 +47,10 @@ public class CelebrityButtonUI : ConditionalButtonUI, ILevelSubscriber, IScoreSu
 
 	private void RefreshCelebrityInfo()
 	{
-		DailyRewardIcon.gameObject.SetActive(ManagerBase<VisitManager>.Instance.IsVisitRewardAvailableForFriend(celebrityInfo.PlayerId));
-		nameLabel.text = LocalizationManager.Instance.GetLocalizedString(celebrityInfo.Name);
+		if (DailyRewardIcon != null)
+			DailyRewardIcon.gameObject.SetActive(ManagerBase<VisitManager>.Instance.IsVisitRewardAvailableForFriend(celebrityInfo.PlayerId));
+		if (nameLabel != null)
+			nameLabel.text = LocalizationManager.Instance.GetLocalizedString(celebrityInfo.Name);
 		if (ManagerBase<CustomEvlevoManager>.Instance.activeCelebrityCollection.IsUnlocked(celebrityInfo.Id))
 		{
 			ChangeState(0);
@@ -64,7 +66,7 @@ public class CelebrityButtonUI : ConditionalButtonUI, ILevelSubscriber, IScoreSu
 	private void RefreshRelationInfo()
 	{
 		var relation = ManagerBase<VisitManager>.Instance.GetCurrentRelationLevel(celebrityInfo.PlayerId);
-		if (relation == null)
+		if (relation == null || relationIcons == null)
 		{
 			return;
 		}
@@ -98,14 +100,15 @@ public class CelebrityButtonUI : ConditionalButtonUI, ILevelSubscriber, IScoreSu
 		Init();
 		if (conditionalGroups == null || conditionalGroups.Count == 0)
 		{
-			conditionalGroups.Add(FindChildWithName("Normal"));
-			conditionalGroups.Add(FindChildWithName("Locked"));
+			conditionalGroups.Add(FindChildWithName("Normal") ?? NGUITools.AddChild(gameObject));
+			conditionalGroups.Add(FindChildWithName("Locked") ?? NGUITools.AddChild(gameObject));
 		}
 		if (rewardLoader == null)
 		{
 			rewardLoader = gameObject.GetComponentInChildren<ScrollableRewardLoader>();
 		}
-		rewardLoader.rewardList = celebrityInfo.DailyRewards;
+		if (rewardLoader != null)
+			rewardLoader.rewardList = celebrityInfo.DailyRewards;
 		if (requirementLoader == null)
 		{
 			requirementLoader = gameObject.GetComponentInChildren<CelebrityRequirementLoader>();
@@ -174,7 +177,7 @@ public class CelebrityButtonUI : ConditionalButtonUI, ILevelSubscriber, IScoreSu
 
 	private void RefreshRequirements()
 	{
-		if (celebrityInfo == null)
+		if (celebrityInfo == null || requirementLoader == null)
 		{
 			return;
 		}

@@ -7,10 +7,10 @@ public class CelebrityMenuLoader : BaseUI
 
 	private void CreateCelebrityButton(Celebrity celebrity)
 	{
-		var celebrityButton = NGUITools.AddChild(grid.gameObject, Resources.Load<GameObject>("Prefabs/Menu/Friend/CelebrityPopUpButton"));
-		var celebrityButtonUiComponent = celebrityButton.GetComponent<CelebrityButtonUI>();
+		var celebrityButton = grid.gameObject.AddChild("Prefabs/Menu/Friend/CelebrityPopUpButton");
+		var celebrityButtonUiComponent = NGUITools.AddMissingComponent<CelebrityButtonUI>(celebrityButton);
 		celebrityButtonUiComponent.celebrityInfo = celebrity;
-		celebrityButtonUiComponent.GetComponent<UIPanel>().depth = parentPanel.depth + 1;
+		NGUITools.AddMissingComponent<UIPanel>(celebrityButton).depth = parentPanel.depth + 1;
 	}
 
 	private void LoadCelebrities()
