@@ -85,6 +85,36 @@ public class FriendJobTests
         Assert.Equal("Mia", gift.MessageContext);
         Assert.Equal(MessageState.NEW, gift.State);
         Assert.False(SocialInteractionManager.Instance.isVisitGift(gift));
+
+        // Lina's inbox lists it; she opens it, then taps it again
+        InboxMessageButtonUI giftRow = Assert.Single(OpenInbox().GetComponentsInChildren<InboxMessageButtonUI>());
+        Assert.Same(gift, giftRow.message);
+        int coins = InventoryManager.Instance.Coin;
+        giftRow.OpenGift();
+        EngineLoop.RunFrames(3);
+        giftRow.OpenGift();
+        EngineLoop.RunFrames(3);
+        Assert.Equal(coins + 10, InventoryManager.Instance.Coin);
+        Assert.Equal(MessageState.CLAIMED, gift.State);
+    }
+
+    // The inbox tab as its prefab holds it (its empty and message panels, claim-all and send-all buttons, and the scroll
+    // view with its table), opened.
+    private static InboxMenuLoader OpenInbox()
+    {
+        var inbox = new GameObject("Inbox");
+        inbox.SetActive(false);
+        InboxMenuLoader loader = inbox.AddComponent<InboxMenuLoader>();
+        loader.emptyInboxPanel = NGUITools.AddChild(inbox);
+        loader.messagePanel = NGUITools.AddChild(inbox);
+        loader.claimAll = NGUITools.AddChild(inbox).AddComponent<UIButton>();
+        loader.sendAll = NGUITools.AddChild(inbox).AddComponent<UIButton>();
+        GameObject scrollView = NGUITools.AddChild(loader.messagePanel);
+        scrollView.AddComponent<UIScrollView>();
+        NGUITools.AddChild(scrollView).AddComponent<UITable>();
+        inbox.SetActive(true);
+        EngineLoop.RunFrames(3);
+        return loader;
     }
 
     // The send-message pop-up as its prefab holds it (close and send buttons with their tweens, title, text input and
@@ -158,26 +188,39 @@ public class FriendJobTests
         EngineLoop.RunFrames(3);
     }
 
-    [Fact]
-    public void UnlockedCelebrityIsVisitedAndItsRoomLoaded()
+    // The friend pop-up's celebrity tab as its prefab holds it (its close button, and the celebrity menu with its grid),
+    // opened: the celebrities' rows.
+    private static CelebrityButtonUI[] CelebritiesInTheFriendPopUp()
     {
-        // The celebrity pop-up's button for Stella Star, with its Normal and Locked groups as the prefab has them.
-        var buttonObject = new GameObject("CelebrityButton");
-        buttonObject.SetActive(false);
-        CelebrityButtonUI button = buttonObject.AddComponent<CelebrityButtonUI>();
-        button.celebrityInfo = CustomEvlevoManager.Instance.celebrityCollection.Celebrities[0];
-        foreach (string group in new[] { "Normal", "Locked" })
-        {
-            var child = new GameObject(group);
-            child.transform.parent = buttonObject.transform;
-            button.conditionalGroups.Add(child);
-        }
-        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
+        FriendPopUp popUp = GameStart.PopUp<FriendPopUp>();
+        popUp.closeButton = NGUITools.AddChild(popUp.gameObject).AddComponent<UIButton>();
+        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        GameObject menu = NGUITools.AddChild(popUp.gameObject);
+        NGUITools.AddChild(menu).AddComponent<UIGrid>();
+        menu.AddComponent<CelebrityMenuLoader>();
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrames(3);
+        return menu.GetComponentsInChildren<CelebrityButtonUI>(true);
+    }
 
-        button.UnlockCelebrity();
-        button.VisitCelebrity();
+    [Fact]
+    public void CelebritiesAreListedOneRefusedAndAnUnlockedOneVisited()
+    {
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
+        CelebrityButtonUI[] rows = CelebritiesInTheFriendPopUp();
+        Assert.Equal(new[] { 1, 2, 3 }, rows.Select(row => row.celebrityInfo.Id));
+        Assert.All(rows, row => Assert.Equal(1, row.currentState));
+
+        // Rocco needs level 5; Stella, level 3
+        rows[1].UnlockCelebrity();
+        rows[0].UnlockCelebrity();
+        Assert.False(CustomEvlevoManager.Instance.activeCelebrityCollection.IsUnlocked(2));
+        Assert.Equal(1, rows[1].currentState);
+        Assert.Equal(0, rows[0].currentState);
+        rows[0].VisitCelebrity();
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
 
+        Assert.True(rows[0] == null);
         Assert.True(CustomEvlevoManager.Instance.activeCelebrityCollection.IsUnlocked(1));
         Assert.Equal("True", DataManager.Instance.GetFluxData<FluxCelebrityData>("Celebrity").UnlockedCelebrityList["1"]);
         Assert.Equal("91001.pockieland", VisitManager.Instance.activeFriendId);
