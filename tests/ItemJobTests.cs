@@ -268,7 +268,7 @@ public class ItemJobTests
     }
 
     // Half of level 1's experience: the mid-level reward is paid as it is earned, and "MidLevelPopUp" (LevelCompletePopUp
-    // with isMidLevel, as its prefab holds it, with the reward's row its loader shows) submits it on Awesome without paying again.
+    // with isMidLevel, as its prefab holds it) lists it as a row of its loader and submits it on Awesome without paying again.
     [Fact]
     public void HalfALevelsExperiencePaysTheMidLevelRewardOnceAndItsPopUpSubmitsIt()
     {
@@ -289,13 +289,10 @@ public class ItemJobTests
         popUp.NextLevelLabels = new[] { Widget<UILabel>(popUp.gameObject, "NextLevel") };
         popUp.ItemLoader = LevelCompleteLoader(popUp.gameObject);
         popUp.RewardLoader = LevelCompleteLoader(popUp.gameObject);
-        RewardUI row = Widget<RewardUI>(popUp.RewardLoader.gameObject, "Reward");
-        row.rewardInfo = midLevelCoins;
-        row.rewardAmount = Widget<UILabel>(row.gameObject, "Amount");
-        row.rewardIcon = Widget<UISprite>(row.gameObject, "Icon");
         popUp.gameObject.SetActive(true);
-        EngineLoop.RunFrames(2);
+        EngineLoop.RunFrames(30);
         Assert.Equal("2", popUp.NextLevelLabels[0].text);
+        Assert.Same(midLevelCoins, Assert.Single(popUp.RewardLoader.GetComponentsInChildren<RewardUI>()).rewardInfo);
 
         popUp.AwesomeButtonClicked();
         EngineLoop.RunFrames(60);

@@ -94,13 +94,13 @@ public class LevelCompleteLoader : BaseUI
 
         foreach (var reward in rewardList)
         {
-            GameObject instance = ObjectPool.Spawn(resource); 
+            GameObject instance = resource != null ? ObjectPool.Spawn(resource) : NGUITools.AddChild(_parentGrid.gameObject); 
 
             try
             {						
 				Util.SetUiParent(instance, _parentGrid.gameObject);    
 				instance.name = "Reward_" + reward.Type;
-                RewardUI rewardUI = instance.GetComponent<RewardUI>();
+                RewardUI rewardUI = NGUITools.AddMissingComponent<RewardUI>(instance);
                 rewardUI.rewardInfo = reward;
                 rewardUI.ResetInformation();
                 recycleList.Add(instance); 

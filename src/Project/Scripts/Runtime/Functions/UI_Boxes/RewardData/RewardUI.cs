@@ -37,7 +37,8 @@ public class RewardUI : MonoBehaviour, IPoolable
 	{
 		SpritePath spritePath = rewardInfo.GetSpritePath();
 		AtlasManager.Instance.SetSprite(rewardIcon, spritePath);
-		rewardAmount.text = (xAmount) ? "x" + rewardInfo.Value : rewardInfo.Value.ToString();
+		if (rewardAmount != null)
+			rewardAmount.text = (xAmount) ? "x" + rewardInfo.Value : rewardInfo.Value.ToString();
 		name = "RewardInfo" + rewardInfo.Type;
 
 		if (disableDivider && divider != null) {
