@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Evlevo.MiniGames;
 using MiniGames;
 using MiniGames.WheelOfFortune;
@@ -123,13 +124,27 @@ public class MiniGameJobTests
         var scene = new GameObject("FruitCutter");
         scene.SetActive(false);
         CutterGameManager game = scene.AddComponent<CutterGameManager>();
-        CutterGateway gateway = scene.AddComponent<CutterGateway>();
+        scene.AddComponent<CutterGateway>();
         scene.SetActive(true);
         Assert.True(EngineLoop.RunUntil(() => loading == null, 300));
 
         int score = -1;
         game.GameResult += result => score = result.score;
-        gateway.PlayGame();
+        // the landing menu's Play (MgMenuPopUp, as its prefab holds it: its table of buttons), then a tap on the tutorial
+        MiniGameMenuPopUp menu = GameStart.PopUp<MiniGameMenuPopUp>();
+        menu.gameObject.AddComponent<UITable>();
+        menu.popUpData = new MiniGameMenuPopUp.PopUpData { ButtonList = new List<string> { "Play", "Quit" } };
+        menu.gameObject.SetActive(true);
+        EngineLoop.RunFrames(2);
+        EventDelegate.Execute(menu.transform.Find("Play").GetComponentInChildren<UIButton>().onClick);
+        MiniGameTutorialPopUp tutorial = GameStart.PopUp<MiniGameTutorialPopUp>();
+        tutorial.popUpData = new MiniGameTutorialPopUp.PopUpData { PlayAfterTutorial = true };
+        tutorial.gameObject.SetActive(true);
+        EngineLoop.RunFrames(70);
+        Assert.Equal(energy, Energy());
+        Input.SetMouseButton(0, true);
+        EngineLoop.RunFrame();
+        Input.SetMouseButton(0, false);
         Assert.Equal(energy - cost, Energy());
         Assert.Equal(MiniGameState.Ready, game.gameState);
 

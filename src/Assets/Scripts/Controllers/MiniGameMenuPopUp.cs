@@ -55,7 +55,8 @@ public class MiniGameMenuPopUp : PopUpBase {
     }
 
     foreach (string button in data.ButtonList) {
-      GameObject buttonObj = NGUITools.AddChild(gameObject, Resources.Load<GameObject>(ButtonPrefabFolder + button));
+      GameObject buttonObj = gameObject.AddChild(ButtonPrefabFolder + button);
+      if (buttonObj.GetComponentInChildren<UIButton>() == null) buttonObj.AddComponent<UIButton>();
       switch (button) {
         case "Play":
           EventDelegate.Add(buttonObj.GetComponentInChildren<UIButton>().onClick, PlayButton);

@@ -43,7 +43,7 @@ public class MiniGameTutorialPopUp : PopUpBase
 
     private void HideTutorial()
     {
-        tutorialObjects[0].PostHide += () =>
+        Action postHide = () =>
         {
             if (autoPlay)
             {
@@ -55,6 +55,8 @@ public class MiniGameTutorialPopUp : PopUpBase
                 MiniGameMenuPopUp.LaunchReplayMenu();
             }
         };
+        if (tutorialObjects.Count > 0)
+            tutorialObjects[0].PostHide += postHide;
 
         foreach (var obj in tutorialObjects)
         {
@@ -67,6 +69,8 @@ public class MiniGameTutorialPopUp : PopUpBase
         }
 
         DestroyPopup();
+        if (tutorialObjects.Count == 0)
+            postHide();
     }
 
     private void LoadTutorials()
