@@ -144,16 +144,22 @@ public class FriendJobTests
         Assert.Contains(house.GetComponentsInChildren<DecorationItemController>(), d => d.decorationId == 4001);
     }
 
-    // In Lina's house the player picks the chat from her interaction panel (the character's FSM keeps its id) and
-    // her FriendInteractionController plays it; when it ends the visit reward is asked for and the relation applied.
+    // In Lina's house the player taps her and picks the chat from the interaction panel this opens (the character's FSM
+    // keeps its id) and her FriendInteractionController plays it; when it ends the visit reward is asked for and the
+    // relation applied.
     private static void ChatWithLina()
     {
-        CharacterManager.Instance.character.GetPlayMakerFsm("CharacterFSM").FsmVariables.GetFsmInt("InteractionId").Value = 2;
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInteractionController>() != null, 300));
         FriendInteractionController lina = Object.FindObjectOfType<FriendInteractionController>();
         // her idle loop stands still while she interacts (her FSM's graph, which would stop it, is not shipped)
         lina.GetComponent<AnimationLoopController>().enabled = false;
         EngineLoop.RunFrames(2);
+        lina.HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);
+        lina.HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
+        EngineLoop.RunFrames(2);
+        FriendInteractionActionButton[] actions = Object.FindObjectOfType<FriendInteractionUI>().GetComponentsInChildren<FriendInteractionActionButton>();
+        Assert.Equal(VisitManager.Instance.GetInteractionsForActiveFriend(), actions.Select(a => a.interaction));
+        actions.Single(a => a.interaction.Id == 2).ButtonClicked();
         lina.FriendInteraction("fr_friend_chat");
         EngineLoop.RunFrames(3);
     }

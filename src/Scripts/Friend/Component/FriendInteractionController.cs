@@ -58,7 +58,12 @@ public class FriendInteractionController : MonoBehaviour, ICharacterInputHandler
 			if (interactionUI == null)
 			{
 				GameObject fio = Extensions.AddChild(UIAnchor.Side.Bottom,"Prefabs/Panels/FriendInteractionUI");
-				interactionUI = fio.GetComponent<FriendInteractionUI>();
+				NGUITools.AddMissingComponent<UIPanel>(fio);
+				NGUITools.AddMissingComponent<UIScrollView>(fio);
+				NGUITools.AddMissingComponent<TweenPosition>(fio);
+				interactionUI = NGUITools.AddMissingComponent<FriendInteractionUI>(fio);
+				if (interactionUI.PanelCloser == null)
+					interactionUI.PanelCloser = NGUITools.AddChild(fio).AddComponent<UIButton>();
 				interactionUI.Data = new FriendInteractionUI.FriendData() { FriendCharacter = gameObject, FriendFluxId = FriendId };
 			}
 			else

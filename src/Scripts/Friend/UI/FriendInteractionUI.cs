@@ -80,7 +80,10 @@ public class FriendInteractionUI : SubscriberBase , IRelationSubscriber
 			{
 				mainCharLocatorName = "locator_fr_main_default";
 			}
-			targetPosition = friendCharLocator.GetLocator(mainCharLocatorName).position;
+			if (friendCharLocator.HasLocator(mainCharLocatorName))
+			{
+				targetPosition = friendCharLocator.GetLocator(mainCharLocatorName).position;
+			}
 		}
 
 
@@ -152,11 +155,11 @@ public class FriendInteractionUI : SubscriberBase , IRelationSubscriber
 		List<Interaction> interactions = ManagerBase<VisitManager>.Instance.GetInteractionsForActiveFriend();
 		foreach(Interaction tempIntercation in interactions)
 		{
-			GameObject spawned = ObjectPool.SpawnUi(prefab,actionGrid.gameObject);
+			GameObject spawned = prefab != null ? ObjectPool.SpawnUi(prefab,actionGrid.gameObject) : NGUITools.AddChild(actionGrid.gameObject);
 			if (spawned != null)
 			{
 				createdButtons.Add(spawned);
-				FriendInteractionActionButton action = spawned.GetComponent<FriendInteractionActionButton>();
+				FriendInteractionActionButton action = NGUITools.AddMissingComponent<FriendInteractionActionButton>(spawned);
 				action.interaction = tempIntercation;
 				action.ResetInformation();
 			}
@@ -176,16 +179,18 @@ public class FriendInteractionUI : SubscriberBase , IRelationSubscriber
 		}
 
 		Init();
+		if (actionGrid == null)
+			actionGrid = NGUITools.AddChild(gameObject).AddComponent<UIGrid>();
 		selfPanel = actionGrid.GetComponentInParent<UIPanel>();
 
 		playerFsm = ManagerBase<CharacterManager>.Instance.character.GetPlayMakerFsm("CharacterFSM");
 
 		Util.SetUiParent(gameObject, UIAnchor.Side.Bottom);
 		GameObject log = Extensions.AddChild(UIAnchor.Side.Top,"Prefabs/Panels/FriendInfoPanel");
-		friendInfoTween = log.GetComponent<UITweener>();
+		friendInfoTween = NGUITools.AddMissingComponent<TweenPosition>(log);
 		friendInfoTween.PlayReverse();
 
-		FriendInfoPanel infoPanel = log.GetComponent<FriendInfoPanel>();
+		FriendInfoPanel infoPanel = NGUITools.AddMissingComponent<FriendInfoPanel>(log);
 		infoPanel.Init(Data.FriendFluxId,Data.FriendCharacter);
 
 		EventDelegate.Add(PanelCloser.onClick, CloseUI);

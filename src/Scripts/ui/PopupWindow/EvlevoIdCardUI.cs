@@ -152,7 +152,12 @@ public class EvlevoIdCardUI : PopUpBase
 
 	private void CreateSkillCard(int skillId, Transform parent)
 	{
-		GameObject skillCard = NGUITools.AddChild(parent.gameObject, Resources.Load<GameObject>("Prefabs/EvlevoPassportSkill"));
+		GameObject skillCardPrefab = Resources.Load<GameObject>("Prefabs/EvlevoPassportSkill");
+		if (skillCardPrefab == null)
+		{
+			return;
+		}
+		GameObject skillCard = NGUITools.AddChild(parent.gameObject, skillCardPrefab);
 		skillCard.transform.parent = parent;
 
 		UISprite skillIcon = skillCard.GetComponent<UISprite>();

@@ -30,11 +30,11 @@ public class FriendInfoPanel : MonoBehaviour
         friendCharacter = fCharacter;
 
         var customName = ManagerBase<CustomEvlevoManager>.Instance.GetCustomEvlevoName(friendId);
-        if (string.IsNullOrEmpty(customName))
+        if (nameLabel != null && string.IsNullOrEmpty(customName))
         {
             nameLabel.text = ManagerBase<VisitManager>.Instance.activeFriendUserData.GetUserData<FluxCommonData>("Common").EvlevoName;
         }
-        else
+        else if (nameLabel != null)
         {
             nameLabel.text = SingletonComponent<com.calnero.localization.LocalizationManager>.Instance.GetLocalizedString(customName);
         }
@@ -46,8 +46,14 @@ public class FriendInfoPanel : MonoBehaviour
         }
         else
         {
-            relationProgress.Init(friendId);
-            relationTitle.Init(friendId);
+            if (relationProgress != null)
+            {
+                relationProgress.Init(friendId);
+            }
+            if (relationTitle != null)
+            {
+                relationTitle.Init(friendId);
+            }
         }
     }
 
@@ -75,6 +81,10 @@ public class FriendInfoPanel : MonoBehaviour
 
     private void Start()
     {
+        if (passportButton == null)
+        {
+            passportButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+        }
         EventDelegate.Add(passportButton.onClick, OnPassportClick);
     }
 }

@@ -33,6 +33,7 @@ public class FriendInteractionActionButton : ConditionalButtonUI, IPoolable
 
         ManagerBase<AtlasManager>.Instance.SetSprite(actionIcon, interaction.Thumbnail, null);
 
-        nameLabel.SetLocalizationTextKey(interaction.Name);
+        if (nameLabel != null)
+            nameLabel.SetLocalizationTextKey(interaction.Name);
     }
 }
