@@ -343,21 +343,61 @@ public class NeedSkillJobTests
         Assert.Equal(coins + 10 + 30, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin));
     }
 
-    // The skills pop-up, as its prefab holds it, starts the skill tutorial, whose pop-up is not shipped: the step is
-    // skipped, the tutorial ends and the pop-up queues run again.
-    [Fact]
-    public void TheSkillsPopUpsTutorialThatCantBeShownDoesNotBlockThePopUpQueues()
+    private static T Widget<T>(GameObject parent) where T : Component
     {
+        return NGUITools.AddChild(parent).AddComponent<T>();
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // The skills pop-up, as its prefab holds it (its close button, the tab controller, and the tab loader with its tab
+    // grid, its panels and its tab button and content panel templates), starts the skill tutorial, whose pop-up is not
+    // shipped: the step is skipped, the tutorial ends and the pop-up queues run again. The cooking tab lists its
+    // mini-game and decoration rows; the fruit cutter's row opens its bubble, whose button loads the game.
+    [Fact]
+    public void TheSkillsPopUpListsASkillsRowsAndStartsItsMiniGameFromTheRowsBubble()
+    {
+        GameStart.UiRoot();
         SkillsPopUp popUp = GameStart.PopUp<SkillsPopUp>();
         GameObject popUpObject = popUp.gameObject;
-        popUp.closeButton = NGUITools.AddChild(popUpObject).AddComponent<UIButton>();
+        popUp.closeButton = Widget<UIButton>(popUpObject);
         popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUpObject.AddComponent<TabController>();
+        SkillsPopUpTabLoader tabs = popUpObject.AddComponent<SkillsPopUpTabLoader>();
+        SetField(tabs, "skillTabButtonGrid", Widget<UIGrid>(popUpObject));
+        SetField(tabs, "skillPanels", NGUITools.AddChild(popUpObject));
+        var tabButton = new GameObject("SkillTabButton", typeof(UIButton), typeof(TabButton), typeof(SkillTabButtonController));
+        tabButton.SetActive(false);
+        SetField(tabs, "skillTabButtonPrefab", tabButton);
+        var content = new GameObject("SkillContentPanel");
+        content.SetActive(false);
+        SkillsPopUpPanelController panel = content.AddComponent<SkillsPopUpPanelController>();
+        SetField(panel, "skillItemTable", Widget<UITable>(Widget<UIScrollView>(content).gameObject));
+        SetField(panel, "skillProgressBar", Widget<SliderEase>(content).GetComponent<UIProgressBar>());
+        foreach (string label in new[] { "skillTitle", "skillExperienceLabel", "gemRewardAmountLabel" })
+        {
+            SetField(panel, label, Widget<UILabel>(content));
+        }
+        SetField(tabs, "skillContentPanel", content);
         popUpObject.SetActive(true);
-
         EngineLoop.RunFrames(5);
 
         Assert.True(TutorialManager.Instance.GetTutorial(TutorialType.SkillTutorial).tutorialDone);
         Assert.False(PopUpManager.Instance.BlockPopUpQueues);
+
+        popUpObject.GetComponentsInChildren<SkillTabButtonController>().Single(tab => tab.ToDisplaySkill.SkillInfo.Type == SkillType.COOKING).GetComponent<TabButton>().ActivateTab();
+        EngineLoop.RunFrames(2);
+        SkillsPopUpItemMiniGame game = Assert.Single(popUpObject.GetComponentsInChildren<SkillsPopUpItemMiniGame>());
+        Assert.Equal(Minigame.FruitCutter, game.MiniGameMeta.selfName);
+        Assert.Equal(4002, Assert.Single(popUpObject.GetComponentsInChildren<SkillsPopUpItemDecoration>()).Decoration.ItemInfo.Id);
+
+        EventDelegate.Execute(game.conditionalGroups[(int)SkillsPopUpItemBase.State.Unlocked].GetComponentInChildren<UIButton>().onClick);
+        EngineLoop.RunFrames(2);
+        EventDelegate.Execute(game.GetComponentInChildren<SkillsItemInformationBubbleUIMiniGame>().GetComponentInChildren<UIButton>().onClick);
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("FruitCutter"), 100));
     }
 
     [Fact]

@@ -69,7 +69,8 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 	public override void ResetInformation()
 	{
 		base.ResetInformation();
-		itemNameLabel.SetLocalizationTextKey(Decoration.ItemInfo.Name);
+		if (itemNameLabel != null)
+			itemNameLabel.SetLocalizationTextKey(Decoration.ItemInfo.Name);
 		UpdateSkillItemState();
 	}
 
@@ -79,6 +80,10 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 		if (ManagerBase<AtlasManager>.IsManagerActive())
 		{
 			ManagerBase<AtlasManager>.Instance.ReleaseAtlas(thumbnail);
+		}
+		if (_rewardTable == null)
+		{
+			return;
 		}
 		foreach (Transform child in _rewardTable.GetChildList())
 		{
@@ -163,7 +168,7 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 	private void RefreshMasteryLevel()
 	{
 		int num = ((_activeSkillItem != null) ? _activeSkillItem.Mastery : 1);
-		for (int i = 0; i < _masteryLevels.Length; i++)
+		for (int i = 0; _masteryLevels != null && i < _masteryLevels.Length; i++)
 		{
 			_masteryLevels[i].gameObject.SetActive(i < num);
 		}
@@ -175,12 +180,18 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 		int num = _skillItem.GetMasteryByLevel(mastery).Milestone;
 		int num2 = ((mastery < _skillItem.Masteries.Count) ? _skillItem.GetMasteryByLevel(mastery + 1).Milestone : _skillItem.GetMaximumMastery().Milestone);
 		int milestoneValue = ((_activeSkillItem != null) ? _activeSkillItem.Milestone : 0);
-		_masteryProgressLabel.text = ((num != num2) ? Util.GetProgressStringFromCumulative(num, num2, milestoneValue) : milestoneValue.ToString());
-		_masteryProgressBar.value = ((num != num2) ? Util.GetProgressFromCumulative(num, num2, milestoneValue) : 1f);
+		if (_masteryProgressLabel != null)
+			_masteryProgressLabel.text = ((num != num2) ? Util.GetProgressStringFromCumulative(num, num2, milestoneValue) : milestoneValue.ToString());
+		if (_masteryProgressBar != null)
+			_masteryProgressBar.value = ((num != num2) ? Util.GetProgressFromCumulative(num, num2, milestoneValue) : 1f);
 	}
 
 	private void RefreshRewards()
 	{
+		if (_rewardTable == null)
+		{
+			return;
+		}
 		int mastery = ((_activeSkillItem != null) ? _activeSkillItem.Mastery : 1);
 		Mastery masteryByLevel = _skillItem.GetMasteryByLevel(mastery);
 		foreach (Transform child in _rewardTable.GetChildList())
@@ -221,6 +232,14 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 
 	private void UpdateSkillItemState()
 	{
+		if (_buyButton == null)
+		{
+			_buyButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+			_useButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+			_placeButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+			_buildButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+			_countdown = NGUITools.AddChild(gameObject).AddComponent<TimeDifferenceUI>();
+		}
 		RefreshMasteryLevel();
 		RefreshMasteryProgress();
 		RefreshRewards();

@@ -12,8 +12,8 @@ public static class SkillsPopUpItemFactory
 			value = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration");
 			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration", value);
 		}
-		GameObject gameObject = ObjectPool.SpawnUi(value, parent);
-		return gameObject.GetComponent<SkillsPopUpItemDecoration>();
+		GameObject gameObject = value != null ? ObjectPool.SpawnUi(value, parent) : parent.AddChild("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration");
+		return NGUITools.AddMissingComponent<SkillsPopUpItemDecoration>(gameObject);
 	}
 
 	public static SkillsPopUpItemMiniGame GetMinigameItemTemplate(GameObject parent)
@@ -23,7 +23,7 @@ public static class SkillsPopUpItemFactory
 			value = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame");
 			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame", value);
 		}
-		GameObject gameObject = ObjectPool.SpawnUi(value, parent);
-		return gameObject.GetComponent<SkillsPopUpItemMiniGame>();
+		GameObject gameObject = value != null ? ObjectPool.SpawnUi(value, parent) : parent.AddChild("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame");
+		return NGUITools.AddMissingComponent<SkillsPopUpItemMiniGame>(gameObject);
 	}
 }

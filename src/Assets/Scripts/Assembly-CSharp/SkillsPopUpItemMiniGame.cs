@@ -19,6 +19,8 @@ public class SkillsPopUpItemMiniGame : SkillsPopUpItemBase
 	{
 		MiniGameMeta = miniGameMeta;
 		ActiveSkill = activeSkill;
+		if (_miniGameButton == null)
+			_miniGameButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>().gameObject.AddComponent<MiniGameButton>();
 		_miniGameButton.game = miniGameMeta.selfName;
 		SetRequirement(new com.calnero.requirements.Requirement(RequirementType.NPC, activeSkill.Id, 0));
 	}
@@ -26,7 +28,8 @@ public class SkillsPopUpItemMiniGame : SkillsPopUpItemBase
 	public override void ResetInformation()
 	{
 		base.ResetInformation();
-		itemNameLabel.SetLocalizationTextKey(MinigameExtensions.GetKey(MiniGameMeta.selfName));
+		if (itemNameLabel != null)
+			itemNameLabel.SetLocalizationTextKey(MinigameExtensions.GetKey(MiniGameMeta.selfName));
 	}
 
 	public override void PrepareForPool()

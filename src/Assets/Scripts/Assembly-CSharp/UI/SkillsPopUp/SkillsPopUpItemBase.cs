@@ -88,7 +88,8 @@ public abstract class SkillsPopUpItemBase : ConditionalButtonUI, IPoolable, ICom
 
 	private void SetRequirementLabel()
 	{
-		RequirementLabel.SetLocalizationTextKey(RequirementTranslationKey, RequirementTranslationReplacementDict);
+		if (RequirementLabel != null)
+			RequirementLabel.SetLocalizationTextKey(RequirementTranslationKey, RequirementTranslationReplacementDict);
 		if (RequirementIcon != null)
 		{
 			ManagerBase<AtlasManager>.Instance.SetSprite(RequirementIcon, ManagerBase<SkillManager>.Instance.GetSkillDetails(SkillRequirement.SubType).SkillInfo.Thumbnail);
@@ -107,6 +108,11 @@ public abstract class SkillsPopUpItemBase : ConditionalButtonUI, IPoolable, ICom
 
 	public virtual void ResetInformation()
 	{
+		if (conditionalGroups.Count == 0)
+		{
+			conditionalGroups.Add(NGUITools.AddChild(gameObject).AddComponent<UIButton>().gameObject);
+			conditionalGroups.Add(NGUITools.AddChild(gameObject).AddComponent<UIButton>().gameObject);
+		}
 		SetRequirementLabel();
 		SetThumbnail();
 		Refresh();

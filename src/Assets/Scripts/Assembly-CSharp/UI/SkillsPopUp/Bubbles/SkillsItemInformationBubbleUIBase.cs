@@ -75,7 +75,13 @@ public abstract class SkillsItemInformationBubbleUIBase : MonoBehaviour
 		{
 			parent = Util.FindAnchor(UIAnchor.Side.Right).gameObject;
 		}
-		GameObject gameObject = NGUITools.AddChild(parent, Resources.Load<GameObject>(templatePathes[prefabType]));
+		GameObject prefab = Resources.Load<GameObject>(templatePathes[prefabType]);
+		GameObject gameObject = prefab != null ? NGUITools.AddChild(parent, prefab) : NGUITools.AddChild(parent);
+		if (prefab == null)
+		{
+			NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+			gameObject.AddComponent((prefabType == PrefabType.MiniGame) ? typeof(SkillsItemInformationBubbleUIMiniGame) : typeof(SkillsItemInformationBubbleUIDecoration));
+		}
 		return gameObject.GetComponent<SkillsItemInformationBubbleUIBase>();
 	}
 

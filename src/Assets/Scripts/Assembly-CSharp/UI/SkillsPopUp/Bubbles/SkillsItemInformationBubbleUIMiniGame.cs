@@ -7,7 +7,8 @@ public class SkillsItemInformationBubbleUIMiniGame : SkillsItemInformationBubble
 		SkillsItemInformationBubbleUIMiniGame skillsItemInformationBubbleUIMiniGame = Create(PrefabType.MiniGame, skillsPopUpItemMiniGame.gameObject) as SkillsItemInformationBubbleUIMiniGame;
 		skillsItemInformationBubbleUIMiniGame.DecideOrientation();
 		NGUITools.AddMissingComponent<MiniGameButton>(skillsItemInformationBubbleUIMiniGame.GetComponentInChildren<UIButton>().gameObject).game = skillsPopUpItemMiniGame.MiniGameMeta.selfName;
-		skillsItemInformationBubbleUIMiniGame.LocalizedLabelUI.SetLocalizationTextKey("popup.skills.item.minigame.bubble", "minigamename", skillsPopUpItemMiniGame.MiniGameMeta.selfName.GetKey());
+		if (skillsItemInformationBubbleUIMiniGame.informationLabel != null)
+			skillsItemInformationBubbleUIMiniGame.LocalizedLabelUI.SetLocalizationTextKey("popup.skills.item.minigame.bubble", "minigamename", skillsPopUpItemMiniGame.MiniGameMeta.selfName.GetKey());
 		skillsItemInformationBubbleUIMiniGame.LifeSpanLeft = 5f;
 		return skillsItemInformationBubbleUIMiniGame;
 	}
