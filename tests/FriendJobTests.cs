@@ -207,6 +207,47 @@ public class FriendJobTests
         Assert.Equal(2, saved.FriendPoint);
     }
 
+    // Lina's id card, as the passport button of her info panel opens it in her house (EvlevoPassport, as its prefab holds
+    // it: its buttons, labels, icons, relation widgets and the grid of her best skills): a friend visited has neither
+    // the add-friend nor the visit button, and she is held while it is open.
+    [Fact]
+    public void LinasIdCardInHerHouseShowsHerAsAFriend()
+    {
+        AddLina();
+        VisitLina();
+        GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInteractionController>() != null, 300));
+        GameObject lina = Object.FindObjectOfType<FriendInteractionController>().gameObject;
+
+        EvlevoIdCardUI card = GameStart.PopUp<EvlevoIdCardUI>();
+        GameObject root = card.gameObject;
+        card.popUpData = new EvlevoIdCardUI.PopUpData { TargetNpc = lina, CardInfo = new EvlevoIdCardInfo(Lina, FriendManager.Instance.GetFriend(Lina).CommonData) };
+        card.addFriend = NGUITools.AddChild(root).AddComponent<UIButton>();
+        card.changeRelationship = NGUITools.AddChild(root).AddComponent<UIButton>();
+        card.removeFriend = NGUITools.AddChild(root).AddComponent<UIButton>();
+        card.visit = NGUITools.AddChild(root).AddComponent<UIButton>();
+        card.skillGrid = NGUITools.AddChild(root).AddComponent<UIGrid>();
+        card.closetValue = NGUITools.AddChild(root).AddComponent<UILabel>();
+        card.houseValue = NGUITools.AddChild(root).AddComponent<UILabel>();
+        card.level = NGUITools.AddChild(root).AddComponent<UILabel>();
+        card.evlevoName = NGUITools.AddChild(root).AddComponent<UILabel>();
+        card.genderIcon = NGUITools.AddChild(root).AddComponent<UISprite>();
+        card.speechIcon = NGUITools.AddChild(root).AddComponent<UISprite>();
+        card.relationLevel = NGUITools.AddChild(root).AddComponent<LocalizedLabelUI>();
+        card.randomQuote = NGUITools.AddChild(root).AddComponent<LocalizedLabelUI>();
+        card.relationContent = NGUITools.AddChild(root);
+        root.SetActive(true);
+        EngineLoop.RunFrames(2);
+
+        Assert.Equal("Lina", card.evlevoName.text);
+        Assert.False(card.addFriend.gameObject.activeSelf);
+        Assert.False(card.visit.gameObject.activeSelf);
+        lina.GetComponent<FriendInteractionController>().HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);
+        lina.GetComponent<FriendInteractionController>().HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
+        EngineLoop.RunFrames(2);
+        Assert.Null(Object.FindObjectOfType<FriendInteractionUI>());
+    }
+
     [Fact]
     public void TheVisitRewardIsPaidOnceAndStaysCollectedAfterARestart()
     {
