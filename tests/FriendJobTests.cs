@@ -208,7 +208,7 @@ public class FriendJobTests
     }
 
     // Lina's id card, as the passport button of her info panel opens it in her house (EvlevoPassport, as its prefab holds
-    // it: its buttons, labels, icons, relation widgets and the grid of her best skills): a friend visited has neither
+    // it: a widget for each of its buttons, labels, icons and the grid of her best skills, and its relation group): a friend visited has neither
     // the add-friend nor the visit button, and she is held while it is open.
     [Fact]
     public void LinasIdCardInHerHouseShowsHerAsAFriend()
@@ -222,19 +222,13 @@ public class FriendJobTests
         EvlevoIdCardUI card = GameStart.PopUp<EvlevoIdCardUI>();
         GameObject root = card.gameObject;
         card.popUpData = new EvlevoIdCardUI.PopUpData { TargetNpc = lina, CardInfo = new EvlevoIdCardInfo(Lina, FriendManager.Instance.GetFriend(Lina).CommonData) };
-        card.addFriend = NGUITools.AddChild(root).AddComponent<UIButton>();
-        card.changeRelationship = NGUITools.AddChild(root).AddComponent<UIButton>();
-        card.removeFriend = NGUITools.AddChild(root).AddComponent<UIButton>();
-        card.visit = NGUITools.AddChild(root).AddComponent<UIButton>();
-        card.skillGrid = NGUITools.AddChild(root).AddComponent<UIGrid>();
-        card.closetValue = NGUITools.AddChild(root).AddComponent<UILabel>();
-        card.houseValue = NGUITools.AddChild(root).AddComponent<UILabel>();
-        card.level = NGUITools.AddChild(root).AddComponent<UILabel>();
-        card.evlevoName = NGUITools.AddChild(root).AddComponent<UILabel>();
-        card.genderIcon = NGUITools.AddChild(root).AddComponent<UISprite>();
-        card.speechIcon = NGUITools.AddChild(root).AddComponent<UISprite>();
-        card.relationLevel = NGUITools.AddChild(root).AddComponent<LocalizedLabelUI>();
-        card.randomQuote = NGUITools.AddChild(root).AddComponent<LocalizedLabelUI>();
+        foreach (System.Reflection.FieldInfo field in typeof(EvlevoIdCardUI).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+        {
+            if (typeof(Component).IsAssignableFrom(field.FieldType) && field.GetValue(card) == null)
+            {
+                field.SetValue(card, NGUITools.AddChild(root).AddComponent(field.FieldType));
+            }
+        }
         card.relationContent = NGUITools.AddChild(root);
         root.SetActive(true);
         EngineLoop.RunFrames(2);
