@@ -187,7 +187,7 @@ public class FriendInteractionUI : SubscriberBase , IRelationSubscriber
 
 		Util.SetUiParent(gameObject, UIAnchor.Side.Bottom);
 		GameObject log = Extensions.AddChild(UIAnchor.Side.Top,"Prefabs/Panels/FriendInfoPanel");
-		friendInfoTween = NGUITools.AddMissingComponent<TweenPosition>(log);
+		friendInfoTween = log.GetComponent<UITweener>() ?? log.AddComponent<TweenPosition>();
 		friendInfoTween.PlayReverse();
 
 		FriendInfoPanel infoPanel = NGUITools.AddMissingComponent<FriendInfoPanel>(log);
