@@ -174,16 +174,22 @@ public class FriendJobTests
         Assert.Contains(house.GetComponentsInChildren<DecorationItemController>(), d => d.decorationId == 4001);
     }
 
-    // In Lina's house the player picks the chat from her interaction panel (the character's FSM keeps its id) and
-    // her FriendInteractionController plays it; when it ends the visit reward is asked for and the relation applied.
+    // In Lina's house the player taps her and picks the chat from the interaction panel this opens (the character's FSM
+    // keeps its id) and her FriendInteractionController plays it; when it ends the visit reward is asked for and the
+    // relation applied.
     private static void ChatWithLina()
     {
-        CharacterManager.Instance.character.GetPlayMakerFsm("CharacterFSM").FsmVariables.GetFsmInt("InteractionId").Value = 2;
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInteractionController>() != null, 300));
         FriendInteractionController lina = Object.FindObjectOfType<FriendInteractionController>();
         // her idle loop stands still while she interacts (her FSM's graph, which would stop it, is not shipped)
         lina.GetComponent<AnimationLoopController>().enabled = false;
         EngineLoop.RunFrames(2);
+        lina.HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);
+        lina.HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
+        EngineLoop.RunFrames(2);
+        FriendInteractionActionButton[] actions = Object.FindObjectOfType<FriendInteractionUI>().GetComponentsInChildren<FriendInteractionActionButton>();
+        Assert.Equal(VisitManager.Instance.GetInteractionsForActiveFriend(), actions.Select(a => a.interaction));
+        actions.Single(a => a.interaction.Id == 2).ButtonClicked();
         lina.FriendInteraction("fr_friend_chat");
         EngineLoop.RunFrames(3);
     }
@@ -242,6 +248,41 @@ public class FriendJobTests
         Assert.Equal(1, relation.RomancePoint);
         FluxRelationInfoData saved = DataManager.Instance.GetFluxData<FluxRelationInfosData>("RelationInfos").RelationInfoDict["1000"];
         Assert.Equal(2, saved.FriendPoint);
+    }
+
+    // Lina's id card, as the passport button of her info panel opens it in her house (EvlevoPassport, as its prefab holds
+    // it: a widget for each of its buttons, labels, icons and the grid of her best skills, and its relation group): a friend visited has neither
+    // the add-friend nor the visit button, and she is held while it is open.
+    [Fact]
+    public void LinasIdCardInHerHouseShowsHerAsAFriend()
+    {
+        AddLina();
+        VisitLina();
+        GameStart.EnterHouse();
+        Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInteractionController>() != null, 300));
+        GameObject lina = Object.FindObjectOfType<FriendInteractionController>().gameObject;
+
+        EvlevoIdCardUI card = GameStart.PopUp<EvlevoIdCardUI>();
+        GameObject root = card.gameObject;
+        card.popUpData = new EvlevoIdCardUI.PopUpData { TargetNpc = lina, CardInfo = new EvlevoIdCardInfo(Lina, FriendManager.Instance.GetFriend(Lina).CommonData) };
+        foreach (System.Reflection.FieldInfo field in typeof(EvlevoIdCardUI).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+        {
+            if (typeof(Component).IsAssignableFrom(field.FieldType) && field.GetValue(card) == null)
+            {
+                field.SetValue(card, NGUITools.AddChild(root).AddComponent(field.FieldType));
+            }
+        }
+        card.relationContent = NGUITools.AddChild(root);
+        root.SetActive(true);
+        EngineLoop.RunFrames(2);
+
+        Assert.Equal("Lina", card.evlevoName.text);
+        Assert.False(card.addFriend.gameObject.activeSelf);
+        Assert.False(card.visit.gameObject.activeSelf);
+        lina.GetComponent<FriendInteractionController>().HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);
+        lina.GetComponent<FriendInteractionController>().HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
+        EngineLoop.RunFrames(2);
+        Assert.Null(Object.FindObjectOfType<FriendInteractionUI>());
     }
 
     [Fact]
