@@ -49,8 +49,9 @@ public static class GameStart
     }
 
     // The house scene ("3DRoom") as the player enters it (the game's scene change): the camera and its scrolling, the
-    // character's spawn point, the wall and the floor with their background generators, the decorations' holder and the
-    // line they stand on, and the RoomController, which brings the character in.
+    // character's spawn point, the wall and the floor with their background generators and the scrolling a finger slid
+    // over them makes (a tap on the floor moves the character), the decorations' holder and the line they stand on, the
+    // first-time tutorial's slide object with its hint label, and the RoomController, which brings the character in.
     public static RoomController EnterHouse()
     {
         GameManager.Instance.LoadNextScene("3DRoom");
@@ -76,7 +77,13 @@ public static class GameStart
             background.AddComponent<MeshRenderer>();
             background.AddComponent<BoxCollider>();
             background.AddComponent<BackgroundGenerator>();
+            background.AddComponent<ScrollOverBackground>();
         }
+        floor.AddComponent<CharacterMoveController>().floor = floor;
+        GameObject slide = NGUITools.AddChild(roomObject);
+        slide.name = "SlideObject";
+        NGUITools.AddChild(slide).AddComponent<UILabel>().gameObject.SetActive(false);
+        slide.AddComponent<TutorialObject>().Type = TutorialObjectType.SlideObject;
         RoomController room = roomObject.AddComponent<RoomController>();
         roomObject.SetActive(true);
         Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.GetComponent<PlayerController>() != null, 60));

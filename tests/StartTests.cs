@@ -27,6 +27,21 @@ public class StartTests
         styleShop.charConfigController = CharacterManager.Instance.charConfigController;
         styleShop.DoneAcceptCallback();
         Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("3DRoom"), 100));
+        // the house as its scene holds it: the first-time tutorial passes its welcome, whose pop-up is not shipped, and
+        // waits at its slide object for the camera's slide; a finger slid over the wall slides it and the tutorial ends
+        GameStart.HouseScene();
+        Tutorial firstTime = TutorialManager.Instance.GetTutorial(TutorialType.FirstTimeTutorial);
+        Assert.True(EngineLoop.RunUntil(() => firstTime.currentTutorialStep?.GetType().Name == "SlideCameraStep", 60));
+        ScrollOverBackground wall = GameObject.FindWithTag("Background").GetComponent<ScrollOverBackground>();
+        wall.TouchDetected(new Touch { phase = TouchPhase.Began, position = new Vector2(900f, 300f) });
+        for (float x = 800f; x >= 100f; x -= 100f)
+        {
+            wall.TouchDetected(new Touch { phase = TouchPhase.Moved, position = new Vector2(x, 300f) });
+            EngineLoop.RunFrame();
+        }
+        wall.TouchDetected(new Touch { phase = TouchPhase.Ended, position = new Vector2(100f, 300f) });
+        Assert.True(EngineLoop.RunUntil(() => firstTime.tutorialDone && !TutorialManager.Instance.IsTutorialActive(), 60));
+        Assert.False(PopUpManager.Instance.BlockPopUpQueues);
         // the house button in the room shown does nothing; another room of the house is loaded
         Scene house = SceneManager.GetActiveScene();
         HouseManager.Instance.ChangeRoom(string.Empty, RoomType.Room);
@@ -39,5 +54,6 @@ public class StartTests
         GameStart.Boot(folder);
         Assert.False(GameManager.Instance.IsFirstInstall());
         Assert.Equal("3DRoom", SceneManager.GetActiveScene().name);
+        Assert.True(TutorialManager.Instance.GetTutorial(TutorialType.FirstTimeTutorial).tutorialDone);
     }
 }

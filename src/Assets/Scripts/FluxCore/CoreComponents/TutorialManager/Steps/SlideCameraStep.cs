@@ -27,7 +27,7 @@ internal class SlideCameraStep : ITutorialStep, ICameraSubscriber
         if (focusItem != null)
         {
             GameObject fingerGo = Extensions.AddChild(UIAnchor.Side.Center, "Prefabs/Menu/SlidingFinger");
-            UIFollowTarget fin = fingerGo.GetComponent<UIFollowTarget>();
+            UIFollowTarget fin = NGUITools.AddMissingComponent<UIFollowTarget>(fingerGo);
             fin.target = focusItem.transform;
             arrow = fingerGo;
             this.Subscribe();
