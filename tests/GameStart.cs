@@ -62,7 +62,9 @@ public static class GameStart
     // The house scene's objects, once it is loaded.
     public static RoomController HouseScene()
     {
-        new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController)).tag = "MainCamera";
+        var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController));
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0f, 0f, -10f);
         var roomObject = new GameObject("Room");
         roomObject.SetActive(false);
         NGUITools.AddChild(roomObject).tag = "SpawnPoint";

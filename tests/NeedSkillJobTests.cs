@@ -227,6 +227,28 @@ public class NeedSkillJobTests
         Assert.Equal(0, items.GetPlayerItemQuantity(6001));
     }
 
+    // A tap on the floor: the floor's scrolling hands a short touch to its CharacterMoveController, which sends the
+    // character's graph (not shipped) the point to walk to; the graph has the character walk there.
+    [Fact]
+    public void ATapOnTheFloorWalksTheCharacterToThePoint()
+    {
+        GameStart.EnterHouse();
+        PlayerController character = CharacterManager.Instance.character.GetComponent<PlayerController>();
+        ScrollOverBackground floor = GameObject.FindWithTag("Floor").GetComponent<ScrollOverBackground>();
+        Vector2 tap = (Vector2)Camera.main.WorldToScreenPoint(character.transform.position) + new Vector2(200f, 0f);
+        floor.TouchDetected(new Touch { phase = TouchPhase.Began, position = tap });
+        floor.TouchDetected(new Touch { phase = TouchPhase.Ended, position = tap });
+        PlayMakerFSM graph = CharacterManager.Instance.PlayerFsm;
+        Assert.Equal("MoveToPosition", graph.Fsm.SentEvents.Last());
+        Vector3 point = graph.FsmVariables.GetFsmVector3("TouchPosition").Value;
+        Assert.True(point.x - character.transform.position.x > 1f);
+
+        character.MoveToPosition(point);
+
+        Assert.True(EngineLoop.RunUntil(() => Mathf.Abs(character.transform.position.x - point.x) < 0.01f, 600));
+        Assert.Equal("CharacterReady", graph.Fsm.SentEvents.Last());
+    }
+
     // A tap on a placed item: the touch manager hands the finger's touch to the item under it.
     private static void Tap(ItemController item)
     {
@@ -298,7 +320,8 @@ public class NeedSkillJobTests
         Assert.True(TouchManager.Instance.isActive);
     }
 
-    // The fridge is tapped and used from its panel: each use adds cooking experience, the milestone's use ends the use
+    // The fridge tapped while Rest is critical is not used: the character shows the need's bubble. Rested, the fridge is
+    // tapped and used from its panel: each use adds cooking experience, the milestone's use ends the use
     // and pays the milestone (coins and cooking experience), the fridge wears and rests; after its cooldown its panel shows Use again, and two more uses
     // reach the next cooking level with its rewards, and are counted after a restart.
     [Fact]
@@ -310,6 +333,14 @@ public class NeedSkillJobTests
         DecorationDurability durability = fridge.GetComponent<DecorationDurability>();
         int wear = durability.currentDurability;
         int coins = InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin);
+        NeedManager.Instance.DecreaseNeed("Rest", 100, 0);
+        List<string> events = CharacterManager.Instance.PlayerFsm.Fsm.SentEvents;
+        events.Clear();
+        Tap(fridge);
+        EngineLoop.RunFrames(2);
+        // the bubble is shown while the need's animation plays (not shipped: it has no length, so it ends at once)
+        Assert.Equal(new[] { "ItemInteractionCanceled", "CharacterReady", "CharacterBubble", "CharacterBubbleFinished", "CharacterReady" }, events);
+        NeedManager.Instance.IncreaseNeed("Rest", 100, 0);
 
         Tap(fridge);
         ReachTappedItem(fridge);

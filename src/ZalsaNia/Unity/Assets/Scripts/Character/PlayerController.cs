@@ -210,6 +210,9 @@ public class PlayerController : BaseUI, INeedSubscriber, ICameraSubscriber, ICha
 
 	private void AddTargetCircle(Vector3 targetPos) {
 		if (targetCircle == null) {
+			if (Resources.Load<GameObject>("Prefabs/Characters/TargetCircle") == null) {
+				return;
+			}
 			targetCircle = ((GameObject)Instantiate(Resources.Load<GameObject>("Prefabs/Characters/TargetCircle"))).GetComponent<UITweener>();
 		}
 
@@ -403,7 +406,9 @@ public class PlayerController : BaseUI, INeedSubscriber, ICameraSubscriber, ICha
 			}
 
 			GameObject go = transform.AddChild("Prefabs/Menu/NeedLowBubble");
-			NeedLowBubble = go.GetComponent<NeedLowBubbleUI>();
+			NGUITools.AddMissingComponent<UIFollowTarget>(go);
+			NGUITools.AddMissingComponent<TweenScale>(go);
+			NeedLowBubble = NGUITools.AddMissingComponent<NeedLowBubbleUI>(go);
 			NeedLowBubble.RelatedNeed = criticalNeeds[0].Need;
 			NeedLowBubble.Show();
 		}
