@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -205,8 +206,10 @@ public class NeedSkillJobTests
         }
     }
 
+    // A muffin used from the collection fills hunger; a smoothie used, or bought and used, from the energy offer's row
+    // fills energy; each is spent.
     [Fact]
-    public void UsingAMuffinOrASmoothieFromTheCollectionFillsItsNeedOrEnergyAndSpendsIt()
+    public void UsingAMuffinOrASmoothieFromTheCollectionOrTheEnergyOfferFillsItsNeedOrEnergyAndSpendsIt()
     {
         GameStart.EnterHouse();
         CollectibleItemManager items = CollectibleItemManager.Instance;
@@ -219,12 +222,34 @@ public class NeedSkillJobTests
         Assert.Equal(hunger + 40, NeedManager.Instance.GetNeedDetails("Hunger").CurrentValue);
         Assert.Equal(0, items.GetPlayerItemQuantity(6002));
 
+        // the energy offer lists the smoothie; the player has one, and its row's use button uses it
         items.AddPlayerItemQuantityBy(6001, 1, 0);
         ScoreManager.Instance.DecreaseScore(ScoreType.Energy, 20, 0);
         int energy = ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue;
-        items.UseItem(items.GetItem(6001), false, CollectionCardUse, 6001);
-        Assert.Equal(energy + items.GetItem(6001).UseAction.Rewards[0].GetRealValue(), ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);
+        int smoothie = items.GetItem(6001).UseAction.Rewards[0].GetRealValue();
+        EventDelegate.Execute(EnergyOffer().UseButton.onClick);
+        Assert.Equal(energy + smoothie, ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);
         Assert.Equal(0, items.GetPlayerItemQuantity(6001));
+
+        // with none left, the row's buy-and-use button buys one for its cash and uses it
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 5, 0);
+        EventDelegate.Execute(EnergyOffer().BuyAndUseButton.onClick);
+        Assert.Equal(energy + 2 * smoothie, ScoreManager.Instance.GetScoreDetails(ScoreType.Energy).CurrentValue);
+        Assert.Equal(5 - items.GetItem(6001).ItemInfo.Price.Amount, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
+        Assert.Equal(0, items.GetPlayerItemQuantity(6001));
+    }
+
+    // The energy offer (MainUI's energy button), as its prefab holds it: its close button and the grid of booster rows.
+    private static OfferBoosterUI EnergyOffer()
+    {
+        BoosterOfferPopUp popUp = GameStart.PopUp<BoosterOfferPopUp>();
+        UIGrid grid = NGUITools.AddChild(popUp.gameObject).AddComponent<UIGrid>();
+        typeof(BoosterOfferPopUp).GetField("_closeButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popUp, NGUITools.AddChild(popUp.gameObject).AddComponent<UIButton>());
+        typeof(BoosterOfferPopUp).GetField("_boosterGrid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popUp, grid);
+        popUp.popUpData = new BoosterOfferPopUp.PopUpData { OfferType = BoosterOfferType.Energy };
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrame();
+        return Assert.Single(grid.GetComponentsInChildren<OfferBoosterUI>());
     }
 
     // A tap on the floor: the floor's scrolling hands a short touch to its CharacterMoveController, which sends the

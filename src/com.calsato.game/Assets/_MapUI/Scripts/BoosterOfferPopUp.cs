@@ -64,7 +64,7 @@ public class BoosterOfferPopUp : PopUpBase
         foreach (var booster in boosters)
         {
             var boosterObject = Extensions.AddChild(_boosterGrid.gameObject, OfferBoosterPrefab);
-            boosterObject.GetComponent<OfferBoosterUI>().SetBoosterInfo(booster, data.OfferType, this);
+            NGUITools.AddMissingComponent<OfferBoosterUI>(boosterObject).SetBoosterInfo(booster, data.OfferType, this);
         }
 
         _boosterGrid.Reposition();

@@ -22,11 +22,17 @@ public class OfferBoosterUI : MonoBehaviour
         offerType = type;
         parentPopUp = parent;
 
-        NameLabel.SetLocalizationTextKey(cItem.ItemInfo.Name); 
-        ShortDescriptionLabel.SetLocalizationTextKey(cItem.ShortDescription);
+        if (NameLabel != null)
+            NameLabel.SetLocalizationTextKey(cItem.ItemInfo.Name); 
+        if (ShortDescriptionLabel != null)
+            ShortDescriptionLabel.SetLocalizationTextKey(cItem.ShortDescription);
 
         AtlasManager.Instance.SetSprite(IconSprite, cItem.ItemInfo.Thumbnail);
 
+        if (UseButton == null)
+            UseButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
+        if (BuyAndUseButton == null)
+            BuyAndUseButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
         int playerItemQuantity = ManagerBase<CollectibleItemManager>.Instance.GetPlayerItemQuantity(cItem);
         if (playerItemQuantity > 0)
         {
@@ -38,7 +44,8 @@ public class OfferBoosterUI : MonoBehaviour
         {
             UseButton.gameObject.SetActive(false);
             BuyAndUseButton.gameObject.SetActive(true);
-            BuyAndUseButton.transform.FindChild("Amount").GetComponent<UILabel>().text = cItem.ItemInfo.Price.Amount.ToString();
+            if (BuyAndUseButton.transform.FindChild("Amount") != null)
+                BuyAndUseButton.transform.FindChild("Amount").GetComponent<UILabel>().text = cItem.ItemInfo.Price.Amount.ToString();
             EventDelegate.Add(BuyAndUseButton.onClick, BuyAndUseAction);
         }
     }
