@@ -266,5 +266,14 @@ public class StoreJobTests
         Assert.Equal(cash + chest.GetChest().GetBigReward().RewardData.Value, Balance(CurrencyTypes.Cash));
         Assert.Null(chests.ClaimBigReward(chest.ChestId));
         Assert.Null(chests.OpenChest(chest.ChestId + 1));
+
+        // the pop-up of the other rewards (its More button's), as its prefab holds it, lists each as a reward item
+        MysteryChestMorePopUp more = GameStart.PopUp<MysteryChestMorePopUp>();
+        SetField(more, "_closeButton", Widget<UIButton>(more.gameObject, "Close"));
+        UIGrid rewards = Widget<UIGrid>(more.gameObject, "Rewards");
+        SetField(more, "_rewardGrid", rewards);
+        more.popUpData = new MysteryChestMorePopUp.PopUpData { Rewards = chest.GetChest().GetUnrequiredRewards() };
+        Open(more);
+        Assert.Equal(chest.GetChest().GetUnrequiredRewards().Count, rewards.GetComponentsInChildren<MysteryChestRewardUI>().Length);
     }
 }

@@ -40,7 +40,7 @@ public class MysteryChestMorePopUp : PopUpBase
     private void AddRewardItem(MysteryChestReward reward)
     {
         var rewardItem = Extensions.AddChild(_rewardGrid.gameObject, "Prefabs/PopUpParts/MysteryChestPopUp/RewardItem");
-        var rewardUI = rewardItem.GetComponent<MysteryChestRewardUI>();
+        var rewardUI = NGUITools.AddMissingComponent<MysteryChestRewardUI>(rewardItem);
         rewardUI.SetChestReward(reward);
     }
 }

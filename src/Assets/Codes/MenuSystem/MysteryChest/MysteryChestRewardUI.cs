@@ -30,8 +30,10 @@ public class MysteryChestRewardUI : BaseUI, IMysteryChestSubscriber {
             case RewardType.Collectible:
             case RewardType.Skill:
             case RewardType.Need:
-                _rewardValueIcon.gameObject.SetActive(false);
-                _rewardValue.text = _chestReward.RewardData.GetRealValue().ToString();
+                if (_rewardValueIcon != null)
+                    _rewardValueIcon.gameObject.SetActive(false);
+                if (_rewardValue != null)
+                    _rewardValue.text = _chestReward.RewardData.GetRealValue().ToString();
                 break;
             case RewardType.Dress:
             case RewardType.BodyPart:
@@ -55,11 +57,14 @@ public class MysteryChestRewardUI : BaseUI, IMysteryChestSubscriber {
                 break;
         }
         
-        _rewardValueTable.repositionNow = true;
+        if (_rewardValueTable != null)
+            _rewardValueTable.repositionNow = true;
         Refresh();
     }
 
     private void Refresh() {
+        if (_claimedIndicator == null)
+            return;
         _claimedIndicator.gameObject.SetActive(FluxCore.SingletonComponent<MysteryChestManager>.Instance
             .GetActiveMysteryChestInfo().IsRewardGiven(_chestReward.RewardId));
     }
