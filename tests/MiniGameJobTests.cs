@@ -155,6 +155,13 @@ public class MiniGameJobTests
 
         MiniGameManager.Instance.ReturnToHouse();
         Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("3DRoom"), 5));
+
+        // back home, the game's button loads the game again (not the landing menu of the game left)
+        MiniGameButton button = new GameObject("FruitCutterButton", typeof(UIButton)).AddComponent<MiniGameButton>();
+        button.game = Minigame.FruitCutter;
+        EngineLoop.RunFrame();
+        EventDelegate.Execute(button.GetComponent<UIButton>().onClick);
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("FruitCutter"), 100));
     }
 
     [Fact]

@@ -159,6 +159,7 @@ namespace Evlevo.MiniGames {
 
         protected virtual void OnDestroy() {
             ManagerBase<PopUpManager>.Instance.IsInMiniGame = false;
+            ManagerBase<MiniGameManager>.Instance.ClearActiveMeta();
         }
 
         protected virtual void OnGameStateChange(MiniGameState state) {
