@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -94,14 +95,13 @@ public static class GameStart
         Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.activeInHierarchy, 60));
     }
 
-    // A decoration given to the player (it goes to storage), placed in the room from its button of the storage panel
-    // in decoration mode, and the room saved.
+    // A decoration given to the player (it goes to storage), placed in the room from its row of the storage panel in
+    // decoration mode, and the room saved.
     public static T PlaceDecoration<T>(int decorationId) where T : ItemController
     {
         Assert.True(EngineLoop.RunUntil(() => HouseManager.Instance.activeRoomController.IsReady, 600));
         Assert.True(RewardManager.Instance.CommitReward(new RewardData((int)RewardType.Decoration, decorationId, 1), 1408000));
-        StorageButtonUI button = new GameObject("StorageButton").AddComponent<StorageButtonUI>();
-        button.storageElements.Add(StorageManager.Instance.FindInStorageWithId(decorationId));
+        StorageButtonUI button = StorageRow(decorationId);
         string generatedId = button.storageElements[0].GeneratedId;
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
         button.StorageItemClicked();
@@ -110,6 +110,77 @@ public static class GameStart
         GameManager.Instance.ChangeGameState(GameStateKeys.Action);
         EngineLoop.RunFrames(2);
         return Object.FindObjectsOfType<DecorationItemController>().First(d => d.generatedId == generatedId).GetComponent<T>();
+    }
+
+    // The row of a stored item in the decoration panel's storage tab, as StorageTabLoader and StorageMenuLoader list it.
+    public static StorageButtonUI StorageRow(int itemId)
+    {
+        DecorationPanelController panel = DecorationPanel();
+        panel.storageTabButton.GetComponent<TabButton>().ActivateTab();
+        Assert.True(EngineLoop.RunUntil(() => panel.GetComponentsInChildren<StorageButtonUI>(true).Any(b => b.storageElements[0].ItemId == itemId), 10));
+        return panel.GetComponentsInChildren<StorageButtonUI>(true).First(b => b.storageElements[0].ItemId == itemId);
+    }
+
+    // The house's decoration panel as 3DRoom holds it, on the interface's root: the room tab (its header's
+    // RoomSelectionButtonUI and label) opening the shop's DecorationTabLoader, the shop tab opening the room list
+    // (DecorationRoomMenuLoader, its table and tab background), the storage tab opening the StorageTabLoader; each tab
+    // loader with its tab grid in a scroll view and its panel grid.
+    public static DecorationPanelController DecorationPanel()
+    {
+        DecorationPanelController controller = Object.FindObjectOfType<DecorationPanelController>();
+        if (controller != null)
+        {
+            return controller;
+        }
+        UiRoot();
+        var panel = new GameObject("DecorationPanel", typeof(TweenPosition), typeof(TabController));
+        panel.SetActive(false);
+        controller = panel.AddComponent<DecorationPanelController>();
+        DecorationTabLoader shop = TabLoader<DecorationTabLoader>(panel);
+        shop.tabsGrid = shop.transform.Find("Tabs/Grid").gameObject;
+        shop.panelsGrid = shop.transform.Find("Panels").gameObject;
+        controller.roomTabButton = Tab(panel, "RoomTab", shop.gameObject);
+        controller.roomTabButton.AddComponent<RoomSelectionButtonUI>().roomLabel = Child<LocalizedLabelUI>(controller.roomTabButton, "Label").GetComponent<UILabel>();
+        DecorationRoomMenuLoader rooms = Child<DecorationRoomMenuLoader>(panel, "RoomList");
+        Child<UITable>(rooms.gameObject, "Table");
+        rooms.tabBackground = Child<TweenPosition>(panel, "TabBackground");
+        controller.shopTabButton = Tab(panel, "ShopTab", rooms.gameObject);
+        StorageTabLoader storage = TabLoader<StorageTabLoader>(panel);
+        storage.tabsGrid = storage.transform.Find("Tabs/Grid").gameObject;
+        storage.panelsGrid = storage.transform.Find("Panels").gameObject;
+        controller.storageTabButton = Tab(panel, "StorageTab", storage.gameObject);
+        panel.SetActive(true);
+        EngineLoop.RunFrames(2);
+        return controller;
+    }
+
+    private static T TabLoader<T>(GameObject panel) where T : Component
+    {
+        T loader = Child<T>(panel, typeof(T).Name);
+        loader.gameObject.SetActive(false);
+        loader.gameObject.AddComponent<TabController>();
+        Child<UIGrid>(Child<UIScrollView>(loader.gameObject, "Tabs").gameObject, "Grid");
+        Child<UIWidget>(loader.gameObject, "Panels");
+        return loader;
+    }
+
+    private static GameObject Tab(GameObject panel, string name, GameObject tabPanel)
+    {
+        TabButton tab = Child<UIButton>(panel, name).gameObject.AddComponent<TabButton>();
+        tab.tabPanel = tabPanel;
+        tab.tabController = panel.GetComponent<TabController>();
+        return tab.gameObject;
+    }
+
+    // The rows that choosing a room (its row of the room list) lists in the shop's default tab.
+    public static List<DecorationButtonUI> ShopRows(string roomName)
+    {
+        DecorationPanelController panel = DecorationPanel();
+        panel.GetComponentsInChildren<RoomSelectionButtonUI>(true).First(r => r.roomName == roomName).RoomSelected();
+        DecorationMenuLoader loader = null;
+        Assert.True(EngineLoop.RunUntil(() => (loader = panel.GetComponentsInChildren<DecorationMenuLoader>().FirstOrDefault(l => l.category == "All")) != null && loader.IsAllItemsLoaded, 10));
+        EngineLoop.RunFrames(2);
+        return loader.GetComponentsInChildren<DecorationButtonUI>(true).ToList();
     }
 
     // A pop-up object as its prefab starts it: its panel and opening tween; left inactive until its parts are set.

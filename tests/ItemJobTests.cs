@@ -44,44 +44,12 @@ public class ItemJobTests
         return child.AddComponent<T>();
     }
 
-    // The decoration panel holding a button of its shop's tab for each decoration, as the DecorationItemButton prefab
-    // holds it: the image with its two effects, the mask, the labels, the need indicators' table, the arrow and the
-    // Normal, MaxBought and Lock groups (Lock with its Quest, Level and Skill reasons).
+    // The rows of these decorations (of one room) that the shop lists once their room is chosen in the decoration panel.
     internal static List<DecorationButtonUI> ShopButtons(params int[] decorationIds)
     {
-        var panel = new GameObject("DecorationPanel", typeof(TweenPosition));
-        panel.SetActive(false);
-        DecorationPanelController panelController = panel.AddComponent<DecorationPanelController>();
-        panelController.roomTabButton = Widget<TabButton>(panel, "RoomTab").gameObject;
-        panelController.shopTabButton = Widget<TabButton>(panel, "ShopTab").gameObject;
-        panelController.storageTabButton = Widget<TabButton>(panel, "StorageTab").gameObject;
-        var buttons = new List<DecorationButtonUI>();
-        foreach (int decorationId in decorationIds)
-        {
-            GameObject buttonObject = Widget<UIDragScrollView>(panel, "MenuItem" + decorationId).gameObject;
-            DecorationButtonUI button = buttonObject.AddComponent<DecorationButtonUI>();
-            button.itemBase = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationId);
-            button.itemImage = Widget<UISprite>(buttonObject, "Image");
-            button.itemImage.gameObject.AddComponent<TweenScale>().tweenGroup = 5;
-            button.itemImage.gameObject.AddComponent<TweenRotation>().tweenGroup = 3;
-            button.itemMask = Widget<UISprite>(buttonObject, "Mask");
-            button.nameLabel = Widget<LocalizedLabelUI>(buttonObject, "Name").GetComponent<UILabel>();
-            button.quantityLabel = Widget<UILabel>(buttonObject, "Quantity");
-            button.maxQuantityLabel = Widget<UILabel>(buttonObject, "MaxQuantity");
-            button.needContainer = Widget<UITable>(buttonObject, "Needs");
-            button.arrow = Widget<TweenPosition>(buttonObject, "Arrow").gameObject;
-            Widget<UIWidget>(buttonObject, "Normal");
-            button.maxBoughtLabel = Widget<LocalizedLabelUI>(Widget<UIWidget>(buttonObject, "MaxBought").gameObject, "Label");
-            GameObject locked = Widget<UIWidget>(buttonObject, "Lock").gameObject;
-            foreach (string reason in new[] { "Quest", "Level", "Skill" })
-            {
-                Widget<LocalizedLabelUI>(locked, reason);
-            }
-            buttons.Add(button);
-        }
-        panel.SetActive(true);
-        EngineLoop.RunFrame();
-        return buttons;
+        string room = StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(decorationIds[0]).Filters.Find(f => f.Type == FilterType.RoomName).Value;
+        List<DecorationButtonUI> rows = GameStart.ShopRows(room);
+        return decorationIds.Select(id => rows.Find(r => r.itemBase.ItemInfo.Id == id)).ToList();
     }
 
     // The house's decoration mode ribbon, as 3DRoom holds it; the player enters decoration mode.
@@ -111,14 +79,14 @@ public class ItemJobTests
         GiveCoins(350);
         RoomController room = GameStart.EnterHouse();
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
-        List<DecorationButtonUI> buttons = ShopButtons(4003, 4005, 4002);
         int homeValue = ScoreManager.Instance.GetHomeValue();
         // the fridge asks for level 2
-        Assert.Equal((int)DecorationButtonState.Lock, buttons[2].currentState);
-        Assert.True(buttons[2].FindChildWithName("Lock").transform.Find("Level").gameObject.activeSelf);
+        DecorationButtonUI fridge = ShopButtons(4002)[0];
+        Assert.Equal((int)DecorationButtonState.Lock, fridge.currentState);
+        Assert.True(fridge.FindChildWithName("Lock").transform.Find("Level").gameObject.activeSelf);
 
         DecorationModeRibbonUI ribbon = DecorationMode();
-        List<DecorationItemController> placed = buttons.GetRange(0, 2).ConvertAll(DragIntoRoom);
+        List<DecorationItemController> placed = new[] { 4003, 4005 }.Select(id => DragIntoRoom(ShopButtons(id)[0])).ToList();
         ribbon.SaveDecorationModeButtonClicked();
 
         Assert.Equal(50, InventoryManager.Instance.Coin);
@@ -127,13 +95,13 @@ public class ItemJobTests
         Assert.Equal(homeValue + 300, ScoreManager.Instance.GetHomeValue());
         Assert.True(LevelManager.Instance.Experience > 0);
 
-        // one the player can't afford stays unbought
+        // a bed the player can't afford stays unbought
         GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
-        DragIntoRoom(buttons[0]);
+        DragIntoRoom(ShopButtons(4001)[0]);
         ribbon.SaveDecorationModeButtonClicked();
         Assert.Equal(GameStateKeys.Decoration, GameManager.Instance.GameState);
         Assert.Equal(50, InventoryManager.Instance.Coin);
-        Assert.Equal(1, HouseManager.Instance.GetItemQuantity("decor_plant_pot"));
+        Assert.Equal(0, HouseManager.Instance.GetItemQuantity("decor_bed_single"));
         ribbon.CancelDecorationModeButtonClicked();
         EngineLoop.RunFrames(3);
         EngineLoop.Quit();
@@ -221,10 +189,11 @@ public class ItemJobTests
         StorageElement stored = StorageManager.Instance.FindInStorageWithId(4003);
         Assert.Equal("decor_plant_pot", stored.Item.ItemInfo.Name);
 
-        // sold from its button of the storage panel: 50 coins, half its price
+        // sold from its row of the house's storage panel: 50 coins, half its price
+        RoomController room = GameStart.EnterHouse();
         int coins = InventoryManager.Instance.Coin;
-        StorageButtonUI button = new GameObject("StorageButton").AddComponent<StorageButtonUI>();
-        button.storageElements.Add(stored);
+        StorageButtonUI button = GameStart.StorageRow(4003);
+        Assert.Equal("1", button.quantityLabel.text);
         button.SellButtonClicked();
         SellQuantityController sale = SellQuantityPopUp();
         button.PrepareSellPopUp(sale.gameObject);
@@ -234,8 +203,7 @@ public class ItemJobTests
         Assert.Null(StorageManager.Instance.FindInStorageWithId(4003));
         Assert.Equal(coins + 50, InventoryManager.Instance.Coin);
 
-        // a stored bed placed in the house from its button stands in the room and is no longer stored
-        RoomController room = GameStart.EnterHouse();
+        // a stored bed placed in the house from its row stands in the room and is no longer stored
         Assert.NotNull(GameStart.PlaceDecoration<NeedItemController>(4001));
         Assert.Null(StorageManager.Instance.FindInStorageWithId(4001));
         Assert.Contains(DataManager.Instance.GetFluxData<FluxRoomData>(room.roomName).Decors.Values, d => d.Name == "decor_bed_single");
@@ -318,44 +286,29 @@ public class ItemJobTests
         Assert.Null(StorageManager.Instance.FindInStorageWithId(4999));
     }
 
-    // A tab of the decoration shop as DecorationTabLoader.PrepareDecorationPanel makes it, in its panel prefab's grid.
-    private static List<ItemBase> ShopTab(string roomName, GeneralItemType itemType)
-    {
-        var panel = new GameObject("DecorationShopPanel_All");
-        new GameObject("Grid", typeof(UIGrid), typeof(InactiveGameObjectStorage)).transform.parent = panel.transform;
-        DecorationMenuLoader loader = panel.AddComponent<DecorationMenuLoader>();
-        loader.gItemType = itemType;
-        loader.filters.Add(new Filter(FilterType.RoomName, roomName.TrimEmptySpaces()));
-        loader.filters.Add(new Filter(FilterType.CategoryName, "All"));
-        loader.InitializeItemList();
-        return loader.GetFilteredItemList();
-    }
-
     [Fact]
-    public void TheShopsTabsListDecorationsAndTilesWithTheirModelsAndAFloorTileBoughtThereReplacesTheRoomsFloor()
+    public void TheFloorTileRoomListsTheTilesAndOneChosenThereIsBoughtWithItsEditMenusOkAndReplacesTheRoomsFloor()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
         GiveCoins(100);
-        Assert.Equal("decor_sofa_small", Assert.Single(ShopTab("Living Room", GeneralItemType.DecorationItem)).ItemInfo.Name);
-        List<ItemBase> floors = ShopTab("Floor Tile", GeneralItemType.TiledItem);
-        Assert.Equal(new[] { 5004, 5003 }, floors.ConvertAll(f => f.ItemInfo.Id));
         // what StorageManager.CreateDecoration and BackgroundGenerator.Regenerate load
         Assert.Equal("mat_decor_sofa_small", StorageManager.Instance.decorItemCollection.GetDecorationDetailsById(4005).ItemInfo.ModelInfo.GetMaterialInfo(0).AssetName);
 
-        // the room's floor, then the tile chosen from the tab (DecorationButtonUI.CreateTiledItem) and its edit menu's OK
+        // the room's floor, then the tile chosen from its row (DecorationButtonUI.CreateTiledItem) and its edit menu's OK
         RoomController room = GameStart.EnterHouse();
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
         BackgroundGenerator floor = GameObject.FindGameObjectWithTag("Floor").GetComponent<BackgroundGenerator>();
         Assert.Equal(5003, floor.tiledItem.ItemInfo.Id);
-        floor.UpdateLastItem();
-        floor.SetTiledItem(floors[0] as TiledItem);
-        floor.Regenerate(0, 0);
+        List<DecorationButtonUI> floors = GameStart.ShopRows("Floor Tile");
+        Assert.Equal(new[] { 5004, 5003 }, floors.ConvertAll(f => f.itemBase.ItemInfo.Id));
+        GameManager.Instance.ChangeGameState(GameStateKeys.Decoration);
+        floors[0].TiledMenuItemClicked();
         Assert.True(EngineLoop.RunUntil(floor.IsInitialized, 50));
-        floor.isTrial = true;
-        TiledItemUI editMenu = new GameObject("TiledItemEditMenu").AddComponent<TiledItemUI>();
-        editMenu.bgGenerator = floor;
-        editMenu.OkButtonClicked();
+        Assert.True(floor.isTrial);
+        TiledItemUI editMenu = Object.FindObjectOfType<TiledItemUI>();
+        EngineLoop.RunFrame();
+        EventDelegate.Execute(editMenu.okButton.onClick);
 
         Assert.Equal(50, InventoryManager.Instance.Coin);
         Assert.False(floor.isTrial);

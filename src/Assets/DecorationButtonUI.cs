@@ -425,7 +425,7 @@ public class DecorationButtonUI : MenuItemBaseUI, IOwnedDecorationSubscriber, II
     {
         if (FindObjectOfType<TiledItemUI>() == null)
         {
-            GameObject tiledItemUIGO = Instantiate(Resources.Load<GameObject>("Prefabs/Menu/Decoration/TiledItemEditMenu"));
+            GameObject tiledItemUIGO = MenuPrefabs.TiledItemEditMenu();
             UIAnchor targetAnchor = Util.FindAnchor(UIAnchor.Side.Center);
             if (targetAnchor == null)
             {

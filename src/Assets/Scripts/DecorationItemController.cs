@@ -632,7 +632,7 @@ public class DecorationItemController : TouchReceiver {
     }
 
     private void AddDecorationDragMenu() {
-        GameObject dragMenu = Instantiate(Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationDragMenu"));
+        GameObject dragMenu = MenuPrefabs.DecorationDragMenu();
         this.dragMenuUI = dragMenu.GetComponent<DecorationDragMenuUI>();
         this.dragMenuUI.relatedDecorItem = this.gameObject;
         this.gameObject.GetComponent<Animator>().SetTrigger("SqueezeAnimation");

@@ -51,12 +51,12 @@ public class MenuLoaderBase : BaseUI, IMenuLoader
 		GameObject createdItemGameObject;
 		if (usePool)
 		{
-			createdItemGameObject = ObjectPool.Spawn(Resources.Load<GameObject>(menuItemPrefabPath));
+			createdItemGameObject = ObjectPool.Spawn(Resources.Load<GameObject>(menuItemPrefabPath)) ?? gameObject.AddChild(menuItemPrefabPath);
 			Util.SetUiParent(createdItemGameObject, parent.gameObject);
 		}
 		else
 		{
-			createdItemGameObject = NGUITools.AddChild(gameObject, Resources.Load<GameObject>(menuItemPrefabPath));
+			createdItemGameObject = gameObject.AddChild(menuItemPrefabPath);
 			createdItemGameObject.transform.parent = parent;
 		}
 

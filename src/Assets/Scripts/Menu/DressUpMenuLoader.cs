@@ -180,7 +180,7 @@ public class DressUpMenuLoader : MenuLoaderBase, IMenuLoader
         var itemGo = base.CreateMenuItem(item, parent, true);
         if (itemGo != null)
         {
-            var itemGoUi = itemGo.GetComponent<DressUpButtonUI>();
+            var itemGoUi = itemGo.GetComponent<DressUpButtonUI>() ?? MenuPrefabs.DressUpButton(itemGo, isFirstTime);
             itemGoUi.itemBase = item;
             itemGoUi.animName = animationName;
             itemGoUi.ResetInformation();

@@ -77,7 +77,7 @@ public class DressUpTabLoader : MonoBehaviour
         }
 
         var dressUpPanel =
-            NGUITools.AddChild(gameObject, Resources.Load<GameObject>(prefabFilePath));
+            MenuPrefabs.Panel(gameObject, prefabFilePath, new[] { typeof(DressUpMenuLoader) }, typeof(UITable));
 
         dressUpPanel.transform.parent = panelsGrid.transform;
         dressUpPanel.transform.localPosition = Vector3.zero;
@@ -148,8 +148,8 @@ public class DressUpTabLoader : MonoBehaviour
 
     private void PrepareFeaturedTab(GameObject panel)
     {
-        var tab = NGUITools.AddChild(gameObject,
-            Resources.Load<GameObject>("Prefabs/Menu/DressUp/DressUpTabButton"));
+        var tab = MenuPrefabs.Tab(gameObject,
+            "Prefabs/Menu/DressUp/DressUpTabButton", typeof(DressUpTabButtonUI));
         tab.transform.parent = tabsGrid.transform;
         tab.name = "DressUpTab_featured";
         tab.transform.localPosition = Vector3.zero;
@@ -181,8 +181,8 @@ public class DressUpTabLoader : MonoBehaviour
 
     private void PrepareTab(GameObject panel, string category)
     {
-        var tab = NGUITools.AddChild(gameObject,
-            Resources.Load<GameObject>("Prefabs/Menu/DressUp/DressUpTabButton"));
+        var tab = MenuPrefabs.Tab(gameObject,
+            "Prefabs/Menu/DressUp/DressUpTabButton", typeof(DressUpTabButtonUI));
         tab.transform.parent = tabsGrid.transform;
         tab.name = "DressUpTab_" + category;
         tab.transform.localPosition = Vector3.zero;

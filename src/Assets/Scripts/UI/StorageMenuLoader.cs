@@ -45,7 +45,7 @@ public class StorageMenuLoader : BaseUI, IStorageSubscriber, ISubscriber
 		else
 		{
 			#region Temporary Sprite Fix
-			GameObject storageMenuItem = NGUITools.AddChild(InactiveGameObjectStorage.gameObject, Resources.Load<GameObject>("Prefabs/Menu/Storage/StorageItemButton"));
+			GameObject storageMenuItem = MenuPrefabs.StorageButton(InactiveGameObjectStorage.gameObject);
 
 			GameObject img = storageMenuItem.transform.FindChild("Item").FindChild("ItemImage").gameObject;
 			AtlasManager.Instance.SetSprite(img.GetComponent<UISprite>(), sElement.Item.ItemInfo.Thumbnail);
@@ -205,13 +205,10 @@ public class StorageMenuLoader : BaseUI, IStorageSubscriber, ISubscriber
 
 		LoadMenu();
         
-      GameObject emptyStorageObject = NGUITools.AddChild(
-        	gameObject, 
-        	Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationStorageNoItems")
-        );
+      GameObject emptyStorageObject = gameObject.AddChild("Prefabs/Menu/Decoration/DecorationStorageNoItems");
         
         emptyStorageObject.transform.localPosition = new Vector3( 0, 425f, 0f);
-		DecorationStorageEmptyHandler emptyStorageHandler = emptyStorageObject.GetComponent<DecorationStorageEmptyHandler>();
+		DecorationStorageEmptyHandler emptyStorageHandler = NGUITools.AddMissingComponent<DecorationStorageEmptyHandler>(emptyStorageObject);
       emptyStorageHandler.SetToTrackRootTransform(this.GetComponentInChildren<UIGrid>().transform);
 		
 	}

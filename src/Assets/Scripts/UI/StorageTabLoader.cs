@@ -97,7 +97,7 @@ public class StorageTabLoader : MonoBehaviour
 
 	private GameObject CreateEmptyStoragePanel()
 	{
-		GameObject go = NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Prefabs/Menu/Storage/StoragePanel"));
+		GameObject go = MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Storage/StoragePanel", new System.Type[0], typeof(UIGrid), typeof(InactiveGameObjectStorage));
 		go.transform.parent = panelsGrid.transform;
 		go.transform.localPosition = Vector3.zero;
 		return go;
@@ -135,7 +135,7 @@ public class StorageTabLoader : MonoBehaviour
 
 	private void PrepareTabButton(GameObject panel, string category, int index)
 	{
-		GameObject go = NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationShopTab"));
+		GameObject go = MenuPrefabs.Tab(gameObject, "Prefabs/Menu/Decoration/DecorationShopTab");
 		go.transform.parent = tabsGrid.transform;
 		go.name = "StorageTab" + index + "_" + category;
 		go.transform.localPosition = Vector3.zero;

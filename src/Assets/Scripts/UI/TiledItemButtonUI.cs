@@ -19,7 +19,7 @@ public class TiledItemButtonUI : MenuItemBaseUI, IInventorySubscriber, ILevelSub
 		//add trial window to the ui only if it's not already there		
 		if (GameObject.FindObjectOfType<TiledItemUI>() == null)
 		{
-			TiledItemUI tui = ((GameObject)GameObject.Instantiate(Resources.Load<GameObject>("Prefabs/Menu/Decoration/TiledItemEditMenu"))).GetComponent<TiledItemUI>();
+			TiledItemUI tui = MenuPrefabs.TiledItemEditMenu().GetComponent<TiledItemUI>();
 			UIAnchor center = Util.FindAnchor(UIAnchor.Side.Center);
 			if (center == null)
 			{

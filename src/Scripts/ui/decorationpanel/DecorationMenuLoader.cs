@@ -70,7 +70,7 @@ public class DecorationMenuLoader : MenuLoaderBase
             return null;
         }
 
-        var menuItem = ObjectPool.Spawn(DecorationMenuLoader.buttonTemplates[this.gItemType]);
+        var menuItem = DecorationMenuLoader.buttonTemplates[this.gItemType] != null ? ObjectPool.Spawn(DecorationMenuLoader.buttonTemplates[this.gItemType]) : MenuPrefabs.DecorationButton(this.menuItemPrefabPath);
 
         // set parent
         menuItem.SetUiParent(parent.gameObject);

@@ -85,9 +85,7 @@ public class DecorationRoomMenuLoader : MonoBehaviour
                 continue;
             }
 
-            GameObject decorRoomButton = NGUITools.AddChild(
-                this.gameObject, Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationMenuRoomButton")
-            );
+            GameObject decorRoomButton = MenuPrefabs.RoomButton(this.gameObject);
             decorRoomButton.transform.parent = decorUITable.transform;
             decorRoomButton.GetComponent<UIButton>().onClick.Add(new EventDelegate(this.tabBackground, "PlayForward"));
             RoomSelectionButtonUI uiButton = decorRoomButton.GetComponent<RoomSelectionButtonUI>();

@@ -108,7 +108,7 @@ public class WardrobeMenuLoader : MenuLoaderBase, IMenuLoader
 
         if (menuItem != null)
         {
-            WardrobeButtonUI wardrobeButtonUI = menuItem.GetComponent<WardrobeButtonUI>();
+            WardrobeButtonUI wardrobeButtonUI = menuItem.GetComponent<WardrobeButtonUI>() ?? MenuPrefabs.WardrobeButton(menuItem);
             wardrobeButtonUI.itemBase = item;
             wardrobeButtonUI.animName = animationName;
 

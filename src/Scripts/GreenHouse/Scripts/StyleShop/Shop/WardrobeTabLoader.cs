@@ -112,7 +112,7 @@ public class WardrobeTabLoader : MonoBehaviour
 
     GameObject CreateEmptyDressUpPanel()
     {
-        GameObject dressUpPanel = NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Prefabs/Menu/DressUp/WardrobePanel"));
+        GameObject dressUpPanel = MenuPrefabs.Panel(gameObject, "Prefabs/Menu/DressUp/WardrobePanel", new[] { typeof(WardrobeMenuLoader) }, typeof(UITable));
         dressUpPanel.transform.parent = panelsGrid.transform;
         dressUpPanel.transform.localPosition = Vector3.zero;
 
@@ -121,10 +121,10 @@ public class WardrobeTabLoader : MonoBehaviour
 
     WardrobeEmptyHandler AddWardrobeNoItemsToPanel(GameObject panel, Vector3 localPosition = default(Vector3))
     {
-        GameObject wardrobeNoItemsPanel = NGUITools.AddChild(panel, Resources.Load<GameObject>("Prefabs/Menu/DressUp/WardrobeNoItems"));
+        GameObject wardrobeNoItemsPanel = panel.AddChild("Prefabs/Menu/DressUp/WardrobeNoItems");
         wardrobeNoItemsPanel.transform.localPosition = localPosition;
 
-        return wardrobeNoItemsPanel.GetComponent<WardrobeEmptyHandler> ();
+        return NGUITools.AddMissingComponent<WardrobeEmptyHandler> (wardrobeNoItemsPanel);
     }
 
     void PrepareDressUpPanel(BodyPartType bpType)
@@ -186,7 +186,7 @@ public class WardrobeTabLoader : MonoBehaviour
 
     void PrepareTab(GameObject panel, string category)
     {
-        GameObject go = NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Prefabs/Menu/DressUp/wardrobeTabButton"));
+        GameObject go = MenuPrefabs.Tab(gameObject, "Prefabs/Menu/DressUp/wardrobeTabButton", typeof(DressUpTabButtonUI));
         go.transform.parent = tabsGrid.transform;
         go.name = "WardrobeTab_" + category;
         go.transform.localPosition = Vector3.zero;

@@ -35,12 +35,12 @@ public class MultiColorMenuLoader : BaseUI, ICustomizableItemSubscriber
             return;
         }
         var menuItemPrefab = Resources.Load<GameObject>("Prefabs/Menu/DressUp/DressUpMultiColorButton");
-        var menuItemGameObject = NGUITools.AddChild(gameObject, menuItemPrefab);
+        var menuItemGameObject = menuItemPrefab != null ? NGUITools.AddChild(gameObject, menuItemPrefab) : NGUITools.AddChild(gameObject);
         menuItemGameObject.transform.parent = parent;
 
         menuItemGameObject.name = "MenuItem_" + multiColorDetail.Type;
 
-        var menuItem = menuItemGameObject.GetComponent<MultiColorButtonUI>();
+        var menuItem = NGUITools.AddMissingComponent<MultiColorButtonUI>(menuItemGameObject);
 
         menuItem.multiColorDetail = multiColorDetail;
 

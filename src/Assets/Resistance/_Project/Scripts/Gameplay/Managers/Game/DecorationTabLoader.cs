@@ -174,7 +174,7 @@ public class DecorationTabLoader : MonoBehaviour
     private GameObject CreateEmptyDecorationPanel()
     {
         var panel =
-            NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationShopPanel"));
+            MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Decoration/DecorationShopPanel", new Type[0], typeof(UIGrid), typeof(InactiveGameObjectStorage));
         panel.transform.parent = panelsGrid.transform;
         panel.transform.localPosition = Vector3.zero;
         return panel;
@@ -222,7 +222,7 @@ public class DecorationTabLoader : MonoBehaviour
 
     private void PrepareTab(GameObject panel, string category)
     {
-        var tab = NGUITools.AddChild(gameObject, Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationShopTab"));
+        var tab = MenuPrefabs.Tab(gameObject, "Prefabs/Menu/Decoration/DecorationShopTab");
         tab.transform.parent = tabsGrid.transform;
         tab.name = "DecorationShopTab_" + category;
         tab.transform.localPosition = Vector3.zero;

@@ -1,0 +1,197 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The panels, tabs and rows that the menus' loaders load by their Resources path. Where the prefab is shipped they are
+/// its copy; where it is not, a blank object named after the prefab, holding the script and the children that the code
+/// reads (visual widgets that the code skips when missing are left out).
+/// </summary>
+public static class MenuPrefabs
+{
+    private static GameObject Load(GameObject parent, string prefabPath, out bool isBlank)
+    {
+        GameObject prefab = Resources.Load<GameObject>(prefabPath);
+        isBlank = prefab == null;
+        if (!isBlank)
+        {
+            return NGUITools.AddChild(parent, prefab);
+        }
+        GameObject blank = NGUITools.AddChild(parent);
+        blank.name = prefabPath.Substring(prefabPath.LastIndexOf('/') + 1);
+        return blank;
+    }
+
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = NGUITools.AddChild(parent);
+        child.name = name;
+        return child.AddComponent<T>();
+    }
+
+    private static GameObject Group(ConditionalButtonUI button, string name)
+    {
+        GameObject group = Child<UIWidget>(button.gameObject, name).gameObject;
+        button.conditionalGroups.Add(group);
+        return group;
+    }
+
+    /// <summary>
+    /// A panel of a menu (DecorationShopPanel, StoragePanel, DressUpPanel, WardrobePanel): blank, it holds the scripts
+    /// given and a child "Grid" with the container its loader lays the rows out in.
+    /// </summary>
+    public static GameObject Panel(GameObject parent, string prefabPath, Type[] scripts, params Type[] container)
+    {
+        bool isBlank;
+        GameObject panel = Load(parent, prefabPath, out isBlank);
+        if (isBlank)
+        {
+            GameObject grid = NGUITools.AddChild(panel);
+            grid.name = "Grid";
+            foreach (Type type in container)
+            {
+                grid.AddComponent(type);
+            }
+            foreach (Type type in scripts)
+            {
+                panel.AddComponent(type);
+            }
+        }
+        return panel;
+    }
+
+    /// <summary>
+    /// A tab of a menu (DecorationShopTab, DressUpTabButton, wardrobeTabButton): blank, its TabButton with the Selected
+    /// and UnSelected buttons, each with its Foreground sprite (the unselected one is pressed to open the tab), and the
+    /// scripts given.
+    /// </summary>
+    public static GameObject Tab(GameObject parent, string prefabPath, params Type[] scripts)
+    {
+        bool isBlank;
+        GameObject tab = Load(parent, prefabPath, out isBlank);
+        if (isBlank)
+        {
+            TabButton tabButton = tab.AddComponent<TabButton>();
+            tabButton.selectedButton = Child<UISprite>(tab, "Selected").gameObject;
+            tabButton.unselectedButton = Child<UISprite>(tab, "UnSelected").gameObject;
+            tabButton.unselectedButton.AddComponent<UIButton>();
+            foreach (GameObject button in new[] { tabButton.selectedButton, tabButton.unselectedButton })
+            {
+                Child<UISprite>(button, "Foreground");
+            }
+            foreach (Type type in scripts)
+            {
+                tab.AddComponent(type);
+            }
+        }
+        return tab;
+    }
+
+    /// <summary>
+    /// A row of the decoration shop (DecorationItemButton, TiledItemButton) as its DecorationButtonUI reads it: the image
+    /// with its idle and arrow effects, the mask, the need indicators' table, the arrow and the Normal, MaxBought (with its
+    /// label) and Lock groups (Lock with its Quest, Level and Skill reasons).
+    /// </summary>
+    public static GameObject DecorationButton(string prefabPath)
+    {
+        GameObject row = new GameObject(prefabPath.Substring(prefabPath.LastIndexOf('/') + 1));
+        row.SetActive(false);
+        DecorationButtonUI button = row.AddComponent<DecorationButtonUI>();
+        button.itemImage = Child<UISprite>(row, "Image");
+        button.itemImage.gameObject.AddComponent<TweenScale>().tweenGroup = 5;
+        button.itemImage.gameObject.AddComponent<TweenRotation>().tweenGroup = 3;
+        button.itemMask = Child<UISprite>(row, "Mask");
+        button.needContainer = Child<UITable>(row, "Needs");
+        button.arrow = Child<TweenPosition>(row, "Arrow").gameObject;
+        Group(button, "Normal");
+        button.maxBoughtLabel = Child<LocalizedLabelUI>(Group(button, "MaxBought"), "Label");
+        GameObject locked = Group(button, "Lock");
+        foreach (string reason in new[] { "Quest", "Level", "Skill" })
+        {
+            Child<LocalizedLabelUI>(locked, reason);
+        }
+        row.SetActive(true);
+        return row;
+    }
+
+    /// <summary>A room of the decoration panel's room list (DecorationMenuRoomButton): its button and room label.</summary>
+    public static GameObject RoomButton(GameObject parent)
+    {
+        bool isBlank;
+        GameObject row = Load(parent, "Prefabs/Menu/Decoration/DecorationMenuRoomButton", out isBlank);
+        if (isBlank)
+        {
+            row.AddComponent<UIButton>();
+            row.AddComponent<RoomSelectionButtonUI>().roomLabel = Child<UILabel>(row, "Label");
+        }
+        return row;
+    }
+
+    /// <summary>The edit menu of a tile on trial (TiledItemEditMenu): its TiledItemUI with the OK and cancel buttons.</summary>
+    public static GameObject TiledItemEditMenu()
+    {
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Menu/Decoration/TiledItemEditMenu");
+        if (prefab != null)
+        {
+            return UnityEngine.Object.Instantiate(prefab);
+        }
+        GameObject menu = new GameObject("TiledItemEditMenu");
+        menu.SetActive(false);
+        TiledItemUI tiledItemUI = menu.AddComponent<TiledItemUI>();
+        tiledItemUI.okButton = Child<UIButton>(menu, "OK");
+        tiledItemUI.cancelButton = Child<UIButton>(menu, "Cancel");
+        menu.SetActive(true);
+        return menu;
+    }
+
+    /// <summary>The progress shown while a placed decoration is pressed (DecorationDragMenu): its DecorationDragMenuUI and bar.</summary>
+    public static GameObject DecorationDragMenu()
+    {
+        GameObject prefab = Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationDragMenu");
+        if (prefab != null)
+        {
+            return UnityEngine.Object.Instantiate(prefab);
+        }
+        GameObject menu = new GameObject("DecorationDragMenu");
+        Child<UIProgressBar>(menu, "ProgressBar");
+        menu.AddComponent<DecorationDragMenuUI>();
+        return menu;
+    }
+
+    /// <summary>A row of the storage (StorageItemButton): its StorageButtonUI with the Item/ItemImage sprite and its quantity.</summary>
+    public static GameObject StorageButton(GameObject parent)
+    {
+        bool isBlank;
+        GameObject row = Load(parent, "Prefabs/Menu/Storage/StorageItemButton", out isBlank);
+        if (isBlank)
+        {
+            Child<UISprite>(Child<UIWidget>(row, "Item").gameObject, "ItemImage");
+            row.AddComponent<StorageButtonUI>().quantityLabel = Child<UILabel>(row, "Quantity");
+        }
+        return row;
+    }
+
+    /// <summary>
+    /// A row of the style shop (DressUpButton, DressUpButton_FirstTime) as its DressUpButtonUI reads it: the Normal (dragging
+    /// the list), Tried, Sold, Locked (with its level label) and SoldEquipped groups.
+    /// </summary>
+    public static DressUpButtonUI DressUpButton(GameObject row, bool isFirstScene)
+    {
+        DressUpButtonUI button = row.AddComponent<DressUpButtonUI>();
+        button.isFirstScene = isFirstScene;
+        Group(button, "Normal").AddComponent<UIDragScrollView>();
+        Group(button, "Tried");
+        Group(button, "Sold");
+        Child<UILabel>(Group(button, "Locked"), "Level");
+        Group(button, "SoldEquipped");
+        return button;
+    }
+
+    /// <summary>A row of the wardrobe (WardrobeButton) as its WardrobeButtonUI reads it: the Normal (dragging the list) and Tried groups.</summary>
+    public static WardrobeButtonUI WardrobeButton(GameObject row)
+    {
+        WardrobeButtonUI button = row.AddComponent<WardrobeButtonUI>();
+        Group(button, "Normal").AddComponent<UIDragScrollView>();
+        Group(button, "Tried");
+        return button;
+    }
+}
