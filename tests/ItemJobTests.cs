@@ -72,7 +72,7 @@ public class ItemJobTests
     }
 
     [Fact]
-    public void APlantAndASofaDraggedFromTheShopsTabAreBoughtAndTheRoomStillHoldsThemAfterARestartAndItsNextSave()
+    public void APlantAndASofaDraggedFromTheirRoomsShopRowsAreBoughtABedIsRefusedAndAfterARestartALongPressOnOneBringsUpItsDragMenu()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
@@ -111,6 +111,14 @@ public class ItemJobTests
         room = GameStart.EnterHouse();
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
         Assert.True(EngineLoop.RunUntil(() => room.GetComponentsInChildren<DecorationItemController>().Length == 2, 300));
+        // a long press on one brings up its drag menu, filling its progress bar
+        DecorationItemController sofa = room.GetComponentsInChildren<DecorationItemController>().First(d => d.decorationId == 4005);
+        sofa.TouchDetected(new Touch { phase = TouchPhase.Began });
+        EngineLoop.RunFrames(10);
+        sofa.TouchDetected(new Touch { phase = TouchPhase.Stationary });
+        EngineLoop.RunFrames(10);
+        Assert.Equal(1f, Assert.Single(Object.FindObjectsOfType<DecorationDragMenuUI>()).progressBar.value);
+        sofa.TouchDetected(new Touch { phase = TouchPhase.Canceled });
         HouseManager.Instance.SaveRoom(true);
         EngineLoop.RunFrames(3);
         EngineLoop.Quit();
