@@ -183,6 +183,35 @@ public static class GameStart
         return loader.GetComponentsInChildren<DecorationButtonUI>(true).ToList();
     }
 
+    // A tab loader of the style shop (DressUpTabLoader) or the wardrobe (WardrobeTabLoader) as its screen holds it, beside
+    // the screen's colour menu (MultiColorMenuLoader, its grid and slide tween): the loader's tab grid in a scroll view and
+    // its panel grid; started.
+    public static T DressUpScreen<T>(System.Action<T> set = null) where T : Component
+    {
+        var screen = new GameObject(typeof(T).Name + "Screen");
+        screen.SetActive(false);
+        MultiColorMenuLoader colours = Child<MultiColorMenuLoader>(screen, "MultiColorMenu");
+        colours.gameObject.AddComponent<TweenPosition>();
+        Child<UIGrid>(colours.gameObject, "Grid");
+        T loader = TabLoader<T>(screen);
+        loader.gameObject.SetActive(true);
+        typeof(T).GetField("tabsGrid").SetValue(loader, loader.transform.Find("Tabs/Grid").gameObject);
+        typeof(T).GetField("panelsGrid").SetValue(loader, loader.transform.Find("Panels").gameObject);
+        set?.Invoke(loader);
+        screen.SetActive(true);
+        EngineLoop.RunFrames(3);
+        return loader;
+    }
+
+    // The rows that a tab of a style shop or wardrobe screen lists once the player opens it.
+    public static List<T> TabRows<T>(Component loader, string tab) where T : Component
+    {
+        TabButton tabButton = loader.GetComponentsInChildren<TabButton>(true).First(t => t.name == tab);
+        tabButton.ActivateTab();
+        EngineLoop.RunFrames(3);
+        return tabButton.tabPanel.GetComponentsInChildren<T>(true).ToList();
+    }
+
     // A pop-up object as its prefab starts it: its panel and opening tween; left inactive until its parts are set.
     public static T PopUp<T>() where T : PopUpBase
     {

@@ -421,56 +421,54 @@ public class ItemJobTests
         Assert.Equal(0, CollectibleItemManager.Instance.GetPlayerItemQuantity(6003));
     }
 
-    // Every item of the style shop (DressUpMenuLoader's list of all its tabs) that is or holds a body or leg part: tapped
-    // on its button and bought; each is worn at once, and the last one also after a restart.
+    // The style shop lists its tabs and their rows: the casual costume (a body and a leg part) is tried and bought from
+    // its row and worn, also after a restart, and the wardrobe then lists it; the long hair (120 coins) is refused for want of coins.
     [Fact]
-    public void EveryBodyAndLegPartTheStyleShopSellsIsWornAfterBuyingAndAfterARestart()
+    public void TheStyleShopsCostumeBoughtFromItsRowIsWornAndInTheWardrobeAndALongHairWithoutTheCoinsIsRefused()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
-        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 1000, 0);
-        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 100, 0);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 10, 0);
         GameStart.StyleShopScene();
         GameStart.UiRoot();
-        var shop = new GameObject("DressUpMenu");
-        shop.SetActive(false);
-        DressUpMenuLoader loader = shop.AddComponent<DressUpMenuLoader>();
-        loader.isExclusive = true;
-        loader.InitializeItemList();
-        System.Func<ItemBase, List<int>> bodyAndLegParts = item => (item is CustomizableItemSet set ? set.ItemList : new List<int> { item.ItemInfo.Id })
-            .FindAll(id => WardrobeManager.Instance.allItemDictById[id] is Dress dress && (dress.IsTypeOf(DressType.Body) || dress.IsTypeOf(DressType.Leg)));
-        System.Action<ItemBase> assertWorn = item =>
-        {
-            List<CustomizableItem> worn = CharacterManager.Instance.charConfigController.GetActiveItemList();
-            Assert.All(bodyAndLegParts(item), id => Assert.Contains(worn, w => w.ItemInfo.Id == id));
-        };
-        List<ItemBase> sold = loader.itemList.FindAll(item => bodyAndLegParts(item).Count > 0);
-        Assert.NotEmpty(sold);
-        foreach (ItemBase item in sold)
-        {
-            DressUpButtonUI button = Widget<DressUpButtonUI>(shop, item.ItemInfo.Name);
-            button.itemBase = item;
-            button.DressUpItemSelected();
-            EngineLoop.RunFrames(20);
-            button.BuyButtonClicked();
-            assertWorn(item);
-        }
+        DressUpTabLoader shop = GameStart.DressUpScreen<DressUpTabLoader>();
+        Assert.Contains(shop.tabsGrid.GetComponentsInChildren<DressUpTabButtonUI>(true), t => t.category == "Costume");
+        DressUpButtonUI casual = GameStart.TabRows<DressUpButtonUI>(shop, "DressUpTab_Costume").Find(r => r.itemBase.ItemInfo.Id == 3002);
+        List<int> parts = ((CustomizableItemSet)casual.itemBase).ItemList.FindAll(id => WardrobeManager.Instance.allItemDictById[id] is Dress dress && (dress.IsTypeOf(DressType.Body) || dress.IsTypeOf(DressType.Leg)));
+        Assert.NotEmpty(parts);
+        casual.DressUpItemSelected();
+        EngineLoop.RunFrames(20);
+        casual.BuyButtonClicked();
+        Assert.Equal(0, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));
+        System.Action assertWorn = () => Assert.All(parts, id => Assert.Contains(CharacterManager.Instance.charConfigController.GetActiveItemList(), w => w.ItemInfo.Id == id));
+        assertWorn();
+
+        int coins = InventoryManager.Instance.Coin;
+        DressUpButtonUI hair = GameStart.TabRows<DressUpButtonUI>(shop, "DressUpTab_Hair").Find(r => r.itemBase.ItemInfo.Id == 1003);
+        hair.BuyButtonClicked();
+        Assert.Null(WardrobeManager.Instance.FindInWardrobeWithId(1003));
+        Assert.Equal(coins, InventoryManager.Instance.Coin);
+
+        WardrobeTabLoader wardrobe = GameStart.DressUpScreen<WardrobeTabLoader>();
+        Assert.Contains(GameStart.TabRows<WardrobeButtonUI>(wardrobe, "WardrobeTab_Costume"), r => r.itemBase.ItemInfo.Id == 3002);
         // leaving the shop (StyleShopMainUI.BackToMapButtonClicked)
         CharacterManager.Instance.charConfigController.SyncCharacterWithWardrobe();
         EngineLoop.Quit();
 
         GameStart.Boot(folder);
-        assertWorn(sold[sold.Count - 1]);
+        assertWorn();
     }
 
-    // The style shop's colour button (MultiColorMenuLoader.ColorButtonClicked) on the owned sneakers, worn with the casual
-    // costume, then a restart: the colour is saved and the boot shows it.
+    // The style shop's colour rows (MultiColorMenuLoader) shown for the owned sneakers, worn with the casual costume: the
+    // second colour is picked, then a restart: the colour is saved and the boot shows it.
     [Fact]
-    public void AColourChosenForTheSneakersIsSavedAndShownAfterARestart()
+    public void AColourPickedFromTheSneakersColourRowsIsSavedAndShownAfterARestart()
     {
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
         GameStart.StyleShopScene();
+        GameStart.UiRoot();
+        MultiColorMenuLoader colours = GameStart.DressUpScreen<WardrobeTabLoader>().transform.parent.GetComponentInChildren<MultiColorMenuLoader>();
         CustomizableItem sneakers = WardrobeManager.Instance.allItemDictById[2004];
         foreach (CustomizableItem item in new[] { WardrobeManager.Instance.allItemDictById[3002], sneakers })
         {
@@ -478,7 +476,9 @@ public class ItemJobTests
             WardrobeManager.Instance.SelectCustomizableItem(item);
             EngineLoop.RunFrames(20);
         }
-        WardrobeManager.Instance.SelectCustomizableItem(sneakers, sneakers.ItemInfo.GetMultiColorDetail(ColorType.Color2));
+        MultiColorButtonUI[] rows = colours.GetComponentsInChildren<MultiColorButtonUI>(true);
+        Assert.Equal(2, rows.Length);
+        rows.First(r => r.multiColorDetail.Type == ColorType.Color2).ColorButtonClicked();
         EngineLoop.RunFrames(20);
         WardrobeManager.Instance.SaveFluxData();
         EngineLoop.Quit();

@@ -20,6 +20,9 @@ public class StartTests
         shopUi.FemaleToggle = new GameObject("Female").AddComponent<UIToggle>();
         EngineLoop.RunFrame();
         Assert.Contains(shopUi.nameLabel.text.Split(' ')[0], DressUpConstants.nameList);
+        // the first dress-up's menu lists its tabs and their rows, the parts the new player holds among them
+        DressUpTabLoader firstDressUp = GameStart.DressUpScreen<DressUpTabLoader>(loader => loader.isFirstTime = loader.showWardrobeItems = true);
+        Assert.Contains(GameStart.TabRows<DressUpButtonUI>(firstDressUp, "DressUpTab_Hair"), r => r.itemBase.ItemInfo.Id == 1002 && r.isFirstScene);
 
         // the first dress-up's Done, on the style shop's UI (not started: the rest of its scene is not built)
         StyleShopMainUI styleShop = new GameObject("StyleShopMainUI").AddComponent<StyleShopMainUI>();

@@ -129,12 +129,12 @@ public static class MenuPrefabs
     /// <summary>The edit menu of a tile on trial (TiledItemEditMenu): its TiledItemUI with the OK and cancel buttons.</summary>
     public static GameObject TiledItemEditMenu()
     {
-        GameObject prefab = Resources.Load<GameObject>("Prefabs/Menu/Decoration/TiledItemEditMenu");
-        if (prefab != null)
+        bool isBlank;
+        GameObject menu = Load(null, "Prefabs/Menu/Decoration/TiledItemEditMenu", out isBlank);
+        if (!isBlank)
         {
-            return UnityEngine.Object.Instantiate(prefab);
+            return menu;
         }
-        GameObject menu = new GameObject("TiledItemEditMenu");
         menu.SetActive(false);
         TiledItemUI tiledItemUI = menu.AddComponent<TiledItemUI>();
         tiledItemUI.okButton = Child<UIButton>(menu, "OK");
@@ -146,14 +146,13 @@ public static class MenuPrefabs
     /// <summary>The progress shown while a placed decoration is pressed (DecorationDragMenu): its DecorationDragMenuUI and bar.</summary>
     public static GameObject DecorationDragMenu()
     {
-        GameObject prefab = Resources.Load<GameObject>("Prefabs/Menu/Decoration/DecorationDragMenu");
-        if (prefab != null)
+        bool isBlank;
+        GameObject menu = Load(null, "Prefabs/Menu/Decoration/DecorationDragMenu", out isBlank);
+        if (isBlank)
         {
-            return UnityEngine.Object.Instantiate(prefab);
+            Child<UIProgressBar>(menu, "ProgressBar");
+            menu.AddComponent<DecorationDragMenuUI>();
         }
-        GameObject menu = new GameObject("DecorationDragMenu");
-        Child<UIProgressBar>(menu, "ProgressBar");
-        menu.AddComponent<DecorationDragMenuUI>();
         return menu;
     }
 
