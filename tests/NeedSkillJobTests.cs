@@ -115,15 +115,14 @@ public class NeedSkillJobTests
         Assert.Null(Object.FindObjectOfType<TimeBuyoutUI>());
     }
 
-    // Nothing in InitializeManagers starts the farm: the farm scene's FarmSceneLoader does, by asking for the manager. The
-    // player goes from the house to the farm, taps the locked plot and then the free one, picks wheat from the row the
+    // The farm manager is started with the others at the boot. The player goes from the house to the farm, taps the locked plot and then the free one, picks wheat from the row the
     // seed selection lists, buys out its growing time from the time display of the growing seed, taps it again to
     // harvest it, and goes home with the HUD's home button; the character goes along.
     [Fact]
     public void WheatPlantedOnTheFarmScenesPlotIsHarvestedAndTheHarvestIsReadBackAfterARestart()
     {
-        FarmManager farm = ManagerBase<FarmManager>.Instance;
-        Assert.True(EngineLoop.RunUntil(FarmManager.IsManagerActiveAndReady, 60));
+        Assert.True(FarmManager.IsManagerActiveAndReady());
+        FarmManager farm = FarmManager.Instance;
         Assert.DoesNotContain(farm.FarmEntityInstanceList, farm.isUnlocked);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 10, 0);
         int wheat = CollectibleItemManager.Instance.GetPlayerItemQuantity(6003);
@@ -301,7 +300,7 @@ public class NeedSkillJobTests
 
     // The fridge is tapped and used from its panel: each use adds cooking experience, the milestone's use ends the use
     // and pays the milestone (coins and cooking experience), the fridge wears and rests; after its cooldown its panel shows Use again, and two more uses
-    // reach the next cooking level with its rewards.
+    // reach the next cooking level with its rewards, and are counted after a restart.
     [Fact]
     public void UsingTheFridgeToItsMilestonePaysItWearsItAndRestsItUntilItsCooldownEnds()
     {
@@ -341,23 +340,69 @@ public class NeedSkillJobTests
         Assert.Equal(12, cooking.CurrentValue);
         Assert.Equal(2, cooking.CurrentLevel);
         Assert.Equal(coins + 10 + 30, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Coin));
+
+        // what the skill manager saves at quit is sent, whichever quits first
+        Assert.Equal(2, item.MilestoneUseCounter);
+        EngineLoop.Quit();
+        GameStart.Boot(dataFolder);
+        Assert.Equal(2, SkillManager.Instance.GetActiveSkillItemsByGeneratedId(item.GeneratedId).MilestoneUseCounter);
     }
 
-    // The skills pop-up, as its prefab holds it, starts the skill tutorial, whose pop-up is not shipped: the step is
-    // skipped, the tutorial ends and the pop-up queues run again.
-    [Fact]
-    public void TheSkillsPopUpsTutorialThatCantBeShownDoesNotBlockThePopUpQueues()
+    private static T Widget<T>(GameObject parent) where T : Component
     {
+        return NGUITools.AddChild(parent).AddComponent<T>();
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    // The skills pop-up, as its prefab holds it (its close button, the tab controller, and the tab loader with its tab
+    // grid, its panels and its tab button and content panel templates), starts the skill tutorial, whose pop-up is not
+    // shipped: the step is skipped, the tutorial ends and the pop-up queues run again. The cooking tab lists its
+    // mini-game and decoration rows; the fruit cutter's row opens its bubble, whose button loads the game.
+    [Fact]
+    public void TheSkillsPopUpListsASkillsRowsAndStartsItsMiniGameFromTheRowsBubble()
+    {
+        GameStart.UiRoot();
         SkillsPopUp popUp = GameStart.PopUp<SkillsPopUp>();
         GameObject popUpObject = popUp.gameObject;
-        popUp.closeButton = NGUITools.AddChild(popUpObject).AddComponent<UIButton>();
+        popUp.closeButton = Widget<UIButton>(popUpObject);
         popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
+        popUpObject.AddComponent<TabController>();
+        SkillsPopUpTabLoader tabs = popUpObject.AddComponent<SkillsPopUpTabLoader>();
+        SetField(tabs, "skillTabButtonGrid", Widget<UIGrid>(popUpObject));
+        SetField(tabs, "skillPanels", NGUITools.AddChild(popUpObject));
+        var tabButton = new GameObject("SkillTabButton", typeof(UIButton), typeof(TabButton), typeof(SkillTabButtonController));
+        tabButton.SetActive(false);
+        SetField(tabs, "skillTabButtonPrefab", tabButton);
+        var content = new GameObject("SkillContentPanel");
+        content.SetActive(false);
+        SkillsPopUpPanelController panel = content.AddComponent<SkillsPopUpPanelController>();
+        SetField(panel, "skillItemTable", Widget<UITable>(Widget<UIScrollView>(content).gameObject));
+        SetField(panel, "skillProgressBar", Widget<SliderEase>(content).GetComponent<UIProgressBar>());
+        foreach (string label in new[] { "skillTitle", "skillExperienceLabel", "gemRewardAmountLabel" })
+        {
+            SetField(panel, label, Widget<UILabel>(content));
+        }
+        SetField(tabs, "skillContentPanel", content);
         popUpObject.SetActive(true);
-
         EngineLoop.RunFrames(5);
 
         Assert.True(TutorialManager.Instance.GetTutorial(TutorialType.SkillTutorial).tutorialDone);
         Assert.False(PopUpManager.Instance.BlockPopUpQueues);
+
+        popUpObject.GetComponentsInChildren<SkillTabButtonController>().Single(tab => tab.ToDisplaySkill.SkillInfo.Type == SkillType.COOKING).GetComponent<TabButton>().ActivateTab();
+        EngineLoop.RunFrames(2);
+        SkillsPopUpItemMiniGame game = Assert.Single(popUpObject.GetComponentsInChildren<SkillsPopUpItemMiniGame>());
+        Assert.Equal(Minigame.FruitCutter, game.MiniGameMeta.selfName);
+        Assert.Equal(4002, Assert.Single(popUpObject.GetComponentsInChildren<SkillsPopUpItemDecoration>()).Decoration.ItemInfo.Id);
+
+        EventDelegate.Execute(game.conditionalGroups[(int)SkillsPopUpItemBase.State.Unlocked].GetComponentInChildren<UIButton>().onClick);
+        EngineLoop.RunFrames(2);
+        EventDelegate.Execute(game.GetComponentInChildren<SkillsItemInformationBubbleUIMiniGame>().GetComponentInChildren<UIButton>().onClick);
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("FruitCutter"), 100));
     }
 
     [Fact]
