@@ -200,19 +200,16 @@ public class QuestJobTests
         Assert.True(Quest(1).IsEndedCompletely());
     }
 
-    // A dress's button in the style shop: its buy button takes the price, gives the dress and its experience, and
+    // A dress's row in the style shop's hat tab: its buy button takes the price, gives the dress and its experience, and
     // logs the purchase (2204010, named after the pop-up's "buy all" in the reason table).
     [Fact]
     public void BuyingADressFromItsButtonGivesItWithItsExperienceAndLogsThePurchase()
     {
         GameStart.Boot(dataFolder);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Coin, 500, 0);
-        new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+        GameStart.StyleShopScene();
         GameStart.UiRoot();
-        var row = new GameObject("DressUpButton");
-        row.SetActive(false);
-        DressUpButtonUI button = row.AddComponent<DressUpButtonUI>();
-        button.itemBase = WardrobeManager.Instance.allItemDictByName["evlevo_dress_hat_straw"];
+        DressUpButtonUI button = GameStart.TabRows<DressUpButtonUI>(GameStart.DressUpScreen<DressUpTabLoader>(), "DressUpTab_Hat").Find(r => r.itemBase.ItemInfo.Name == "evlevo_dress_hat_straw");
         int experience = LevelManager.Instance.Experience;
         var log = new System.Collections.Generic.List<string>();
         Application.LogCallback keep = (condition, stack, type) => log.Add(condition);
