@@ -36,10 +36,10 @@ public static class MenuPrefabs
     }
 
     /// <summary>
-    /// A panel of a menu (DecorationShopPanel, StoragePanel, DressUpPanel, WardrobePanel): blank, it holds the scripts
-    /// given and a child "Grid" with the container its loader lays the rows out in.
+    /// A panel of a menu (DecorationShopPanel, StoragePanel, DressUpPanel, WardrobePanel): blank, it holds a child "Grid"
+    /// with the container its loader lays the rows out in, and the scripts given.
     /// </summary>
-    public static GameObject Panel(GameObject parent, string prefabPath, Type[] scripts, params Type[] container)
+    public static GameObject Panel(GameObject parent, string prefabPath, Type[] container, params Type[] scripts)
     {
         bool isBlank;
         GameObject panel = Load(parent, prefabPath, out isBlank);

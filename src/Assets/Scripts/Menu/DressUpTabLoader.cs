@@ -77,7 +77,7 @@ public class DressUpTabLoader : MonoBehaviour
         }
 
         var dressUpPanel =
-            MenuPrefabs.Panel(gameObject, prefabFilePath, new[] { typeof(DressUpMenuLoader) }, typeof(UITable));
+            MenuPrefabs.Panel(gameObject, prefabFilePath, new[] { typeof(UITable) }, typeof(DressUpMenuLoader));
 
         dressUpPanel.transform.parent = panelsGrid.transform;
         dressUpPanel.transform.localPosition = Vector3.zero;

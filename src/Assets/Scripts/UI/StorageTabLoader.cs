@@ -97,7 +97,7 @@ public class StorageTabLoader : MonoBehaviour
 
 	private GameObject CreateEmptyStoragePanel()
 	{
-		GameObject go = MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Storage/StoragePanel", new System.Type[0], typeof(UIGrid), typeof(InactiveGameObjectStorage));
+		GameObject go = MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Storage/StoragePanel", new[] { typeof(UIGrid), typeof(InactiveGameObjectStorage) });
 		go.transform.parent = panelsGrid.transform;
 		go.transform.localPosition = Vector3.zero;
 		return go;

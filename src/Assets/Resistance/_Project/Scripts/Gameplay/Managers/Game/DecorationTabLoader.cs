@@ -174,7 +174,7 @@ public class DecorationTabLoader : MonoBehaviour
     private GameObject CreateEmptyDecorationPanel()
     {
         var panel =
-            MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Decoration/DecorationShopPanel", new Type[0], typeof(UIGrid), typeof(InactiveGameObjectStorage));
+            MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Decoration/DecorationShopPanel", new[] { typeof(UIGrid), typeof(InactiveGameObjectStorage) });
         panel.transform.parent = panelsGrid.transform;
         panel.transform.localPosition = Vector3.zero;
         return panel;
