@@ -50,8 +50,9 @@ public static class GameStart
     }
 
     // The house scene ("3DRoom") as the player enters it (the game's scene change): the camera and its scrolling, the
-    // character's spawn point, the wall and the floor with their background generators, the decorations' holder and the
-    // line they stand on, and the RoomController, which brings the character in.
+    // character's spawn point, the wall and the floor with their background generators and the scrolling a finger slid
+    // over them makes (a tap on the floor moves the character), the decorations' holder and the line they stand on, the
+    // first-time tutorial's slide object with its hint label, and the RoomController, which brings the character in.
     public static RoomController EnterHouse()
     {
         GameManager.Instance.LoadNextScene("3DRoom");
@@ -62,7 +63,9 @@ public static class GameStart
     // The house scene's objects, once it is loaded.
     public static RoomController HouseScene()
     {
-        new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController)).tag = "MainCamera";
+        var camera = new GameObject("Main Camera", typeof(Camera), typeof(CameraScrollController));
+        camera.tag = "MainCamera";
+        camera.transform.position = new Vector3(0f, 0f, -10f);
         var roomObject = new GameObject("Room");
         roomObject.SetActive(false);
         NGUITools.AddChild(roomObject).tag = "SpawnPoint";
@@ -77,7 +80,13 @@ public static class GameStart
             background.AddComponent<MeshRenderer>();
             background.AddComponent<BoxCollider>();
             background.AddComponent<BackgroundGenerator>();
+            background.AddComponent<ScrollOverBackground>();
         }
+        floor.AddComponent<CharacterMoveController>().floor = floor;
+        GameObject slide = NGUITools.AddChild(roomObject);
+        slide.name = "SlideObject";
+        NGUITools.AddChild(slide).AddComponent<UILabel>().gameObject.SetActive(false);
+        slide.AddComponent<TutorialObject>().Type = TutorialObjectType.SlideObject;
         RoomController room = roomObject.AddComponent<RoomController>();
         roomObject.SetActive(true);
         Assert.True(EngineLoop.RunUntil(() => CharacterManager.Instance.character.GetComponent<PlayerController>() != null, 60));
