@@ -19,8 +19,6 @@ public static class GameStart
         EngineLoop.Reset();
         // each boot subscribes the start's handler to this static event again, as one process of the game does once
         FluxCore.FluxSessionManager.onMultipleSession -= InitializeManagers.MultipleSessionError;
-        // and a process of the game starts with no mini-game active (a static the last test's game may have set)
-        typeof(MiniGameManager).GetProperty("ActiveGameName").SetValue(null, Minigame.None);
         Application.SetDataFolder(dataFolder);
         InitializeManagers initializer = Program.Boot();
         Assert.True(EngineLoop.RunUntil(() => Program.IsStarted(initializer), Program.MaxFrames));
