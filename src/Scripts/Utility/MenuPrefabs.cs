@@ -10,15 +10,8 @@ public static class MenuPrefabs
 {
     private static GameObject Load(GameObject parent, string prefabPath, out bool isBlank)
     {
-        GameObject prefab = Resources.Load<GameObject>(prefabPath);
-        isBlank = prefab == null;
-        if (!isBlank)
-        {
-            return NGUITools.AddChild(parent, prefab);
-        }
-        GameObject blank = NGUITools.AddChild(parent);
-        blank.name = prefabPath.Substring(prefabPath.LastIndexOf('/') + 1);
-        return blank;
+        isBlank = Resources.Load<GameObject>(prefabPath) == null;
+        return parent.AddChild(prefabPath);
     }
 
     private static T Child<T>(GameObject parent, string name) where T : Component
