@@ -179,6 +179,13 @@ public class ItemJobTests
         Assert.Equal(250 + levelTwoCoins, InventoryManager.Instance.Coin);
         Assert.True(levelTwo.CheckRequirement());
         Assert.False(new Requirement(RequirementType.Level, 0, 3).CheckRequirement());
+
+        // the level-up pop-up lists the items level 2 unlocks; the hat's buy takes the player to it in the style shop
+        UnlockedItemUI[] items = OpenLevelCompletePopUp(2, false).ItemLoader.GetComponentsInChildren<UnlockedItemUI>();
+        Assert.Equal(new[] { "Decoration_4002", "Dress_2001", "BodyPart_1003" }, items.Select(item => item.name));
+        EventDelegate.Execute(items[1].buyButton.onClick);
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("StyleShop"), 10));
+        Assert.Equal("evlevo_dress_hat_straw", GameManager.Instance.GetCurrentSceneHistory().SceneParameters["StyleShopFocusInput"]);
     }
 
     [Fact]
@@ -243,6 +250,24 @@ public class ItemJobTests
         return loader;
     }
 
+    // "LevelCompletePopUp" (or "MidLevelPopUp", with isMidLevel) as its prefab holds it, on the interface's root, opened.
+    private static LevelCompletePopUp OpenLevelCompletePopUp(int reachedLevel, bool isMidLevel)
+    {
+        GameStart.UiRoot();
+        LevelCompletePopUp popUp = GameStart.PopUp<LevelCompletePopUp>();
+        popUp.isMidLevel = isMidLevel;
+        popUp.popUpData = new LevelCompletePopUp.PopUpData { ReachedLevel = reachedLevel };
+        popUp.awesomeButton = Widget<UIButton>(popUp.gameObject, "Awesome");
+        popUp.shareCheckBox = Widget<UIToggle>(popUp.gameObject, "Share");
+        popUp.LevelLabels = new[] { Widget<UILabel>(popUp.gameObject, "Level") };
+        popUp.NextLevelLabels = new[] { Widget<UILabel>(popUp.gameObject, "NextLevel") };
+        popUp.ItemLoader = LevelCompleteLoader(popUp.gameObject);
+        popUp.RewardLoader = LevelCompleteLoader(popUp.gameObject);
+        popUp.gameObject.SetActive(true);
+        EngineLoop.RunFrames(30);
+        return popUp;
+    }
+
     // Half of level 1's experience: the mid-level reward is paid as it is earned, and "MidLevelPopUp" (LevelCompletePopUp
     // with isMidLevel, as its prefab holds it) lists it as a row of its loader and submits it on Awesome without paying again.
     [Fact]
@@ -255,18 +280,7 @@ public class ItemJobTests
         Assert.Equal(1, LevelManager.Instance.Level);
         Assert.Equal(midLevelCoins.Value, InventoryManager.Instance.Coin);
 
-        GameStart.UiRoot();
-        LevelCompletePopUp popUp = GameStart.PopUp<LevelCompletePopUp>();
-        popUp.isMidLevel = true;
-        popUp.popUpData = new LevelCompletePopUp.PopUpData { ReachedLevel = 1 };
-        popUp.awesomeButton = Widget<UIButton>(popUp.gameObject, "Awesome");
-        popUp.shareCheckBox = Widget<UIToggle>(popUp.gameObject, "Share");
-        popUp.LevelLabels = new[] { Widget<UILabel>(popUp.gameObject, "Level") };
-        popUp.NextLevelLabels = new[] { Widget<UILabel>(popUp.gameObject, "NextLevel") };
-        popUp.ItemLoader = LevelCompleteLoader(popUp.gameObject);
-        popUp.RewardLoader = LevelCompleteLoader(popUp.gameObject);
-        popUp.gameObject.SetActive(true);
-        EngineLoop.RunFrames(30);
+        LevelCompletePopUp popUp = OpenLevelCompletePopUp(1, true);
         Assert.Equal("2", popUp.NextLevelLabels[0].text);
         Assert.Same(midLevelCoins, Assert.Single(popUp.RewardLoader.GetComponentsInChildren<RewardUI>()).rewardInfo);
 

@@ -137,35 +137,60 @@ public class QuestJobTests
         Assert.False(claimButton.gameObject.activeSelf);
     }
 
-    // The serial quest pop-up as its prefab holds it (close and back buttons, title, description, timer, indicator, the
-    // serial reward, the task and reward grids and the quest giver's place), opened on the quest.
-    private static SerialQuestPopUp OpenSerialQuest(ActiveQuest quest)
+    // A quest's pop-up as its prefab holds it (close and back buttons, title, description, the task and reward grids and
+    // the quest giver's place, and the parts set), opened with its data.
+    private static T OpenQuestPopUp<T>(PopUpDataBase data, System.Action<T> set = null) where T : PopUpBase
     {
-        SerialQuestPopUp popUp = GameStart.PopUp<SerialQuestPopUp>();
+        T popUp = GameStart.PopUp<T>();
         GameObject root = popUp.gameObject;
-        popUp.closeButton = Child(root, "Close").AddComponent<UIButton>();
-        popUp.closeButton.gameObject.AddComponent<UIPlayTween>();
-        popUp.backButton = Child(root, "Back").AddComponent<UIButton>();
-        popUp.questTitle = Child(root, "Title").AddComponent<LocalizedLabelUI>();
-        popUp.questDescription = Child(root, "Description").AddComponent<LocalizedLabelUI>();
-        popUp.serialQuestTimer = Child(root, "Timer").AddComponent<QuestTimerUI>();
-        Child(popUp.serialQuestTimer.gameObject, "Label").AddComponent<UILabel>();
-        popUp.indicatorSprite = Child(root, "Indicator").AddComponent<UISprite>();
-        popUp.indicatorGrid = Child(popUp.indicatorSprite.gameObject, "Grid").AddComponent<UIGrid>();
-        popUp.questIndicator = popUp.indicatorSprite.gameObject.AddComponent<UIProgressBar>();
-        popUp.serialQuestReward = Child(root, "SerialReward");
-        popUp.serialQuestReward.AddComponent<QuestBookRewardUI>();
-        popUp.tasksGrid = Child(root, "Tasks").AddComponent<UIGrid>();
-        popUp.rewardsGrid = Child(root, "Rewards").AddComponent<UITable>();
-        popUp.questGiverTarget = Child(root, "QuestGiver").transform;
-        popUp.popUpData = new SerialQuestPopUp.PopUpData { ActiveQuestInfo = quest };
+        var close = Child(root, "Close").AddComponent<UIButton>();
+        close.gameObject.AddComponent<UIPlayTween>();
+        var parts = new System.Collections.Generic.Dictionary<string, Component>
+        {
+            { "closeButton", close },
+            { "backButton", Child(root, "Back").AddComponent<UIButton>() },
+            { "questTitle", Child(root, "Title").AddComponent<LocalizedLabelUI>() },
+            { "questDescription", Child(root, "Description").AddComponent<LocalizedLabelUI>() },
+            { "tasksGrid", Child(root, "Tasks").AddComponent<UIGrid>() },
+            { "rewardsGrid", Child(root, "Rewards").AddComponent<UITable>() },
+            { "questGiverTarget", Child(root, "QuestGiver").transform }
+        };
+        foreach (var part in parts)
+        {
+            typeof(T).GetField(part.Key).SetValue(popUp, part.Value);
+        }
+        set?.Invoke(popUp);
+        popUp.popUpData = data;
         root.SetActive(true);
         EngineLoop.RunFrames(3);
         return popUp;
     }
 
+    // The serial quest pop-up, with its timer, indicator and serial reward, opened on the quest.
+    private static SerialQuestPopUp OpenSerialQuest(ActiveQuest quest)
+    {
+        return OpenQuestPopUp<SerialQuestPopUp>(new SerialQuestPopUp.PopUpData { ActiveQuestInfo = quest }, popUp =>
+        {
+            GameObject root = popUp.gameObject;
+            popUp.serialQuestTimer = Child(root, "Timer").AddComponent<QuestTimerUI>();
+            Child(popUp.serialQuestTimer.gameObject, "Label").AddComponent<UILabel>();
+            popUp.indicatorSprite = Child(root, "Indicator").AddComponent<UISprite>();
+            popUp.indicatorGrid = Child(popUp.indicatorSprite.gameObject, "Grid").AddComponent<UIGrid>();
+            popUp.questIndicator = popUp.indicatorSprite.gameObject.AddComponent<UIProgressBar>();
+            popUp.serialQuestReward = Child(root, "SerialReward");
+            popUp.serialQuestReward.AddComponent<QuestBookRewardUI>();
+        });
+    }
+
+    // A quest's pop-up lists a row for each of its tasks and rewards.
+    private static void AssertListsTasksAndRewards(int questId, UIGrid tasks, UITable rewards)
+    {
+        Assert.Equal(Quest(questId).ActiveTaskList, tasks.GetComponentsInChildren<TaskUI>().Select(row => row.activeTask));
+        Assert.Equal(QuestManager.Instance.questCollection.FindQuestById(questId).Rewards, rewards.GetComponentsInChildren<QuestBookRewardUI>().Select(row => row.reward));
+    }
+
     // The quest book lists the quests offered; the serial quest opened from its row is marked opened, the book closes,
-    // and its pop-up shows its quest giver.
+    // and its pop-up shows its quest giver; its pop-up and quest 1's list their tasks and rewards.
     [Fact]
     public void TheQuestBookListsTheOfferedQuestsAndOpensOne()
     {
@@ -181,6 +206,9 @@ public class QuestJobTests
         Assert.True(book == null);
         SerialQuestPopUp popUp = OpenSerialQuest(Quest(11));
         Assert.True(EngineLoop.RunUntil(() => popUp.questGiverTarget.childCount == 1 && popUp.questGiverTarget.GetChild(0).gameObject.activeSelf, 300));
+        AssertListsTasksAndRewards(11, popUp.tasksGrid, popUp.rewardsGrid);
+        QuestPopUp first = OpenQuestPopUp<QuestPopUp>(new QuestPopUp.PopUpData { ActiveQuestInfo = Quest(1) });
+        AssertListsTasksAndRewards(1, first.tasksGrid, first.rewardsGrid);
     }
 
     [Fact]

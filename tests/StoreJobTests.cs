@@ -79,8 +79,8 @@ public class StoreJobTests
         return bank;
     }
 
-    // The mystery chest pop-up as its prefab holds it.
-    private static void OpenMysteryChestPopUp()
+    // The mystery chest pop-up as its prefab holds it, opened: its reward grid.
+    private static UIGrid OpenMysteryChestPopUp()
     {
         MysteryChestPopUp popUp = GameStart.PopUp<MysteryChestPopUp>();
         GameObject root = popUp.gameObject;
@@ -105,6 +105,7 @@ public class StoreJobTests
         SetField(popUp, "_rewardGrid", Widget<UIGrid>(root, "Rewards"));
         SetField(popUp, "_chestTweener", Widget<TweenRotation>(root, "Chest"));
         Open(popUp);
+        return root.transform.Find("Rewards").GetComponent<UIGrid>();
     }
 
     [Fact]
@@ -260,7 +261,11 @@ public class StoreJobTests
         }
 
         int cash = Balance(CurrencyTypes.Cash);
-        OpenMysteryChestPopUp();
+        UIGrid grid = OpenMysteryChestPopUp();
+        // it lists the required rewards, and its More row's button asks for the pop-up of the other rewards
+        Assert.Equal(3, grid.GetComponentsInChildren<MysteryChestRewardUI>().Length);
+        List<string> log = Logged(() => EventDelegate.Execute(grid.transform.Find("MoreReward").GetComponent<UIButton>().onClick));
+        Assert.Contains(log, line => line.EndsWith("Prefabs/PopUps/MysteryChestMorePopUp"));
 
         Assert.True(chest.IsBigRewardGiven);
         Assert.Equal(cash + chest.GetChest().GetBigReward().RewardData.Value, Balance(CurrencyTypes.Cash));

@@ -186,4 +186,40 @@ public static class MenuPrefabs
         Group(button, "Tried");
         return button;
     }
+
+    /// <summary>A task of a quest's pop-up (TaskInfo): blank, its TaskUI.</summary>
+    public static GameObject TaskInfo(GameObject parent)
+    {
+        return Row<TaskUI>(parent, "Prefabs/Menu/Quest/TaskInfo");
+    }
+
+    /// <summary>A reward of a quest's pop-up (QuestPopUpReward): blank, its QuestBookRewardUI.</summary>
+    public static GameObject QuestPopUpReward(GameObject parent)
+    {
+        return Row<QuestBookRewardUI>(parent, "Prefabs/Menu/Quest/QuestPopUpReward");
+    }
+
+    private static GameObject Row<T>(GameObject parent, string prefabPath) where T : Component
+    {
+        bool isBlank;
+        GameObject row = Load(parent, prefabPath, out isBlank);
+        if (isBlank)
+        {
+            row.AddComponent<T>();
+        }
+        return row;
+    }
+
+    /// <summary>
+    /// An item of the level-up pop-up (LevelCompleteUnlockedItem, MidLevelLockedItem) where its prefab is not shipped: its
+    /// UnlockedItemUI with the buy button, which the prefab wires to BuyItem.
+    /// </summary>
+    public static GameObject UnlockedItem(GameObject parent)
+    {
+        GameObject row = NGUITools.AddChild(parent);
+        UnlockedItemUI item = row.AddComponent<UnlockedItemUI>();
+        item.buyButton = Child<UIButton>(row, "BuyButton");
+        EventDelegate.Add(item.buyButton.onClick, item.BuyItem);
+        return row;
+    }
 }

@@ -76,9 +76,8 @@ public class MysteryChestPopUp : PopUpBase, IMysteryChestSubscriber
         if (_unrequiredRewards.Count > 0)
         {
             var moreButtonContainer = Extensions.AddChild(_rewardGrid.gameObject, "Prefabs/PopUpParts/MysteryChestPopUp/MoreReward");
-            var moreButton = moreButtonContainer.GetComponent<UIButton>();
-            if (moreButton != null)
-                EventDelegate.Add(moreButton.onClick, OnMoreClick);
+            var moreButton = NGUITools.AddMissingComponent<UIButton>(moreButtonContainer);
+            EventDelegate.Add(moreButton.onClick, OnMoreClick);
             _rewardGrid.Reposition();
         }
 
@@ -123,9 +122,7 @@ public class MysteryChestPopUp : PopUpBase, IMysteryChestSubscriber
         foreach (var reward in requiredRewards)
         {
             var rewardItem = Extensions.AddChild(_rewardGrid.gameObject, "Prefabs/PopUpParts/MysteryChestPopUp/RewardItem");
-            var rewardUI = rewardItem.GetComponent<MysteryChestRewardUI>();
-            if (rewardUI == null)
-                continue;
+            var rewardUI = NGUITools.AddMissingComponent<MysteryChestRewardUI>(rewardItem);
             rewardUI.SetChestReward(reward);
         }
 

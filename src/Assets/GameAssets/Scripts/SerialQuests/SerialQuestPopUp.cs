@@ -67,7 +67,7 @@ public class SerialQuestPopUp : PopUpBase, IQuestSubscriber
 		{
 			gameObject = ObjectPool.Spawn(
 				Resources.Load<GameObject>(
-					"Prefabs/Menu/Quest/QuestPopUpReward"));
+					"Prefabs/Menu/Quest/QuestPopUpReward")) ?? MenuPrefabs.QuestPopUpReward(rewardsGrid.gameObject);
 			gameObject.SetUiParent(rewardsGrid.gameObject);
 
 			QuestBookRewardUI rewardUI = gameObject.GetComponent<QuestBookRewardUI>();
@@ -93,7 +93,7 @@ public class SerialQuestPopUp : PopUpBase, IQuestSubscriber
 		{
 			gameObject = ObjectPool.Spawn(
 				Resources.Load<GameObject>(
-					"Prefabs/Menu/Quest/TaskInfo"));
+					"Prefabs/Menu/Quest/TaskInfo")) ?? MenuPrefabs.TaskInfo(tasksGrid.gameObject);
 			gameObject.SetUiParent(tasksGrid.gameObject);
 
 			TaskUI taskUI = gameObject.GetComponent<TaskUI>();

@@ -65,7 +65,7 @@ public class QuestPopUp : PopUpBase, IQuestSubscriber
         GameObject taskUIObj = null;
         try
         {
-            taskUIObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestPopUpReward"));
+            taskUIObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestPopUpReward")) ?? MenuPrefabs.QuestPopUpReward(rewardsGrid.gameObject);
             Util.SetUiParent(taskUIObj, rewardsGrid.gameObject);
             var rewardUI = taskUIObj.GetComponent<QuestBookRewardUI>();
             rewardUI.reward = reward;
@@ -87,7 +87,7 @@ public class QuestPopUp : PopUpBase, IQuestSubscriber
         GameObject taskUIObj = null;
         try
         {
-            taskUIObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/TaskInfo"));
+            taskUIObj = ObjectPool.Spawn(Resources.Load<GameObject>("Prefabs/Menu/Quest/TaskInfo")) ?? MenuPrefabs.TaskInfo(tasksGrid.gameObject);
             Util.SetUiParent(taskUIObj, tasksGrid.gameObject);
             var taskUI = taskUIObj.GetComponent<TaskUI>();
             taskUI.activeTask = activeTask;

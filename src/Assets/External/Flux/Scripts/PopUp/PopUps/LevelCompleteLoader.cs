@@ -62,7 +62,7 @@ public class LevelCompleteLoader : BaseUI
 
 		foreach (var item in itemList)
 		{
-            GameObject instance = ObjectPool.Spawn(resource); 
+            GameObject instance = ObjectPool.Spawn(resource) ?? MenuPrefabs.UnlockedItem(_parentGrid.gameObject); 
 
             try
             {						

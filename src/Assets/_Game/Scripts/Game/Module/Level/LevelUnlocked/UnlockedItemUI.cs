@@ -98,12 +98,12 @@ public class UnlockedItemUI : BaseUI, IPoolable
 		}
 		if (isLocked)
 		{
-			if (!dontChangeLockVisual)
+			if (!dontChangeLockVisual && lockedIcon != null)
 			{
 				lockedIcon.spriteName = "LevelUpLock";
 			}
 		}
-		else if (!dontChangeLockVisual)
+		else if (!dontChangeLockVisual && lockedIcon != null)
 		{
 			lockedIcon.spriteName = "LevelUpUnLock";
 		}
