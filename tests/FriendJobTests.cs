@@ -27,8 +27,8 @@ public class FriendJobTests
         Assert.True(added);
     }
 
-    // The friend pop-up as its prefab holds it (its close button, and the friend menu with its grid), opened: Lina's row.
-    private static FriendButtonUI LinaInTheFriendMenu()
+    // The friend pop-up as its prefab holds it (its close button, and the friend menu with its grid), opened: the friend's row.
+    private static FriendButtonUI RowInTheFriendMenu(string friendId = Lina)
     {
         FriendPopUp popUp = GameStart.PopUp<FriendPopUp>();
         popUp.closeButton = NGUITools.AddChild(popUp.gameObject).AddComponent<UIButton>();
@@ -38,13 +38,13 @@ public class FriendJobTests
         NGUITools.AddChild(menu).AddComponent<UIGrid>();
         popUp.gameObject.SetActive(true);
         EngineLoop.RunFrames(5);
-        return menu.GetComponentsInChildren<FriendButtonUI>(true).Single(row => row.friendInfo.Id == Lina);
+        return menu.GetComponentsInChildren<FriendButtonUI>(true).Single(row => row.friendInfo.Id == friendId);
     }
 
-    // The visit button of Lina's row in the friends list.
-    private static void VisitLina()
+    // The visit button of the friend's row in the friends list.
+    private static void Visit(string friendId = Lina)
     {
-        LinaInTheFriendMenu().VisitFriend();
+        RowInTheFriendMenu(friendId).VisitFriend();
         Assert.True(EngineLoop.RunUntil(() => VisitManager.Instance.activeFriendUserData != null && VisitManager.Instance.IsVisitMode(), 300));
     }
 
@@ -59,7 +59,7 @@ public class FriendJobTests
         Assert.Equal(Lina, friend.Id);
         Assert.Equal("Lina", friend.CommonData.EvlevoName);
         Assert.Equal(RelationType.Acquiantance, VisitManager.Instance.GetCurrentRelationLevel(Lina).Type);
-        Assert.Equal("Lina", LinaInTheFriendMenu().friendInfo.CommonData.EvlevoName);
+        Assert.Equal("Lina", RowInTheFriendMenu().friendInfo.CommonData.EvlevoName);
     }
 
     [Fact]
@@ -68,7 +68,7 @@ public class FriendJobTests
         string me = FluxManager.Instance.client.appuid;
         DataManager.Instance.GetFluxData<FluxCommonData>("Common").EvlevoName = "Mia";
         AddLina();
-        FriendButtonUI row = LinaInTheFriendMenu();
+        FriendButtonUI row = RowInTheFriendMenu();
 
         row.SendGift();
         EngineLoop.RunFrames(3);
@@ -158,7 +158,7 @@ public class FriendJobTests
     {
         AddLina();
 
-        VisitLina();
+        Visit();
 
         Assert.Equal(Lina, VisitManager.Instance.activeFriendId);
         FluxRoomData room = VisitManager.Instance.activeFriendUserData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1);
@@ -174,23 +174,21 @@ public class FriendJobTests
         Assert.Contains(house.GetComponentsInChildren<DecorationItemController>(), d => d.decorationId == 4001);
     }
 
-    // In Lina's house the player taps her and picks the chat from the interaction panel this opens (the character's FSM
-    // keeps its id) and her FriendInteractionController plays it; when it ends the visit reward is asked for and the
-    // relation applied.
-    private static void ChatWithLina()
+    // In the visited house the player taps the friend and picks the interaction from the panel this opens (the character's
+    // FSM keeps its id, hers the animation she plays) and her FriendInteractionController plays it while her idle loop
+    // runs; when it ends the visit reward is asked for and the relation applied.
+    private static void InteractWithFriend(int interactionId)
     {
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInteractionController>() != null, 300));
-        FriendInteractionController lina = Object.FindObjectOfType<FriendInteractionController>();
-        // her idle loop stands still while she interacts (her FSM's graph, which would stop it, is not shipped)
-        lina.GetComponent<AnimationLoopController>().enabled = false;
+        FriendInteractionController friend = Object.FindObjectOfType<FriendInteractionController>();
         EngineLoop.RunFrames(2);
-        lina.HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);
-        lina.HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
+        friend.HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);
+        friend.HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
         EngineLoop.RunFrames(2);
         FriendInteractionActionButton[] actions = Object.FindObjectOfType<FriendInteractionUI>().GetComponentsInChildren<FriendInteractionActionButton>();
         Assert.Equal(VisitManager.Instance.GetInteractionsForActiveFriend(), actions.Select(a => a.interaction));
-        actions.Single(a => a.interaction.Id == 2).ButtonClicked();
-        lina.FriendInteraction("fr_friend_chat");
+        actions.Single(a => a.interaction.Id == interactionId).ButtonClicked();
+        friend.FriendInteraction(friend.gameObject.GetPlayMakerFsm().FsmVariables.GetFsmString("FriendAnimation").Value);
         EngineLoop.RunFrames(3);
     }
 
@@ -232,22 +230,41 @@ public class FriendJobTests
         Assert.Equal("91001.pockieland", VisitManager.Instance.activeFriendId);
         Assert.Equal("Stella's studio", VisitManager.Instance.activeFriendUserData.GetUserData<FluxRoomData>(FluxMetaDataType.Room1).DisplayName);
         Assert.Equal("Stella Star", VisitManager.Instance.GetHouseOwnerName(true));
+
+        // her first chat pays her daily reward's 30 coins and the chat's 5
+        GameStart.EnterHouse();
+        int coins = InventoryManager.Instance.Coin;
+        InteractWithFriend(2);
+        Assert.Equal(coins + 30 + 5, InventoryManager.Instance.Coin);
+    }
+
+    // Mia, one of the game's own characters, is a friend from the start: visited from her row, she lists her actions when
+    // tapped in her house.
+    [Fact]
+    public void AnNpcVisitedListsHerActionsWhenTapped()
+    {
+        Visit("90001.pockieland");
+        GameStart.EnterHouse();
+
+        InteractWithFriend(2);
     }
 
     [Fact]
     public void InteractionRaisesTheFriendsRelationPoints()
     {
         AddLina();
-        VisitLina();
+        Visit();
         GameStart.EnterHouse();
 
-        ChatWithLina();
+        InteractWithFriend(2);
+        InteractWithFriend(1);
 
+        // the chat's 2 friend points and 1 romance point, and the wave's 2 friend points
         RelationInfo relation = VisitManager.Instance.GetFriendRelationInfo(Lina);
-        Assert.Equal(2, relation.FriendPoint);
+        Assert.Equal(4, relation.FriendPoint);
         Assert.Equal(1, relation.RomancePoint);
         FluxRelationInfoData saved = DataManager.Instance.GetFluxData<FluxRelationInfosData>("RelationInfos").RelationInfoDict["1000"];
-        Assert.Equal(2, saved.FriendPoint);
+        Assert.Equal(4, saved.FriendPoint);
     }
 
     // Lina's id card, as the passport button of her info panel opens it in her house (EvlevoPassport, as its prefab holds
@@ -257,7 +274,7 @@ public class FriendJobTests
     public void LinasIdCardInHerHouseShowsHerAsAFriend()
     {
         AddLina();
-        VisitLina();
+        Visit();
         GameStart.EnterHouse();
         Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<FriendInteractionController>() != null, 300));
         GameObject lina = Object.FindObjectOfType<FriendInteractionController>().gameObject;
@@ -289,15 +306,17 @@ public class FriendJobTests
     public void TheVisitRewardIsPaidOnceAndStaysCollectedAfterARestart()
     {
         AddLina();
-        VisitLina();
+        Visit();
         GameStart.EnterHouse();
         int coins = InventoryManager.Instance.Coin;
+        int experience = LevelManager.Instance.Experience;
 
-        ChatWithLina();
-        ChatWithLina();
+        InteractWithFriend(2);
+        InteractWithFriend(1);
 
-        // 5 coins of the acquaintance's daily visit reward, once, and 5 of each chat
-        Assert.Equal(coins + 5 + 2 * 5, InventoryManager.Instance.Coin);
+        // 5 coins of the acquaintance's daily visit reward, once, 5 coins and 5 experience of the chat, 5 experience of the wave
+        Assert.Equal(coins + 5 + 5, InventoryManager.Instance.Coin);
+        Assert.Equal(experience + 5 + 5, LevelManager.Instance.Experience);
         EngineLoop.Quit();
         GameStart.Boot(dataFolder);
         Assert.False(VisitManager.Instance.IsVisitRewardAvailableForFriend(Lina));
@@ -319,7 +338,7 @@ public class FriendJobTests
     public void CrossingARelationLevelPaysItsRewardsOnlyTheFirstTime()
     {
         AddLina();
-        VisitLina();
+        Visit();
         var listener = new RelationListener();
         VisitManager.Instance.AddDelegate(listener);
         Interaction chat = VisitManager.Instance.GetInteractionById(2);
@@ -342,7 +361,7 @@ public class FriendJobTests
     public void RelationPointsStopAtTheLevelLimit()
     {
         AddLina();
-        VisitLina();
+        Visit();
         var impacts = new List<RelationImpact> { new RelationImpact { Type = RelationType.Enemy, Impact = 500 } };
 
         VisitManager.Instance.ApplyRelationImpacts(impacts, Lina, 1205060);

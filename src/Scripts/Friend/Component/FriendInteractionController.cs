@@ -20,6 +20,8 @@ public class FriendInteractionController : MonoBehaviour, ICharacterInputHandler
 	private PlayMakerFSM friendFsm;
 
 	public string FriendId;
+
+	public bool IsInteractionModeActive;
 	#endregion
 
 	#region Public Methods
@@ -32,6 +34,7 @@ public class FriendInteractionController : MonoBehaviour, ICharacterInputHandler
 			StartCoroutine(configController.ActivateAnimatableItems(friendAnim.RequiredItemList, delegate {}));
 		}
 
+		IsInteractionModeActive = true;
 		animController.PlayAnimation(animName, FriendInteractionFinished, true);
 	}
 
@@ -89,6 +92,7 @@ public class FriendInteractionController : MonoBehaviour, ICharacterInputHandler
 
 	void FriendInteractionFinished()
 	{
+		IsInteractionModeActive = false;
 		friendFsm.SendEvent ("InteractionFinished");
 		configController.DeactivateAllAnimatableItems();
 

@@ -41,8 +41,14 @@ public class FriendInfoPanel : MonoBehaviour
 
         if (ManagerBase<CustomEvlevoManager>.Instance.npcCollection.IsNpc(friendId))
         {
-            relationProgress.gameObject.SetActive(false);
-            relationTitle.gameObject.SetActive(false);
+            if (relationProgress != null)
+            {
+                relationProgress.gameObject.SetActive(false);
+            }
+            if (relationTitle != null)
+            {
+                relationTitle.gameObject.SetActive(false);
+            }
         }
         else
         {

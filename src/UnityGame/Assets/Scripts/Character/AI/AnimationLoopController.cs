@@ -4,8 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Plays the character's animation loop of its LoopType (from CharacterManager's AnimationLoopCollection) through the
 /// character's DynamicAnimationController: each animation after the previous one ends, from the first again after the
-/// last, while the character is idle: an interacting character (PlayerInteractionController) plays its interaction's
-/// animations, and the loop goes on once the interaction is over.
+/// last, while the character is idle: an interacting character (the player's PlayerInteractionController, a visited
+/// friend's FriendInteractionController) plays its interaction's animations, and the loop goes on once the interaction is over.
 /// </summary>
 public class AnimationLoopController : MonoBehaviour
 {
@@ -26,9 +26,10 @@ public class AnimationLoopController : MonoBehaviour
         }
 
         PlayerInteractionController interaction = GetComponent<PlayerInteractionController>();
+        FriendInteractionController friendInteraction = GetComponent<FriendInteractionController>();
         while (enabled)
         {
-            yield return new WaitWhile(() => interaction != null && interaction.IsInteractionModeActive);
+            yield return new WaitWhile(() => interaction != null && interaction.IsInteractionModeActive || friendInteraction != null && friendInteraction.IsInteractionModeActive);
             AnimationLoop loop = CharacterManager.Instance.animatitonLoopCollection.GetAnimationLoop(LoopType);
             if (loop == null || loop.AnimationNames.Count == 0)
             {
