@@ -96,6 +96,12 @@ public class FriendJobTests
         EngineLoop.RunFrames(3);
         Assert.Equal(coins + 10, InventoryManager.Instance.Coin);
         Assert.Equal(MessageState.CLAIMED, gift.State);
+        Assert.Equal(1, giftRow.currentState);
+
+        // her row of the opened gift still reads opened after a restart
+        EngineLoop.Quit();
+        GameStart.Boot(dataFolder);
+        Assert.Equal(1, Assert.Single(OpenInbox().GetComponentsInChildren<InboxMessageButtonUI>()).currentState);
     }
 
     // The inbox tab as its prefab holds it (its empty and message panels, claim-all and send-all buttons, and the scroll

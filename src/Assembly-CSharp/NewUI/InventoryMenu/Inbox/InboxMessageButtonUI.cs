@@ -18,6 +18,11 @@ public class InboxMessageButtonUI : ConditionalButtonUI
     private void Start()
     {
         Init();
+        if (conditionalGroups.Count == 0)
+        {
+            conditionalGroups.Add(NGUITools.AddChild(gameObject));
+            conditionalGroups.Add(NGUITools.AddChild(gameObject));
+        }
         // A gift message says who sent it.
         if (senderLabel != null)
         {
