@@ -98,9 +98,10 @@ public class FriendJobTests
         Assert.Equal(MessageState.CLAIMED, gift.State);
         Assert.Equal(1, giftRow.currentState);
 
-        // her row of the opened gift still reads opened after a restart
+        // after a restart she keeps her level, and her row of the opened gift still reads opened
         EngineLoop.Quit();
         GameStart.Boot(dataFolder);
+        Assert.Equal(5, LevelManager.Instance.Level);
         Assert.Equal(1, Assert.Single(OpenInbox().GetComponentsInChildren<InboxMessageButtonUI>()).currentState);
     }
 
