@@ -130,10 +130,11 @@ public static class GameStart
         return panel.GetComponentsInChildren<StorageButtonUI>(true).First(b => b.storageElements[0].ItemId == itemId);
     }
 
-    // The house's decoration panel as 3DRoom holds it, on the interface's root: the room tab (its header's
-    // RoomSelectionButtonUI and label) opening the shop's DecorationTabLoader, the shop tab opening the room list
-    // (DecorationRoomMenuLoader, its table and tab background), the storage tab opening the StorageTabLoader; each tab
-    // loader with its tab grid in a scroll view and its panel grid.
+    // The house's decoration panel as 3DRoom holds it, on the interface's root, with its focus control and the check of
+    // the focus asked by the scene's parameters: the room tab (its header's RoomSelectionButtonUI, label and play tween)
+    // opening the shop's DecorationTabLoader, the shop tab opening the room list (DecorationRoomMenuLoader, its table and
+    // tab background), the storage tab opening the StorageTabLoader; each tab with its Selected and UnSelected buttons,
+    // each tab loader with its tab grid in a scroll view and its panel grid.
     public static DecorationPanelController DecorationPanel()
     {
         DecorationPanelController controller = Object.FindObjectOfType<DecorationPanelController>();
@@ -143,13 +144,17 @@ public static class GameStart
         }
         UiRoot();
         var panel = new GameObject("DecorationPanel", typeof(TweenPosition), typeof(TabController));
+        panel.tag = "DecorationPanel";
         panel.SetActive(false);
         controller = panel.AddComponent<DecorationPanelController>();
+        panel.AddComponent<DecorationPanelFocusControl>();
+        panel.AddComponent<CheckDecorationPanelFocusSceneParameter>();
         DecorationTabLoader shop = TabLoader<DecorationTabLoader>(panel);
         shop.tabsGrid = shop.transform.Find("Tabs/Grid").gameObject;
         shop.panelsGrid = shop.transform.Find("Panels").gameObject;
         controller.roomTabButton = Tab(panel, "RoomTab", shop.gameObject);
         controller.roomTabButton.AddComponent<RoomSelectionButtonUI>().roomLabel = Child<LocalizedLabelUI>(controller.roomTabButton, "Label").GetComponent<UILabel>();
+        controller.roomTabButton.AddComponent<UIPlayTween>();
         DecorationRoomMenuLoader rooms = Child<DecorationRoomMenuLoader>(panel, "RoomList");
         Child<UITable>(rooms.gameObject, "Table");
         rooms.tabBackground = Child<TweenPosition>(panel, "TabBackground");
@@ -178,6 +183,8 @@ public static class GameStart
         TabButton tab = Child<UIButton>(panel, name).gameObject.AddComponent<TabButton>();
         tab.tabPanel = tabPanel;
         tab.tabController = panel.GetComponent<TabController>();
+        tab.selectedButton = Child<UIWidget>(tab.gameObject, "Selected").gameObject;
+        tab.unselectedButton = Child<UIButton>(tab.gameObject, "UnSelected").gameObject;
         return tab.gameObject;
     }
 

@@ -77,7 +77,16 @@ public class ItemJobTests
         string folder = GameStart.NewDataFolder();
         GameStart.Boot(folder);
         GiveCoins(350);
-        RoomController room = GameStart.EnterHouse();
+        // the town map's Bedroom button brings the player home with the decoration panel open on the Bedroom's
+        // category; the room list's rows log no missing sprite
+        new GameObject("BedroomButton").AddComponent<GoTo3DRoomWithFocusRoomCategory>().toFocusCategory = "Bedroom";
+        EngineLoop.RunFrames(2);
+        RoomController room = GameStart.HouseScene();
+        new GameObject("MainUI").AddComponent<MainUI>();
+        Assert.DoesNotContain(StoreJobTests.Logged(() => GameStart.DecorationPanel()), line => line.Contains("Parameter 0 is null"));
+        EngineLoop.RunFrames(5);
+        Assert.Equal(GameStateKeys.Decoration, GameManager.Instance.GameState);
+        Assert.Equal("Bedroom", GameStart.DecorationPanel().GetComponentInChildren<DecorationTabLoader>().roomName);
         Assert.True(EngineLoop.RunUntil(() => room.IsReady, 600));
         int homeValue = ScoreManager.Instance.GetHomeValue();
         // the fridge asks for level 2
@@ -430,6 +439,9 @@ public class ItemJobTests
         GameStart.UiRoot();
         DressUpTabLoader shop = GameStart.DressUpScreen<DressUpTabLoader>();
         Assert.Contains(shop.tabsGrid.GetComponentsInChildren<DressUpTabButtonUI>(true), t => t.category == "Costume");
+        // only the open tab reads as selected
+        System.Action<GameObject> openTabSelected = tabs => Assert.True(Assert.Single(tabs.GetComponentsInChildren<TabButton>(true), t => t.IsTabButtonSelected).tabPanel.activeSelf);
+        openTabSelected(shop.tabsGrid);
         DressUpButtonUI casual = GameStart.TabRows<DressUpButtonUI>(shop, "DressUpTab_Costume").Find(r => r.itemBase.ItemInfo.Id == 3002);
         List<int> parts = ((CustomizableItemSet)casual.itemBase).ItemList.FindAll(id => WardrobeManager.Instance.allItemDictById[id] is Dress dress && (dress.IsTypeOf(DressType.Body) || dress.IsTypeOf(DressType.Leg)));
         Assert.NotEmpty(parts);
@@ -447,6 +459,7 @@ public class ItemJobTests
         Assert.Equal(coins, InventoryManager.Instance.Coin);
 
         WardrobeTabLoader wardrobe = GameStart.DressUpScreen<WardrobeTabLoader>();
+        openTabSelected(wardrobe.tabsGrid);
         Assert.Contains(GameStart.TabRows<WardrobeButtonUI>(wardrobe, "WardrobeTab_Costume"), r => r.itemBase.ItemInfo.Id == 3002);
         // leaving the shop (StyleShopMainUI.BackToMapButtonClicked)
         CharacterManager.Instance.charConfigController.SyncCharacterWithWardrobe();
@@ -477,6 +490,8 @@ public class ItemJobTests
         Assert.Equal(2, rows.Length);
         rows.First(r => r.multiColorDetail.Type == ColorType.Color2).ColorButtonClicked();
         EngineLoop.RunFrames(20);
+        // the picked colour's row shows as selected
+        Assert.Equal(new[] { 0, 1 }, rows.Select(r => r.currentState));
         WardrobeManager.Instance.SaveFluxData();
         EngineLoop.Quit();
 

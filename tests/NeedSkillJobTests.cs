@@ -361,9 +361,14 @@ public class NeedSkillJobTests
         NeedManager.Instance.DecreaseNeed("Rest", 100, 0);
         List<string> events = CharacterManager.Instance.PlayerFsm.Fsm.SentEvents;
         events.Clear();
-        Tap(fridge);
-        EngineLoop.RunFrames(2);
-        // the bubble is shown while the need's animation plays (not shipped: it has no length, so it ends at once)
+        List<string> log = StoreJobTests.Logged(() =>
+        {
+            Tap(fridge);
+            EngineLoop.RunFrames(2);
+        });
+        // the bubble is shown while the need's animation plays (not shipped: it has no length, so it ends at once), its
+        // unshipped icon skipped
+        Assert.DoesNotContain(log, line => line.Contains("Parameter 0 is null"));
         Assert.Equal(new[] { "ItemInteractionCanceled", "CharacterReady", "CharacterBubble", "CharacterBubbleFinished", "CharacterReady" }, events);
         NeedManager.Instance.IncreaseNeed("Rest", 100, 0);
 

@@ -135,6 +135,16 @@ public class QuestJobTests
         Assert.Equal(coins + 50, InventoryManager.Instance.Coin);
         Assert.Equal(0, AchievementManager.Instance.GetUnclaimedRewardCount());
         Assert.False(claimButton.gameObject.activeSelf);
+
+        // once the first dress-up has taken the player home, four more purchases finish its last task; claimed from its
+        // row, the row stands completed
+        EngineLoop.RunFrames(2);
+        InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 15, 0);
+        BuyInStyleShop("evlevo_bodypart_hair_short", "evlevo_bodypart_hair_long", "evlevo_dress_foot_sneakers", "evlevo_customset_costume_casual");
+        fashion = AchievementRow(1);
+        fashion.ClaimReward();
+        Assert.Equal(AchievementState.COMPLETE, fashion.RelatedAchievement.state);
+        Assert.Equal(1, fashion.currentState);
     }
 
     // The serial quest pop-up as its prefab holds it (close and back buttons, title, description, timer, indicator, the

@@ -12,7 +12,7 @@ using Xunit;
 // screens make (BankPopUp's package rows, MysteryChestPopUp's open button and its opening).
 public class StoreJobTests
 {
-    private static List<string> Logged(Action run)
+    internal static List<string> Logged(Action run)
     {
         List<string> lines = new List<string>();
         Application.LogCallback keep = (condition, stack, type) => lines.Add(condition);

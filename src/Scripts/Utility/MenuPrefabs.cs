@@ -54,8 +54,8 @@ public static class MenuPrefabs
 
     /// <summary>
     /// A tab of a menu (DecorationShopTab, DressUpTabButton, wardrobeTabButton): blank, its TabButton with the Selected
-    /// and UnSelected buttons, each with its Foreground sprite (the unselected one is pressed to open the tab), and the
-    /// scripts given.
+    /// and UnSelected buttons, each with its Foreground sprite (the unselected one is pressed to open the tab; the tab
+    /// starts unselected), and the scripts given.
     /// </summary>
     public static GameObject Tab(GameObject parent, string prefabPath, params Type[] scripts)
     {
@@ -65,6 +65,7 @@ public static class MenuPrefabs
         {
             TabButton tabButton = tab.AddComponent<TabButton>();
             tabButton.selectedButton = Child<UISprite>(tab, "Selected").gameObject;
+            tabButton.selectedButton.SetActive(false);
             tabButton.unselectedButton = Child<UISprite>(tab, "UnSelected").gameObject;
             tabButton.unselectedButton.AddComponent<UIButton>();
             foreach (GameObject button in new[] { tabButton.selectedButton, tabButton.unselectedButton })
@@ -106,15 +107,20 @@ public static class MenuPrefabs
         return row;
     }
 
-    /// <summary>A room of the decoration panel's room list (DecorationMenuRoomButton): its button and room label.</summary>
+    /// <summary>
+    /// A room of the decoration panel's room list (DecorationMenuRoomButton): its room label, the play tween that the focus
+    /// on a room plays, and its button, which selects the room (RoomSelectionButtonUI.RoomSelected).
+    /// </summary>
     public static GameObject RoomButton(GameObject parent)
     {
         bool isBlank;
         GameObject row = Load(parent, "Prefabs/Menu/Decoration/DecorationMenuRoomButton", out isBlank);
         if (isBlank)
         {
-            row.AddComponent<UIButton>();
-            row.AddComponent<RoomSelectionButtonUI>().roomLabel = Child<UILabel>(row, "Label");
+            RoomSelectionButtonUI room = row.AddComponent<RoomSelectionButtonUI>();
+            room.roomLabel = Child<UILabel>(row, "Label");
+            row.AddComponent<UIPlayTween>();
+            row.AddComponent<UIButton>().onClick.Add(new EventDelegate(room.RoomSelected));
         }
         return row;
     }
@@ -184,6 +190,15 @@ public static class MenuPrefabs
         WardrobeButtonUI button = row.AddComponent<WardrobeButtonUI>();
         Group(button, "Normal").AddComponent<UIDragScrollView>();
         Group(button, "Tried");
+        return button;
+    }
+
+    /// <summary>A colour row of the style shop (DressUpMultiColorButton) as its MultiColorButtonUI reads it: the Normal and Selected groups.</summary>
+    public static MultiColorButtonUI MultiColorButton(GameObject row)
+    {
+        MultiColorButtonUI button = row.AddComponent<MultiColorButtonUI>();
+        Group(button, "Normal");
+        Group(button, "Selected");
         return button;
     }
 }

@@ -30,7 +30,7 @@ public class NeedLowBubbleUI : MonoBehaviour
         get { return relatedNeed; }
         set
         {
-            if (value != null)
+            if (value != null && NeedIcon != null)
             {
                 AtlasManager.Instance.SetSprite(NeedIcon, Util.GetNeedSprite(value.Name));
             }

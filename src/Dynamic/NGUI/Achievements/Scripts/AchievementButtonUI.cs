@@ -127,13 +127,14 @@ public class AchievementButtonUI : ConditionalButtonUI, IAchievementSubscriber, 
 		var achievementInfo = RelatedAchievement.achievementInfo;
 		if (_claimButton == null)
 		{
-			// a row whose prefab is not shipped: the blank row holds the columns, progress bar and claim button it sets up
+			// a row whose prefab is not shipped: the blank row holds the columns, progress bar, claim button and state groups it sets up
 			_centerColumn = NGUITools.AddChild(gameObject).AddComponent<UITable>();
 			_rewardTable = NGUITools.AddChild(_centerColumn.gameObject).AddComponent<UITable>();
 			_progressBar = NGUITools.AddChild(_centerColumn.gameObject).AddComponent<UIProgressBar>();
 			_progressLabel = NGUITools.AddChild(_progressBar.gameObject).AddComponent<UILabel>();
 			_claimButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();
 			_claimButton.gameObject.AddComponent<TweenScale>();
+			conditionalGroups.AddRange(new[] { NGUITools.AddChild(gameObject), NGUITools.AddChild(gameObject) });
 		}
 		ManagerBase<AtlasManager>.Instance.SetSprite(_icon, achievementInfo.Thumbnail);
 		if (_title != null)

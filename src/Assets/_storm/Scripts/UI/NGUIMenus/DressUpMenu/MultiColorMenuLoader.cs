@@ -40,7 +40,7 @@ public class MultiColorMenuLoader : BaseUI, ICustomizableItemSubscriber
 
         menuItemGameObject.name = "MenuItem_" + multiColorDetail.Type;
 
-        var menuItem = NGUITools.AddMissingComponent<MultiColorButtonUI>(menuItemGameObject);
+        var menuItem = menuItemGameObject.GetComponent<MultiColorButtonUI>() ?? MenuPrefabs.MultiColorButton(menuItemGameObject);
 
         menuItem.multiColorDetail = multiColorDetail;
 

@@ -66,7 +66,8 @@ public class RoomSelectionButtonUI : BaseUI
 
     private void SetRoomIcon(SpritePath path)
     {
-        AtlasManager.Instance.SetSprite(roomSprite, path, null);
+        if (roomSprite != null)
+            AtlasManager.Instance.SetSprite(roomSprite, path, null);
     }
 
     private void Start()
