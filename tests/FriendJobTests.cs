@@ -190,8 +190,11 @@ public class FriendJobTests
         FriendInteractionController friend = Object.FindObjectOfType<FriendInteractionController>();
         EngineLoop.RunFrames(2);
         friend.HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);
-        friend.HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
-        EngineLoop.RunFrames(2);
+        GameStart.NoMissingSprite(() =>
+        {
+            friend.HandleCharacterInput(new Touch { phase = TouchPhase.Ended }, CharacterPartInputReceiver.PartType.Head);
+            EngineLoop.RunFrames(2);
+        });
         FriendInteractionActionButton[] actions = Object.FindObjectOfType<FriendInteractionUI>().GetComponentsInChildren<FriendInteractionActionButton>();
         Assert.Equal(VisitManager.Instance.GetInteractionsForActiveFriend(), actions.Select(a => a.interaction));
         actions.Single(a => a.interaction.Id == interactionId).ButtonClicked();
@@ -218,7 +221,7 @@ public class FriendJobTests
     public void CelebritiesAreListedOneRefusedAndAnUnlockedOneVisited()
     {
         LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
-        CelebrityButtonUI[] rows = CelebritiesInTheFriendPopUp();
+        CelebrityButtonUI[] rows = GameStart.NoMissingSprite(CelebritiesInTheFriendPopUp);
         Assert.Equal(new[] { 1, 2, 3 }, rows.Select(row => row.celebrityInfo.Id));
         Assert.All(rows, row => Assert.Equal(1, row.currentState));
 

@@ -228,6 +228,20 @@ public static class GameStart
         return tabButton.tabPanel.GetComponentsInChildren<T>(true).ToList();
     }
 
+    // Runs what shows rows or bubbles and checks that none logs a sprite it lacks (AtlasManager.SetSprite's "Parameter 0 is
+    // null"): a blank piece skips its unshipped icons.
+    public static void NoMissingSprite(System.Action show)
+    {
+        Assert.DoesNotContain(StoreJobTests.Logged(show), line => line.Contains("Parameter 0 is null"));
+    }
+
+    public static T NoMissingSprite<T>(System.Func<T> show)
+    {
+        T shown = default(T);
+        NoMissingSprite(() => { shown = show(); });
+        return shown;
+    }
+
     // A pop-up object as its prefab starts it: its panel and opening tween; left inactive until its parts are set.
     public static T PopUp<T>() where T : PopUpBase
     {

@@ -83,7 +83,7 @@ public class ItemJobTests
         EngineLoop.RunFrames(2);
         RoomController room = GameStart.HouseScene();
         new GameObject("MainUI").AddComponent<MainUI>();
-        Assert.DoesNotContain(StoreJobTests.Logged(() => GameStart.DecorationPanel()), line => line.Contains("Parameter 0 is null"));
+        GameStart.NoMissingSprite(GameStart.DecorationPanel);
         EngineLoop.RunFrames(5);
         Assert.Equal(GameStateKeys.Decoration, GameManager.Instance.GameState);
         Assert.Equal("Bedroom", GameStart.DecorationPanel().GetComponentInChildren<DecorationTabLoader>().roomName);
@@ -190,7 +190,7 @@ public class ItemJobTests
         Assert.False(new Requirement(RequirementType.Level, 0, 3).CheckRequirement());
 
         // the level-up pop-up lists the items level 2 unlocks; the hat's buy takes the player to it in the style shop
-        UnlockedItemUI[] items = OpenLevelCompletePopUp(2, false).ItemLoader.GetComponentsInChildren<UnlockedItemUI>();
+        UnlockedItemUI[] items = GameStart.NoMissingSprite(() => OpenLevelCompletePopUp(2, false)).ItemLoader.GetComponentsInChildren<UnlockedItemUI>();
         Assert.Equal(new[] { "Decoration_4002", "Dress_2001", "BodyPart_1003" }, items.Select(item => item.name));
         EventDelegate.Execute(items[1].buyButton.onClick);
         Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("StyleShop"), 10));
@@ -456,7 +456,7 @@ public class ItemJobTests
         // only the open tab reads as selected
         System.Action<GameObject> openTabSelected = tabs => Assert.True(Assert.Single(tabs.GetComponentsInChildren<TabButton>(true), t => t.IsTabButtonSelected).tabPanel.activeSelf);
         openTabSelected(shop.tabsGrid);
-        DressUpButtonUI casual = GameStart.TabRows<DressUpButtonUI>(shop, "DressUpTab_Costume").Find(r => r.itemBase.ItemInfo.Id == 3002);
+        DressUpButtonUI casual = GameStart.NoMissingSprite(() => GameStart.TabRows<DressUpButtonUI>(shop, "DressUpTab_Costume")).Find(r => r.itemBase.ItemInfo.Id == 3002);
         List<int> parts = ((CustomizableItemSet)casual.itemBase).ItemList.FindAll(id => WardrobeManager.Instance.allItemDictById[id] is Dress dress && (dress.IsTypeOf(DressType.Body) || dress.IsTypeOf(DressType.Leg)));
         Assert.NotEmpty(parts);
         casual.DressUpItemSelected();

@@ -109,7 +109,7 @@ public class NeedSkillJobTests
     // The growing seed on the plot tapped, and the buy-out button of the time display it shows pressed.
     private static void BuyOutTheSeedsTime(FarmEntityIngamePlot plot)
     {
-        plot.OnClick();
+        GameStart.NoMissingSprite(plot.OnClick);
         TimeBuyoutUI display = Object.FindObjectOfType<TimeBuyoutUI>();
         EventDelegate.Execute(display.GetComponent<UIButton>().onClick);
         EngineLoop.RunFrames(2);
@@ -173,7 +173,7 @@ public class NeedSkillJobTests
         NeedManager.Instance.DecreaseNeed("Hunger", 100, 0);
         RunSeconds(IdleRequestManager.Instance.idleRequestCollection.idleStartTime);
 
-        IdleRequestManager.Instance.ShowIdleRequest();
+        GameStart.NoMissingSprite(IdleRequestManager.Instance.ShowIdleRequest);
         IdleRequestBubbleUI bubble = IdleRequestBubbleUI.Instance;
         PlayMakerFSM character = bubble.PlayerFsm;
         Assert.Equal("idle_use_need_item_hunger", bubble.idleRequest.Name);
@@ -247,8 +247,11 @@ public class NeedSkillJobTests
         typeof(BoosterOfferPopUp).GetField("_closeButton", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popUp, NGUITools.AddChild(popUp.gameObject).AddComponent<UIButton>());
         typeof(BoosterOfferPopUp).GetField("_boosterGrid", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popUp, grid);
         popUp.popUpData = new BoosterOfferPopUp.PopUpData { OfferType = BoosterOfferType.Energy };
-        popUp.gameObject.SetActive(true);
-        EngineLoop.RunFrame();
+        GameStart.NoMissingSprite(() =>
+        {
+            popUp.gameObject.SetActive(true);
+            EngineLoop.RunFrame();
+        });
         return Assert.Single(grid.GetComponentsInChildren<OfferBoosterUI>());
     }
 
@@ -448,8 +451,11 @@ public class NeedSkillJobTests
             SetField(panel, label, Widget<UILabel>(content));
         }
         SetField(tabs, "skillContentPanel", content);
-        popUpObject.SetActive(true);
-        EngineLoop.RunFrames(5);
+        GameStart.NoMissingSprite(() =>
+        {
+            popUpObject.SetActive(true);
+            EngineLoop.RunFrames(5);
+        });
 
         Assert.True(TutorialManager.Instance.GetTutorial(TutorialType.SkillTutorial).tutorialDone);
         Assert.False(PopUpManager.Instance.BlockPopUpQueues);

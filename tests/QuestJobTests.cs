@@ -141,7 +141,7 @@ public class QuestJobTests
         EngineLoop.RunFrames(2);
         InventoryManager.Instance.IncreaseInventoryItem(CurrencyTypes.Cash, 15, 0);
         BuyInStyleShop("evlevo_bodypart_hair_short", "evlevo_bodypart_hair_long", "evlevo_dress_foot_sneakers", "evlevo_customset_costume_casual");
-        fashion = AchievementRow(1);
+        fashion = GameStart.NoMissingSprite(() => AchievementRow(1));
         fashion.ClaimReward();
         Assert.Equal(AchievementState.COMPLETE, fashion.RelatedAchievement.state);
         Assert.Equal(1, fashion.currentState);
@@ -205,7 +205,7 @@ public class QuestJobTests
     public void TheQuestBookListsTheOfferedQuestsAndOpensOne()
     {
         GameStart.Boot(dataFolder);
-        QuestBookPopUp book = OpenQuestBook();
+        QuestBookPopUp book = GameStart.NoMissingSprite(OpenQuestBook);
         QuestBookButtonUI[] rows = book.GetComponentsInChildren<QuestBookButtonUI>(true);
         Assert.Equal(new[] { 1, 11 }, rows.Select(row => row.aQuest.Id).OrderBy(id => id));
 
@@ -214,10 +214,10 @@ public class QuestJobTests
 
         Assert.Equal(QuestStateType.IN_PROCESS, Quest(11).QuestState);
         Assert.True(book == null);
-        SerialQuestPopUp popUp = OpenSerialQuest(Quest(11));
+        SerialQuestPopUp popUp = GameStart.NoMissingSprite(() => OpenSerialQuest(Quest(11)));
         Assert.True(EngineLoop.RunUntil(() => popUp.questGiverTarget.childCount == 1 && popUp.questGiverTarget.GetChild(0).gameObject.activeSelf, 300));
         AssertListsTasksAndRewards(11, popUp.tasksGrid, popUp.rewardsGrid);
-        QuestPopUp first = OpenQuestPopUp<QuestPopUp>(new QuestPopUp.PopUpData { ActiveQuestInfo = Quest(1) });
+        QuestPopUp first = GameStart.NoMissingSprite(() => OpenQuestPopUp<QuestPopUp>(new QuestPopUp.PopUpData { ActiveQuestInfo = Quest(1) }));
         AssertListsTasksAndRewards(1, first.tasksGrid, first.rewardsGrid);
     }
 

@@ -261,7 +261,7 @@ public class StoreJobTests
         }
 
         int cash = Balance(CurrencyTypes.Cash);
-        UIGrid grid = OpenMysteryChestPopUp();
+        UIGrid grid = GameStart.NoMissingSprite(OpenMysteryChestPopUp);
         // it lists the required rewards, and its More row's button asks for the pop-up of the other rewards
         Assert.Equal(3, grid.GetComponentsInChildren<MysteryChestRewardUI>().Length);
         List<string> log = Logged(() => EventDelegate.Execute(grid.transform.Find("MoreReward").GetComponent<UIButton>().onClick));

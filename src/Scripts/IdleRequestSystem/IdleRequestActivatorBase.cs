@@ -113,7 +113,8 @@ public abstract class IdleRequestActivatorBase
     {
         try
         {
-            ManagerBase<AtlasManager>.Instance.SetSprite(idleRequestBubble.Icon, thumbnail, null);
+            if (idleRequestBubble.Icon != null)
+                ManagerBase<AtlasManager>.Instance.SetSprite(idleRequestBubble.Icon, thumbnail, null);
             idleRequestBubble.Show();
         }
         catch

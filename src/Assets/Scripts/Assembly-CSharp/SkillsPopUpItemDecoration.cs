@@ -112,7 +112,7 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 
 	protected override void SetThumbnail()
 	{
-		if (ManagerBase<AtlasManager>.IsManagerActive())
+		if (ManagerBase<AtlasManager>.IsManagerActive() && thumbnail != null)
 		{
 			ManagerBase<AtlasManager>.Instance.SetSprite(thumbnail, Decoration.ItemInfo.Thumbnail);
 		}

@@ -81,6 +81,8 @@ public class SkillsPopUpItemMiniGame : SkillsPopUpItemBase
 
 	protected override void SetThumbnail()
 	{
+		if (thumbnail == null)
+			return;
 		ManagerBase<AtlasManager>.Instance.SetSprite(thumbnail, MinigameExtensions.GetSkillPreview(MiniGameMeta.selfName), delegate
 		{
 			thumbnail.MakePixelPerfect();

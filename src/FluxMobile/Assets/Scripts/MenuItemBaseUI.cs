@@ -62,6 +62,8 @@ public class MenuItemBaseUI : ConditionalButtonUI, IPoolable
 	/// <param name="callback">Called with the atlas and sprite path once the sprite is set</param>
 	protected virtual void SetMenuItemSprite(Action<UIAtlas, SpritePath> callback = null)
 	{
+		if (itemImage == null)
+			return;
 		AtlasManager.Instance.SetSprite(itemImage, itemBase.ItemInfo.Thumbnail, delegate
 		{
 			if (callback != null)

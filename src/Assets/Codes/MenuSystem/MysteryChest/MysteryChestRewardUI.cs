@@ -14,13 +14,15 @@ public class MysteryChestRewardUI : BaseUI, IMysteryChestSubscriber {
     public void SetChestReward(MysteryChestReward chestReward, com.calnero.xml.SpritePath customSprite = null) {
         _chestReward = chestReward;
 
-        ManagerBase<AtlasManager>.Instance.SetSprite(_rewardSprite, customSprite != null ? customSprite : _chestReward.RewardData.GetSpritePath());
+        if (_rewardSprite != null)
+            ManagerBase<AtlasManager>.Instance.SetSprite(_rewardSprite, customSprite != null ? customSprite : _chestReward.RewardData.GetSpritePath());
 
         var valueIconSprite = new com.calnero.xml.SpritePath {
             AtlasName = "DropThumbnails",
             SpriteName = "reward_homevalue",
         };
-        ManagerBase<AtlasManager>.Instance.SetSprite(_rewardValueIcon, valueIconSprite);
+        if (_rewardValueIcon != null)
+            ManagerBase<AtlasManager>.Instance.SetSprite(_rewardValueIcon, valueIconSprite);
 
         switch ((RewardType) _chestReward.RewardData.Type) {
             case RewardType.Coin:

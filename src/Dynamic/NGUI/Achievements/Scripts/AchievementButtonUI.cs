@@ -136,7 +136,8 @@ public class AchievementButtonUI : ConditionalButtonUI, IAchievementSubscriber, 
 			_claimButton.gameObject.AddComponent<TweenScale>();
 			conditionalGroups.AddRange(new[] { NGUITools.AddChild(gameObject), NGUITools.AddChild(gameObject) });
 		}
-		ManagerBase<AtlasManager>.Instance.SetSprite(_icon, achievementInfo.Thumbnail);
+		if (_icon != null)
+			ManagerBase<AtlasManager>.Instance.SetSprite(_icon, achievementInfo.Thumbnail);
 		if (_title != null)
 			_title.SetLocalizationTextKey(achievementInfo.Name);
 		if (_description != null)

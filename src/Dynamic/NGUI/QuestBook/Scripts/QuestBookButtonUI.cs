@@ -129,7 +129,8 @@ public class QuestBookButtonUI : BaseUI, IQuestSubscriber, IPoolable
 		    return;
 		}
 
-		ManagerBase<AtlasManager>.Instance.SetSprite(questIcon, questInfo.Thumbnail);
+		if (questIcon != null)
+			ManagerBase<AtlasManager>.Instance.SetSprite(questIcon, questInfo.Thumbnail);
 		
 		GameObject lastDivider = null;
 		foreach (var reward in questInfo.Rewards)

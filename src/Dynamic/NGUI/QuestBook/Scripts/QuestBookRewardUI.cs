@@ -50,7 +50,8 @@ public class QuestBookRewardUI : BaseUI, IPoolable
 
 	public void ResetInformation()
 	{
-		ManagerBase<AtlasManager>.Instance.SetSprite(rewardIcon, reward.GetSpritePath());
+		if (rewardIcon != null)
+			ManagerBase<AtlasManager>.Instance.SetSprite(rewardIcon, reward.GetSpritePath());
 		if (rewardAmount != null)
 		{
 			rewardAmount.text = GetRewardAmountText();

@@ -41,7 +41,8 @@ public class TimeBuyoutUI : MonoBehaviour
         StartCoroutine(destroySelf(destroySelfInSeconds));
         StartCoroutine(updateTime(0.2f));
 
-        ManagerBase<AtlasManager>.Instance.SetSprite(image, timeBuyoutable.ThumbnailInformation(), null);
+        if (image != null)
+            ManagerBase<AtlasManager>.Instance.SetSprite(image, timeBuyoutable.ThumbnailInformation(), null);
 
         if (buyoutButton == null)
             buyoutButton = gameObject.AddComponent<UIButton>();

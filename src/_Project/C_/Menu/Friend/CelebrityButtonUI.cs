@@ -129,7 +129,7 @@ public class CelebrityButtonUI : ConditionalButtonUI, ILevelSubscriber, IScoreSu
 
 	private void SetCelebrityPicture()
     {
-		if (celebrityInfo.Thumbnail != null)
+		if (celebrityInfo.Thumbnail != null && celebrityPicture != null)
 		{
 			ManagerBase<AtlasManager>.Instance.SetSprite(celebrityPicture, celebrityInfo.Thumbnail, () => { });
 		}

@@ -27,7 +27,8 @@ public class OfferBoosterUI : MonoBehaviour
         if (ShortDescriptionLabel != null)
             ShortDescriptionLabel.SetLocalizationTextKey(cItem.ShortDescription);
 
-        AtlasManager.Instance.SetSprite(IconSprite, cItem.ItemInfo.Thumbnail);
+        if (IconSprite != null)
+            AtlasManager.Instance.SetSprite(IconSprite, cItem.ItemInfo.Thumbnail);
 
         if (UseButton == null)
             UseButton = NGUITools.AddChild(gameObject).AddComponent<UIButton>();

@@ -36,7 +36,8 @@ public class RewardUI : MonoBehaviour, IPoolable
 	public void ResetInformation()
 	{
 		SpritePath spritePath = rewardInfo.GetSpritePath();
-		AtlasManager.Instance.SetSprite(rewardIcon, spritePath);
+		if (rewardIcon != null)
+			AtlasManager.Instance.SetSprite(rewardIcon, spritePath);
 		if (rewardAmount != null)
 			rewardAmount.text = (xAmount) ? "x" + rewardInfo.Value : rewardInfo.Value.ToString();
 		name = "RewardInfo" + rewardInfo.Type;

@@ -31,7 +31,8 @@ public class FriendInteractionActionButton : ConditionalButtonUI, IPoolable
     {
         ChangeState((int)interaction.RelationType - 1);
 
-        ManagerBase<AtlasManager>.Instance.SetSprite(actionIcon, interaction.Thumbnail, null);
+        if (actionIcon != null)
+            ManagerBase<AtlasManager>.Instance.SetSprite(actionIcon, interaction.Thumbnail, null);
 
         if (nameLabel != null)
             nameLabel.SetLocalizationTextKey(interaction.Name);

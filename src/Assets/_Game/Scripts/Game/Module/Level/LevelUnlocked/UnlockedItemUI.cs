@@ -113,7 +113,8 @@ public class UnlockedItemUI : BaseUI, IPoolable
 
 	private void LoadUi(com.calnero.xml.SpritePath thumbnail)
 	{
-		ManagerBase<AtlasManager>.Instance.SetSprite(itemIcon, thumbnail);
+		if (itemIcon != null)
+			ManagerBase<AtlasManager>.Instance.SetSprite(itemIcon, thumbnail);
 	}
 
 	private void Start()
