@@ -42,24 +42,16 @@ public class FriendInfoPanel : MonoBehaviour
         if (ManagerBase<CustomEvlevoManager>.Instance.npcCollection.IsNpc(friendId))
         {
             if (relationProgress != null)
-            {
                 relationProgress.gameObject.SetActive(false);
-            }
             if (relationTitle != null)
-            {
                 relationTitle.gameObject.SetActive(false);
-            }
         }
         else
         {
             if (relationProgress != null)
-            {
                 relationProgress.Init(friendId);
-            }
             if (relationTitle != null)
-            {
                 relationTitle.Init(friendId);
-            }
         }
     }
 

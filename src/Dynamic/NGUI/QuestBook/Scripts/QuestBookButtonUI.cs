@@ -136,8 +136,7 @@ public class QuestBookButtonUI : BaseUI, IQuestSubscriber, IPoolable
 		foreach (var reward in questInfo.Rewards)
 		{
 			CreateQuestReward(reward);
-			if (Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestBookRewardDivider") != null)
-				lastDivider = NGUITools.AddChild(rewards.gameObject, Resources.Load<GameObject>("Prefabs/Menu/Quest/QuestBookRewardDivider"));
+			lastDivider = rewards.gameObject.AddChild("Prefabs/Menu/Quest/QuestBookRewardDivider");
 		}
 		Destroy(lastDivider);
 
