@@ -189,12 +189,81 @@ public class ItemJobTests
         Assert.True(levelTwo.CheckRequirement());
         Assert.False(new Requirement(RequirementType.Level, 0, 3).CheckRequirement());
 
-        // the level-up pop-up lists the items level 2 unlocks; the hat's buy takes the player to it in the style shop
+        // the level-up pop-up lists the items level 2 unlocks
         UnlockedItemUI[] items = GameStart.NoMissingSprite(() => OpenLevelCompletePopUp(2, false)).ItemLoader.GetComponentsInChildren<UnlockedItemUI>();
         Assert.Equal(new[] { "Decoration_4002", "Dress_2001", "BodyPart_1003" }, items.Select(item => item.name));
-        EventDelegate.Execute(items[1].buyButton.onClick);
+    }
+
+    // The level-up pop-up's buy of an unlocked decoration (the fridge, at level 2) takes the player home to the decoration
+    // shop on the fridge's category, with the arrow pointing at its row; the buy of an unlocked dress (the sneakers, at
+    // level 3) opens the style shop on their tab with the frame around their row. A locked item's buy, in the mid-level
+    // pop-up, is refused.
+    [Fact]
+    public void AnUnlockedItemsBuyInTheLevelUpPopUpShowsItsRowInItsShopAndALockedOnesIsRefused()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(2).Experience, 1408000);
+        LevelCompletePopUp midLevel = OpenLevelCompletePopUp(2, true);
+        midLevel.ItemLoader.GetComponentsInChildren<UnlockedItemUI>()[0].buyButton.SendMessage("OnClick");
+        EngineLoop.RunFrames(3);
+        Assert.True(midLevel != null);
+        Assert.True(GameManager.IsActiveScene("StyleShop_FirstTime"));
+        Object.Destroy(midLevel.gameObject);
+
+        OpenLevelCompletePopUp(2, false).ItemLoader.GetComponentsInChildren<UnlockedItemUI>()[0].buyButton.SendMessage("OnClick");
+        Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("3DRoom"), 10));
+        GameStart.HouseScene();
+        new GameObject("MainUI").AddComponent<MainUI>();
+        DecorationPanelController panel = null;
+        GameStart.NoMissingSprite(() =>
+        {
+            panel = GameStart.DecorationPanel();
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PointTowardsUIAnimated>() != null, 60));
+        });
+        Assert.Equal("DecorationShopPanel_Fridge", panel.GetComponentsInChildren<DecorationMenuLoader>().Single().name);
+        Assert.Equal("MenuItemDecoration_4002", Target(Object.FindObjectOfType<PointTowardsUIAnimated>()).name);
+
+        LevelManager.Instance.AddExperience(LevelManager.Instance.GetLevelInfo(3).Experience, 1408000);
+        OpenLevelCompletePopUp(3, false).ItemLoader.GetComponentsInChildren<UnlockedItemUI>().First(item => item.name == "Dress_2004").buyButton.SendMessage("OnClick");
         Assert.True(EngineLoop.RunUntil(() => GameManager.IsActiveScene("StyleShop"), 10));
-        Assert.Equal("evlevo_dress_hat_straw", GameManager.Instance.GetCurrentSceneHistory().SceneParameters["StyleShopFocusInput"]);
+        GameStart.NoMissingSprite(() =>
+        {
+            StyleShopScreen();
+            Assert.True(EngineLoop.RunUntil(() => Object.FindObjectOfType<PointTowardsUIBasic>() != null, 60));
+        });
+        Transform sneakers = Target(Object.FindObjectOfType<PointTowardsUIBasic>());
+        Assert.Equal("MenuItemDress_2004", sneakers.name);
+        Assert.True(sneakers.gameObject.activeInHierarchy);
+    }
+
+    private static Transform Target(PointTowardsUIBase pointer)
+    {
+        return (Transform)typeof(PointTowardsUIBase).GetField("target", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pointer);
+    }
+
+    // The style shop's screen as its scene holds it: the shop's and the wardrobe's tabs over their screens, the focus on an
+    // item of each, and the check of the focus asked by the scene's parameters.
+    private static void StyleShopScreen()
+    {
+        GameStart.StyleShopScene();
+        GameStart.UiRoot();
+        var screen = new GameObject("StyleShopUI", typeof(TabController));
+        screen.SetActive(false);
+        StyleShopPanelFocusBase[] focus = { screen.AddComponent<StyleShopMarketPanelFocusControl>(), screen.AddComponent<StyleShopWardrobePanelFocusControl>() };
+        foreach (var tab in new[] { ("shopTabButton", GameStart.DressUpScreen<DressUpTabLoader>().transform.parent), ("wardrobeTabButton", GameStart.DressUpScreen<WardrobeTabLoader>().transform.parent) })
+        {
+            tab.Item2.parent = screen.transform;
+            TabButton button = Widget<TabButton>(screen, tab.Item1);
+            button.tabPanel = tab.Item2.gameObject;
+            button.selectedButton = Widget<UIWidget>(button.gameObject, "Selected").gameObject;
+            button.unselectedButton = Widget<UIButton>(button.gameObject, "UnSelected").gameObject;
+            foreach (StyleShopPanelFocusBase control in focus)
+            {
+                typeof(StyleShopPanelFocusBase).GetField(tab.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(control, button);
+            }
+        }
+        screen.AddComponent<CheckStyleShopFocusSceneParameter>();
+        screen.SetActive(true);
     }
 
     [Fact]

@@ -30,7 +30,7 @@ public static class MenuPrefabs
 
     /// <summary>
     /// A panel of a menu (DecorationShopPanel, StoragePanel, DressUpPanel, WardrobePanel): blank, it holds a child "Grid"
-    /// with the container its loader lays the rows out in, and the scripts given.
+    /// with the container its loader lays the rows out in (a table in two columns), and the scripts given.
     /// </summary>
     public static GameObject Panel(GameObject parent, string prefabPath, Type[] container, params Type[] scripts)
     {
@@ -43,6 +43,11 @@ public static class MenuPrefabs
             foreach (Type type in container)
             {
                 grid.AddComponent(type);
+            }
+            UITable table = grid.GetComponent<UITable>();
+            if (table != null)
+            {
+                table.columns = 2;
             }
             foreach (Type type in scripts)
             {
@@ -169,13 +174,14 @@ public static class MenuPrefabs
     }
 
     /// <summary>
-    /// A row of the style shop (DressUpButton, DressUpButton_FirstTime) as its DressUpButtonUI reads it: the Normal (dragging
-    /// the list), Tried, Sold, Locked (with its level label) and SoldEquipped groups.
+    /// A row of the style shop (DressUpButton, DressUpButton_FirstTime) as its DressUpButtonUI reads it: the item image, the
+    /// Normal (dragging the list), Tried, Sold, Locked (with its level label) and SoldEquipped groups.
     /// </summary>
     public static DressUpButtonUI DressUpButton(GameObject row, bool isFirstScene)
     {
         DressUpButtonUI button = row.AddComponent<DressUpButtonUI>();
         button.isFirstScene = isFirstScene;
+        button.itemImage = Child<UISprite>(row, "Image");
         Group(button, "Normal").AddComponent<UIDragScrollView>();
         Group(button, "Tried");
         Group(button, "Sold");
@@ -184,10 +190,11 @@ public static class MenuPrefabs
         return button;
     }
 
-    /// <summary>A row of the wardrobe (WardrobeButton) as its WardrobeButtonUI reads it: the Normal (dragging the list) and Tried groups.</summary>
+    /// <summary>A row of the wardrobe (WardrobeButton) as its WardrobeButtonUI reads it: the item image, the Normal (dragging the list) and Tried groups.</summary>
     public static WardrobeButtonUI WardrobeButton(GameObject row)
     {
         WardrobeButtonUI button = row.AddComponent<WardrobeButtonUI>();
+        button.itemImage = Child<UISprite>(row, "Image");
         Group(button, "Normal").AddComponent<UIDragScrollView>();
         Group(button, "Tried");
         return button;

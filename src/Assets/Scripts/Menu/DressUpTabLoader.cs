@@ -77,7 +77,7 @@ public class DressUpTabLoader : MonoBehaviour
         }
 
         var dressUpPanel =
-            MenuPrefabs.Panel(gameObject, prefabFilePath, new[] { typeof(UITable) }, typeof(DressUpMenuLoader));
+            MenuPrefabs.Panel(gameObject, prefabFilePath, new[] { typeof(UITable) }, typeof(UIPanel), typeof(DressUpMenuLoader));
 
         dressUpPanel.transform.parent = panelsGrid.transform;
         dressUpPanel.transform.localPosition = Vector3.zero;

@@ -112,7 +112,7 @@ public class WardrobeTabLoader : MonoBehaviour
 
     GameObject CreateEmptyDressUpPanel()
     {
-        GameObject dressUpPanel = MenuPrefabs.Panel(gameObject, "Prefabs/Menu/DressUp/WardrobePanel", new[] { typeof(UITable) }, typeof(WardrobeMenuLoader));
+        GameObject dressUpPanel = MenuPrefabs.Panel(gameObject, "Prefabs/Menu/DressUp/WardrobePanel", new[] { typeof(UITable) }, typeof(UIPanel), typeof(WardrobeMenuLoader));
         dressUpPanel.transform.parent = panelsGrid.transform;
         dressUpPanel.transform.localPosition = Vector3.zero;
 

@@ -174,7 +174,8 @@ public class DecorationTabLoader : MonoBehaviour
     private GameObject CreateEmptyDecorationPanel()
     {
         var panel =
-            MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Decoration/DecorationShopPanel", new[] { typeof(UIGrid), typeof(InactiveGameObjectStorage) });
+            MenuPrefabs.Panel(gameObject, "Prefabs/Menu/Decoration/DecorationShopPanel", new[] { typeof(UIGrid), typeof(InactiveGameObjectStorage) },
+                typeof(UIPanel), typeof(UIScrollView), typeof(ScrollViewDynamicDisplayer), typeof(DecorationButtonUIDynamicViewBinder));
         panel.transform.parent = panelsGrid.transform;
         panel.transform.localPosition = Vector3.zero;
         return panel;

@@ -45,7 +45,7 @@ public class UnlockedItemUI : BaseUI, IPoolable
 				ManagerBase<GameManager>.Instance.CleanSceneParameters();
 				ManagerBase<GameManager>.Instance.AddSceneParameter("DecorationShopFocusType", typeof(DecorationPanelFocusControl));
 				ManagerBase<GameManager>.Instance.AddSceneParameter("DecorationShopFocusInput", item);
-				ManagerBase<HouseManager>.Instance.ChangeRoom(string.Empty, RoomType.Room);
+				ManagerBase<HouseManager>.Instance.ChangeRoom(string.Empty, RoomType.Room, false);
 			}
 			else
 			{
