@@ -241,27 +241,20 @@ public class ItemJobTests
         return (Transform)typeof(PointTowardsUIBase).GetField("target", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(pointer);
     }
 
-    // The style shop's screen as its scene holds it: the shop's and the wardrobe's tabs over their screens, the focus on an
-    // item of each, and the check of the focus asked by the scene's parameters.
+    // The style shop's screen as its scene holds it: the shop's tab over its screen, the focus on a shop item and the check
+    // of the focus asked by the scene's parameters.
     private static void StyleShopScreen()
     {
         GameStart.StyleShopScene();
         GameStart.UiRoot();
         var screen = new GameObject("StyleShopUI", typeof(TabController));
         screen.SetActive(false);
-        StyleShopPanelFocusBase[] focus = { screen.AddComponent<StyleShopMarketPanelFocusControl>(), screen.AddComponent<StyleShopWardrobePanelFocusControl>() };
-        foreach (var tab in new[] { ("shopTabButton", GameStart.DressUpScreen<DressUpTabLoader>().transform.parent), ("wardrobeTabButton", GameStart.DressUpScreen<WardrobeTabLoader>().transform.parent) })
-        {
-            tab.Item2.parent = screen.transform;
-            TabButton button = Widget<TabButton>(screen, tab.Item1);
-            button.tabPanel = tab.Item2.gameObject;
-            button.selectedButton = Widget<UIWidget>(button.gameObject, "Selected").gameObject;
-            button.unselectedButton = Widget<UIButton>(button.gameObject, "UnSelected").gameObject;
-            foreach (StyleShopPanelFocusBase control in focus)
-            {
-                typeof(StyleShopPanelFocusBase).GetField(tab.Item1, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(control, button);
-            }
-        }
+        GameStart.DressUpScreen<DressUpTabLoader>().transform.parent.parent = screen.transform;
+        TabButton shopTab = Widget<TabButton>(screen, "ShopTab");
+        shopTab.tabPanel = screen.transform.GetChild(0).gameObject;
+        shopTab.selectedButton = Widget<UIWidget>(shopTab.gameObject, "Selected").gameObject;
+        shopTab.unselectedButton = Widget<UIButton>(shopTab.gameObject, "UnSelected").gameObject;
+        typeof(StyleShopPanelFocusBase).GetField("shopTabButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(screen.AddComponent<StyleShopMarketPanelFocusControl>(), shopTab);
         screen.AddComponent<CheckStyleShopFocusSceneParameter>();
         screen.SetActive(true);
     }
