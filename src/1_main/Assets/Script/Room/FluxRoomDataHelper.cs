@@ -106,6 +106,17 @@ public static class FluxRoomDataExtensions
         foreach (var slot in decorData.SlotList)
         {
             foundDecor = slot.DecorationItemList.Find(d => d.GeneratedId == generatedId);
+            if (foundDecor == null)
+            {
+                foreach (var childDecor in slot.DecorationItemList)
+                {
+                    foundDecor = childDecor.FindDecorationInFluxDecorationData(generatedId);
+                    if (foundDecor != null)
+                    {
+                        break;
+                    }
+                }
+            }
             if (foundDecor != null)
             {
                 break;
