@@ -105,6 +105,17 @@ public class FriendJobTests
         Assert.Equal(1, Assert.Single(OpenInbox().GetComponentsInChildren<InboxMessageButtonUI>()).currentState);
     }
 
+    // a visit gift that arrives while the inbox is open and empty gets its row, and the empty panel goes
+    [Fact]
+    public void AVisitGiftArrivingInTheOpenEmptyInboxIsListed()
+    {
+        InboxMenuLoader inbox = OpenInbox();
+        Assert.True(inbox.emptyInboxPanel.activeSelf);
+        inbox.MessageArrived(new List<FluxMessageInfo> { new FluxMessageInfo { MessageType = FluxMessageType.VisitGift, senderId = Lina } });
+        Assert.Single(inbox.GetComponentsInChildren<InboxMessageButtonUI>());
+        Assert.False(inbox.emptyInboxPanel.activeSelf);
+    }
+
     // The inbox tab as its prefab holds it (its empty and message panels, claim-all and send-all buttons, and the scroll
     // view with its table), opened.
     private static InboxMenuLoader OpenInbox()

@@ -26,6 +26,11 @@ public class InboxMenuLoader : BaseUI, IMessageSubscriber
 
     private void CreateInboxMessage(FluxMessageInfo fMessageInfo, int index)
     {
+        emptyInboxPanel.SetActive(false);
+        if (scrollview == null)
+            scrollview = transform.GetComponentsInChildren<UIScrollView>(true)[0];
+        if (table == null)
+            table = scrollview.transform.GetComponentsInChildren<UITable>(true)[0];
         GameObject newButton = scrollview.gameObject.AddChild("Prefabs/Menu/Inbox/InboxMessageButton");
         newButton.transform.parent = table.transform;
         (newButton.GetComponentInChildren<UIDragScrollView>() ?? newButton.AddComponent<UIDragScrollView>()).scrollView = scrollview;
