@@ -49,7 +49,7 @@ public class OutlineGlow : MonoBehaviour
         if (meshRenderer == null && skinnedMeshRenderer == null)
         {
             SingletonComponent<LogManager>.Instance.logError ("No MeshRenderer or SkinnedMeshRenderer found");
-            Destroy (this.gameObject);
+            Destroy (this);
             return;
         }
 
