@@ -107,7 +107,7 @@ public class ActiveSkill
 				return;
 			}
 		}
-		if (CurrentLevel != skillLevels.Count)
+		if (CurrentLevel != skillLevels.Count || NextLevelValue <= PrevLevelValue)
 		{
 			CurrentLevel = skillLevels.Count;
 			NextLevelValue = ManagerBase<GameManager>.Instance.GetGameSettingInt("MaxSkillExperience");
