@@ -737,7 +737,8 @@ public class DecorationItemController : TouchReceiver {
                 if (slot.transform.position.y < this.transform.position.y) {
                     this.transform.SetPositionY(slot.transform.position.y);
 
-                    if (slot.GetComponent<BoxCollider>().ContainsBoxCollider(this.transform.GetComponent<BoxCollider>(), 1f)) {
+                    if (slot.GetComponent<BoxCollider>().ContainsBoxCollider(this.transform.GetComponent<BoxCollider>(), 1f) &&
+                        (highest == null || slot.transform.position.y > highest.transform.position.y)) {
                         highest = slot;
                     }
                     this.transform.SetPositionY(currentPosition.y);
