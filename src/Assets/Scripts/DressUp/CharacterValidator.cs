@@ -90,6 +90,10 @@ public static class CharacterValidator
             {
 
                 var categoryName = GetCategoryName(item);
+                if (categoryName == null)
+                {
+                    continue;
+                }
                 if (!itemListDic.ContainsKey(categoryName))
                 {
                     itemListDic.Add(categoryName, item);
