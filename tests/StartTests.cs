@@ -20,6 +20,9 @@ public class StartTests
         shopUi.FemaleToggle = new GameObject("Female").AddComponent<UIToggle>();
         EngineLoop.RunFrame();
         Assert.Contains(shopUi.nameLabel.text.Split(' ')[0], DressUpConstants.nameList);
+        // a second later the shop starts its tutorial, which passes its tab scroll finger (no object of the scene holds it)
+        Assert.True(EngineLoop.RunUntil(() => TutorialManager.Instance.GetTutorial(TutorialType.StyleShopTutorial).tutorialDone && !TutorialManager.Instance.IsTutorialActive(), 120));
+        Assert.False(PopUpManager.Instance.BlockPopUpQueues);
         // the first dress-up's menu lists its tabs and their rows, the parts the new player holds among them
         DressUpTabLoader firstDressUp = GameStart.DressUpScreen<DressUpTabLoader>(loader => loader.isFirstTime = loader.showWardrobeItems = true);
         Assert.Contains(GameStart.TabRows<DressUpButtonUI>(firstDressUp, "DressUpTab_Hair"), r => r.itemBase.ItemInfo.Id == 1002 && r.isFirstScene);

@@ -26,7 +26,7 @@ internal class FingerShowStep : ITutorialStep
             return;
         }
         _focusObject = TutorialManager.Instance.GetTutorialObject(_focusObjectType);
-        _scroll = _focusObject.GetComponent<UIScrollView>();
+        _scroll = _focusObject != null ? _focusObject.GetComponent<UIScrollView>() : null;
         if (_scroll == null)
         {
             _isComplete = true;
