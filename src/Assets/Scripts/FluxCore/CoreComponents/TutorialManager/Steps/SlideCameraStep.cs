@@ -30,10 +30,10 @@ internal class SlideCameraStep : ITutorialStep, ICameraSubscriber
             UIFollowTarget fin = NGUITools.AddMissingComponent<UIFollowTarget>(fingerGo);
             fin.target = focusItem.transform;
             arrow = fingerGo;
-            this.Subscribe();
             label = focusItem.GetComponentsInChildren<UILabel>(true)[0];
             label.gameObject.SetActive(true);
         }
+        this.Subscribe();
         Util.ChangeNguiActiveState(false);
         TouchManager.Instance.DisableTouchReceivers(new System.Collections.Generic.List<TouchReceiverType>() { TouchReceiverType.Character, TouchReceiverType.Decorations });
     }
@@ -43,7 +43,8 @@ internal class SlideCameraStep : ITutorialStep, ICameraSubscriber
         GameObject.Destroy(arrow);
         Util.ChangeNguiActiveState(true);
         TouchManager.Instance.EnableTouchReceivers(new System.Collections.Generic.List<TouchReceiverType>() { TouchReceiverType.Character, TouchReceiverType.Decorations });
-        label.gameObject.SetActive(false);
+        if (label != null)
+            label.gameObject.SetActive(false);
         scrollComp.TweenToPosition(scrollComp.transform.position, CameraScrollController.ScreenPosition.Center);
         CancelSubscription();
         GameObject.Destroy(focusItem);
