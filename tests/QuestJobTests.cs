@@ -311,6 +311,7 @@ public class QuestJobTests
         popUp.popUpData = new QuestCompletePopUp.PopUpData { CompletedQuest = Quest(12) };
         popUpObject.SetActive(true);
         EngineLoop.RunFrame();
+        Assert.Single(Quest(12).questInfo.Rewards);
         popUp.CollectRewards();
 
         Assert.Equal(3, InventoryManager.Instance.GetCurrentCurrency(CurrencyTypes.Cash));

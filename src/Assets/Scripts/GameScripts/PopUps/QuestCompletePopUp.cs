@@ -1,6 +1,7 @@
 using com.calnero.localization;
 using com.calnero.managers.rewardManager;
 using com.calnero.quests;
+using System.Linq;
 using FluxCore;
 using UnityEngine;
 
@@ -99,7 +100,7 @@ public sealed class QuestCompletePopUp : PopUpBase
         EventDelegate.Add(collectRewardsButton.GetComponent<UIButton>().onClick, CollectRewards);
         EventDelegate.Add(shareCollectButton.GetComponent<UIButton>().onClick, ShareAndCollect);
 
-        var rewards = popUpInfo.CompletedQuest.questInfo.Rewards;
+        var rewards = popUpInfo.CompletedQuest.questInfo.Rewards.ToList();
 
         var description = "";
 
@@ -115,7 +116,7 @@ public sealed class QuestCompletePopUp : PopUpBase
                     var exists = rewards.Find(r => r.Type == reward.Type && r.SubType == reward.SubType);
                     if (exists != null)
                     {
-                        exists.Value += reward.Value;
+                        rewards[rewards.IndexOf(exists)] = new RewardData(exists.Type, exists.SubType, exists.Value + reward.Value);
                     }
                     else
                     {
