@@ -43,7 +43,7 @@ public class MiniGameManager : ManagerBase<MiniGameManager> {
     }
 
     public bool CheckNeedRequirements(Minigame name, bool showOffer) {
-        List<NeedParameter> allNeedParameters = Metas[name].setting.PlayCost.NeedParameters;
+        List<NeedParameter> allNeedParameters = Metas[name].setting.PlayCost != null ? Metas[name].setting.PlayCost.NeedParameters : new List<NeedParameter>();
         List<int> criticalNeeds = ManagerBase<NeedManager>.Instance.GetCriticalNeeds()
             .Select(criticalNeed => new { 
                 id = criticalNeed.Id, 
@@ -145,7 +145,7 @@ public class MiniGameManager : ManagerBase<MiniGameManager> {
 
     public bool UseEnergyCost(Minigame name, int reasonId, int reasonItemId = 0) {
         if(ManagerBase<ScoreManager>.Instance.CheckEnergyRequirement(Metas[name].energyCost, true, false)) {
-            Metas[name].setting.PlayCost.NeedParameters.AffectNeeds(reasonId, reasonItemId);
+            if(Metas[name].setting.PlayCost != null) Metas[name].setting.PlayCost.NeedParameters.AffectNeeds(reasonId, reasonItemId);
             ManagerBase<ScoreManager>.Instance.DecreaseScore(ScoreType.Energy, Metas[name].energyCost, reasonId, reasonItemId);
             TaskTraceService.Instance.DataInputForActiveTask(TaskTypes.GameSpendEnergy,
                     new string[]
