@@ -428,8 +428,9 @@ public class StorageManager : ManagerBase<StorageManager>
 		}
 		else
 		{
-			foreach (Transform child2 in decorationItem.transform)
+			for (int i = decorationItem.transform.childCount - 1; i >= 0; i--)
 			{
+				Transform child2 = decorationItem.transform.GetChild(i);
 				if (child2.CompareTag("Slot"))
 				{
 					UnityEngine.Object.DestroyImmediate(child2.gameObject);
