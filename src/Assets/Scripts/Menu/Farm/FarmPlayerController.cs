@@ -346,6 +346,31 @@ public class FarmPlayerController : MonoBehaviour
 		else
 		{
 			Debug.LogError(p.errorLog);
+
+			if(commandChain.Count > 0)
+			{
+				// Remove glow
+				if(commandChain[0].callerGameObject != null)
+				{
+					if(commandChain[0].callerGameObject.GetComponent<FarmEntityIngameSeed>() != null)
+					{
+						Util.SafetyDestroyComponent(commandChain[0].callerGameObject.GetComponent<FarmEntityIngameSeed>().AttachedPlotIngame.gameObject
+							.GetComponent<OutlineGlow>());
+					}
+					else
+					{
+						Util.SafetyDestroyComponent(commandChain[0].callerGameObject.GetComponent<OutlineGlow>());
+					}
+				}
+
+				commandChain.RemoveAt(0);
+
+				// Start next
+				if(commandChain.Count > 0)
+				{
+					StartNextFarmCommand();
+				}
+			}
 		}
 	}
 
