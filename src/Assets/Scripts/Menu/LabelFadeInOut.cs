@@ -37,6 +37,8 @@ public class LabelFadeInOut : MonoBehaviour
 
     private IEnumerator ControlLabel()
     {
+        if (tween == null)
+            tween = gameObject.GetComponent<TweenColor>();
         if (tween != null)
         {
             tween.PlayForward();
