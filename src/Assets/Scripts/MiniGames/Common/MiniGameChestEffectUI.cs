@@ -16,6 +16,10 @@ public class MiniGameChestEffectUI : MonoBehaviour, IEffectUI {
     }
 
     public void OnAnimationFinish() {
+        if (anims == null) {
+            anims = GetComponentsInChildren<UITweener>(true);
+        }
+
         if (anims[0].direction == AnimationOrTween.Direction.Forward) {
             if (PostForward != null) {
                 PostForward();
