@@ -30,7 +30,7 @@ public class VersionPatch_0_9_1 : VersionPatchBase
             FixSkillData(SkillType.LOGIC.ToString(), oldSkillsData.Logic);
             FixSkillData(SkillType.SPORTS.ToString(), oldSkillsData.Sports);
             FixSkillData(SkillType.MUSIC.ToString(), oldSkillsData.Music);
-            DataManager.Instance.SyncFluxData("Skills", newSkillData);
+            DataManager.Instance.SyncFluxData("SkillInfos", newSkillData);
             success();
         }
     }
