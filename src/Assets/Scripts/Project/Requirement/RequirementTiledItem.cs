@@ -2,7 +2,7 @@ using com.calnero.requirements;
 
 public class RequirementTiledItem : RequirementBase {
 	public override bool CheckRequirement (Requirement requirement) {
-		return ManagerBase<HouseManager>.Instance.GetItemQuantity (requirement.Value) > 0;
+		return ManagerBase<HouseManager>.Instance.GetItemQuantity (requirement.SubType) > 0;
 	}
 
 	public override com.calnero.xml.SpritePath GetThumbnail (Requirement requirement) {
