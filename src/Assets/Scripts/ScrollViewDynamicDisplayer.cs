@@ -375,7 +375,7 @@ public class ScrollViewDynamicDisplayer : MonoBehaviour
 		{
 			if (itemIndex > inactiveGameObjectStorage.getRegisteredObjectCount() - HowManyItemsFitInView())
 			{
-				itemIndex = inactiveGameObjectStorage.getRegisteredObjectCount() - HowManyItemsFitInView() + 1;
+				itemIndex = inactiveGameObjectStorage.getRegisteredObjectCount() - HowManyItemsFitInView();
 				itemIndex = itemIndex < 0 ? 0 : itemIndex;
 			}
 
@@ -387,7 +387,7 @@ public class ScrollViewDynamicDisplayer : MonoBehaviour
 		{
 			if (itemIndex > inactiveGameObjectStorage.getRegisteredObjectCount() - HowManyItemsFitInView())
 			{
-				itemIndex = inactiveGameObjectStorage.getRegisteredObjectCount() - HowManyItemsFitInView() + 1;
+				itemIndex = inactiveGameObjectStorage.getRegisteredObjectCount() - HowManyItemsFitInView();
 				itemIndex = itemIndex < 0 ? 0 : itemIndex;
 			}
 
