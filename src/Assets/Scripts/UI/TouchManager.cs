@@ -284,8 +284,8 @@ public sealed class TouchManager : ManagerBase<TouchManager> {
 		int hitCount = Physics.RaycastNonAlloc(Camera.main.ScreenPointToRay(touch.position), hits);
 
 		if (hits != null && hitCount > 0) {
-			// Take the first hit as a target game object
-			RaycastHit targetGOHit = hits[0];
+			// Start with no target game object
+			RaycastHit targetGOHit = default(RaycastHit);
 
 			for (int i = 0; i < hitCount; i++) {
 				// Check rest of hits and find the best candidate for target
@@ -312,11 +312,11 @@ public sealed class TouchManager : ManagerBase<TouchManager> {
 			}
 
 			// Check if the target game object is in receiver dictionary
-			if (receiverDict.ContainsKey(targetGOHit.collider.gameObject.GetInstanceID())) {
+			if (targetGOHit.collider != null && receiverDict.ContainsKey(targetGOHit.collider.gameObject.GetInstanceID())) {
 				targetGO = targetGOHit.collider.gameObject;
 			}
 			// OR Check if the target game object's parent object is in receiver dictionary
-			else if (targetGOHit.collider.transform.parent != null &&
+			else if (targetGOHit.collider != null && targetGOHit.collider.transform.parent != null &&
 				receiverDict.ContainsKey(targetGOHit.collider.transform.parent.gameObject.GetInstanceID())) {
 				targetGO = targetGOHit.collider.transform.parent.gameObject;
 			}
