@@ -293,7 +293,7 @@ public class UIDropControl : BaseUI
         onUIReached = null;
         onCollected = null;
 
-        if (followObject != null)
+        if (followObject != null && followObject.GetComponent<ICanProvideActionDone>() != null)
         {
             followObject.GetComponent<ICanProvideActionDone>().OnActionDoneCallback -= ActionDoneFired;
         }
