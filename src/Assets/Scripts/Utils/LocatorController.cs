@@ -62,7 +62,7 @@ public class LocatorController : MonoBehaviour
 
 	private string CorrectLocatorName(string locatorName)
 	{
-		if (!locatorName.StartsWith("locator_"))
+		if (!locatorName.ToLowerInvariant().StartsWith("locator_"))
 		{
 			locatorName = "locator_" + locatorName;
 		}
