@@ -21,6 +21,7 @@ public class LoadingProgressPanelUI : MonoBehaviour
 		if (Instance != null)
 		{
 			Instance.ClosePanel();
+			ManagerBase<TouchManager>.Instance.EnableTouch(Instance.touchInputState);
 			Object.DestroyImmediate(Instance.gameObject);
 			Instance = null;
 		}
