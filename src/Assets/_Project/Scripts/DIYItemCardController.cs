@@ -161,7 +161,7 @@ public class DIYItemCardController : MonoBehaviour
     /// </summary>
     public void OpenInfoBubble()
     {
-        if (RelatedItemInfo.Type != GeneralItemType.Collectible) return;
+        if (RelatedItemInfo == null || RelatedItemInfo.Type != GeneralItemType.Collectible) return;
 
 
         // Reset dismiss duration if already spawned
