@@ -45,7 +45,7 @@ public class DoItYourselfInformationPopUp : PopUpBase
 
     public void CompleteViaRequirmentsButtonClicked()
     {
-        CompleteDIY(2104120, decorationItemController.decorationId);
+        CompleteDIY(2104110, decorationItemController.decorationId);
         SingletonComponent<LogManager>.Instance.logAction(2104110, decorationItemController.decorationId);
     }
 
