@@ -46,14 +46,16 @@ public class MaterialInfo
     public int GetShaderParameterInt (string key, int defaultValue = 0)
     {
         int ret = defaultValue;
-        int.TryParse(ShaderInfo.GetShaderParameter(key), out ret);
+        if (!int.TryParse(ShaderInfo.GetShaderParameter(key), out ret))
+            ret = defaultValue;
         return ret;
     }
 
     public float GetShaderParameterFloat(string key, float defaultValue = 0.0f)
     {
         float ret = defaultValue;
-        float.TryParse(ShaderInfo.GetShaderParameter(key), out ret);
+        if (!float.TryParse(ShaderInfo.GetShaderParameter(key), out ret))
+            ret = defaultValue;
         return ret;
     }
 
