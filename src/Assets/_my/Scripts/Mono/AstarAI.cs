@@ -65,6 +65,7 @@ public class AstarAI : MonoBehaviour {
 			if(currentWaypoint >= path.vectorPath.Count) {
 				Debug.Log ("End Of Path Reached");
 				yield return null;
+				continue;
 			}
 			
 			Vector3 dir = (path.vectorPath[currentWaypoint]-transform.position).normalized;
