@@ -32,7 +32,7 @@ public class PointTowardsUIAnimated : PointTowardsUIBasic
 
     public PointTowardsUIAnimated SetAnimationDuration(float animationMovementDuration)
     {
-        this.animationCurveDuration = animationMovementDuration;
+        this.animationDuration = animationMovementDuration;
         PositionSelf();
         PointTowardsTarget();
         return this;
