@@ -58,6 +58,8 @@ public class MenuLockerUI : BaseUI, IMenuLockSubscriber
         }
         else
         {
+            if (delegates == null)
+                return;
             button.onClick = delegates;
             delegates = null;
             if (playTween != null)
