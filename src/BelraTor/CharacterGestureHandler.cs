@@ -160,8 +160,7 @@ public class CharacterGestureHandler : MonoBehaviour, ICharacterInputHandler
         Vector3 touchPositionAbsoluteDelta = GestureFsm.FsmVariables.GetFsmVector3( "TouchPositionAbsoluteDelta" ).Value
             += new Vector3( Mathf.Abs( touch.deltaPosition.x ), Mathf.Abs( touch.deltaPosition.y ), 0 );
         Vector3 initialTouchDirection = touchPositionDelta.normalized;
-        Vector3 touchStartPosition = touch.position;
-        GestureFsm.FsmVariables.GetFsmVector3( "TouchStartPosition" ).Value = touchStartPosition;
+        Vector3 touchStartPosition = GestureFsm.FsmVariables.GetFsmVector3( "TouchStartPosition" ).Value;
  
 
         return new GestureData
