@@ -70,7 +70,7 @@ public class SpinSettingGroup : ISettingGroup, IMiniGameSetting {
 
 
         for (var i = 0; i < settings.Count; i++)
-            if (LevelManager.Instance.Level > _settings[i].minLevel)
+            if (LevelManager.Instance.Level >= _settings[i].minLevel)
             {
                 if (activeId != i)
                 {
