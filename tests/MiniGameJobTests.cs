@@ -102,6 +102,22 @@ public class MiniGameJobTests
     }
 
     [Fact]
+    public void AWheelClosedWhileItsFreeSpinTimerRunsGivesTheSpinBackWhenOpenedAgain()
+    {
+        GameStart.Boot(GameStart.NewDataFolder());
+        WheelOfFortuneController wheel = OpenWheel();
+        Assert.True(wheel.UseSpin());
+        wheel.StartFreeTimer();
+        Object.Destroy(wheel.gameObject);
+        EngineLoop.RunFrames(1);
+
+        wheel = OpenWheel();
+        Assert.Equal(SpinType.None, wheel.GetSpinType());
+        RunGameSeconds(WheelOfFortuneController.settings.active.freeSpinPeriod, () => wheel.canSpin);
+        Assert.Equal(SpinType.Free, wheel.GetSpinType());
+    }
+
+    [Fact]
     public void AFruitCutterRoundTakesItsEnergyRunsOutItsClockAndPaysItsReward()
     {
         GameStart.Boot(GameStart.NewDataFolder());

@@ -80,6 +80,11 @@ namespace MiniGames.WheelOfFortune {
 			ReadPlayerPref();
 			CheckExistingObjects();
 
+			if (SingletonComponent<TimeManager>.Instance.activeEntryLogExists(gameObject, FreeSpinKey)) {
+				var freeSpinEntry = SingletonComponent<TimeManager>.Instance.updateAndReboundTimeEntry(gameObject, FreeSpinKey, settings.active.freeSpinPeriod, false);
+				nextFreeSpin = freeSpinEntry.beginDate.AddSeconds(settings.active.freeSpinPeriod);
+			}
+
 			StartCoroutine(SpinTimer());
 
 			nextFreeSpinReset = SingletonComponent<TimeManager>.Instance.getActiveEntry(gameObject, DailySpinKey).beginDate.AddSeconds(settings.active.maxFreeSpinPeriod);
