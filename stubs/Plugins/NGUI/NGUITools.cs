@@ -1,4 +1,4 @@
-// Replaces NGUI (the Unity UI plug-in): NGUITools (children, components, layers, active state) and NGUIMath (pivots, widget bounds, springs).
+// Replaces NGUI (the Unity UI plug-in): NGUITools (children, destroying, components, layers, active state) and NGUIMath (pivots, widget bounds, springs).
 using UnityEngine;
 
 public static class NGUITools
@@ -33,6 +33,17 @@ public static class NGUITools
             go.layer = parent.layer;
         }
         return go;
+    }
+
+    // Takes the object out of its parent at once, so a grid or table laid out in the same frame no longer holds it, and destroys it.
+    public static void Destroy(Object obj)
+    {
+        var go = obj as GameObject;
+        if (go != null)
+        {
+            go.transform.parent = null;
+        }
+        Object.Destroy(obj);
     }
 
     public static T AddMissingComponent<T>(this GameObject go) where T : Component

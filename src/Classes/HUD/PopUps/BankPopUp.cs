@@ -41,7 +41,7 @@ public class BankPopUp : PopUpBase
     {
         foreach (var packageObject in _packageObjects)
         {
-            Destroy(packageObject);
+            NGUITools.Destroy(packageObject);
         }
         _packageObjects.Clear();
 

@@ -14,7 +14,7 @@ public class FriendMenuLoader : BaseUI, IFriendSubscriber
 
     public void RemoveMenuItem(GameObject menuItem)
     {
-        Destroy(menuItem);
+        NGUITools.Destroy(menuItem);
         gameObject.GetComponentInChildren<UIGrid>().Reposition();
     }
 
