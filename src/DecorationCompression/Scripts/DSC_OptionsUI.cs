@@ -232,6 +232,7 @@ namespace DecorationCompression
                 yield return DecorationStandaloneSceneControl.Self.TweenCameraTo(dcc.transform);
                 DecorationStandaloneSceneControl.Self.SetTarget(dcc);
 
+                moveToNextDecoration = false;
                 var finishedDecorationListener =
                     new System.Action<DecorationCompressionControl>(
                         (optimizationDoneDcc) => { moveToNextDecoration = optimizationDoneDcc == dcc; });
