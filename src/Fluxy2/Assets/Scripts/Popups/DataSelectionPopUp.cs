@@ -87,7 +87,7 @@ public class DataSelectionPopUp : PopUpBase
 
         });
 
-        remoteDataChoise.Fill("On this Device", _data.remote, false, (isOk) =>
+        remoteDataChoise.Fill("In the Cloud", _data.remote, false, (isOk) =>
         {
             if (_data.isSwitch)
             {
