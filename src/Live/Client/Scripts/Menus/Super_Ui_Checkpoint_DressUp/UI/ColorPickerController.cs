@@ -125,6 +125,21 @@ public class ColorPickerController : BaseUI, ICustomizableItemSubscriber, ISubsc
 			return;
 		}
 
+		int selectedCount = 0;
+		foreach (CharacterPartColorPickerUI iUI in colorPickerList)
+		{
+			if (iUI.isSelected)
+			{
+				selectedCount++;
+			}
+		}
+
+		if (selectedCount > 5)
+		{
+			TweenHelper.CreateTween().SetLocalizationKey("[ff0000ff]Max selection limit is 5");
+			return;
+		}
+
 		activeColorInfo.ColorInfoList.Clear();
 		activeColorInfo.IsColorOverlayActive = colorOverlayTick.gameObject.activeSelf;
 		foreach (CharacterPartColorPickerUI iUI in  colorPickerList)
