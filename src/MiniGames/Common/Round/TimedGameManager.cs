@@ -85,6 +85,7 @@ namespace MiniGames
         public void PlayGame()
         {
             StopCountdown();
+            Time.timeScale = 1f;
             ResetRound();
             score = 0;
             timeLeft = roundTime;
