@@ -158,6 +158,8 @@ public class CharacterPartController : MonoBehaviour
                     {
                         matName = "mat_" + charPart.skinName;
                         matInfo = ManagerBase<GameManager>.Instance.materialInfoCollection.GetMaterialInfo(matName);
+                        yield return CharacterPartStorage.GetCharacterMaterial(matInfo.AssetName,
+                            m => mat = m);
                         matOrder.Add(1, matInfo.AssetName);
                         charPart.SetMaterial(mat, matInfo, null);
                     }
