@@ -45,6 +45,11 @@ namespace UnityEngine
             return (float)Math.Pow(f, p);
         }
 
+        public static float Log(float f, float p)
+        {
+            return (float)Math.Log(f, p);
+        }
+
         public static float Floor(float f)
         {
             return (float)Math.Floor(f);

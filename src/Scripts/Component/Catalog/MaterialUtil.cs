@@ -32,7 +32,7 @@ public static class MaterialUtil
 
     //Set new texture
     Texture2D cropTexture = new Texture2D(size, size);
-    int startY = (originalTexture.width / size - 1);
+    int startY = Mathf.RoundToInt(Mathf.Log(originalTexture.width / size, 2));
     cropTexture.SetPixels(originalTexture.GetPixels(startY));
     cropTexture.Apply();
     byte[] val = cropTexture.EncodeToPNG();
