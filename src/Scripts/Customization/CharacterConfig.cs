@@ -126,7 +126,10 @@ public class CharacterConfig
 		{
 			list.Add(part.itemBase as CustomizableItem);
 		}
-		list.Add(skinCharPart.itemBase as CustomizableItem);
+		if (skinCharPart != null)
+		{
+			list.Add(skinCharPart.itemBase as CustomizableItem);
+		}
 		return list;
 	}
 
