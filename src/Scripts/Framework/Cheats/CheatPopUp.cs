@@ -76,7 +76,7 @@ public class CheatPopUp : PopUpBase
     {
         foreach (Transform child in grid.GetChildList())
         {
-            Destroy(child.gameObject);
+            NGUITools.Destroy(child.gameObject);
         }
 
         foreach (string buttonName in names)
