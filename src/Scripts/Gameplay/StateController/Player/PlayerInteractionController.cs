@@ -116,6 +116,7 @@ public class PlayerInteractionController : MonoBehaviour
     {
         _playerController.EnableRvoController(false);
         var item = _playerFsm.FsmVariables.GetFsmGameObject("DecorationItemInteracted").Value;
+        _itemController = null;
         if (item != null)
         {
             _itemController = item.GetComponent<ItemController>();
@@ -144,6 +145,12 @@ public class PlayerInteractionController : MonoBehaviour
         if (isInteractionCompleted)
         {
             _playerFsm.SendEvent("ItemInteractionExit");
+            if (segmentedAction.ExitAction == null)
+            {
+                _state = PlayerInteractionControllerState.Inactive;
+                _playerFsm.SendEvent("ItemInteractionFinished");
+            }
+            else
             _animController.PlayAnimation(segmentedAction.ExitAction.Name,
                 delegate
                 {
@@ -218,7 +225,7 @@ public class PlayerInteractionController : MonoBehaviour
 
     private void ReadyToInteraction()
     {
-        _itemController.ReadyToInteraction();
+        if (_itemController != null) _itemController.ReadyToInteraction();
         NextAnimationLoop();
     }
 
