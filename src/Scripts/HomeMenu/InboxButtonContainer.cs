@@ -35,7 +35,7 @@ public class InboxButtonContainer : SubscriberBase, ISubscriber
     {
         _facebook.SetActive(!activate);
         _googlePlay.SetActive(!activate);
-        _gameCenter.SetActive(!activate);
+        if (_gameCenter != null) _gameCenter.SetActive(!activate);
         _facebookInvite.SetActive(activate);
 
         if (_gameCenter != null)
