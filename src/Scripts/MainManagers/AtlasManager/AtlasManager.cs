@@ -629,6 +629,7 @@ public class AtlasManager : ManagerBase<global::AtlasManager>
             atlasQueue.Add(path.AtlasName, new List<QueueMeta>());
         }
 
+        componentQueueSprite[sprite.GetInstanceID()] = path.AtlasName;
         atlasQueue[path.AtlasName].Add(new QueueMeta
         {
             Comp = sprite,
@@ -665,6 +666,7 @@ public class AtlasManager : ManagerBase<global::AtlasManager>
             atlasQueue.Add(path.AtlasName, new List<QueueMeta>());
         }
 
+        componentQueueSprite[sRenderer.GetInstanceID()] = path.AtlasName;
         atlasQueue[path.AtlasName].Add(new QueueMeta
         {
             Comp = sRenderer,
