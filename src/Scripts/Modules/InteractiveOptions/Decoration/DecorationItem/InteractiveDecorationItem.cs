@@ -11,7 +11,7 @@ public class InteractiveDecorationItem : MonoBehaviour
     #region SerializeFields & Public Variables
     public ActionParameter activeActionParam;
 
-    [HideInInspector]
+    [field: HideInInspector]
     public Vector3 LastPosition { get; private set; }
     #endregion
 
