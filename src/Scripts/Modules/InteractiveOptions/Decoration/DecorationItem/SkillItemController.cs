@@ -76,14 +76,9 @@ public class SkillItemController : ItemController
 
             int skillRewardTypeId = (int)RewardDataTypes.Skill;
             RewardData skillReward = reward.MilestoneRewards.Find(r => r.Type == skillRewardTypeId);
-            if (skillReward == null)
-                return;
-
-            ActiveSkill skillDetails = ManagerBase<SkillManager>.Instance.GetSkillDetails(skillReward.SubType);
-            if (skillDetails == null)
-                return;
-
-            SingletonComponent<TaskTraceService>.Instance.DataInputForActiveTask(TaskTypes.UnlockSkillPoint, new string[] { "Target", skillReward.GetRealValue().ToString(), "SkillName", skillDetails.Id.ToString(), "SkillItem", activeSkillItem.Id.ToString() });
+            ActiveSkill skillDetails = skillReward == null ? null : ManagerBase<SkillManager>.Instance.GetSkillDetails(skillReward.SubType);
+            if (skillDetails != null)
+                SingletonComponent<TaskTraceService>.Instance.DataInputForActiveTask(TaskTypes.UnlockSkillPoint, new string[] { "Target", skillReward.GetRealValue().ToString(), "SkillName", skillDetails.Id.ToString(), "SkillItem", activeSkillItem.Id.ToString() });
             SingletonComponent<LogManager>.Instance.logAction((int)LogAction.SkillInteractionFinish, decorationId);
         }
 
