@@ -55,11 +55,20 @@ public sealed class TaskIncreaseXSkillToYLevel: TaskBase {
 	public override void ShowGuidance() {
 		ManagerBase<PopUpManager>.Instance.CloseAllPopUps();
 
+		ActiveSkill skill = ManagerBase<SkillManager>.Instance.GetSkillDetails(skillId);
+		if (skill == null) {
+			ManagerBase<PopUpManager>.Instance.CreatePopUp("SkillsPopUp", new PopUpMeta {
+				AutoHideUi = false,
+				Data = new PopUpDataBase()
+			});
+			return;
+		}
+
 		ManagerBase<PopUpManager>.Instance.CreatePopUp("SkillsPopUp", new PopUpMeta {
 			AutoHideUi = false,
 			Data = new PopUpDataBase {
 				ToFocusComponentType = typeof(SkillsPopUpFocusControl),
-				ToFocusObject = ManagerBase<SkillManager>.Instance.GetSkillDetails(skillId).SkillInfo.Type
+				ToFocusObject = skill.SkillInfo.Type
 			}
 		});
 	}
