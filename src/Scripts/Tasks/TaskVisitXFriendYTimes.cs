@@ -58,7 +58,7 @@ public class TaskVisitXFriendYTimes : TaskBase {
 			if ((acceptAnyFriend && acceptAnyNpc) || 
 				(acceptAnyNpc && potentialNpc != null) || 
 				(acceptAnyFriend && potentialNpc == null) || 
-				(potentialNpc != null && potentialNpc.PlayerId == friendPlayerId)) 
+				(potentialNpc != null && potentialNpc.Id == npcId)) 
 			{
 				
 				ActiveTaskInfo.IncreaseTaskCounter("Target", 1);
