@@ -41,7 +41,7 @@ public class ShowRoomGenerator : MonoBehaviour {
 		if (filter != null) {
 			filteredDecorList = decors.DecorationList.FindAll((Decoration d) => d.ItemInfo.Name.Contains(filter));
 		} else {
-			filteredDecorList = decors.DecorationList;
+			filteredDecorList = new List<Decoration>(decors.DecorationList);
 		}
 		
 		return filteredDecorList;
