@@ -429,7 +429,11 @@ public static class Util
                 world.Encapsulate(renderer.bounds);
             }
             area = new Bounds(mask.transform.InverseTransformPoint(ConvertCameraPosToAnother(world.min, Camera.main, uiCamera)), Vector3.zero);
-            area.Encapsulate(mask.transform.InverseTransformPoint(ConvertCameraPosToAnother(world.max, Camera.main, uiCamera)));
+            for (int i = 1; i < 8; i++)
+            {
+                Vector3 corner = new Vector3((i & 1) == 0 ? world.min.x : world.max.x, (i & 2) == 0 ? world.min.y : world.max.y, (i & 4) == 0 ? world.min.z : world.max.z);
+                area.Encapsulate(mask.transform.InverseTransformPoint(ConvertCameraPosToAnother(corner, Camera.main, uiCamera)));
+            }
         }
         else
         {
