@@ -36,7 +36,7 @@ public class DecorationMenuLoader : MenuLoaderBase
         List<string> filterRoomList = this.filters.FindAll(f => f.Type == FilterType.RoomName).ConvertAll(r => r.Value.TrimEmptySpaces());
         List<string> filterCategoryList = this.filters.FindAll(f => f.Type == FilterType.CategoryName).ConvertAll(r => r.Value.TrimEmptySpaces());
 
-        bool roomFilterResult = false;
+        bool roomFilterResult = true;
         bool categoryFilterResult = false;
         // Get the intersected roomlists of both the menu filter & the decoration itself, if the filter has no rooms then skip its usage
         List<Filter> itemRoomFilters = item.Filters.FindAll(f => f.Type == FilterType.RoomName);
