@@ -39,7 +39,7 @@ public class StorageCapacityUI : BaseUI, IStorageSubscriber, ILevelSubscriber
 
     private void UpdateStorageCapacity()
     {
-        StorageManager.Instance.UpdateStorageCapacity(StorageType.Decoration, 0);
+        StorageManager.Instance.UpdateStorageCapacity(type, subType);
         RefreshCapacity();
     }
 
