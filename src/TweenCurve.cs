@@ -13,7 +13,7 @@ public class TweenCurve : MonoBehaviour
         Vector3[] path = new Vector3[7];
         float stepX = (targetPosition.x - transform.position.x) / 5;
         float stepY = (targetPosition.y - transform.position.y) / 3;
-        duration = stepX;
+        duration = stepX != 0 ? Mathf.Abs(stepX) : Mathf.Abs(stepY);
         path[0] = new Vector3(transform.position.x - stepX, transform.position.y, transform.position.z);
         path[1] = new Vector3(transform.position.x, transform.position.y + stepY * 0.2f, transform.position.z);
         path[2] = new Vector3(transform.position.x + stepX, transform.position.y, transform.position.z);
