@@ -94,6 +94,7 @@ public class DynamicAnimationController : MonoBehaviour
 
     public float GetAnimationDurationLeft()
     {
+        if (previousAnimation == null) return 0F;
         var animState = animComp[previousAnimation.Name];
         if (animState != null)
         {
