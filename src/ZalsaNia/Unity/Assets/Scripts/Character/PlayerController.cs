@@ -234,7 +234,8 @@ public class PlayerController : BaseUI, INeedSubscriber, ICameraSubscriber, ICha
 		var createdInnerCoroutine = StartCoroutine(PlayerPositionUpdater(newPositionOnWalkingLine));
 		yield return createdInnerCoroutine;
 		updaterCoroutines.Remove(createdInnerCoroutine);
-		StopMoveToPosition();
+		rvoController.enableRotation = false;
+		rvoController.Move(Vector3.zero);
 
 		transform.position = targetPos;
 
