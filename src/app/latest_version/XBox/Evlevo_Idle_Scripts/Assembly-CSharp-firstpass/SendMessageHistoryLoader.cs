@@ -32,7 +32,7 @@ public class SendMessageHistoryLoader : BaseUI, IMessageSubscriber {
 
         var maxCount = messages.Count;
         for (var i = 0; i < maxCount; ++i) {
-            CreateMessage(messages[i]);
+            CreateMessage(messages[i], fInfo != null && messages[i].senderId != fInfo.Id);
         }
 
         table.Reposition();
