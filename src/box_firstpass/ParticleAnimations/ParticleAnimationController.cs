@@ -123,6 +123,8 @@ public class ParticleAnimationController : MonoBehaviour
 	
 	public Dictionary<string, List<AnimationEvent>> animationEventMap = new Dictionary<string, List<AnimationEvent>>();
 	
+	private static readonly Dictionary<AnimationClip, AnimationEvent[]> originalClipEvents = new Dictionary<AnimationClip, AnimationEvent[]>();
+	
 	public Dictionary<string, ParticleSystemWithState> cachedParticleSystems = new Dictionary<string, ParticleSystemWithState>();
 	
 	public void CacheAnimationClipEvents(AnimationClip animationClip)
@@ -142,8 +144,14 @@ public class ParticleAnimationController : MonoBehaviour
 			return;
 		}
 
+		AnimationEvent[] clipEvents;
+		if (!originalClipEvents.TryGetValue(animationClip, out clipEvents))
+		{
+			clipEvents = animationClip.events;
+			originalClipEvents.Add(animationClip, clipEvents);
+		}
 		animationEventMap.Add(animationClip.name,
-		                      (new List<AnimationEvent>(animationClip.events)).OrderBy(ae => ae.time).ToList());
+		                      (new List<AnimationEvent>(clipEvents)).OrderBy(ae => ae.time).ToList());
 		animationClip.events = new AnimationEvent[0];
 	}
 
