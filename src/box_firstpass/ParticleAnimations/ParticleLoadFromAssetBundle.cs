@@ -82,6 +82,18 @@ public class ParticleLoadFromAssetBundle : MonoBehaviour
 	var particleTestWWW = new WWW("http://203.0.113.130:4280/Assetbundles/Android/sd/" + particleAssetName + ".unity3d");
 	yield return particleTestWWW;
 	
+	if (!string.IsNullOrEmpty(particleTestWWW.error) || particleTestWWW.assetBundle == null)
+	{
+		SingletonComponent<LogManager>.Instance.logError(FluxUtils.stringArrayToString(new[]
+		{
+			"Failed to load particle asset bundle: ",
+			particleAssetName,
+			" Error: ",
+			particleTestWWW.error
+		}));
+		yield break;
+	}
+	
 	var particleSystemGO = Instantiate(particleTestWWW.assetBundle.LoadAsset(particleAssetName) as GameObject) as GameObject;
 	Transform particleSystemTransform = particleSystemGO.transform;
 	ParticleSystemRenderer particleSystemRenderer = particleSystemGO.GetComponent<ParticleSystemRenderer>();
