@@ -134,7 +134,7 @@ public class BoosterUI : BaseUI, ICollectionSubscriber, IPoolable, ISubscriber
                 {
                     spritePath = Util.GetNeedSprite("All");
                 }
-                else
+                else if (rewards.Count == 1)
                 {
                     ActiveNeed needDetails = ManagerBase<NeedManager>.Instance.GetNeedDetails(rewards[0].SubType);
 
