@@ -6,7 +6,7 @@ using FluxCore.Social;
 using UnityEngine;
 using Xunit;
 
-// Issue 11's jobs, tried as the player does them after the game has booted: the second player of the server's
+// The friend jobs, tried as the player does them after the game has booted: the second player of the server's
 // sample data ("Lina", 1000) is added as a friend, sent a gift, visited and interacted with.
 public class FriendJobTests
 {

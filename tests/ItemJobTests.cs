@@ -8,7 +8,7 @@ using FluxCore.DataGenerator;
 using UnityEngine;
 using Xunit;
 
-// Issue 7's jobs and issue 6's storage job, tried after the game has booted as the player does.
+// The item jobs (decorations and floor tiles, DIY, rewards and levels, the style shop, storage), tried after the game has booted as the player does.
 public class ItemJobTests
 {
     private static void GiveCoins(int amount)

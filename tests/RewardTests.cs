@@ -14,8 +14,8 @@ public class RewardTests
         Application.SetDataFolder(Path.Combine(Path.GetTempPath(), "rewards-" + Guid.NewGuid().ToString("N")));
     }
 
-    // The first commit's RewardManager waits for helpers of other issues; this one pays coins and cash through the
-    // first commit's RewardCoin and RewardCash in the same way.
+    // A reward manager that pays only coins and cash, through the first commit's RewardCoin and RewardCash, as the
+    // game's RewardManager pays them.
     private class CurrencyRewardManager : BaseRewardManager<CurrencyRewardManager>
     {
         private readonly Dictionary<RewardType, RewardBase> helpers = new Dictionary<RewardType, RewardBase>

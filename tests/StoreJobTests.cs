@@ -8,7 +8,7 @@ using FluxCore.DataGenerator;
 using UnityEngine;
 using Xunit;
 
-// Issue 10's jobs from the start: the game is booted as the player boots it, then driven through the calls its
+// The store jobs from the start: the game is booted as the player boots it, then driven through the calls its
 // screens make (BankPopUp's package rows, MysteryChestPopUp's open button and its opening).
 public class StoreJobTests
 {
