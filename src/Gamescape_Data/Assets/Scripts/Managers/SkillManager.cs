@@ -434,7 +434,7 @@ public sealed class SkillManager : ManagerBase<SkillManager>, ITimeRegister
 
     public void UseSkillItem(ActiveSkillItem activeSkillItem)
     {
-        int reasonId = 2304120;
+        int reasonId = (int)LogAction.SkillInteractionComplete;
         int decorationId = activeSkillItem.DecorationId;
         SkillItem skillItem = this.skillItemCollection.GetSkillItemsByDecorationId(activeSkillItem.DecorationId);
         Mastery mastery = skillItem.GetMasteryByLevel(activeSkillItem.Mastery);
