@@ -167,7 +167,7 @@ public class FriendTests
         Assert.True(finished);
         Assert.False(SocialApiManager.Instance.facebook.IsActive);
         Assert.False(SocialApiManager.Instance.IsSocialApiActive(typeof(FluxCore.Social.Facebook.FacebookApi)));
-        Assert.Null(((SocialApi)SocialApiManager.Instance.facebook).VendorUserId);
+        Assert.Null(SocialApiManager.Instance.facebook.VendorUserId);
         Assert.Empty(friends);
     }
 }

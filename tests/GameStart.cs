@@ -249,8 +249,7 @@ public static class GameStart
         popUpObject.SetActive(false);
         popUpObject.AddComponent<UIPanel>();
         popUpObject.AddComponent<TweenScale>();
-        T popUp = popUpObject.AddComponent<T>();
-        return popUp;
+        return popUpObject.AddComponent<T>();
     }
 
     // The interface's root and its camera, as every scene holds them.

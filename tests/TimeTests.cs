@@ -28,8 +28,7 @@ public class TimeTests
 
     private static TimeEntryOwner CreateOwner(string name)
     {
-        TimeEntryOwner owner = new GameObject(name).AddComponent<TimeEntryOwner>();
-        return owner;
+        return new GameObject(name).AddComponent<TimeEntryOwner>();
     }
 
     private static TimeManager ReadyTimeManager()

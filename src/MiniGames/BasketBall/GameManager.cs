@@ -123,8 +123,7 @@ namespace MiniGames.BasketBall
 
         private void NewBall()
         {
-            GameObject obj = (GameObject)Instantiate(ballPrefab, transform);
-            activeBall = obj.GetComponent<Ball>();
+            activeBall = Instantiate(ballPrefab, transform).GetComponent<Ball>();
             activeBall.state = BallState.Ready;
         }
     }

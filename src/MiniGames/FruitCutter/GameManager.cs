@@ -132,7 +132,7 @@ namespace MiniGames.FruitCutter
         private void ThrowFruit()
         {
             GameObject prefab = fruitPrefabs[UnityEngine.Random.Range(0, fruitPrefabs.Length)];
-            GameObject obj = (GameObject)Instantiate(prefab, transform);
+            GameObject obj = Instantiate(prefab, transform);
             obj.transform.localPosition = new Vector3(UnityEngine.Random.Range(-5f, 5f), -6f, 0f);
             Rigidbody body = obj.GetComponent<Rigidbody>();
             if (body != null)

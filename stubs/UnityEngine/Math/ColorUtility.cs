@@ -36,8 +36,7 @@ namespace UnityEngine
             {
                 value = (value << 8) | 0xFF;
             }
-            Color32 c32 = new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
-            color = c32;
+            color = new Color32((byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value);
             return true;
         }
     }

@@ -1,4 +1,4 @@
-// The first commit names no PlayMaker template for an NPC: the name below follows the others (PMTemplates/<Name>FSMTemplate).
+// No PlayMaker template for an NPC is named anywhere: the name below follows the others (PMTemplates/<Name>FSMTemplate).
 using System.Collections;
 using System.Collections.Generic;
 using HutongGames.PlayMaker;
