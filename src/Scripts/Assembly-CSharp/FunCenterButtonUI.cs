@@ -1,4 +1,3 @@
-using System;
 using Evlevo.MiniGames;
 using UnityEngine;
 
@@ -36,7 +35,7 @@ public class FunCenterButtonUI : BaseUI
         this.TitleLabel.SetLocalizationTextKey("ui.popup.funcenter.title." + this.RelatedMinigame.ToString().ToLowerInvariant());
         this.SkillDescription.SetReplacementList("SkillName", ManagerBase<SkillManager>.Instance.GetLocalizedSkillName(ManagerBase<MiniGameManager>.Instance.Metas[this.RelatedMinigame].skillType));
         this.SkillIcon.gameObject.AddComponent<SkillIconSprite>().skillType = ManagerBase<MiniGameManager>.Instance.Metas[this.RelatedMinigame].skillType;
-        ManagerBase<AtlasManager>.Instance.SetSprite(this.PreviewSprite, this.RelatedMinigame.GetPreview(), (Action)null);
+        ManagerBase<AtlasManager>.Instance.SetSprite(this.PreviewSprite, this.RelatedMinigame.GetPreview());
         this.selfButton = this.GetComponent<UIButton>();
         this.GetComponent<MiniGameButton>().game = this.RelatedMinigame;
         this.ChangeState(Status.Unlocked);
@@ -45,6 +44,6 @@ public class FunCenterButtonUI : BaseUI
   protected override void OnDestroy()
   {
     base.OnDestroy();
-    ManagerBase<AtlasManager>.Instance.ReleaseAtlas((Component) this.PreviewSprite);
+    ManagerBase<AtlasManager>.Instance.ReleaseAtlas(this.PreviewSprite);
   }
 }

@@ -17,13 +17,11 @@ public abstract class StyleShopPanelFocusBase : FocusUIBase{
 	{
 		get
 		{
-			DressUpTabLoader result;
-			DressUpTabLoader result2 = result = dressUpTabLoader;
-			if ((UnityEngine.Object)result2 == (UnityEngine.Object)null)
+			if (dressUpTabLoader == null)
 			{
-				result = (dressUpTabLoader = GetComponentInChildren<DressUpTabLoader>());
+				dressUpTabLoader = GetComponentInChildren<DressUpTabLoader>();
 			}
-			return result;
+			return dressUpTabLoader;
 		}
 	}
 
@@ -31,13 +29,11 @@ public abstract class StyleShopPanelFocusBase : FocusUIBase{
 	{
 		get
 		{
-			WardrobeTabLoader result;
-			WardrobeTabLoader result2 = result = wardrobeTabLoader;
-			if ((UnityEngine.Object)result2 == (UnityEngine.Object)null)
+			if (wardrobeTabLoader == null)
 			{
-				result = (wardrobeTabLoader = GetComponentInChildren<WardrobeTabLoader>());
+				wardrobeTabLoader = GetComponentInChildren<WardrobeTabLoader>();
 			}
-			return result;
+			return wardrobeTabLoader;
 		}
 	}
 

@@ -8,7 +8,7 @@ public class TownMapPopUpBuildingFocusControl : FocusUIBase
 
     protected TownMapControl TownMapControl { get
     {
-      if ((Object) this.townMapControl == (Object) null)
+      if (this.townMapControl == null)
         this.townMapControl = this.GetComponent<TownMapControl>();
       return this.townMapControl;
     } }

@@ -75,14 +75,14 @@ public class SettingsPopUp : PopUpBase, com.calnero.localization.ILocalizationSu
     //ISubscriber
     public void Subscribe()
     {
-        ((com.calnero.managers.BaseManager<com.calnero.localization.LocalizationManager>)FluxCore.SingletonComponent<com.calnero.localization.LocalizationManager>.Instance).AddDelegate((ISubscriber)this);
+        FluxCore.SingletonComponent<com.calnero.localization.LocalizationManager>.Instance.AddDelegate(this);
     }
 
     public void CancelSubscription()
     {
         if (FluxCore.SingletonComponent<com.calnero.localization.LocalizationManager>.IsManagerActive())
         {
-            ((com.calnero.managers.BaseManager<com.calnero.localization.LocalizationManager>)FluxCore.SingletonComponent<com.calnero.localization.LocalizationManager>.Instance).RemoveDelegate((ISubscriber)this);
+            FluxCore.SingletonComponent<com.calnero.localization.LocalizationManager>.Instance.RemoveDelegate(this);
         }
     }
 
@@ -143,7 +143,7 @@ public class SettingsPopUp : PopUpBase, com.calnero.localization.ILocalizationSu
                 .Replace("{{Version}}", EscapeUrl(Util.GetApplicationVersion()))
                 .Replace("{{Platform}}", Application.platform == RuntimePlatform.Android ? "Android" : "iOS")
                 .Replace("{{PlayerId}}", EscapeUrl(FluxCore.SingletonComponent<FluxCore.FluxManager>.Instance.client.GetStringAppUserId()))
-                .Replace("{{FacebookId}}", EscapeUrl(((FluxCore.Social.SocialApi)FluxCore.SingletonComponent<SocialApiManager>.Instance.facebook).VendorUserId))
+                .Replace("{{FacebookId}}", EscapeUrl(FluxCore.SingletonComponent<SocialApiManager>.Instance.facebook.VendorUserId))
                 .Replace("{{ErrorLog}}", string.Empty)
                 .Replace("{{HavePayment}}", (fluxData.TotalPayment > 0 ? 1 : 0).ToString());
 

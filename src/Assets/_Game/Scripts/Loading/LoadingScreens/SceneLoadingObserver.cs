@@ -43,8 +43,7 @@ public class SceneLoadingObserver : MonoBehaviour
 		{
 			StopCoroutine(currentInnerCoroutine);
 		}
-		IsObjectLoaded[] array = Object.FindObjectsOfType<IsObjectLoaded>();
-		foreach (IsObjectLoaded t in array)
+		foreach (IsObjectLoaded t in Object.FindObjectsOfType<IsObjectLoaded>())
 		{
 			Util.SafetyDestroyComponent(t);
 		}
@@ -56,8 +55,7 @@ public class SceneLoadingObserver : MonoBehaviour
 	{
 		while (true)
 		{
-			int num = Object.FindObjectsOfType<IsObjectLoaded>().Length;
-			if (num >= HowManyObjectsToLoad)
+			if (Object.FindObjectsOfType<IsObjectLoaded>().Length >= HowManyObjectsToLoad)
 			{
 				break;
 			}
@@ -73,8 +71,7 @@ public class SceneLoadingObserver : MonoBehaviour
 		while (true)
 		{
 			bool result = true;
-			IsObjectLoaded[] array = toWaitObjects;
-			foreach (IsObjectLoaded isObjectLoaded in array)
+			foreach (IsObjectLoaded isObjectLoaded in toWaitObjects)
 			{
 				result &= isObjectLoaded.IsReady();
 				if (!result)
@@ -89,8 +86,7 @@ public class SceneLoadingObserver : MonoBehaviour
 			yield return new WaitForSeconds(0.1f);
 		}
 		CurrentState = State.Done;
-		IsObjectLoaded[] array2 = toWaitObjects;
-		foreach (IsObjectLoaded t in array2)
+		foreach (IsObjectLoaded t in toWaitObjects)
 		{
 			Util.SafetyDestroyComponent(t);
 		}

@@ -1,4 +1,3 @@
-using System;
 using com.calnero.managers;
 using UnityEngine;
 
@@ -19,7 +18,7 @@ public class SkillIconSprite : BaseUI
         ActiveSkill skillDetails = ManagerBase<SkillManager>.Instance.GetSkillDetails(this.skillType);
         if (this.targetSprite == null)
             this.targetSprite = this.GetComponent<UISprite>();
-        ManagerBase<AtlasManager>.Instance.SetSprite(this.targetSprite, skillDetails.SkillInfo.Thumbnail, (Action) null);
+        ManagerBase<AtlasManager>.Instance.SetSprite(this.targetSprite, skillDetails.SkillInfo.Thumbnail);
     }
 
     protected override void OnDestroy()

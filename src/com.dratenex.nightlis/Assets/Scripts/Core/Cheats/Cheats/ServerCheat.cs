@@ -12,8 +12,8 @@ public class ServerCheat : CheatWithTarget<string>
     {
         return new List<CheatEntityBase>()
         {
-            (CheatEntityBase)new ServerCheat("Display"),
-            (CheatEntityBase)new ServerCheat("Change"),
+            new ServerCheat("Display"),
+            new ServerCheat("Change"),
         };
     }
 
