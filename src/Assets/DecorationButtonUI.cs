@@ -316,7 +316,7 @@ public class DecorationButtonUI : MenuItemBaseUI, IOwnedDecorationSubscriber, II
         if (decoration.IsSkillItem())
         {
             SkillItem skillItem = ManagerBase<SkillManager>.Instance.GetSkillItemByDecorationId(itemBase.ItemInfo.Id);
-            AddSkillIndicator(new RewardData(6, ManagerBase<SkillManager>.Instance.GetSkillDetails(skillItem.SkillType).Id, 0), needContainer.gameObject);
+            AddSkillIndicator(new RewardData((int)RewardType.Skill, ManagerBase<SkillManager>.Instance.GetSkillDetails(skillItem.SkillType).Id, 0), needContainer.gameObject);
         }
 
         needContainer.Reposition();

@@ -160,7 +160,7 @@ public class SkillsPopUpPanelController : MonoBehaviour
 		skillItemTable.Reposition();
 		yield return null;
 		skillExperienceLabel.text = toDisplaySkill.GetExperienceProgressText();
-		RewardData rewardData = toDisplaySkill.SkillInfo.GetRewards(toDisplaySkill.CurrentLevel + 1).Find((RewardData reward) => reward.Type == 2);
+		RewardData rewardData = toDisplaySkill.SkillInfo.GetRewards(toDisplaySkill.CurrentLevel + 1).Find((RewardData reward) => reward.Type == (int)RewardType.Cash);
 		if (rewardData != null)
 		{
 			gemRewardAmountLabel.text = "x" + rewardData.Value;

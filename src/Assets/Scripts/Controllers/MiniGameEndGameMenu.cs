@@ -10,7 +10,7 @@ public class MiniGameEndGameMenu : PopUpBase {
   private void OnHowToPlayClick() {
     SingletonComponent<LogManager>.Instance.logAction(MiniGameLogHelper.GetReasonCode("COMPLETE_TUTORIAL_WATCH"));
 
-    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgTutorialPopUp", new PopUpMeta() { AutoHideUi = false, Priority = -125, Data = new MiniGameTutorialPopUp.PopUpData() { PlayAfterTutorial = false } }, null, null);
+    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgTutorialPopUp", new PopUpMeta() { AutoHideUi = false, Priority = PopUpMeta.PriorityMgTutorial, Data = new MiniGameTutorialPopUp.PopUpData() { PlayAfterTutorial = false } }, null, null);
     DestroyPopup();
   }
 

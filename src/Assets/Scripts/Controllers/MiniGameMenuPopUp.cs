@@ -6,16 +6,16 @@ public class MiniGameMenuPopUp : PopUpBase {
   private const string ButtonPrefabFolder = "Prefabs/MiniGames/Common/UIButtons/";
 
   public static void LaunchLandingMenu() {
-    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgMenuPopUp", new PopUpMeta() { AutoHideUi = false, Priority = -150, Data = new MiniGameMenuPopUp.PopUpData() { ButtonList = new List<string>() { "Play", "Quit" } } }, null, null);
+    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgMenuPopUp", new PopUpMeta() { AutoHideUi = false, Priority = PopUpMeta.PriorityMgMenu, Data = new MiniGameMenuPopUp.PopUpData() { ButtonList = new List<string>() { "Play", "Quit" } } }, null, null);
   }
 
   public static void LaunchReplayMenu() {
-    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgEndGameMenu", new PopUpMeta() { AutoHideUi = false, Priority = -150 }, null, null);
+    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgEndGameMenu", new PopUpMeta() { AutoHideUi = false, Priority = PopUpMeta.PriorityMgMenu }, null, null);
   }
 
   // Button callback functions
   private void HowToPlayButton() {
-    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgTutorialPopUp", new PopUpMeta() { AutoHideUi = false, Priority = -125, Data = new MiniGameTutorialPopUp.PopUpData() { PlayAfterTutorial = false } }, null, null);
+    ManagerBase<PopUpManager>.Instance.CreatePopUp("MgTutorialPopUp", new PopUpMeta() { AutoHideUi = false, Priority = PopUpMeta.PriorityMgTutorial, Data = new MiniGameTutorialPopUp.PopUpData() { PlayAfterTutorial = false } }, null, null);
     DestroyPopup();
   }
 
@@ -23,7 +23,7 @@ public class MiniGameMenuPopUp : PopUpBase {
     if (ManagerBase<MiniGameManager>.Instance.IsPlayable(MiniGameManager.ActiveGameName, true)) {
       SingletonComponent<LogManager>.Instance.logAction(MiniGameLogHelper.GetReasonCode("ENTER_PLAY"));
 
-      ManagerBase<PopUpManager>.Instance.CreatePopUp("MgTutorialPopUp", new PopUpMeta() { AutoHideUi = false, Priority = -125, Data = new MiniGameTutorialPopUp.PopUpData() { PlayAfterTutorial = true } }, null, null);
+      ManagerBase<PopUpManager>.Instance.CreatePopUp("MgTutorialPopUp", new PopUpMeta() { AutoHideUi = false, Priority = PopUpMeta.PriorityMgTutorial, Data = new MiniGameTutorialPopUp.PopUpData() { PlayAfterTutorial = true } }, null, null);
       DestroyPopup();
     }
   }

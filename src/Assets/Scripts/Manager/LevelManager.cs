@@ -333,7 +333,7 @@ public class LevelManager : ManagerBase<LevelManager>
                     // level up mid
                     PopUpMeta meta = new PopUpMeta()
                     {
-                        Priority = 400
+                        Priority = PopUpMeta.PriorityMidLevelUp
                     };
                     LevelCompletePopUp.PopUpData popupData = new LevelCompletePopUp.PopUpData();
                     popupData.ReachedLevel = Level;
@@ -353,7 +353,7 @@ public class LevelManager : ManagerBase<LevelManager>
 
             PopUpMeta meta1 = new PopUpMeta()
             {
-                Priority = 200,
+                Priority = PopUpMeta.PriorityLevelUp,
             };
             LevelCompletePopUp.PopUpData popupData1 = new LevelCompletePopUp.PopUpData();
             popupData1.ReachedLevel = Level;

@@ -81,7 +81,7 @@ public class MiniGameManager : ManagerBase<MiniGameManager> {
 
     public void GiveReward(RewardData reward) {
         RewardManager.Instance.SubmitReward(reward, MiniGameLogHelper.GetReasonCode("COMPLETE_REWARD_CLAIM"));
-        if(reward.Type == 1)
+        if(reward.Type == (int)RewardType.Coin)
         {
             TaskTraceService.Instance.DataInputForActiveTask(TaskTypes.GameGainCoin,
                     new string[]
@@ -131,7 +131,7 @@ public class MiniGameManager : ManagerBase<MiniGameManager> {
 
         foreach(Drop item in drops.GetLuckyDrops(1))
         {
-            return new RewardData(5, item.Id, 1);
+            return new RewardData((int)RewardType.Collectible, item.Id, 1);
         }
 
         return null;

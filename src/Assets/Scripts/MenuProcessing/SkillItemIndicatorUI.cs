@@ -23,7 +23,7 @@ public sealed class SkillItemIndicatorUI : DecorationItemIndicatorUI, ISkillItem
         }
     }
 
-    private static com.calnero.xml.SpritePath IndicatorSprite = RewardDataExtensions.GetSpritePath(new com.calnero.managers.rewardManager.RewardData(1, 0, 1));
+    private static com.calnero.xml.SpritePath IndicatorSprite = RewardDataExtensions.GetSpritePath(new com.calnero.managers.rewardManager.RewardData((int)RewardType.Coin, 0, 1));
 
     [ContextMenu("Refresh")]
     public override void Refresh()

@@ -54,17 +54,17 @@ public class TiledItemButtonUI : MenuItemBaseUI, IInventorySubscriber, ILevelSub
 			List<com.calnero.requirements.Requirement> requirements = itemBase.ItemInfo.CheckRequirements();
 			if (requirements.Count > 0)
 			{
-				ChangeState(2);
-				foreach (Transform child in conditionalGroups[2].transform)
+				ChangeState((int)DecorationButtonState.Lock);
+				foreach (Transform child in conditionalGroups[(int)DecorationButtonState.Lock].transform)
 					child.gameObject.SetActive(false);
 				//Activate only one
 				if (requirements.Find(r => r.Type == RequirementType.Quest || r.Type == RequirementType.SideQuest) != null)
 				{
-					(conditionalGroups[2].transform.Find("Quest")).gameObject.SetActive(true);
+					(conditionalGroups[(int)DecorationButtonState.Lock].transform.Find("Quest")).gameObject.SetActive(true);
 				}
 				else if (requirements.Find(r => r.Type == RequirementType.Level) != null)
 				{
-					(conditionalGroups[2].transform.Find("Level")).gameObject.SetActive(true);
+					(conditionalGroups[(int)DecorationButtonState.Lock].transform.Find("Level")).gameObject.SetActive(true);
 				}
 				else
 				{
@@ -73,15 +73,15 @@ public class TiledItemButtonUI : MenuItemBaseUI, IInventorySubscriber, ILevelSub
 			}
 			else if (itemBase.ItemInfo.HasStackLimit() && HouseManager.Instance.GetItemQuantity(itemBase.ItemInfo.Name) >= itemBase.ItemInfo.GetStackLimit())
 			{
-				ChangeState(1);
+				ChangeState((int)DecorationButtonState.MaxBought);
 			}
 			else
 			{
-                if (currentState == 2)
+                if (currentState == (int)DecorationButtonState.Lock)
                 {
                     TaskTraceService.Instance.DataInputForActiveTask(TaskTypes.StoreBuy, new string[] { "ItemName", itemBase.ItemInfo.Name, "StoreName", "store.decoration" });
                 }
-                ChangeState(0);
+                ChangeState((int)DecorationButtonState.Normal);
 			}
 		}
 	}
@@ -98,7 +98,7 @@ public class TiledItemButtonUI : MenuItemBaseUI, IInventorySubscriber, ILevelSub
 
 	public void SetTiledItemLevel(int level)
 	{
-		(conditionalGroups[2].GetComponentsInChildren<UILabel>(true)[0]).text = "Level " + level;
+		(conditionalGroups[(int)DecorationButtonState.Lock].GetComponentsInChildren<UILabel>(true)[0]).text = "Level " + level;
 	}
 
 	public void TiledMenuItemClicked()

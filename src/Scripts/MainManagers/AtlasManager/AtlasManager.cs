@@ -155,7 +155,7 @@ public class AtlasManager : ManagerBase<global::AtlasManager>
         }
 
         // pre-pool instance objects
-        ObjectPool.CreatePool(partedAtlasTemplate, 40);
+        ObjectPool.CreatePool(partedAtlasTemplate, ThumbnailPoolSize);
         yield return new WaitUntil(() => requestCounter == 0);
         SetManagerReady();
     }

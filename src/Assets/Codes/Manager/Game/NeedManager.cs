@@ -407,7 +407,7 @@ public sealed class NeedManager : ManagerBase<NeedManager>, ITimeRegister, ILeve
             ng = new NotificationInformationGeneral("Ingame_NeedLow");
 
         if(needLowTimeout > 0) { 
-            SingletonComponent<NotificationManager>.Instance.AddNotification(ng, needLowTimeout, NotificationPlatform.AndroidAndIos, 10);
+            SingletonComponent<NotificationManager>.Instance.AddNotification(ng, needLowTimeout, NotificationPlatform.AndroidAndIos, Constants.NOTIFICATION_SUBSCRIBE_KEY_NEED_LOW);
         }
     }
 

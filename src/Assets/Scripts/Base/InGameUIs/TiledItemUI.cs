@@ -70,7 +70,7 @@ public class TiledItemUI : BaseUI
 			Vector3 position = new Vector3(Camera.main.transform.position.x, object3.transform.position.y + 0.5f, object3.transform.position.z);
 			int num3 = Mathf.CeilToInt((float)ManagerBase<InventoryManager>.Instance.ConvertCurrency(bgGenerator.tiledItem.ItemInfo.Price, CurrencyTypes.SoftCurrency).Amount * ManagerBase<GameManager>.Instance.GetGameSettingFloat("DecorationExperienceRewardCoefficient"));
 			UnityEngine.Vector3 normalized = ((((Vector3.up * Random.Range(6f, 8f)) + (Vector3.back * Random.Range(2f, 3f))) + (Vector3.left * Random.Range(-2f, 2f))).normalized * 180f);
-			UIDropFactory.ThrowReward(new com.calnero.managers.rewardManager.RewardData(3, 0, num3), 2104000, bgGenerator.tiledItem.ItemInfo.Id, position, normalized, (Vector2.one * 200f));
+			UIDropFactory.ThrowReward(new com.calnero.managers.rewardManager.RewardData((int)RewardType.Experience, 0, num3), 2104000, bgGenerator.tiledItem.ItemInfo.Id, position, normalized, (Vector2.one * 200f));
 			Vector3 position3 = Util.FindBackgroundGenerator(TiledItemType.WallPaper).transform.position;
 			position3.x = Camera.main.transform.position.x;
 			UIDropFactory.CreateHomeValueDrop(ScoreType.DecorationValue, ManagerBase<InventoryManager>.Instance.ConvertCurrency(bgGenerator.tiledItem.ItemInfo.Price, CurrencyTypes.SoftCurrency).Amount, 2104000, bgGenerator.tiledItem.ItemInfo.Id, position3, true);

@@ -21,7 +21,7 @@ public sealed class FarmEntityIngameAnimal : FarmEntityIngameBase, IUserIntracta
     FarmAnimation selfAnimation;
     protected override void createVisualsUnderRoot()
     {
-        int entityInstanceState = this.isUnlocked() ? 1 : 0;
+        int entityInstanceState = this.isUnlocked() ? FarmEntityAnimal.DEFAULT_MODELINFO_INDEX : FarmEntityAnimal.LOCKED_MODELINFO_INDEX;
         ModelInfo modelInfo = this.LinkedFarmEntityBase.ModelInfoStateList[entityInstanceState].modelInfo;
         string meshLockKey = this.gameObject.name;
         SingletonComponent<AssetBundleManager>.Instance.GetAssetBundle(modelInfo.MeshName, delegate(AssetBundle meshAssetBundle) {

@@ -10,7 +10,7 @@ public sealed class FarmEntityIngameDecoration : FarmEntityIngameBase, IUserIntr
     #region Visual
     FarmAnimation selfAnimation;
 	protected override void createVisualsUnderRoot() {
-        int entityInstanceState = this.isUnlocked() ? 1 : 0;
+        int entityInstanceState = this.isUnlocked() ? FarmEntityDecoration.DEFAULT_MODELINFO_INDEX : FarmEntityDecoration.LOCKED_MODELINFO_INDEX;
 
         ModelInfo modelInfo = this.LinkedFarmEntityBase.ModelInfoStateList[entityInstanceState].modelInfo;
         string meshLockKey = this.gameObject.name;

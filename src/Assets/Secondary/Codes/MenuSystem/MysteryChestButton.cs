@@ -114,6 +114,6 @@ public class MysteryChestButton : BaseUI, IMysteryChestSubscriber {
             return;
         }
         
-        SingletonComponent<NotificationManager>.Instance.AddNotification(_freeChestNotification, remainingFreeChestTime, NotificationPlatform.AndroidAndIos, 12);
+        SingletonComponent<NotificationManager>.Instance.AddNotification(_freeChestNotification, remainingFreeChestTime, NotificationPlatform.AndroidAndIos, Constants.NOTIFICATION_SUBSCRIBE_KEY_MYSTERYCHEST_FREE);
     }
 }

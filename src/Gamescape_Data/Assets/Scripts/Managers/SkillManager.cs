@@ -200,7 +200,7 @@ public sealed class SkillManager : ManagerBase<SkillManager>, ITimeRegister
             
             ManagerBase<PopUpManager>.Instance.CreatePopUp("SkillLevelUpPopUp", new PopUpMeta()
             {
-                Priority = 300,
+                Priority = PopUpMeta.PrioritySkillUp,
                 Data = new SkillLevelCompletePopUp.PopUpData()
                 {
                     Type = aSkill.SkillInfo.Type
@@ -512,9 +512,9 @@ public sealed class SkillManager : ManagerBase<SkillManager>, ITimeRegister
         if (this.notification == null)
             this.notification = new NotificationInformationGeneral("Ingame_SkillItem_Usable");
         if (notificationTime != 0)
-            SingletonComponent<NotificationManager>.Instance.AddNotification(this.notification, (float) notificationTime, NotificationPlatform.iOS | NotificationPlatform.Android, 13, false);
+            SingletonComponent<NotificationManager>.Instance.AddNotification(this.notification, (float) notificationTime, NotificationPlatform.iOS | NotificationPlatform.Android, Constants.NOTIFICATION_SUBSCRIBE_KEY_SKILL_ITEM, false);
         else
-            SingletonComponent<NotificationManager>.Instance.EndNotification(13.ToString(), true);
+            SingletonComponent<NotificationManager>.Instance.EndNotification(Constants.NOTIFICATION_SUBSCRIBE_KEY_SKILL_ITEM.ToString(), true);
         this._notificationRoutine = null;
     }
 

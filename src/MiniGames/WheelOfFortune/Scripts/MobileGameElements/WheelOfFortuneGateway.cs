@@ -24,7 +24,7 @@ public class WheelOfFortuneGateway : BaseUI, IMiniGameGateway<ISettingGroup, IMi
         RewardSinglePopUp.Create(rewardObj, "ui.spin.reward.title", 1106020, 0,
             () => { LogManager.Instance.logAction(1106030); });
 
-        if (rewardObj.Type == 1)
+        if (rewardObj.Type == (int)RewardType.Coin)
         {
             TaskTraceService.Instance.DataInputForActiveTask(TaskTypes.GameGainCoin,
                     new string[]

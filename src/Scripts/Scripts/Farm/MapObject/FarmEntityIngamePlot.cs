@@ -44,7 +44,7 @@ public sealed class FarmEntityIngamePlot : FarmEntityIngameBase, IUserIntractabl
 	}
 	protected override void createVisualsUnderRoot ()
 	{
-		int modelIndex = (isUnlocked () ? 1 : 0);
+		int modelIndex = (isUnlocked () ? FarmEntityPlot.UNLOCKED_MODELINFO_INDEX : FarmEntityPlot.LOCKED_MODELINFO_INDEX);
 		ModelInfo modelInfo = LinkedFarmEntityBase.ModelInfoStateList [modelIndex].modelInfo;
 
 		SingletonComponent<AssetBundleManager>.Instance.GetAssetBundle (modelInfo.MeshName, (AssetBundle modelAssetBundle) => {

@@ -70,8 +70,8 @@ public abstract class SkillsPopUpItemBase : ConditionalButtonUI, IPoolable, ICom
 
 	private void RegisterButtonEvents()
 	{
-		UIButton componentInChildren = conditionalGroups[0].GetComponentInChildren<UIButton>(includeInactive: true);
-		UIButton componentInChildren2 = conditionalGroups[1].GetComponentInChildren<UIButton>(includeInactive: true);
+		UIButton componentInChildren = conditionalGroups[(int)State.Locked].GetComponentInChildren<UIButton>(includeInactive: true);
+		UIButton componentInChildren2 = conditionalGroups[(int)State.Unlocked].GetComponentInChildren<UIButton>(includeInactive: true);
 		if (componentInChildren != null)
 		{
 			componentInChildren.onClick.Add(new EventDelegate(OnLockedStateClick));

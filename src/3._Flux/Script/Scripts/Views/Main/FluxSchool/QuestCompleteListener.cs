@@ -87,7 +87,7 @@ public class QuestCompleteListener : SubscriberBase, IQuestSubscriber
         ManagerBase<PopUpManager>.Instance.CreatePopUp("QuestCompletePopUp",
             new PopUpMeta
             {
-                Priority = 100,
+                Priority = PopUpMeta.PriorityQuestComplete,
                 Data = new QuestCompletePopUp.PopUpData{
                     CompletedQuest  = activeQuest
                 }

@@ -28,11 +28,11 @@ public class MultiColorButtonUI : ConditionalButtonUI
     {
         if (multiColorDetail.Type == selectedColorDetail.Type)
         {
-            ChangeState(1);
+            ChangeState((int)MultiColorButtonState.Selected);
         }
         else
         {
-            ChangeState(0);
+            ChangeState((int)MultiColorButtonState.Normal);
         }
     }
 
