@@ -120,16 +120,16 @@ namespace MiniGames.WheelOfFortune {
 		}
 
 		private float GetMouseDeg() {
-			var heroPos = Util.GetNguiCamera().WorldToScreenPoint(transform.position);
-			Vector2 heroPos2D = new Vector2(heroPos.x, heroPos.y);
+			var wheelScreenPos = Util.GetNguiCamera().WorldToScreenPoint(transform.position);
+			Vector2 wheelScreenPos2D = new Vector2(wheelScreenPos.x, wheelScreenPos.y);
 			var res = Vector2.zero;
 			if (InputHelper.TouchCount > 0)
 			{
-				res = InputHelper.GetTouch(0).position - heroPos2D;
+				res = InputHelper.GetTouch(0).position - wheelScreenPos2D;
 			}
-			var len = Mathf.Atan2(res.y, res.x)*Mathf.Rad2Deg;
-			if (len < 0) len += 360;
-			return len;
+			var deg = Mathf.Atan2(res.y, res.x)*Mathf.Rad2Deg;
+			if (deg < 0) deg += 360;
+			return deg;
 		}
 
 		private IEnumerator LightEffects() {

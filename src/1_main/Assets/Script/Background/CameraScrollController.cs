@@ -328,7 +328,7 @@ public class CameraScrollController : MonoBehaviour
     /// <returns>Returns Center when the camera is inside the background limits</returns>
     public CameraDirection CheckBackgroundLimits()
     {
-        CameraDirection isCentered = CameraDirection.Center;
+        CameraDirection direction = CameraDirection.Center;
 
         distFromCamera = activeCamera.transform.position.z - background.transform.position.z;
         if (floor != null)
@@ -341,14 +341,14 @@ public class CameraScrollController : MonoBehaviour
 
         if (bgLeftX >= cameraLeftPos.x)
         {
-            isCentered = CameraDirection.Right;
+            direction = CameraDirection.Right;
         }
         else if (bgRightX <= cameraRightPos.x)
         {
-            isCentered = CameraDirection.Left;
+            direction = CameraDirection.Left;
         }
 
-        return isCentered;
+        return direction;
     }
 
     public bool IsPositionOnCameraEdge(GameObject itemGO, Vector3 itemPosition, Touch currentTouch)

@@ -105,13 +105,13 @@ public class InformationBubbleController : MonoBehaviour
 
 		backgroundSprite.ResetAndUpdateAnchors(); // Updates the size. No need for ForceUpdateAnchors
 
-		var localScale = bubbleArrow.transform.localPosition;
-		bubbleArrow.transform.localPosition = new Vector3(localScale.x,backgroundSprite.height/2 + 10f, localScale.z);
+		var localPosition = bubbleArrow.transform.localPosition;
+		bubbleArrow.transform.localPosition = new Vector3(localPosition.x,backgroundSprite.height/2 + 10f, localPosition.z);
 	}
 	
 	public void PutBubbleArrowTo(float f)
 	{
-		var localScale = bubbleArrow.transform.localPosition;
-		bubbleArrow.transform.localPosition = new Vector3(backgroundSprite.width * f - backgroundSprite.width/2,localScale.y, localScale.z);
+		var localPosition = bubbleArrow.transform.localPosition;
+		bubbleArrow.transform.localPosition = new Vector3(backgroundSprite.width * f - backgroundSprite.width/2,localPosition.y, localPosition.z);
 	}
 }
