@@ -22,16 +22,16 @@ public class SkillsPopUpTabLoader : MonoBehaviour
 
 	private GameObject GetNewSkillTabButton(GameObject parent = null)
 	{
-		GameObject gameObject = NGUITools.AddChild((!(parent == null)) ? parent : base.gameObject, skillTabButtonPrefab);
-		gameObject.SetActive(value: true);
-		return gameObject;
+		GameObject tabButton = NGUITools.AddChild((!(parent == null)) ? parent : base.gameObject, skillTabButtonPrefab);
+		tabButton.SetActive(value: true);
+		return tabButton;
 	}
 
 	private GameObject GetNewSkillTabPanel(GameObject parent = null)
 	{
-		GameObject gameObject = NGUITools.AddChild((!(parent == null)) ? parent : base.gameObject, skillContentPanel);
-		gameObject.SetActive(value: false);
-		return gameObject;
+		GameObject tabPanel = NGUITools.AddChild((!(parent == null)) ? parent : base.gameObject, skillContentPanel);
+		tabPanel.SetActive(value: false);
+		return tabPanel;
 	}
 
 	private void Start()

@@ -167,23 +167,23 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 
 	private void RefreshMasteryLevel()
 	{
-		int num = ((_activeSkillItem != null) ? _activeSkillItem.Mastery : 1);
+		int mastery = ((_activeSkillItem != null) ? _activeSkillItem.Mastery : 1);
 		for (int i = 0; _masteryLevels != null && i < _masteryLevels.Length; i++)
 		{
-			_masteryLevels[i].gameObject.SetActive(i < num);
+			_masteryLevels[i].gameObject.SetActive(i < mastery);
 		}
 	}
 
 	private void RefreshMasteryProgress()
 	{
 		int mastery = ((_activeSkillItem != null) ? _activeSkillItem.Mastery : 1);
-		int num = _skillItem.GetMasteryByLevel(mastery).Milestone;
-		int num2 = ((mastery < _skillItem.Masteries.Count) ? _skillItem.GetMasteryByLevel(mastery + 1).Milestone : _skillItem.GetMaximumMastery().Milestone);
+		int currentMilestone = _skillItem.GetMasteryByLevel(mastery).Milestone;
+		int nextMilestone = ((mastery < _skillItem.Masteries.Count) ? _skillItem.GetMasteryByLevel(mastery + 1).Milestone : _skillItem.GetMaximumMastery().Milestone);
 		int milestoneValue = ((_activeSkillItem != null) ? _activeSkillItem.Milestone : 0);
 		if (_masteryProgressLabel != null)
-			_masteryProgressLabel.text = ((num != num2) ? Util.GetProgressStringFromCumulative(num, num2, milestoneValue) : milestoneValue.ToString());
+			_masteryProgressLabel.text = ((currentMilestone != nextMilestone) ? Util.GetProgressStringFromCumulative(currentMilestone, nextMilestone, milestoneValue) : milestoneValue.ToString());
 		if (_masteryProgressBar != null)
-			_masteryProgressBar.value = ((num != num2) ? Util.GetProgressFromCumulative(num, num2, milestoneValue) : 1f);
+			_masteryProgressBar.value = ((currentMilestone != nextMilestone) ? Util.GetProgressFromCumulative(currentMilestone, nextMilestone, milestoneValue) : 1f);
 	}
 
 	private void RefreshRewards()
@@ -201,10 +201,10 @@ public sealed class SkillsPopUpItemDecoration : SkillsPopUpItemBase, ISkillItemS
 		GameObject original = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemReward");
 		foreach (RewardData milestoneReward in masteryByLevel.MilestoneRewards)
 		{
-			GameObject gameObject = ObjectPool.SpawnUi(original, _rewardTable.gameObject);
-			RewardUI component = gameObject.GetComponent<RewardUI>();
-			component.rewardInfo = milestoneReward;
-			component.ResetInformation();
+			GameObject rewardObject = ObjectPool.SpawnUi(original, _rewardTable.gameObject);
+			RewardUI rewardUI = rewardObject.GetComponent<RewardUI>();
+			rewardUI.rewardInfo = milestoneReward;
+			rewardUI.ResetInformation();
 		}
 		_rewardTable.Reposition();
 	}

@@ -7,23 +7,23 @@ public static class SkillsPopUpItemFactory
 
 	public static SkillsPopUpItemDecoration GetDecorationItemTemplate(GameObject parent)
 	{
-		if (!CachedTemplates.TryGetValue("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration", out var value))
+		if (!CachedTemplates.TryGetValue("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration", out var template))
 		{
-			value = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration");
-			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration", value);
+			template = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration");
+			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration", template);
 		}
-		GameObject gameObject = value != null ? ObjectPool.SpawnUi(value, parent) : parent.AddChild("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration");
-		return NGUITools.AddMissingComponent<SkillsPopUpItemDecoration>(gameObject);
+		GameObject item = template != null ? ObjectPool.SpawnUi(template, parent) : parent.AddChild("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemDecoration");
+		return NGUITools.AddMissingComponent<SkillsPopUpItemDecoration>(item);
 	}
 
 	public static SkillsPopUpItemMiniGame GetMinigameItemTemplate(GameObject parent)
 	{
-		if (!CachedTemplates.TryGetValue("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame", out var value))
+		if (!CachedTemplates.TryGetValue("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame", out var template))
 		{
-			value = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame");
-			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame", value);
+			template = Resources.Load<GameObject>("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame");
+			CachedTemplates.Add("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame", template);
 		}
-		GameObject gameObject = value != null ? ObjectPool.SpawnUi(value, parent) : parent.AddChild("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame");
-		return NGUITools.AddMissingComponent<SkillsPopUpItemMiniGame>(gameObject);
+		GameObject item = template != null ? ObjectPool.SpawnUi(template, parent) : parent.AddChild("Prefabs/PopUpParts/SkillsPopUp/SkillsPopUpItemMiniGame");
+		return NGUITools.AddMissingComponent<SkillsPopUpItemMiniGame>(item);
 	}
 }

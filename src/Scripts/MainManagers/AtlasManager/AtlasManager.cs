@@ -265,23 +265,23 @@ public class AtlasManager : ManagerBase<global::AtlasManager>
             return;
         }
 
-        componentUsedSprite.TryGetValue(comp.GetInstanceID(), out var value);
+        componentUsedSprite.TryGetValue(comp.GetInstanceID(), out var atlasName);
         UISprite uiSprite = comp as UISprite;
         if (uiSprite != null)
         {
             uiSprite.atlas = null;
         }
 
-        if (string.IsNullOrEmpty(value))
+        if (string.IsNullOrEmpty(atlasName))
         {
-            if (componentQueueSprite.TryGetValue(comp.GetInstanceID(), out value))
+            if (componentQueueSprite.TryGetValue(comp.GetInstanceID(), out atlasName))
             {
-                if (atlasQueue.ContainsKey(value))
+                if (atlasQueue.ContainsKey(atlasName))
                 {
-                    int num = atlasQueue[value].FindIndex((QueueMeta q) => q.Comp == comp);
-                    if (num >= 0)
+                    int queueIndex = atlasQueue[atlasName].FindIndex((QueueMeta q) => q.Comp == comp);
+                    if (queueIndex >= 0)
                     {
-                        atlasQueue[value].RemoveAt(num);
+                        atlasQueue[atlasName].RemoveAt(queueIndex);
                     }
                 }
 
@@ -291,23 +291,23 @@ public class AtlasManager : ManagerBase<global::AtlasManager>
             return;
         }
 
-        if (referenceAtlases.ContainsKey(value))
+        if (referenceAtlases.ContainsKey(atlasName))
         {
-            if (!referenceAtlases[value].RemoveReferences(comp))
+            if (!referenceAtlases[atlasName].RemoveReferences(comp))
             {
                 return;
             }
 
-            if (referenceAtlases[value].Atlas != null)
+            if (referenceAtlases[atlasName].Atlas != null)
             {
-                referenceAtlases[value].Atlas.replacement = null;
+                referenceAtlases[atlasName].Atlas.replacement = null;
             }
 
-            referenceAtlases.Remove(value);
+            referenceAtlases.Remove(atlasName);
             return;
         }
 
-        activeAtlases.TryGetValue(value, out var sri);
+        activeAtlases.TryGetValue(atlasName, out var sri);
         if (sri == null || !sri.RemoveReferences(comp))
         {
             return;
@@ -497,9 +497,9 @@ public class AtlasManager : ManagerBase<global::AtlasManager>
             return null;
         }
 
-        float num = texture.width / size.x;
-        float num2 = texture.height / size.y;
-        return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), pivot, 100f * ((num > num2) ? num : num2));
+        float widthRatio = texture.width / size.x;
+        float heightRatio = texture.height / size.y;
+        return Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), pivot, 100f * ((widthRatio > heightRatio) ? widthRatio : heightRatio));
     }
 
     private void ConsumeQueue(string atlasName)

@@ -31,16 +31,16 @@ public class TiledItemUI : BaseUI
 
 	public void OkButtonClicked()
 	{
-		bool flag = true;
+		bool closePanel = true;
 		if (bgGenerator.isTrial && ManagerBase<InventoryManager>.Instance.CheckCurrency(bgGenerator.tiledItem.ItemInfo.Price, true))
 		{
 			bgGenerator.isTrial = false;
 			bgGenerator.ConfirmTiledItem();
 			int amount = bgGenerator.tiledItem.ItemInfo.Price.Amount;
 			com.calnero.xml.Currency price = bgGenerator.tiledItem.ItemInfo.Price;
-			int num = 2104000;
+			int reasonId = 2104000;
 			int id = bgGenerator.tiledItem.ItemInfo.Id;
-			ManagerBase<InventoryManager>.Instance.DecreaseInventoryItem(price, num, id);
+			ManagerBase<InventoryManager>.Instance.DecreaseInventoryItem(price, reasonId, id);
 			ManagerBase<ScoreManager>.Instance.AddScore(ScoreType.DecorationValue, amount, 2104000, bgGenerator.tiledItem.ItemInfo.Id);
 			FluxCore.SingletonComponent<LogManager>.Instance.logAction(2104000, bgGenerator.tiledItem.ItemInfo.Id, null);
 			ManagerBase<HouseManager>.Instance.AddOwnedDecoration(bgGenerator.tiledItem.ItemInfo.Id, ManagerBase<HouseManager>.Instance.GetGeneratedIdCounterString(), 2104000);
@@ -54,26 +54,26 @@ public class TiledItemUI : BaseUI
 			where (f.Type == FilterType.RoomName)
 			select f.Value).ToArray<string>();
 			FluxCore.SingletonComponent<com.calnero.tracer.TaskTraceService>.Instance.DataInputForActiveTask(TaskTypes.PlaceDecorationItems, new string[]{"RoomName", string.Join("-", roomNameArray)});						
-			GameObject object3 = null;
-			GameObject[] objectArray = GameObject.FindGameObjectsWithTag("Floor");
+			GameObject floor = null;
+			GameObject[] floorTagged = GameObject.FindGameObjectsWithTag("Floor");
 			int index = 0;
-			while (index < objectArray.Length)
+			while (index < floorTagged.Length)
 			{
-				GameObject object2 = objectArray[index];
-				if (object2.name == "Floor")
+				GameObject tagged = floorTagged[index];
+				if (tagged.name == "Floor")
 				{
-					object3 = object2;
+					floor = tagged;
 					break;
 				}
 				index++;
 			}
-			Vector3 position = new Vector3(Camera.main.transform.position.x, object3.transform.position.y + 0.5f, object3.transform.position.z);
-			int num3 = Mathf.CeilToInt((float)ManagerBase<InventoryManager>.Instance.ConvertCurrency(bgGenerator.tiledItem.ItemInfo.Price, CurrencyTypes.SoftCurrency).Amount * ManagerBase<GameManager>.Instance.GetGameSettingFloat("DecorationExperienceRewardCoefficient"));
-			UnityEngine.Vector3 normalized = ((((Vector3.up * Random.Range(6f, 8f)) + (Vector3.back * Random.Range(2f, 3f))) + (Vector3.left * Random.Range(-2f, 2f))).normalized * 180f);
-			UIDropFactory.ThrowReward(new com.calnero.managers.rewardManager.RewardData((int)RewardType.Experience, 0, num3), 2104000, bgGenerator.tiledItem.ItemInfo.Id, position, normalized, (Vector2.one * 200f));
-			Vector3 position3 = Util.FindBackgroundGenerator(TiledItemType.WallPaper).transform.position;
-			position3.x = Camera.main.transform.position.x;
-			UIDropFactory.CreateHomeValueDrop(ScoreType.DecorationValue, ManagerBase<InventoryManager>.Instance.ConvertCurrency(bgGenerator.tiledItem.ItemInfo.Price, CurrencyTypes.SoftCurrency).Amount, 2104000, bgGenerator.tiledItem.ItemInfo.Id, position3, true);
+			Vector3 position = new Vector3(Camera.main.transform.position.x, floor.transform.position.y + 0.5f, floor.transform.position.z);
+			int experienceReward = Mathf.CeilToInt((float)ManagerBase<InventoryManager>.Instance.ConvertCurrency(bgGenerator.tiledItem.ItemInfo.Price, CurrencyTypes.SoftCurrency).Amount * ManagerBase<GameManager>.Instance.GetGameSettingFloat("DecorationExperienceRewardCoefficient"));
+			UnityEngine.Vector3 throwForce = ((((Vector3.up * Random.Range(6f, 8f)) + (Vector3.back * Random.Range(2f, 3f))) + (Vector3.left * Random.Range(-2f, 2f))).normalized * 180f);
+			UIDropFactory.ThrowReward(new com.calnero.managers.rewardManager.RewardData((int)RewardType.Experience, 0, experienceReward), 2104000, bgGenerator.tiledItem.ItemInfo.Id, position, throwForce, (Vector2.one * 200f));
+			Vector3 wallPosition = Util.FindBackgroundGenerator(TiledItemType.WallPaper).transform.position;
+			wallPosition.x = Camera.main.transform.position.x;
+			UIDropFactory.CreateHomeValueDrop(ScoreType.DecorationValue, ManagerBase<InventoryManager>.Instance.ConvertCurrency(bgGenerator.tiledItem.ItemInfo.Price, CurrencyTypes.SoftCurrency).Amount, 2104000, bgGenerator.tiledItem.ItemInfo.Id, wallPosition, true);
 		}
 		else if (!bgGenerator.isTrial)
 		{
@@ -81,9 +81,9 @@ public class TiledItemUI : BaseUI
 		}
 		else
 		{
-			flag = false;
+			closePanel = false;
 		}
-		if (flag)
+		if (closePanel)
 		{
 			CloseDecorationPanel();
 		}

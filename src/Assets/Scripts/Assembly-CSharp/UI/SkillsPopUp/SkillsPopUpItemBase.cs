@@ -70,15 +70,15 @@ public abstract class SkillsPopUpItemBase : ConditionalButtonUI, IPoolable, ICom
 
 	private void RegisterButtonEvents()
 	{
-		UIButton componentInChildren = conditionalGroups[(int)State.Locked].GetComponentInChildren<UIButton>(includeInactive: true);
-		UIButton componentInChildren2 = conditionalGroups[(int)State.Unlocked].GetComponentInChildren<UIButton>(includeInactive: true);
-		if (componentInChildren != null)
+		UIButton lockedButton = conditionalGroups[(int)State.Locked].GetComponentInChildren<UIButton>(includeInactive: true);
+		UIButton unlockedButton = conditionalGroups[(int)State.Unlocked].GetComponentInChildren<UIButton>(includeInactive: true);
+		if (lockedButton != null)
 		{
-			componentInChildren.onClick.Add(new EventDelegate(OnLockedStateClick));
+			lockedButton.onClick.Add(new EventDelegate(OnLockedStateClick));
 		}
-		if (componentInChildren2 != null)
+		if (unlockedButton != null)
 		{
-			componentInChildren2.onClick.Add(new EventDelegate(OnUnlockedStateClick));
+			unlockedButton.onClick.Add(new EventDelegate(OnUnlockedStateClick));
 		}
 	}
 
