@@ -505,23 +505,23 @@ public class StorageManager : ManagerBase<StorageManager>
 	public int GetDiyCashBuyoutCompletePrice(Decoration decoration)
 	{
 		List<ItemIdWithQuantity> missingDiyItemsForDecoration = ManagerBase<StorageManager>.Instance.GetMissingDiyItemsForDecoration(decoration);
-		int num = 0;
-		foreach (ItemIdWithQuantity current in missingDiyItemsForDecoration)
+		int cashPrice = 0;
+		foreach (ItemIdWithQuantity missingItem in missingDiyItemsForDecoration)
 		{
-			CollectibleItem item = ManagerBase<CollectibleItemManager>.Instance.GetItem(current.ItemId);
+			CollectibleItem item = ManagerBase<CollectibleItemManager>.Instance.GetItem(missingItem.ItemId);
 			if (!(item == null))
 			{
 				if (item.ItemInfo.Price.CurrencyType == CurrencyTypes.SD)
 				{
-					num += ManagerBase<InventoryManager>.Instance.ConvertCurrency(item.ItemInfo.Price, CurrencyTypes.HD).Amount * current.Quantity;
+					cashPrice += ManagerBase<InventoryManager>.Instance.ConvertCurrency(item.ItemInfo.Price, CurrencyTypes.HD).Amount * missingItem.Quantity;
 				}
 				else
 				{
-					num += item.ItemInfo.Price.Amount * current.Quantity;
+					cashPrice += item.ItemInfo.Price.Amount * missingItem.Quantity;
 				}
 			}
 		}
-		return num;
+		return cashPrice;
 	}
 
 	public List<ItemIdWithQuantity> GetMissingDiyItemsForDecoration(Decoration decoration)

@@ -35,11 +35,11 @@ public static class MaterialUtil
     int startY = Mathf.RoundToInt(Mathf.Log(originalTexture.width / size, 2));
     cropTexture.SetPixels(originalTexture.GetPixels(startY));
     cropTexture.Apply();
-    byte[] val = cropTexture.EncodeToPNG();
+    byte[] pngBytes = cropTexture.EncodeToPNG();
     UnityEngine.Object.Destroy(cropTexture);
 
     //Load
-    savedTexture.LoadImage(val);
+    savedTexture.LoadImage(pngBytes);
 
     //Set scene texture
     return savedTexture;

@@ -71,12 +71,12 @@ public class Decoration : ItemBase
 
 	public bool IsRelatedWithNeed(int needId)
 	{
-		bool flag = false;
+		bool isRelated = false;
 		if (IsInteractive && ActionList.Count > 0)
 		{
-			flag = GetActionParameter().NeedParameters.Find(n => n.Id == needId && n.Impact > 0) != null;
+			isRelated = GetActionParameter().NeedParameters.Find(n => n.Id == needId && n.Impact > 0) != null;
 		}
-		return flag;
+		return isRelated;
 	}
 
 	public bool IsRelatedWithNeed(string needName)

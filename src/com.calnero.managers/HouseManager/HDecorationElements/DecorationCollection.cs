@@ -64,9 +64,9 @@ public class DecorationCollection : IXMLCollection
 
 	public void PrintAll()
 	{
-		int num = this.DecorationList.Count;
-		UnityEngine.Debug.Log("Total DecorationCount -->" + num);
-		for (int i = 0; i < num; i++)
+		int decorationCount = this.DecorationList.Count;
+		UnityEngine.Debug.Log("Total DecorationCount -->" + decorationCount);
+		for (int i = 0; i < decorationCount; i++)
 		{
 			UnityEngine.Debug.Log(string.Concat(new object[]
 			{

@@ -6,8 +6,8 @@ public class RequirementTiledItem : RequirementBase {
 	}
 
 	public override com.calnero.xml.SpritePath GetThumbnail (Requirement requirement) {
-		TiledItem back = ManagerBase<StorageManager>.Instance.tiledItemCollection.GetTiledItemById (requirement.SubType);
-		return back != null ? back.ItemInfo.Thumbnail : null;
+		TiledItem tiledItem = ManagerBase<StorageManager>.Instance.tiledItemCollection.GetTiledItemById (requirement.SubType);
+		return tiledItem != null ? tiledItem.ItemInfo.Thumbnail : null;
 	}
 	
 	public override bool SameRequirement (Requirement requirement, Requirement refRequirement) {
@@ -15,7 +15,7 @@ public class RequirementTiledItem : RequirementBase {
 	}
 	
 	public override string ConvertString (Requirement requirement) {
-		TiledItem back = ManagerBase<StorageManager>.Instance.tiledItemCollection.GetTiledItemById (requirement.SubType);
-		return back != null ? back.ItemInfo.Name : null;
+		TiledItem tiledItem = ManagerBase<StorageManager>.Instance.tiledItemCollection.GetTiledItemById (requirement.SubType);
+		return tiledItem != null ? tiledItem.ItemInfo.Name : null;
 	}
 }

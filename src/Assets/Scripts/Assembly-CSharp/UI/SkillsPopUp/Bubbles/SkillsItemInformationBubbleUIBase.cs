@@ -101,9 +101,9 @@ public abstract class SkillsItemInformationBubbleUIBase : MonoBehaviour
 		localScale.x *= -1f;
 		transform.localScale = localScale;
 		Transform child = base.transform.GetChild(0);
-		Vector3 localScale2 = child.localScale;
-		localScale2.x *= -1f;
-		child.localScale = localScale2;
+		Vector3 childScale = child.localScale;
+		childScale.x *= -1f;
+		child.localScale = childScale;
 	}
 
 	private void OnDestroy()

@@ -73,8 +73,8 @@ public class LevelUpdater : BaseUI, ISubscriber, ILevelSubscriber
 			}
 			else if (indicatorType == "Experience")
 			{
-				UISlider component = base.gameObject.GetComponent<UISlider>();
-				component.value = ManagerBase<LevelManager>.Instance.GetLevelPercentage() / 100f;
+				UISlider slider = base.gameObject.GetComponent<UISlider>();
+				slider.value = ManagerBase<LevelManager>.Instance.GetLevelPercentage() / 100f;
 				SetLevelText(ManagerBase<LevelManager>.Instance.Level);
 			}
 		}

@@ -20,16 +20,16 @@ public class ShowLevel : BaseUI
 		{
 			levelDisplayLabel = base.gameObject.GetComponentInChildren<UILabel>();
 		}
-		int num = ManagerBase<LevelManager>.Instance.Level;
+		int level = ManagerBase<LevelManager>.Instance.Level;
 		switch (levelType)
 		{
 		case LevelType.Prev:
-			num--;
+			level--;
 			break;
 		case LevelType.Next:
-			num++;
+			level++;
 			break;
 		}
-		levelDisplayLabel.text = num.ToString();
+		levelDisplayLabel.text = level.ToString();
 	}
 }

@@ -18,15 +18,15 @@ public class LanguageSelectorPopUp : PopUpBase
 	private void Start()
 	{
 		Init();
-		int num = 200;
+		int frameHeight = 200;
 		var languageCodes = FluxCore.SingletonComponent<LocalizationManager>.Instance.GetLanguageCodes();
-		_background.height = Mathf.CeilToInt(Mathf.Min(1000f, (float)languageCodes.Count * _languageGrid.cellHeight + (float)num));
+		_background.height = Mathf.CeilToInt(Mathf.Min(1000f, (float)languageCodes.Count * _languageGrid.cellHeight + (float)frameHeight));
 		Vector4 baseClipRegion = _scrollPanel.baseClipRegion;
-		_scrollPanel.SetRect(baseClipRegion.x, baseClipRegion.y, baseClipRegion.z, _background.height - num);
-		foreach (string item in languageCodes)
+		_scrollPanel.SetRect(baseClipRegion.x, baseClipRegion.y, baseClipRegion.z, _background.height - frameHeight);
+		foreach (string languageCode in languageCodes)
 		{
-			LanguageButtonUI component = NGUITools.AddChild(_languageGrid.gameObject, _languageSelectorTemplate).GetComponent<LanguageButtonUI>();
-			component.LangCode = item;
+			LanguageButtonUI languageButton = NGUITools.AddChild(_languageGrid.gameObject, _languageSelectorTemplate).GetComponent<LanguageButtonUI>();
+			languageButton.LangCode = languageCode;
 		}
 	}
 }
