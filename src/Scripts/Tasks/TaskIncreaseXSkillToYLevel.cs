@@ -56,17 +56,9 @@ public sealed class TaskIncreaseXSkillToYLevel: TaskBase {
 		ManagerBase<PopUpManager>.Instance.CloseAllPopUps();
 
 		ActiveSkill skill = ManagerBase<SkillManager>.Instance.GetSkillDetails(skillId);
-		if (skill == null) {
-			ManagerBase<PopUpManager>.Instance.CreatePopUp("SkillsPopUp", new PopUpMeta {
-				AutoHideUi = false,
-				Data = new PopUpDataBase()
-			});
-			return;
-		}
-
 		ManagerBase<PopUpManager>.Instance.CreatePopUp("SkillsPopUp", new PopUpMeta {
 			AutoHideUi = false,
-			Data = new PopUpDataBase {
+			Data = skill == null ? new PopUpDataBase() : new PopUpDataBase {
 				ToFocusComponentType = typeof(SkillsPopUpFocusControl),
 				ToFocusObject = skill.SkillInfo.Type
 			}

@@ -36,14 +36,13 @@ public static class NGUITools
     }
 
     // Takes the object out of its parent at once, so a grid or table laid out in the same frame no longer holds it, and destroys it.
-    public static void Destroy(Object obj)
+    public static void Destroy(GameObject go)
     {
-        var go = obj as GameObject;
         if (go != null)
         {
             go.transform.parent = null;
         }
-        Object.Destroy(obj);
+        Object.Destroy(go);
     }
 
     public static T AddMissingComponent<T>(this GameObject go) where T : Component
