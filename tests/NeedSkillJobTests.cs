@@ -488,6 +488,14 @@ public class NeedSkillJobTests
     }
 
     [Fact]
+    public void CookingsRewardsSummedOverItsLevelsLeaveEachLevelsRewardAsShipped()
+    {
+        Skill cooking = SkillManager.Instance.GetSkillContainer().GetSkill(1);
+        Assert.Equal(190, cooking.GetRewardsBetweenLevels(0, 3).Single(reward => reward.Type == (int)RewardType.Coin).Value);
+        Assert.Equal(30, Assert.Single(cooking.GetRewards(1)).Value);
+    }
+
+    [Fact]
     public void NeedsStayWithinZeroAndCapacityAndANeedBelowTheLowestLimitIsCritical()
     {
         NeedManager needs = NeedManager.Instance;

@@ -192,7 +192,7 @@ public class Skill
 				}
 				else
 				{
-					list.Add(reward);
+					list.Add(new RewardData(reward.Type, reward.SubType, reward.Value));
 				}
 			}
 		}
