@@ -163,6 +163,12 @@ public class MiniGameJobTests
         Input.SetMouseButton(0, false);
         Assert.Equal(energy - cost, Energy());
         Assert.Equal(MiniGameState.Ready, game.gameState);
+        // the scene's high score panel, starting while the round is on, starts hidden
+        var highscorePanel = new GameObject("HighscorePanel");
+        UIManager.Instance.RegisterClient(UITypes.MinigameHighScore, highscorePanel);
+        new GameObject("Highscore").AddComponent<Evlevo.MiniGames.MiniGameHighscore>();
+        EngineLoop.RunFrame();
+        Assert.False(highscorePanel.activeSelf);
 
         Assert.True(EngineLoop.RunUntil(() => game.gameState == MiniGameState.Ended, 30 * 70));
         Assert.Equal(0, score);

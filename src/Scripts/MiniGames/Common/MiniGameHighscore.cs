@@ -33,9 +33,9 @@ namespace Evlevo.MiniGames {
         }
 
         private void Start() {
+            Instance = this;
             MiniGameManager.ActiveGateway.miniGameManager.GameStateChange += OnGameStateChange;
             OnGameStateChange(MiniGameManager.ActiveGateway.miniGameManager.gameState);
-            Instance = this;
         }
     }
 }
