@@ -315,6 +315,7 @@ public class FriendJobTests
         EngineLoop.RunFrames(2);
 
         Assert.Equal("Lina", card.evlevoName.text);
+        Assert.Equal("FriendCardFemale_icon", card.genderIcon.spriteName);
         Assert.False(card.addFriend.gameObject.activeSelf);
         Assert.False(card.visit.gameObject.activeSelf);
         lina.GetComponent<FriendInteractionController>().HandleCharacterInput(new Touch { phase = TouchPhase.Began }, CharacterPartInputReceiver.PartType.Head);

@@ -210,7 +210,7 @@ public class EvlevoIdCardUI : PopUpBase
 				bool isFriend = SingletonComponent<FriendManager>.Instance.IsFriend(popUpData.CardInfo.FluxId);
 
                 evlevoName.text = isNpc ? SingletonComponent<LocalizationManager>.Instance.GetLocalizedString(npc.Name) : popUpData.CardInfo.EvlevoName;
-				genderIcon.spriteName = "FriendCardMale_icon";
+				genderIcon.spriteName = popUpData.CardInfo.Gender == GenderType.Female ? "FriendCardFemale_icon" : "FriendCardMale_icon";
 				level.text = popUpData.CardInfo.Level.ToString();
 				closetValue.text = popUpData.CardInfo.StylePoint.ToString();
 				houseValue.text = (popUpData.CardInfo.StylePoint + popUpData.CardInfo.DecorationValue).ToString();
