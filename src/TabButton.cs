@@ -39,11 +39,11 @@ public class TabButton : MonoBehaviour
         if (tabController == null) { Debug.LogWarning("TabButton --> Couldn't Find TabController"); return; }
         if (tabPanel == null) { Debug.LogWarning("TabButton --> Couldn't Find TabPanel"); return; }
 
-        tabController.AddTab(gameObject.GetInstanceID(), tabPanel, gameObject);
-
         // set null tab buttons
         if (selectedButton == null) { Transform _selectedTransform = transform.FindChild("Selected"); if (_selectedTransform != null) { selectedButton = _selectedTransform.gameObject; } }
         if (unselectedButton == null) { Transform _unselectedTransform = transform.FindChild("UnSelected"); if (_unselectedTransform != null) { unselectedButton = _unselectedTransform.gameObject; } }
+
+        tabController.AddTab(gameObject.GetInstanceID(), tabPanel, gameObject);
 
         // add button event
         if (unselectedButton == null) { EventDelegate.Add(gameObject.GetComponent<UIButton>().onClick, ActivateTab); }

@@ -12,11 +12,16 @@ public class NguiScreenTests
     {
         var button = NGUITools.AddChild(controller.gameObject);
         button.name = name;
-        button.AddComponent<UIButton>();
-        GameObject panel = NGUITools.AddChild(button);
+        NGUITools.AddChild(button).name = "Selected";
+        GameObject unselected = NGUITools.AddChild(button);
+        unselected.name = "UnSelected";
+        unselected.AddComponent<UIButton>();
+        GameObject panel = NGUITools.AddChild(controller.gameObject);
         panel.name = name + " panel";
         panel.SetActive(false);
-        return button.AddComponent<TabButton>();
+        TabButton tab = button.AddComponent<TabButton>();
+        tab.tabPanel = panel;
+        return tab;
     }
 
     [Fact]
@@ -28,8 +33,9 @@ public class NguiScreenTests
         EngineLoop.RunFrame();
         Assert.True(first.tabPanel.activeSelf);
         Assert.False(second.tabPanel.activeSelf);
+        Assert.False(first.unselectedButton.activeSelf);
 
-        second.gameObject.SendMessage("OnClick");
+        second.unselectedButton.SendMessage("OnClick");
 
         Assert.True(second.tabPanel.activeSelf);
         Assert.False(first.tabPanel.activeSelf);
