@@ -12,16 +12,11 @@ public class NguiScreenTests
     {
         var button = NGUITools.AddChild(controller.gameObject);
         button.name = name;
-        NGUITools.AddChild(button).name = "Selected";
-        GameObject unselected = NGUITools.AddChild(button);
-        unselected.name = "UnSelected";
-        unselected.AddComponent<UIButton>();
-        GameObject panel = NGUITools.AddChild(controller.gameObject);
+        button.AddComponent<UIButton>();
+        GameObject panel = NGUITools.AddChild(button);
         panel.name = name + " panel";
         panel.SetActive(false);
-        TabButton tab = button.AddComponent<TabButton>();
-        tab.tabPanel = panel;
-        return tab;
+        return button.AddComponent<TabButton>();
     }
 
     [Fact]
@@ -29,16 +24,20 @@ public class NguiScreenTests
     {
         var controller = new GameObject("tabs").AddComponent<TabController>();
         TabButton first = AddTab(controller, "first");
+        first.tabPanel = first.transform.GetChild(0).gameObject;
+        NGUITools.AddChild(first.gameObject).name = "Selected";
+        NGUITools.AddChild(first.gameObject).name = "UnSelected";
         TabButton second = AddTab(controller, "second");
         EngineLoop.RunFrame();
         Assert.True(first.tabPanel.activeSelf);
         Assert.False(second.tabPanel.activeSelf);
         Assert.False(first.unselectedButton.activeSelf);
 
-        second.unselectedButton.SendMessage("OnClick");
+        second.gameObject.SendMessage("OnClick");
 
         Assert.True(second.tabPanel.activeSelf);
         Assert.False(first.tabPanel.activeSelf);
+        Assert.True(first.unselectedButton.activeSelf);
     }
 
     [Fact]
